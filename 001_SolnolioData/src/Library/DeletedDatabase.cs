@@ -1,0 +1,9 @@
+using System;
+using System.Dynamic;
+using Solnolio.Core;
+using Texts = Solnolio.Core.Localization.Texts.Databases;
+
+namespace Solnolio.Data.Library;
+
+/// <summary>An item in the deleted area of <see cref="DatabaseLibrary"/>.</summary>
+public sealed record DeletedDatabase(string Folder, string OriginalPath, string Name, DateTimeOffset DeletedAt);

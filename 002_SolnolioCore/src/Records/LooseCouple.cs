@@ -1,0 +1,6 @@
+namespace Solnolio.Core.Records;
+
+/// <summary>
+/// Pairs a couple with one partner; the parent link holding it records no partnership for them.
+/// </summary>
+public sealed record LooseCouple(Guid CoupleId, Guid PartnerId);

@@ -1,0 +1,4 @@
+using Solnolio.Core.Localization;
+using Solnolio.Core.Names;
+
+namespace Solnolio.UI.ViewModels;

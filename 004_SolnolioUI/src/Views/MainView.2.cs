@@ -1,0 +1,72 @@
+using Avalonia;
+using Avalonia.Automation;
+using Avalonia.Controls;
+using Avalonia.Controls.Templates;
+using Avalonia.Data;
+using Avalonia.Media;
+using Solnolio.Core.Localization;
+using Solnolio.UI.Controls;
+using Solnolio.UI.ViewModels;
+
+namespace Solnolio.UI.Views;
+
+public partial class MainView : UserControl
+{
+    /// <summary>
+    /// Bindings here are string paths resolved against the inherited DataContext, so renaming a
+    /// view-model property breaks them only at runtime.
+    /// </summary>
+    private static Control BuildFixListDialog()
+    {
+        var dialog = new Grid();
+        dialog.Classes.Add("dialog");
+        // The title and intro size to their text, and the list gets the remaining height so it
+        // scrolls while the buttons stay visible.
+        dialog.RowDefinitions = new RowDefinitions("Auto,Auto,*,Auto");
+
+        var title = new TextBlock();
+        dialog.Children.Add(title);
+        title.Classes.Add("h2");
+        title.Bind(TextBlock.TextProperty, new Binding("ProblemFixListTitle"));
+        title.TextWrapping = TextWrapping.Wrap;
+
+        var intro = new TextBlock();
+        dialog.Children.Add(intro);
+        Grid.SetRow(intro, 1);
+        intro.Classes.Add("muted");
+        intro.Classes.Add("small-help");
+        intro.Bind(TextBlock.TextProperty, new Binding("ProblemFixListIntro"));
+        intro.TextWrapping = TextWrapping.Wrap;
+
+        var choices = new ListBox();
+        dialog.Children.Add(choices);
+        Grid.SetRow(choices, 2);
+        choices.Margin = new Thickness(0, 8, 0, 8);
+        choices.Bind(ItemsControl.ItemsSourceProperty, new Binding("FixAllOptions"));
+        AutomationProperties.SetName(choices, Texts.Problems.FixAllList);
+        // Each item gets its ProblemFixChoice as DataContext, so the item's bindings resolve
+        // against that choice.
+        choices.ItemTemplate = new FuncDataTemplate<ProblemFixChoice>((_, _) => BuildFixChoiceItem());
+
+        var buttons = new StackPanel();
+        dialog.Children.Add(buttons);
+        Grid.SetRow(buttons, 3);
+        buttons.Classes.Add("dialog-buttons");
+
+        // Cancel is added before confirm, which sets both their visual and tab order.
+        var cancelButton = new Button();
+        buttons.Children.Add(cancelButton);
+        cancelButton.Classes.Add("outlined");
+        cancelButton.Bind(ContentControl.ContentProperty, new Binding("CancelFixListLabel"));
+        cancelButton.Bind(Button.CommandProperty, new Binding("CancelFixesCommand"));
+
+        var confirmButton = new Button();
+        buttons.Children.Add(confirmButton);
+        confirmButton.Classes.Add("primary");
+        confirmButton.Bind(ContentControl.ContentProperty, new Binding("FixIssueLabel"));
+        confirmButton.Bind(Button.CommandProperty, new Binding("ConfirmFixListCommand"));
+        FocusOnShow.SetIsEnabled(confirmButton, true);
+
+        return dialog;
+    }
+}

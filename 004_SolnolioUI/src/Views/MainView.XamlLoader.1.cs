@@ -1,0 +1,136 @@
+using System;
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Data;
+using Avalonia.Layout;
+using Avalonia.Media;
+using Solnolio.UI.Controls;
+
+namespace Solnolio.UI.Views
+{
+    public partial class MainView
+    {
+        private partial class XamlClosure_33
+        {
+            public static object Build_6(IServiceProvider serviceProvider)
+            {
+                var panel = new StackPanel
+                {
+                    Orientation = Orientation.Horizontal,
+                    Spacing = 5
+                };
+
+                var swatch = new KinSwatch();
+                panel.Children.Add(swatch);
+                // Both swatch bindings and the label binding resolve against the item this
+                // template is built for, which must expose Symbol, Id and DisplayName.
+                swatch.Bind(KinSwatch.SymbolProperty, new Binding("Symbol"));
+                swatch.Bind(KinSwatch.ColorIdProperty, new Binding("Id"));
+                // A 9-unit swatch matches the "small" label beside it; vertical centring keeps the
+                // two aligned when their heights differ.
+                swatch.Size = 9;
+                swatch.VerticalAlignment = VerticalAlignment.Center;
+
+                var label = new TextBlock();
+                panel.Children.Add(label);
+                label.Classes.Add("small");
+                label.Bind(TextBlock.TextProperty, new Binding("DisplayName"));
+                label.VerticalAlignment = VerticalAlignment.Center;
+
+                return panel;
+            }
+
+            public static object Build_7(IServiceProvider serviceProvider)
+            {
+                var panel = new StackPanel();
+                // Style priority lets a matching style or a local value set later override this
+                // orientation and spacing; a plain assignment would be local and hide any style
+                // setter.
+                panel.SetValue(StackPanel.OrientationProperty, Orientation.Horizontal, BindingPriority.Style);
+                panel.SetValue(StackPanel.SpacingProperty, 12.0, BindingPriority.Style);
+                return panel;
+            }
+
+            public static object Build_8(IServiceProvider serviceProvider)
+            {
+                var panel = new StackPanel
+                {
+                    Orientation = Orientation.Horizontal,
+                    Spacing = 5
+                };
+
+                // This is the same row as Build_6, so a change to one should be made to the other.
+                var swatch = new KinSwatch();
+                panel.Children.Add(swatch);
+                swatch.Bind(KinSwatch.SymbolProperty, new Binding("Symbol"));
+                swatch.Bind(KinSwatch.ColorIdProperty, new Binding("Id"));
+                swatch.Size = 9;
+                swatch.VerticalAlignment = VerticalAlignment.Center;
+
+                var label = new TextBlock();
+                panel.Children.Add(label);
+                label.Classes.Add("small");
+                label.Bind(TextBlock.TextProperty, new Binding("DisplayName"));
+                label.VerticalAlignment = VerticalAlignment.Center;
+
+                return panel;
+            }
+
+            public static object Build_9(IServiceProvider serviceProvider)
+            {
+                var viewer = new MediaViewerView();
+                // The viewer takes the MediaViewer object as its own data context; its inner
+                // bindings resolve against that, not against the main view model.
+                viewer.Bind(StyledElement.DataContextProperty, new Binding("MediaViewer"));
+                return viewer;
+            }
+
+            public static object Build_10(IServiceProvider serviceProvider)
+            {
+                var dialog = new StackPanel();
+                dialog.Classes.Add("dialog");
+
+                var title = new TextBlock();
+                dialog.Children.Add(title);
+                title.Classes.Add("h2");
+                title.Bind(TextBlock.TextProperty, new Binding("Title"));
+                // Wrapping lets a long title or message grow the dialog downward instead of being
+                // clipped.
+                title.TextWrapping = TextWrapping.Wrap;
+
+                var message = new TextBlock();
+                dialog.Children.Add(message);
+                message.Bind(TextBlock.TextProperty, new Binding("Message"));
+                message.TextWrapping = TextWrapping.Wrap;
+
+                var buttons = new StackPanel();
+                dialog.Children.Add(buttons);
+                buttons.Classes.Add("dialog-buttons");
+
+                var cancelButton = new Button();
+                buttons.Children.Add(cancelButton);
+                cancelButton.Classes.Add("outlined");
+                cancelButton.Bind(ContentControl.ContentProperty, new Binding("CancelText"));
+                cancelButton.Bind(Button.CommandProperty, new Binding("CancelCommand"));
+                // When HasCancel is false the cancel button collapses, leaving confirm as the only
+                // action in the row.
+                cancelButton.Bind(Visual.IsVisibleProperty, new Binding("HasCancel"));
+
+                var okButton = new Button();
+                buttons.Children.Add(okButton);
+                okButton.Classes.Add("primary");
+                // The "danger" class is present only while IsDanger is true and is removed when it
+                // turns false, so danger styling can sit on top of "primary" without a second
+                // button.
+                okButton.BindClass("danger", new Binding("IsDanger"), null);
+                okButton.Bind(ContentControl.ContentProperty, new Binding("OkText"));
+                okButton.Bind(Button.CommandProperty, new Binding("OkCommand"));
+                // Focus goes to the confirm button when the dialog appears, so Enter confirms
+                // immediately, including a dangerous action.
+                FocusOnShow.SetIsEnabled(okButton, true);
+
+                return dialog;
+            }
+        }
+    }
+}

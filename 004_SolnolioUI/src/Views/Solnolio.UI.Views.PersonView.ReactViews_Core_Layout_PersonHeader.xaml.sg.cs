@@ -1,0 +1,154 @@
+using Solnolio.Core.Localization;
+using Solnolio.UI.Controls;
+using Solnolio.UI.ViewModels;
+using Avalonia;
+using Avalonia.Automation;
+using Avalonia.Controls;
+using Avalonia.Controls.Shapes;
+using Avalonia.Controls.Templates;
+using Avalonia.Data;
+using Avalonia.Interactivity;
+using Avalonia.Layout;
+using Avalonia.Markup.Xaml;
+using Avalonia.Media;
+using System;
+
+namespace Solnolio.UI.Views
+{
+    public partial class PersonView : UserControl
+    {
+        private partial class XamlClosure_44
+        {
+            /// <summary>
+            /// Builds one tag chip: a button showing a coloured dot and the tag's label, whose
+            /// flyout holds the tag menu. The chip's DataContext is the tag item; view-model
+            /// commands are reached through the enclosing UserControl.
+            /// </summary>
+            public static object Build_53(IServiceProvider serviceProvider)
+            {
+                // Resolves a path against the DataContext of the nearest ancestor UserControl, so
+                // menu rows can bind to view-model commands while their own DataContext stays the
+                // tag. The lookup runs in the flyout's tree, so it only resolves if that tree
+                // reaches the UserControl.
+                Binding ViewModelBinding(string path) => new Binding("DataContext." + path)
+                {
+                    RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(UserControl) }
+                };
+
+                var root = new Button();
+                root.Classes.Add("tag-chip");
+                ToolTip.SetTip(root, Texts.Tags.TagTip);
+                root.Bind(AutomationProperties.NameProperty, new Binding("Label"));
+
+                var flyout = new Flyout { Placement = PlacementMode.BottomEdgeAlignedLeft };
+                flyout.FlyoutPresenterClasses.Add("layout-menu");
+
+                var menu = new StackPanel();
+                flyout.Content = menu;
+                menu.Classes.Add("tag-menu");
+                // Only attached when the root object is a PersonView; under any other root the
+                // menu builds but clicks on its buttons don't reach OnTagMenuClicked. Direct plus
+                // Bubble catches clicks raised on the panel and those bubbling up from its rows.
+                if ((serviceProvider.GetService(typeof(IRootObjectProvider)) as IRootObjectProvider)?.RootObject is PersonView view)
+                    menu.AddHandler(Button.ClickEvent, view.OnTagMenuClicked, RoutingStrategies.Direct | RoutingStrategies.Bubble);
+
+                var showButton = new Button();
+                menu.Children.Add(showButton);
+                showButton.Classes.Add("menu-row");
+                showButton.Bind(Button.CommandProperty, ViewModelBinding("FilterByTagCommand"));
+                // An empty Binding passes the chip's own DataContext, the tag, as the command
+                // parameter; the rename and remove rows do the same.
+                showButton.Bind(Button.CommandParameterProperty, new Binding());
+
+                var showContent = new StackPanel();
+                showButton.Content = showContent;
+                showContent.Classes.Add("navitem");
+                var filterIcon = new Icon();
+                showContent.Children.Add(filterIcon);
+                filterIcon.Bind(Icon.DataProperty, filterIcon.GetResourceObservable("Solnolio.Icon.Filter"));
+                showContent.Children.Add(new TextBlock
+                {
+                    Text = Texts.Tags.ShowEveryone,
+                    Margin = new Thickness(10, 0, 0, 0)
+                });
+
+                var connectedOptions = new StackPanel();
+                menu.Children.Add(connectedOptions);
+                // Colour, shared hint, rename and remove all sit in this one panel, so hiding it
+                // when HasConnections is false leaves only the show-everyone row.
+                connectedOptions.Bind(Visual.IsVisibleProperty, ViewModelBinding("HasConnections"));
+
+                var colorSeparator = new Separator();
+                colorSeparator.Classes.Add("menu");
+                connectedOptions.Children.Add(colorSeparator);
+
+                var colorHeading = new TextBlock { Text = Texts.Tags.Color };
+                colorHeading.Classes.Add("menu-heading");
+                connectedOptions.Children.Add(colorHeading);
+
+                var colorChoices = new ItemsControl();
+                connectedOptions.Children.Add(colorChoices);
+                colorChoices.Bind(ItemsControl.ItemsSourceProperty, new Binding("ColorChoices"));
+                colorChoices.Margin = new Thickness(6, 0, 6, 4);
+                // Panel and item template come from sibling builders that share this
+                // serviceProvider; the template ignores the TagColorChoice argument and relies on
+                // the DataContext set on the built control.
+                colorChoices.ItemsPanel = new FuncTemplate<Panel>(() => (Panel)Build_54(serviceProvider));
+                colorChoices.ItemTemplate = new FuncDataTemplate<TagColorChoice>((choice, scope) => (Control)Build_55(serviceProvider));
+
+                var sharedHint = new TextBlock
+                {
+                    Text = Texts.Tags.Shared,
+                    TextWrapping = TextWrapping.Wrap
+                };
+                sharedHint.Classes.Add("muted");
+                sharedHint.Classes.Add("menu-hint");
+                connectedOptions.Children.Add(sharedHint);
+
+                var actionSeparator = new Separator();
+                actionSeparator.Classes.Add("menu");
+                connectedOptions.Children.Add(actionSeparator);
+
+                var renameButton = new Button();
+                connectedOptions.Children.Add(renameButton);
+                renameButton.Classes.Add("menu-row");
+                renameButton.Content = Texts.Tags.Rename;
+                renameButton.Bind(Button.CommandProperty, ViewModelBinding("RenameTagCommand"));
+                renameButton.Bind(Button.CommandParameterProperty, new Binding());
+
+                var removeButton = new Button();
+                connectedOptions.Children.Add(removeButton);
+                removeButton.Classes.Add("menu-row");
+                removeButton.Bind(Button.CommandProperty, ViewModelBinding("RemoveTagCommand"));
+                removeButton.Bind(Button.CommandParameterProperty, new Binding());
+                var removeText = new TextBlock();
+                removeButton.Content = removeText;
+                // Shows the view model's Label, not the tag's own Label, because this binding goes
+                // through ViewModelBinding.
+                removeText.Bind(TextBlock.TextProperty, ViewModelBinding("Label"));
+                removeText.TextTrimming = TextTrimming.CharacterEllipsis;
+
+                root.Flyout = flyout;
+
+                var chipContent = new StackPanel();
+                root.Content = chipContent;
+                chipContent.Orientation = Orientation.Horizontal;
+                chipContent.Spacing = 5;
+
+                var dot = new Ellipse();
+                chipContent.Children.Add(dot);
+                dot.Classes.Add("tag-dot");
+                dot.Bind(Shape.FillProperty, new Binding("ColorBrush"));
+                // The dot collapses when HasColor is false, so an uncoloured tag shows only its
+                // label and no spacing gap.
+                dot.Bind(Visual.IsVisibleProperty, new Binding("HasColor"));
+
+                var label = new TextBlock();
+                chipContent.Children.Add(label);
+                label.Bind(TextBlock.TextProperty, new Binding("Label"));
+
+                return root;
+            }
+        }
+    }
+}

@@ -1,0 +1,7 @@
+using Avalonia.Controls;
+
+namespace Solnolio.UI.Views;
+
+public partial class SourcesView : UserControl
+{
+}
