@@ -18,11 +18,11 @@ public sealed class TextArea
     private Resolved? _resolved;
 
     /// <param name="keys">The entries' keys, one per entry. A translation finds an entry by its area's name and its key, so renaming an area or an entry is a change to the translations too. An entry with no translation is spoken in English until it gets one.</param>
-    public TextArea(string name, string[] keys, TextEntry[] english)
+    public TextArea(string name, string[] keys, params TextEntry[] entries)
     {
         Name = name;
         Keys = keys;
-        _english = english;
+        _english = entries;
     }
 
     public string Name { get; }

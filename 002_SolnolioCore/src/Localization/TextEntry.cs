@@ -9,7 +9,7 @@ public sealed class TextEntry
     public TextEntry(string text) { Forms = [text]; Parameters = Array.Empty<string>(); }
 
     /// <param name="parameters">The {name} slots of the text; every translation says into the same slots, and any may leave one out or say one several times.</param>
-    public TextEntry(string text, string[] parameters) { Forms = [text]; Parameters = parameters; }
+    public TextEntry(string text, params string[] parameters) { Forms = [text]; Parameters = parameters; }
 
     /// <summary>
     /// Only Plural sets countIndex, so every other entry keeps CountIndex -1 and is never plural.
@@ -28,6 +28,8 @@ public sealed class TextEntry
         // The English plural always has exactly two forms, which match PluralRule.OneOther.
         return new([one, other], parameters, countIndex) { Note = note };
     }
+
+    public static TextEntry Plural(string one, string other, params string[] parameters) => Plural(one, other, parameters, null);
 
     public string[] Forms { get; }
     public string[] Parameters { get; }

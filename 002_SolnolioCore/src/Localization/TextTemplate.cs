@@ -77,6 +77,8 @@ internal sealed partial class TextTemplate
         return builder.ToString();
     }
 
+    private static bool IsName(string name) => name.Length > 0 && name.All(char.IsLetterOrDigit);
+
     /// <summary>Reads the text into its pieces: every run of literal letters ({{ and }} count their brace as one), and between them the placeholder's name and format (the part after a colon); end (when given) is called with the last piece, which there always is.</summary>
     private static void Scan(string text, Action<string, string, string?> placeholder, Action<string>? end = null)
     {

@@ -10,8 +10,8 @@ public static class BrickWalls
 	/// different notes. They stay separate entries so a language can word each one differently.
 	/// </summary>
 	internal static readonly TextArea _area = new TextArea(
-		resourceName: "BrickWalls",
-		names: ["Heading", "Help", "HelpScored", "Empty", "RefreshTip", "HomePerson", "IncludeOneName", "IncludeOne", "ScoreTip", "ShowInTreeTip", "GenerationPerson", "Generation", "NoParents", "NoFather", "NoMother", "RelationHome", "RelationPerson", "CountNoParents", "CountOneMissing", "CountsAnd", "NearestPerson", "NearestGeneration"],
+		"BrickWalls",
+		["Heading", "Help", "HelpScored", "Empty", "RefreshTip", "HomePerson", "IncludeOneName", "IncludeOne", "ScoreTip", "ShowInTreeTip", "GenerationPerson", "Generation", "NoParents", "NoFather", "NoMother", "RelationHome", "RelationPerson", "CountNoParents", "CountOneMissing", "CountsAnd", "NearestPerson", "NearestGeneration"],
 		entries: [
 			new TextEntry("Brick walls") { Note = "The tool listing where the lines of ancestors end. Its heading, and the name of its list for screen readers." },
 			new TextEntry("Ancestors with a father or mother not recorded, nearest first."),
@@ -30,8 +30,8 @@ public static class BrickWalls
 			new TextEntry("No mother recorded"),
 			new TextEntry("The home person") { Note = "What the person is, when they are the home person." },
 			new TextEntry("The person") { Note = "What the person is, when they are not the home person." },
-			TextEntry.Plural(zero: "{count:N0} with no parents recorded", one: "{count:N0} with no parents recorded", ["count"]),
-			TextEntry.Plural(zero: "{count:N0} with one parent missing", one: "{count:N0} with one parent missing", ["count"]),
+			TextEntry.Plural("{count:N0} with no parents recorded", "{count:N0} with no parents recorded", ["count"]),
+			TextEntry.Plural("{count:N0} with one parent missing", "{count:N0} with one parent missing", ["count"]),
 			new TextEntry("{first} and {second}", ["first", "second"]) { Note = "first and second are counts (\"3 with no parents recorded\")." },
 			new TextEntry("{counts}; the nearest is the person themselves.", ["counts"]) { Note = "counts is \"3 with no parents recorded and 1 with one parent missing\"." },
 			new TextEntry("{counts}; the nearest is generation {generation}.", ["counts", "generation"]) { Note = "counts is \"3 with no parents recorded and 1 with one parent missing\"." }

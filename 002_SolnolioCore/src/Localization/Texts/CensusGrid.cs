@@ -10,8 +10,8 @@ public static class CensusGrid
 	/// NotExpected all take the census title, and ShippedTip and EventsTip do too.
 	/// </summary>
 	internal static readonly TextArea _area = new TextArea(
-		resourceName: "CensusGrid",
-		names: ["Heading", "Help", "NoCensus", "Generations", "Summary", "ShippedTip", "EventsTip", "FoundCited", "Found", "Missing", "NotExpected"],
+		"CensusGrid",
+		["Heading", "Help", "NoCensus", "Generations", "Summary", "ShippedTip", "EventsTip", "FoundCited", "Found", "Missing", "NotExpected"],
 		entries: [
 			new TextEntry("Census grid"),
 			new TextEntry("Each ancestor against the censuses they should be in: found, missing or not expected."),

@@ -33,9 +33,9 @@ public static class Families
     /// Matches(count).
     /// </summary>
     internal static readonly TextArea _area = new(
-        _group: "Families",
-        _names: new[] { "Title", "ShowList", "CollapseList", "Search", "SearchName", "ListName", "NoMatches", "UnknownPartner", "Matches", "All" },
-        _entries: new[]
+        "Families",
+        new[] { "Title", "ShowList", "CollapseList", "Search", "SearchName", "ListName", "NoMatches", "UnknownPartner", "Matches", "All" },
+        new[]
         {
             new TextEntry("Families") { Note = "Heading of the list of families on the family page." },
             new TextEntry("Show the list of families"),

@@ -25,9 +25,9 @@ public static class FamilyHistory
     /// name in a saved description is built from this area.
     /// </summary>
     internal static readonly TextArea _area = new(
-        _group: "FamilyHistory",
-        _names: new[] { "TwoPartners", "ChangedChildOrder", "SortedChildren", "AddedNote", "ChangedNote", "DeletedNote" },
-        _entries: new[]
+        "FamilyHistory",
+        new[] { "TwoPartners", "ChangedChildOrder", "SortedChildren", "AddedNote", "ChangedNote", "DeletedNote" },
+        new[]
         {
             new TextEntry("{first} and {second}", new[] { "first", "second" }) { Note = "The names of a family's two partners together, in a change's description." },
             new TextEntry("Changed the order of the children of {family}", new[] { "family" }) { Note = "family is the parents' names (“Ole Olsen and Kari Hansen”)." },

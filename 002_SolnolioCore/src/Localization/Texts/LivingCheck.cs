@@ -16,7 +16,7 @@ public static class LivingCheck
     /// </summary>
     internal static readonly TextArea _area = new TextArea(
         "LivingCheck",
-        id: ["Heading", "Help", "Empty", "Checking", "FixAllTip", "FixAll", "RefreshTip", "ShowUndecidedName", "ShowUndecided", "ListName", "LockedTip", "Locked", "MarkLivingName", "MarkDeceased", "Deceased", "SetAutomatic", "MarkedLivingButDied", "MarkedLivingButTooOld", "ProbablyDeceasedChild", "ProbablyDeceasedEvent", "MayBeLivingChild", "MayBeLivingEvent", "NothingDated", "FixAllTitle", "FixAllMessage", "FixAllConfirm", "CountDied", "CountTooOld", "CountProbablyDeceased"],
+        ["Heading", "Help", "Empty", "Checking", "FixAllTip", "FixAll", "RefreshTip", "ShowUndecidedName", "ShowUndecided", "ListName", "LockedTip", "Locked", "MarkLivingName", "MarkDeceased", "Deceased", "SetAutomatic", "MarkedLivingButDied", "MarkedLivingButTooOld", "ProbablyDeceasedChild", "ProbablyDeceasedEvent", "MayBeLivingChild", "MayBeLivingEvent", "NothingDated", "FixAllTitle", "FixAllMessage", "FixAllConfirm", "CountDied", "CountTooOld", "CountProbablyDeceased"],
         entries:
         [
             new TextEntry("Living status"),

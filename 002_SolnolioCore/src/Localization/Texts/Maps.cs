@@ -14,7 +14,7 @@ public static class Maps
     /// </summary>
     internal static readonly TextArea _area = new TextArea(
         "Maps",
-        id: ["ShownAt", "TipShownAt", "TipMore", "Description", "DescriptionNone", "DescriptionOneEvent", "DescriptionOnePlace", "DescriptionPlaces", "UnplacedOnly", "Unplaced", "UnplacedAll", "ScrollHint", "ShowEveryEvent", "NoEvents", "CloseList", "OpenStreetMapCredit", "EditEvent", "PlacesDescription", "PlacesDescriptionNone", "PlacesDescriptionOne", "PlacesDescriptionCount", "PlaceUnplacedOnly", "PlacesUnplaced", "PlacesUnplacedAll", "ShowEveryPlace", "NoPlaces", "ClosePlaceList", "GoToPlace", "GoToPlaceTip"],
+        ["ShownAt", "TipShownAt", "TipMore", "Description", "DescriptionNone", "DescriptionOneEvent", "DescriptionOnePlace", "DescriptionPlaces", "UnplacedOnly", "Unplaced", "UnplacedAll", "ScrollHint", "ShowEveryEvent", "NoEvents", "CloseList", "OpenStreetMapCredit", "EditEvent", "PlacesDescription", "PlacesDescriptionNone", "PlacesDescriptionOne", "PlacesDescriptionCount", "PlaceUnplacedOnly", "PlacesUnplaced", "PlacesUnplacedAll", "ShowEveryPlace", "NoPlaces", "ClosePlaceList", "GoToPlace", "GoToPlaceTip"],
         entries:
         [
             new TextEntry("Shown at {place}", parameters: ["place"])

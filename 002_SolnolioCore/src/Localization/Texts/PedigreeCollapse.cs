@@ -1,5 +1,3 @@
-using Solnolio.Core.Resources;
-
 namespace Solnolio.Core.Localization.Texts;
 
 /// <summary>

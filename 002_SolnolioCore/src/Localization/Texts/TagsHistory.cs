@@ -2,8 +2,6 @@
 
 #pragma warning disable 1591
 
-using Solnolio.Core.Models.Outline;
-
 namespace Solnolio.Core.Localization.Texts;
 
 /// <summary>The words the app shows.</summary>
