@@ -1,5 +1,5 @@
 using Solnolio.Core.Localization;
-using EventTexts = Solnolio.Core.Localization.EventTexts.HistoricalEvents;
+using EventTexts = Solnolio.Core.Localization.Texts.HistoricalEvents;
 
 namespace Solnolio.Core.History;
 

@@ -321,6 +321,15 @@ public static class Events
     /// <summary>Label of the birth place field in Add a new person, over the event editor.</summary>
     public static string BirthPlace => _area.Text(82);
 
+    /// <summary>Label of the birth date field in Add a new person, over the event editor.</summary>
+    public static string BirthDateShown => _area.Text(83);
+
+    /// <summary>Under the birth date in Add a new person, while no birth date is given.</summary>
+    public static string NeedsBirthDate => _area.Text(84);
+
+    /// <summary>Under the birth date in Add a new person, when the birth comes after the event.</summary>
+    public static string BirthDateBadStart => _area.Text(85);
+
     /// <summary>
     /// Keys, defaults and the getters all go by index. The index of a name in the first array must
     /// equal the index of its entry in the second array, and the number the getter passes. Adding a
@@ -348,7 +357,7 @@ public static class Events
         "NotOwnEvent", "MediaForEvent", "TakeOffEventNamed", "TakeOffEventTip", "ImportFilesTip",
         "NewParticipantTitle", "NewPartnerTitle", "NewPersonMark", "NewPersonBorn", "NewPersonAged",
         "Born", "BornAsDate", "BornAsAge", "AgeInSource", "AgeGivesBirth", "AgeNeedsDate", "AgeNotRead",
-        "AgeDoesNotFit", "BirthPlace"
+        "AgeDoesNotFit", "BirthPlace", "BirthDateShown", "NeedsBirthDate", "BirthDateBadStart"
     }, new TextEntry[]
     {
         new("This person") { Note = "Stands in for the person's name in the event editor when it is not known." },
@@ -506,5 +515,8 @@ public static class Events
         },
         new("The age does not fit the event's date."),
         new("Birth place") { Note = "Label of the birth place field in Add a new person, over the event editor." },
+        new("Birth date") { Note = "Label of the birth date field in Add a new person, over the event editor." },
+        new("Give the birth date as the source gives it (a year is enough), or choose Age."),
+        new("The birth date is after the event's date.") { Note = "Under the birth date in Add a new person, when the birth comes after the event." },
     });
 }

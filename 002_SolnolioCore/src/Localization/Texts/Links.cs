@@ -313,7 +313,12 @@ public static class Links
     public static string TaskGone => _area.Text(51);
 
     /// <summary>
-    /// The 52 keys and 52 entries are parallel to the numbers 0 to 51 used above, so order is
+    /// "Add a research task". The button that accepts the offer of a task to find a missing record.
+    /// </summary>
+    public static string MissingTask => _area.Text(52);
+
+    /// <summary>
+    /// The 53 keys and 53 entries are parallel to the numbers 0 to 52 used above, so order is
     /// fixed. For example, RemoveMessage asks for 33 and must find the "{parent} will no longer…"
     /// entry there. The entries with placeholders must list the names in the same order as the
     /// Format arguments: parent before child, and parent before partner.
@@ -330,6 +335,7 @@ public static class Links
             "AlsoRemoveCouple", "SearchOtherParent", "ChildrenHeading", "RelativesHeading", "OtherParentHeading",
             "ChooseSomeoneElse", "ChooseAnotherPerson", "PartnersHeading", "PartnersToChoose", "ChooseAsOtherParent",
             "ChooseName", "Choose", "NewPerson", "NewPersonTip", "Link", "RelativesNotLinked", "LinkGone", "TaskGone",
+            "MissingTask",
         },
         new TextEntry[]
         {
@@ -385,5 +391,6 @@ public static class Links
             new TextEntry("The relatives could not be linked"),
             new TextEntry("This link is not in the database any more. It may have been removed."),
             new TextEntry("A research task chosen is not in the database. It may have been deleted."),
+            new TextEntry("Add a research task") { Note = "A button that accepts the offer of a research task to find a missing record." },
         });
 }
