@@ -51,10 +51,10 @@ public sealed class ChangeWriter : IDisposable
         // be read. The clock therefore comes after ReadMaxHlc.
         _connection = database.OpenConnection();
         _schema = TableSchema.Load(_connection);
-        _deviceId = deviceId.ToBytes();
+        _deviceId = Ids.ToBytes(deviceId);
         // Without an explicit author, the database's local member is used. A database without one
         // fails here.
-        _authorId = (authorId ?? ReadLocalMemberId()).ToBytes();
+        _authorId = Ids.ToBytes(authorId ?? ReadLocalMemberId());
         _wallClock = wallClockMilliseconds
             ?? (() => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
         _clock = new HybridLogicalClock(ReadMaxHlc(), _wallClock);
@@ -113,7 +113,7 @@ public sealed class ChangeWriter : IDisposable
     public RevertResult Revert(Guid txnId, bool force = false)
     {
         (TxnKind kind, Phrase description, List<ChangeRecord> entries, List<(string Type, byte[] Key)> subjects) =
-            ReadTransaction(txnId.ToBytes());
+            ReadTransaction(Ids.ToBytes(txnId));
         // A transaction that logged no entries is a baseline, which has nothing to reverse, so it
         // is refused before any transaction is opened.
         if (entries.Count == 0)
@@ -171,7 +171,7 @@ public sealed class ChangeWriter : IDisposable
         {
             using SqliteTransaction transaction = _connection.BeginTransaction(deferred: true);
             using ChangeBuilder builder = new(_connection, transaction, _schema,
-                Ids.ToBytes(Guid.Empty), 0, 0, baseline: false, inspect: true);
+                Ids.ToBytes(Guid.Empty), 0, 0, baseline: false, readOnly: true);
             return read(builder);
         }
     }
@@ -213,12 +213,12 @@ public sealed class ChangeWriter : IDisposable
                     INSERT INTO change_txn (id, hlc, author_id, device_id, kind, reverts_txn_id, description, description_phrase, created_at)
                     VALUES ($id, $hlc, $author, $device, $kind, $reverts, $description, $phrase, $now);
                     """;
-                command.Parameters.AddWithValue("$id", txnId.ToBytes());
+                command.Parameters.AddWithValue("$id", Ids.ToBytes(txnId));
                 command.Parameters.AddWithValue("$hlc", hlc);
                 command.Parameters.AddWithValue("$author", _authorId);
                 command.Parameters.AddWithValue("$device", _deviceId);
                 command.Parameters.AddWithValue("$kind", kind.ToDb());
-                command.Parameters.AddWithValue("$reverts", (object?)revertsTxnId?.ToBytes() ?? DBNull.Value);
+                command.Parameters.AddWithValue("$reverts", revertsTxnId is { } reverts ? (object)Ids.ToBytes(reverts) : DBNull.Value);
                 command.Parameters.AddWithValue("$description", description.English);
                 // Only phrases with a key are stored as JSON. A literal phrase keeps just its
                 // English text.
@@ -229,7 +229,7 @@ public sealed class ChangeWriter : IDisposable
             }
 
             ChangeBuilder builder = new(_connection, transaction, _schema,
-                txnId.ToBytes(), hlc, unixMilliseconds, baseline);
+                Ids.ToBytes(txnId), hlc, unixMilliseconds, baseline);
             try
             {
                 build(builder);
@@ -256,7 +256,7 @@ public sealed class ChangeWriter : IDisposable
                         """
                         INSERT OR IGNORE INTO change_subject (txn_id, entity_type, entity_id) VALUES ($txn, $type, $id);
                         """;
-                    command.Parameters.AddWithValue("$txn", txnId.ToBytes());
+                    command.Parameters.AddWithValue("$txn", Ids.ToBytes(txnId));
                     command.Parameters.AddWithValue("$type", type);
                     command.Parameters.AddWithValue("$id", key);
                     command.ExecuteNonQuery();
@@ -264,7 +264,7 @@ public sealed class ChangeWriter : IDisposable
 
                 transaction.Commit();
                 committed = new CommittedTransaction(
-                    txnId, kind, description, hlc, revertsTxnId, builder.Changes.ToList(), LogsChanges: !baseline);
+                    txnId, kind, description, hlc, revertsTxnId, builder.Changes.ToList(), Reversible: !baseline);
             }
             finally
             {
@@ -510,7 +510,7 @@ public sealed class ChangeWriter : IDisposable
                 command.Transaction = transaction;
                 command.CommandText =
                     "SELECT description, description_phrase, created_at FROM change_txn WHERE id = $id;";
-                command.Parameters.AddWithValue("$id", group.Key.ToBytes());
+                command.Parameters.AddWithValue("$id", Ids.ToBytes(group.Key));
                 using SqliteDataReader reader = command.ExecuteReader();
                 // A transaction row that is missing is skipped, not reported.
                 if (reader.Read())
@@ -635,12 +635,12 @@ public sealed class ChangeWriter : IDisposable
                 VALUES ($id, $hlc, $author, $device, 'system', $description, $phrase, $now);
                 """,
                 transaction,
-                ("$id", Ids.New().ToBytes()),
+                ("$id", Ids.ToBytes(Ids.New())),
                 ("$hlc", hlc),
                 ("$author", _authorId),
                 ("$device", _deviceId),
                 ("$description", description.English),
-                ("$phrase", description.Key.Length > 0 ? description.ToJson() : DBNull.Value),
+                ("$phrase", description.Key.Length > 0 ? (object)description.ToJson() : DBNull.Value),
                 ("$now", HybridLogicalClock.ToUnixMilliseconds(hlc)));
 
             transaction.Commit();

@@ -7,10 +7,13 @@ using System.Linq;
 using System.Threading;
 using Solnolio.Core.Localization;
 using Microsoft.Data.Sqlite;
-using Texts = Solnolio.Core.Localization.Texts.Databases;
 using Solnolio.Data.Media;
 
 namespace Solnolio.Data.Library;
+
+/// <summary>One snapshot of a family: its file, the moment it was taken, its size,
+/// and whether it was taken just before a restore.</summary>
+public sealed record DatabaseBackup(string Path, DateTimeOffset MadeAt, long Size, bool BeforeRestore);
 
 /// <summary>
 /// The automatic replicas of a family database. One folder per family,
@@ -149,7 +152,7 @@ public sealed partial class DatabaseBackups(string folder)
     {
         if (!File.Exists(backup.Path))
         {
-            throw new IOException(Texts.BackupGone);
+            throw new IOException(Texts.Databases.BackupGone);
         }
         Check(backup.Path);
         // Copy the replica in rather than moving it: the replica is never
@@ -189,7 +192,7 @@ public sealed partial class DatabaseBackups(string folder)
         var result = test.ExecuteScalar() as string;
         if (result != "ok")
         {
-            throw new InvalidOperationException(Texts.BackupCheckFailed(result));
+            throw new InvalidOperationException(Texts.Databases.BackupCheckFailed(result));
         }
     }
 
@@ -200,6 +203,11 @@ public sealed partial class DatabaseBackups(string folder)
             File.Delete(path);
         }
     }
+
+    /// <summary>Whether <paramref name="value"/> is a content hash as the media store writes
+    /// them: a SHA-256 in 64 lower-case hex digits.</summary>
+    internal static bool IsHash(string value)
+        => value.Length == 64 && value.All(char.IsAsciiHexDigitLower);
 
     /// <summary>
     /// Goes through the media files the records name, one per hash, by the

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using Solnolio.Core;
-using Texts = Solnolio.Core.Localization.Texts.Databases;
 
 namespace Solnolio.Data.Library;
 
@@ -351,6 +350,6 @@ public sealed class DatabaseLibrary
         var safe = new string((name.Trim().Select(c => invalid.Contains(c) || char.IsControl(c) ? '_' : c)).ToArray()).Trim('.', ' ');
         // A name made only of invalid characters, dots or spaces falls back to the default name,
         // never an empty file name.
-        return safe.Length is 0 ? Texts.DefaultFileName : safe;
+        return safe.Length is 0 ? Texts.Databases.DefaultFileName : safe;
     }
 }

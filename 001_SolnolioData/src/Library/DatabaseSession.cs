@@ -21,7 +21,6 @@ using Microsoft.Data.Sqlite;
 using Solnolio.Graph;
 using Solnolio.Graph.Layout;
 using Solnolio.Core.Localization;
-using Texts = Solnolio.Core.Localization.Texts;
 
 namespace Solnolio.Data.Library;
 
@@ -89,7 +88,7 @@ public sealed class DatabaseSession : System.IDisposable
             // thread to keep the caller's thread free.
             var database = FamilyDatabase.Open(path);
             return (database, new ChangeWriter(database, deviceId,
-                deviceName: deviceName ?? Environment.MachineName, deviceKind: "windows"));
+                deviceName: deviceName ?? Environment.MachineName, platform: "windows"));
         }, cancellationToken).ConfigureAwait(false);
         // Everything after the writer exists is guarded, so a failure while loading the graph or
         // gazetteer still disposes the writer before the exception goes on.
@@ -160,7 +159,7 @@ public sealed class DatabaseSession : System.IDisposable
                 // This writer belongs to the import alone and is disposed when the import ends.
                 // The session opened afterwards gets a writer of its own.
                 using var writer = new ChangeWriter(database, deviceId,
-                    deviceName: deviceName ?? Environment.MachineName, deviceKind: "windows");
+                    deviceName: deviceName ?? Environment.MachineName, platform: "windows");
                 writer.Execute(Texts.History.CreatedDatabase(name), builder =>
                     builder.InsertWithKey("db_info", "name", new Dictionary<string, object?> { ["value"] = name.Trim() }),
                     TxnKind.System);
@@ -1175,7 +1174,7 @@ public sealed class DatabaseSession : System.IDisposable
         CancellationToken cancellationToken = default)
     {
         using SqliteConnection connection = Database.OpenConnection();
-        HashSet<Guid> changed = ChangedPersons.Of(connection, rows, includeDeleted: false, cancellationToken);
+        HashSet<Guid> changed = ChangedPersons.Of(connection, rows, places: false, cancellationToken);
         return (changed, TreeDetailsReader.ReadListPersons(connection, changed, cancellationToken));
     }
 

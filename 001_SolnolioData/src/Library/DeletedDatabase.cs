@@ -1,7 +1,6 @@
 using System;
 using System.Dynamic;
 using Solnolio.Core;
-using Texts = Solnolio.Core.Localization.Texts.Databases;
 
 namespace Solnolio.Data.Library;
 

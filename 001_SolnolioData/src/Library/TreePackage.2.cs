@@ -4,12 +4,6 @@ using Solnolio.Graph.Serialization;
 
 namespace Solnolio.Data.Library;
 
-/// <summary>
-/// Metadata stored in package.json within a .trpkg
-/// </summary>
-[System.Text.Json.Serialization.JsonSourceGenerationOptions(PropertyNamingPolicy = System.Text.Json.Serialization.JsonKnownNamingPolicy.CamelCase, WriteIndented = true)]
-[System.Text.Json.Serialization.JsonSerializable(typeof(TreePackageManifest))]
-internal sealed partial class TreePackageJsonContext : System.Text.Json.Serialization.JsonSerializerContext { }
 
 public record TreePackageManifest(
     string Format,

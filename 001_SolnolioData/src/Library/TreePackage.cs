@@ -7,6 +7,13 @@ using Microsoft.Data.Sqlite;
 
 namespace Solnolio.Data.Library;
 
+/// <summary>
+/// The manifest.json within a package, read and written without reflection.
+/// </summary>
+[System.Text.Json.Serialization.JsonSourceGenerationOptions(PropertyNamingPolicy = System.Text.Json.Serialization.JsonKnownNamingPolicy.CamelCase, WriteIndented = true)]
+[System.Text.Json.Serialization.JsonSerializable(typeof(TreePackageManifest))]
+internal sealed partial class TreePackageJsonContext : System.Text.Json.Serialization.JsonSerializerContext { }
+
 /// <summary>What <see cref="TreePackage.Write"/> made.</summary>
 public sealed record TreePackageWritten(string Path, int MediaFiles, long Size);
 
@@ -246,6 +253,16 @@ public static class TreePackage
             CleanUp();
             throw;
         }
+    }
+
+    /// <summary>
+    /// The hash a media entry is stored under: its name without the extension, when that is
+    /// one (<see cref="MediaStore"/> names its copies so).
+    /// </summary>
+    private static string? ContentHash(ZipArchiveEntry entry)
+    {
+        var hash = Path.GetFileNameWithoutExtension(entry.Name);
+        return DatabaseBackups.IsHash(hash) ? hash : null;
     }
 
     /// <summary>Takes the tree database at <paramref name="databasePath"/> and its media folder away.</summary>

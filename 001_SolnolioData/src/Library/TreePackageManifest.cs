@@ -2,7 +2,6 @@ using System.IO.Compression;
 using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Nodes;
-using Solnolio.Core.IO;
 
 namespace Solnolio.Data.Library;
 

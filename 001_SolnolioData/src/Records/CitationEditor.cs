@@ -23,9 +23,9 @@ public static class CitationEditor
         [CitationField.Page] = ["page"],
         [CitationField.Date] = ["date_value", "date_phrase", "date_kind", "date_precision", "date_sort", "date_min", "date_max"],
         [CitationField.Transcription] = ["transcription"],
-        [CitationField.AccessedDate] = ["accessed_date"],
+        [CitationField.Accessed] = ["accessed_date"],
         [CitationField.Informant] = ["informant_person_id", "informant_name", "informant_relation"],
-        [CitationField.IsContemporary] = ["is_contemporary"],
+        [CitationField.Recorded] = ["is_contemporary"],
     };
 
     static readonly string[] AnalysisColumns = ["quality", "information_type", "evidence_type"];

@@ -236,6 +236,20 @@ public static class CitationReader
         return found.GetValueOrDefault(citationId);
     }
 
+    /// <summary>Every live citation of a source, in page order.</summary>
+    public static IReadOnlyList<CitationRecord> ReadOfSource(SqliteConnection connection, Guid sourceId,
+                                                             CancellationToken cancellationToken = default)
+    {
+        using var transaction = connection.BeginTransaction(deferred: true);
+        var ids = new List<Guid>();
+        TreeDetailsReader.Batches(connection, transaction, [sourceId], cancellationToken,
+            "SELECT id FROM citation WHERE deleted_at IS NULL AND source_id IN ({0}) ORDER BY page, id;",
+            r => ids.Add(Id(r, 0)));
+        var found = ReadCitations(connection, transaction, ids, cancellationToken);
+        transaction.Commit();
+        return [.. ids.Where(found.ContainsKey).Select(id => found[id])];
+    }
+
     static Dictionary<Guid, CitationRecord> ReadCitations(SqliteConnection connection, SqliteTransaction transaction,
                                                           List<Guid> ids, CancellationToken cancellationToken)
     {

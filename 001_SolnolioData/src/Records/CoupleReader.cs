@@ -1,3 +1,4 @@
+using Solnolio.Core;
 using Solnolio.Core.Names;
 using Solnolio.Core.Records;
 using Solnolio.Data.Tree;

@@ -4,7 +4,7 @@ using Solnolio.Core.Localization;
 using Solnolio.Core.Records;
 using Solnolio.Data.Media;
 using Microsoft.Data.Sqlite;
-using static Solnolio.Core.Localization.Texts;
+using Solnolio.Core.Localization.Texts;
 
 namespace Solnolio.Data.Records;
 
@@ -36,7 +36,7 @@ WHERE lo <> 0 OR hi <> n - 1 OR d <> n;
 """, CheckDatabase.NamesNotInOrder));
             // A live sibling group with fewer than two live members, including none, counts as one
             // problem.
-            results.Add(Count(connection, transaction, DatabaseCheckKind.SiblingGroups, """
+            results.Add(Count(connection, transaction, DatabaseCheckKind.SiblingGroupsOfOne, """
 SELECT count(*) FROM sibling_group g
 WHERE g.deleted_at IS NULL
   AND (SELECT count(*) FROM sibling_group_member m WHERE m.group_id = g.id AND m.deleted_at IS NULL) < 2;
@@ -157,9 +157,9 @@ WHERE f.deleted_at IS NULL;
             progress?.Report(0.5 + 0.5 * ++checked_ / Math.Max(files.Count, 1));
         }
 
-        yield return new DatabaseCheckResult(DatabaseCheckKind.MediaFiles, missing.Count, [.. missing.Take(5)]);
-        yield return new DatabaseCheckResult(DatabaseCheckKind.MediaContent, changed.Count,
-            [.. changed.Take(5)], NotVerified: !checkContent);
+        yield return new DatabaseCheckResult(DatabaseCheckKind.MediaMissing, missing.Count, [.. missing.Take(5)]);
+        yield return new DatabaseCheckResult(DatabaseCheckKind.MediaChanged, changed.Count,
+            [.. changed.Take(5)], Skipped: !checkContent);
     }
 
     private static bool HashMatches(string path, string hash, CancellationToken cancellationToken)

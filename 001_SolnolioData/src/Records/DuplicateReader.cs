@@ -66,7 +66,7 @@ public static class DuplicateReader
         // person missing from the graph never blocks a match this way.
         IReadOnlyList<DuplicateMatch> result =
             DuplicateFinder.Find(persons, marked, (a, b) => graph.Contains(a) && graph.Contains(b)
-                && graph.IsAncestorOf(a, b, Traversal.Inferred), cancellationToken);
+                && graph.IsAncestorOf(a, b, Traversal.Blood), cancellationToken);
 
         // Cards are built only for persons that appear in some match. Every one of them came from
         // Sexes, so the lookups in Cards find them.
@@ -201,16 +201,16 @@ public static class DuplicateReader
                 // such as a christening. IsSubstitute is carried through to the facts and the
                 // card.
                 Picked? birth = VitalEvents.PickBirth(vitals, Candidate) is var b && b.HasValue
-                    ? new Picked(b.Value.Event, b.Value.IsSubstitute) : null;
+                    ? new Picked(b.Value.Item1, b.Value.Item2) : null;
                 Picked? death = VitalEvents.PickDeath(vitals, Candidate) is var d && d.HasValue
-                    ? new Picked(d.Value.Event, d.Value.IsSubstitute) : null;
+                    ? new Picked(d.Value.Item1, d.Value.Item2) : null;
                 _vitals[id] = (birth, death);
                 // A person outside the graph is still compared, but with no declared parents or
                 // partners.
                 bool live = graph.Contains(id);
                 facts.Add(new DuplicatePersonFacts(id,
                     _names.GetValueOrDefault(id) ?? [], sex, Event(birth), Event(death),
-                    live ? graph.Parents(id, Traversal.Declared) : [], live ? graph.Partners(id) : []));
+                    live ? graph.Parents(id, Traversal.Blood) : [], live ? graph.Partners(id) : []));
             }
             return facts;
         }

@@ -107,8 +107,8 @@ public static class IslandReader
             facts[person] = new IslandPersonFacts(
                 person,
                 names.TryGetValue(person, out var name) ? name.Parts : new NameParts(null, null, null, null, null, null),
-                Year(birth?.Row),
-                Year(death?.Row),
+                Year(birth?.Item1),
+                Year(death?.Item1),
                 sorts.Count > 0 ? sorts.Min() : null,
                 sorts.Count > 0 ? sorts.Max() : null,
                 terms,

@@ -1,5 +1,6 @@
 using Solnolio.Core;
 using Solnolio.Core.Records;
+using Solnolio.Data.Tree;
 using Solnolio.Graph;
 using Microsoft.Data.Sqlite;
 
@@ -52,7 +53,7 @@ public static class LivingCheckReader
         // children's births as well.
         var births = new Dictionary<Guid, int?>(persons.Count);
         foreach (var (id, _, _) in persons)
-            births[id] = VitalEvents.PickBirth(events.GetValueOrDefault(id) ?? [], static e => e)?.Row.DateSort;
+            births[id] = VitalEvents.PickBirth(events.GetValueOrDefault(id) ?? [], static e => e)?.Item1.DateSort;
         var facts = new List<LivingFacts>(persons.Count);
         foreach (var (id, living, locked) in persons)
         {
@@ -62,7 +63,7 @@ public static class LivingCheckReader
             // A person absent from the graph has no children to look up, so Contains guards the
             // call.
             var childSorts = graph.Contains(id)
-                ? graph.Children(id, Traversal.All).Select(c => births.GetValueOrDefault(c)).OfType<int>().Where(s => s > 0).ToList()
+                ? graph.Children(id, Traversal.BloodAndAdoption).Select(c => births.GetValueOrDefault(c)).OfType<int>().Where(s => s > 0).ToList()
                 : [];
             facts.Add(new LivingFacts(
                 id,

@@ -157,7 +157,7 @@ public static class MediaEditor
 
             // Levels pass through the same normalizing as full display settings, so both writes
             // keep the same ranges.
-            var levels = new MediaDisplay(brightness: input.Brightness, contrast: input.Contrast).Normalized();
+            var levels = new MediaDisplay(0, 0, null, Brightness: input.Brightness, Contrast: input.Contrast).Normalized();
             b.Update("media_file", input.FileId, new Dict
             {
                 ["brightness"] = levels.Brightness,

@@ -1,5 +1,4 @@
 using Solnolio.Data.Changes;
-using Solnolio.Data.Graph;
 using Solnolio.Core;
 using Solnolio.Core.Dates;
 using Solnolio.Core.Localization;

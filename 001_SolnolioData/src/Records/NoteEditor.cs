@@ -1,5 +1,4 @@
 using Solnolio.Data.Changes;
-using Solnolio.Data.Graph;
 using Solnolio.Core;
 using Solnolio.Core.Localization;
 using Solnolio.Core.Records;

@@ -4,6 +4,7 @@ using Solnolio.Core.Places;
 using Solnolio.Core.Records;
 using Solnolio.Data.Changes;
 using static Solnolio.Core.Ids;
+using Row = System.Collections.Generic.IReadOnlyDictionary<string, object?>;
 
 namespace Solnolio.Data.Records;
 
@@ -281,7 +282,7 @@ public static class PersonEditor
         var rendered = NameTruncator.Render(new NameParts(
             name["name_prefix"] as string, name["given"] as string, name["nickname"] as string,
             name["surname_prefix"] as string, name["surname"] as string, name["name_suffix"] as string),
-            NameTruncationLevel.Full, NameOrder.GivenLast);
+            NameTruncationLevel.Full, NameOrder.SurnameFirst);
         // Falls back to the stored free text when the parts render to an empty string; may still
         // return null.
         return rendered.Length > 0 ? rendered : name["name_text"] as string;

@@ -150,9 +150,9 @@ public static class PersonMerger
             case MergeEventAction.Combine:
                 CombineEvents(b, keep, couples, keepEvent, otherEvent);
                 break;
-            case MergeEventAction.KeepThis:
-            case MergeEventAction.KeepOther:
-                var preferKeep = choice.Action == MergeEventAction.KeepThis;
+            case MergeEventAction.KeepBothPreferKeep:
+            case MergeEventAction.KeepBothPreferOther:
+                var preferKeep = choice.Action == MergeEventAction.KeepBothPreferKeep;
                 var keptPart = OwnPart(b, keepEvent, keep, couples);
                 if (keptPart is not null)
                     b.Update("event_participant", keptPart["id"]!, "is_preferred", preferKeep ? 1L : 0L);
@@ -160,10 +160,10 @@ public static class PersonMerger
                 if (droppedPart is not null)
                     b.Update("event_participant", droppedPart["id"]!, "is_preferred", preferKeep ? 0L : 1L);
                 break;
-            case MergeEventAction.DropThis:
+            case MergeEventAction.OnlyKeep:
                 DropEvent(b, keep, couples, otherEvent);
                 break;
-            case MergeEventAction.DropOther:
+            case MergeEventAction.OnlyOther:
                 DropEvent(b, keep, couples, keepEvent);
                 break;
         }
@@ -522,7 +522,7 @@ public static class PersonMerger
         if (name is null) return Texts.Merge.ThePerson;
         var rendered = NameTruncator.Render(new NameParts(name["name_prefix"] as string, name["given"] as string, name["nickname"] as string,
             name["surname_prefix"] as string, name["surname"] as string, name["name_suffix"] as string),
-            NameTruncationLevel.Untruncated, NameOrder.GivenFirst);
+            NameTruncationLevel.Full, NameOrder.GivenFirst);
         // Falls back to the stored name text, then to a generic label, when the parts render
         // empty.
         return rendered.Length > 0 ? rendered : name["name_text"] as string ?? Texts.Merge.ThePerson;

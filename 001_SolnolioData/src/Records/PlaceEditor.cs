@@ -260,7 +260,7 @@ public static class PlaceEditor
             {
                 if (taken.Add(PlaceNames.Fold(asName)))
                 {
-                    b.Insert("place_name", new()
+                    b.Insert("place_name", new Dictionary<string, object?>()
                     {
                         ["place_id"] = placeId,
                         ["name_kind"] = "translation",
@@ -504,7 +504,7 @@ public static class PlaceEditor
         RequirePlace(b, placeId);
         var (name, language, date) = CheckName(input);
         b.AddSubject("place", placeId);
-        return b.Insert("place_name", new()
+        return b.Insert("place_name", new Dictionary<string, object?>()
         {
             ["place_id"] = placeId,
             ["name_kind"] = input.Kind,
@@ -579,7 +579,7 @@ public static class PlaceEditor
             throw new InvalidOperationException(Core.Localization.Texts.Places.ErrorNoPeriod);
         }
         b.AddSubject("place", placeId);
-        return b.Insert("place_parent", new()
+        return b.Insert("place_parent", new Dictionary<string, object?>()
         {
             ["place_id"] = placeId,
             ["parent_id"] = parentId,
@@ -679,7 +679,7 @@ public static class PlaceEditor
 
         // A new own place inherits the country of its parent; at the top level it has none.
         var country = parent is { } p && b.Get("place", p) is { } parentRow ? parentRow["country_code"] : null;
-        return b.Insert("place", new()
+        return b.Insert("place", new Dictionary<string, object?>()
         {
             ["name"] = name.Trim(),
             ["parent_id"] = parent,
@@ -730,7 +730,7 @@ public static class PlaceEditor
             return;
         }
 
-        b.Insert("place_name", new()
+        b.Insert("place_name", new Dictionary<string, object?>()
         {
             ["place_id"] = placeId,
             ["name_kind"] = "variant",

@@ -22,20 +22,20 @@ public static class ProblemFixer
             {
                 // This case only matches with a non-blank surname. A blank one falls through to
                 // default and throws.
-                case ProblemKind.Detached when !string.IsNullOrWhiteSpace(fix.Surname):
+                case ProblemKind.SurnameInCapitals when !string.IsNullOrWhiteSpace(fix.Surname):
                     NameEditor.SetParts(b, fix.RecordId,
                         PartsOf(b, fix.RecordId) with { Surname = ProblemFixes.Tidy(fix.Surname!) });
                     break;
-                case ProblemKind.OddCapital:
+                case ProblemKind.ExtraSpaces:
                     // Every part of the name is tidied, not only the surname.
                     NameEditor.SetParts(b, fix.RecordId, ProblemFixes.Tidy(PartsOf(b, fix.RecordId)));
                     break;
-                case ProblemKind.MakePrincipal:
+                case ProblemKind.RelationshipRoleInGroup:
                     EventEditor.MakePrincipal(b, fix.RecordId, fix.Position);
                     break;
                 // A fix without a date falls to default and throws. The existing phrase is kept,
                 // or is empty when there is none.
-                case ProblemKind.CorrectDate when fix.Date is { } date:
+                case ProblemKind.DateCanBeRead when fix.Date is { } date:
                     var phrase = b.Get("event", fix.RecordId)?["date_phrase"] as string ?? "";
                     EventEditor.SetDate(b, fix.PersonId, fix.RecordId,
                         DateColumns.FromTyped(date, phrase, null));

@@ -102,11 +102,11 @@ public static class ProblemReader
         // Indexes sexes and lives by each parent, so every parent the graph returns must be a live
         // person, or the lookup throws.
         return ProblemFinder.Find(sexes.Keys.Select(personId => new ProblemPerson(
-            personId, sexes[personId], lives[personId],
-            names.GetValueOrDefault(personId) ?? [],
+            personId, lives[personId],
             events.GetValueOrDefault(personId)?.Select(e => e.Event).ToArray() ?? [],
-            roles.GetValueOrDefault(personId) ?? [],
-            graph.ParentsOf(personId).Select(parent => new ProblemParent(parent, sexes[parent], lives[parent])))), cancellationToken);
+            names.GetValueOrDefault(personId) ?? [],
+            graph.Parents(personId).Select(parent => new ProblemParent(parent, sexes[parent], lives[parent])).ToList(),
+            roles.GetValueOrDefault(personId) ?? [])), cancellationToken);
     }
 
     /// <summary>

@@ -231,15 +231,15 @@ public static class RelationshipEditor
     /// <summary>A check's own wording, in the interface's.</summary>
     private static string Message(RelationProblem problem) => problem switch
     {
-        RelationProblem.ChosenTwice => Texts.Relations.ChosenTwice,
+        RelationProblem.AlreadyAdded => Texts.Relations.ChosenTwice,
         RelationProblem.TooManyBirthParents => Texts.Relations.RuleTooManyBirthParents,
         RelationProblem.TwoBirthFathers => Texts.Relations.RuleTwoBirthFathers,
         RelationProblem.TwoBirthMothers => Texts.Relations.RuleTwoBirthMothers,
         RelationProblem.ChildHasTwoParents => Texts.Relations.RuleChildHasTwoParents,
         RelationProblem.ChildHasParentOfSameSex => Texts.Relations.RuleChildHasParentOfSameSex,
-        RelationProblem.SiblingHasNoParents => Texts.Relations.RuleSiblingWithoutParents,
-        RelationProblem.SiblingIsAlsoAParent => Texts.Relations.RuleAlsoAParent,
-        RelationProblem.OwnAncestorAsParent or RelationProblem.OwnAncestorAsChild => Texts.Relations.RuleOwnAncestor,
+        RelationProblem.SiblingWithoutParents => Texts.Relations.RuleSiblingWithoutParents,
+        RelationProblem.AlsoAParent => Texts.Relations.RuleAlsoAParent,
+        RelationProblem.ParentIsDescendant or RelationProblem.ChildIsAncestor => Texts.Relations.RuleOwnAncestor,
         RelationProblem.ParentBornAfterChild => Texts.Relations.RuleParentBornAfterChild,
         _ => Texts.Relations.RulesCannotBeSaved,
     };

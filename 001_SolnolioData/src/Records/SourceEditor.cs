@@ -17,7 +17,7 @@ public static class SourceEditor
         {
             RequireRepository(b, repository.RepositoryId);
             // The first holding of a new source takes sort_order 0.
-            b.Insert("source_repository", new()
+            b.Insert("source_repository", new Dictionary<string, object?>()
             {
                 ["source_id"] = source,
                 ["repository_id"] = repository.RepositoryId,
@@ -267,7 +267,7 @@ public static class SourceEditor
         var call = EditorText.Clean(input.CallNumber);
         if (row is null)
         {
-            b.Insert("source_repository", new()
+            b.Insert("source_repository", new Dictionary<string, object?>()
             {
                 ["source_id"] = sourceId,
                 ["repository_id"] = input.RepositoryId,
@@ -325,7 +325,7 @@ public static class SourceEditor
             else if (types is not null || place is not null || input.Date is { IsEmpty: false })
             {
                 var date = input.Date ?? Solnolio.Core.Dates.DateColumns.Empty;
-                b.Insert("source_event", new()
+                b.Insert("source_event", new Dictionary<string, object?>()
                 {
                     ["source_id"] = sourceId,
                     ["event_types"] = types,
@@ -369,7 +369,7 @@ public static class SourceEditor
             if (collection is null || collection["deleted_at"] is not null || collection["collection_type"] as string != "source")
                 throw new InvalidOperationException(SourceMessages.CollectionGone);
             var existing = b.FindLive("collection_item", "collection_id", id);
-            b.Insert("collection_item", new()
+            b.Insert("collection_item", new Dictionary<string, object?>()
             {
                 ["collection_id"] = id,
                 ["entity_type"] = "source",

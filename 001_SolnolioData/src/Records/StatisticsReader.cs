@@ -237,11 +237,11 @@ public static class StatisticsReader
             var death = VitalEvents.PickDeath(rows, r => r.Candidate);
             // A person with no live name gets an all-null name rather than being left out.
             people.Add(new(id, sex, names.GetValueOrDefault(id).Name ?? new NameParts(null, null, null, null, null, null),
-                birth is { } b ? new(b.Value.Date, b.Informant) : null,
-                death is { } d ? new(d.Value.Date, d.Informant) : null,
+                birth is { } b ? new(b.Item1.Date, b.Item2) : null,
+                death is { } d ? new(d.Item1.Date, d.Item2) : null,
                 VitalEvents.IsDeceased(rows, r => r.Candidate),
-                living, birth?.Value.PlaceId, birth?.Value.PlaceId is null ? birth?.Value.PlaceText : null,
-                death?.Value.PlaceId, death?.Value.PlaceId is null ? death?.Value.PlaceText : null, withEvents.Contains(id)));
+                living, birth?.Item1.PlaceId, birth?.Item1.PlaceId is null ? birth?.Item1.PlaceText : null,
+                death?.Item1.PlaceId, death?.Item1.PlaceId is null ? death?.Item1.PlaceText : null, withEvents.Contains(id)));
         }
         return new(people, ReadFamilies(connection, transaction, units, cancellationToken), PlaceCountries.All(connection, transaction, cancellationToken),
             LivingRules.Read(connection, transaction));
@@ -294,9 +294,9 @@ public static class StatisticsReader
     private static StatLink Link(Pedigree? pedigree) => pedigree switch
     {
         null => StatLink.None,
-        Pedigree.Birth => StatLink.BiologicalBoth,
-        Pedigree.AdoptedIn => StatLink.AdoptedIn,
-        _ => StatLink.NotBiological,
+        Pedigree.Birth => StatLink.Birth,
+        Pedigree.Adopted => StatLink.Adopted,
+        _ => StatLink.Other,
     };
 
     /// <summary>Fills in the place names of a counted list of places.</summary>

@@ -61,9 +61,9 @@ public static class VitalEventReader
         foreach (var events in rows.Values)
         {
             var birth = VitalEvents.PickBirth(events, Candidate);
-            if (birth is not null) vitals.Add((birth.Value.Event, false, birth.Value.UnderOtherParents));
+            if (birth is not null) vitals.Add((birth.Value.Item1, false, birth.Value.Item2));
             var death = VitalEvents.PickDeath(events, Candidate);
-            if (death is not null) vitals.Add((death.Value.Event, true, death.Value.UnderOtherParents));
+            if (death is not null) vitals.Add((death.Value.Item1, true, death.Value.Item2));
         }
         // Places are read once for all picked events, and only those with a linked place, so
         // unlinked events cost no lookup.

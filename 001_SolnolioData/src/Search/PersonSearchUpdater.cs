@@ -104,7 +104,7 @@ public sealed class PersonSearchUpdater : IDisposable {
 			var people = ChangedPersons.Of(
 				_connection,
 				ChangedPersons.Rows(transaction),
-				includeFamilyMembers: true,
+				places: true,
 				_stop.Token);
 			PersonSearchIndex.Update(_connection, people, _stop.Token);
 		}

@@ -15,7 +15,7 @@ public static class PlaceDisplay
     /// The fields are volatile so a style or places set on one thread is seen by readers on others.
     /// </summary>
     private static volatile Solnolio.Core.Places.PlaceStyle _style = new(
-        PlaceForm.Modern, PlaceLanguage.Local, PlaceForm.Modern, PlaceForm.Historical);
+        PlaceForm.Modern, PlaceLanguage.Own, PlaceForm.Modern, PlaceForm.Historical);
 
     private static volatile Gazetteer _places;
 
@@ -65,7 +65,7 @@ public static class PlaceDisplay
         // The written form falls back to the modern text when nothing was recorded.
         string Form(PlaceForm form) => form switch
         {
-            PlaceForm.Written => recorded ?? modern,
+            PlaceForm.Recorded => recorded ?? modern,
             PlaceForm.Historical => Split().Place?.Text,
             _ => modern,
         };
@@ -126,7 +126,7 @@ public static class PlaceDisplay
     /// <summary>What stands where the place ceased, by the place's own account.</summary>
     private static string GapText(HistoricalGap gap, PlaceForm fallback)
     {
-        string first = fallback is PlaceForm.Written ? Texts.Places.ShownAsWritten : Texts.Places.ShownToday;
+        string first = fallback is PlaceForm.Recorded ? Texts.Places.ShownAsWritten : Texts.Places.ShownToday;
 
         return gap?.Kind switch
         {
