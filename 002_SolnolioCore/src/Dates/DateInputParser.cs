@@ -136,7 +136,7 @@ public sealed partial class DateInputParser
 		}
 
 		// A trailing question mark is read as an approximate date.
-		var singles = Singles(text, calendar, questionMark ? DateModifier.About : DateModifier.Exact, notes);
+		var singles = Singles(text, calendar, questionMark ? DateModifier.About : DateModifier.None, notes);
 		if (singles.Count > 0)
 		{
 			if (questionMark)
@@ -378,6 +378,8 @@ public sealed partial class DateInputParser
 		IsNumber(token) && token.Length >= minDigits && token.Length <= 4;
 
 	private static int Int(string token) => int.Parse(token, System.Globalization.CultureInfo.InvariantCulture);
+
+	private static bool IsNumber(string token) => token.Length > 0 && token.All(char.IsAsciiDigit);
 
 	// -------------------------------------------------------------- patterns
 

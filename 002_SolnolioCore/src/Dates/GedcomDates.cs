@@ -156,4 +156,12 @@ public static partial class GedcomDateParser
         // Dates with out-of-range parts are rejected rather than kept as unknown.
         return date.IsValid ? date : null;
     }
+
+    /// <summary>A year of one to four digits; dual years ("1699/00") are not read.</summary>
+    private static int? ParseYear(string token) => token.Length is >= 1 and <= 4 ? Digits(token) : null;
+
+    private static int? ParseDay(string token) => token.Length is 1 or 2 ? Digits(token) : null;
+
+    private static int? Digits(string token) => token.All(char.IsAsciiDigit)
+        ? int.Parse(token, System.Globalization.CultureInfo.InvariantCulture) : null;
 }

@@ -36,8 +36,8 @@ public sealed record HistoricalEvent(
     public Guid? OwnId { get; init; }
     public Guid? PlaceId { get; init; }
 
-    public string? Region { get; init; }
-    public string? Where { get; init; }
+    public string? Region { get; set; }
+    public string? Where { get; set; }
 }
 
 // A historical event as a person lived it: the country it applied in, their age

@@ -68,7 +68,7 @@ public static class HistoricalEvents
         {
             // A worldwide event needs global, and every other scope needs national; an event
             // overlapping the window at either end is kept.
-            if ((e.Scope == HistoricalScope.World ? !global : !national) ||
+            if ((e.Scope == HistoricalScope.Global ? !global : !national) ||
                 e.Latest < from || e.Earliest > to) continue;
 
             string? place = null;
@@ -89,7 +89,7 @@ public static class HistoricalEvents
                 place = ResearchGaps.CountryAt(placeCues, Math.Max(e.Sort, from));
                 if (!HistoricalRegions.Contains(region, place)) continue;
             }
-            else if (e.Scope != HistoricalScope.World)
+            else if (e.Scope != HistoricalScope.Global)
             {
                 // A national event: kept while the person's country at the time is one of its
                 // countries.

@@ -28,7 +28,7 @@ public sealed record OwnHistoricalEvent(
             Dates.DateColumns.FromGedcom(DateValue).Sort is null) return null;
 
         var (from, to) = Split(DateValue.Trim());
-        var scope = Region == "world" ? HistoricalScope.World : HistoricalScope.Region;
+        var scope = Region == "world" ? HistoricalScope.Global : HistoricalScope.National;
         // The "own:" prefix and the N format keep these ids apart from built-in ones and free of
         // hyphens.
         var ev = new HistoricalEvent("own:" + Id.ToString("N"), scope, [],

@@ -400,6 +400,17 @@ public static partial class ChildSurnames
     };
 
     /// <summary>
+    /// The first of a double surname, with the particles before it: "de la Cruz Pérez" gives
+    /// "de la Cruz". Null when there is no surname.
+    /// </summary>
+    private static string FirstSurname(string text)
+    {
+        var words = Words(Clean(text)).ToList();
+        var particles = words.TakeWhile(Particles.Contains).Count();
+        return words.Count == 0 ? null : string.Join(' ', words.Take(particles + 1));
+    }
+
+    /// <summary>
     /// The person's birth year, as far as one can be worked out from their family.
     /// </summary>
     /// <remarks>

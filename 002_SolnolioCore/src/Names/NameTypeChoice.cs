@@ -1,5 +1,4 @@
 using Solnolio.Core.Localization;
-using Texts = Solnolio.Core.Localization.Texts;
 
 namespace Solnolio.Core.Names;
 

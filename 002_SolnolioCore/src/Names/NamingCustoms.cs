@@ -46,7 +46,7 @@ public static class NamingCustoms
             new(1920, Both), new(null, Inherited));
         Set("NL", PatronymicStyle.Dutch, GenderedStyle.None,
             new(1811, Both), new(null, Inherited));
-        Set("IS", PatronymicStyle.Icelandic, GenderedStyle.None, new(null, Patronymic));
+        Set("IS", PatronymicStyle.Icelandic, GenderedStyle.None, new NamingPeriod(null, Patronymic));
 
         // Spain and the Spanish-speaking Americas: the Spanish custom, with the
         // inherited surname beside it until 1870.
@@ -60,7 +60,7 @@ public static class NamingCustoms
         // Portugal and Brazil: the Portuguese custom beside the inherited surname.
         foreach (string c in new[] { "PT", "BR" })
             Set(c, PatronymicStyle.None, GenderedStyle.None,
-                new(null, [NamingCustom.Portuguese, NamingCustom.Inherited]));
+                new NamingPeriod(null, [NamingCustom.Portuguese, NamingCustom.Inherited]));
 
         // Surnames with gendered forms.
         (string[] fam, GenderedStyle style)[] gendered =
@@ -74,7 +74,7 @@ public static class NamingCustoms
         ];
         foreach ((string[] list, GenderedStyle g) in gendered)
             foreach (string c in list)
-                Set(c, PatronymicStyle.None, g, new(null, Inherited));
+                Set(c, PatronymicStyle.None, g, new NamingPeriod(null, Inherited));
 
         return countries;
     }

@@ -28,8 +28,8 @@ public sealed record OnlineSearchPerson(
         return new OnlineSearchPerson(
             Names: names.AsReadOnly(),
             // The shown birth first, then other births, then stand-ins taken from other events.
-            Births: Main(record, record.Birth?.First, VitalEvents.Birth, VitalEvents.BirthSubstitutes),
-            Deaths: Main(record, record.Death?.First, VitalEvents.Death, VitalEvents.DeathSubstitutes),
+            Births: Main(record, record.Birth?.Event, VitalEvents.Birth, VitalEvents.BirthSubstitutes),
+            Deaths: Main(record, record.Death?.Event, VitalEvents.Death, VitalEvents.DeathSubstitutes),
             Marriages: PersonEventRecord.InLifeOrder(record.Events.Where(e => e.CoupleId.HasValue && e.Occurred && e.Type == "MARR")),
             Fathers: fathers ?? [],
             Mothers: mothers ?? [],

@@ -389,7 +389,7 @@ public sealed class Gazetteer
                 {
                     var row = division.Periods[period];
                     // The last period's name names the division exactly; every earlier one as a former name.
-                    var match = period == division.Periods.Count - 1 ? NameMatch.Exact : NameMatch.Former;
+                    var match = period == division.Periods.Count - 1 ? NameMatch.Current : NameMatch.Former;
                     Index(division, row.Name, match, row.Type);
                     // Each name is also indexed without its trailing type word, so a search for
                     // the bare name still finds it.

@@ -50,7 +50,7 @@ public static class HistoricalDivisions
             // as a choice.
             default:
             {
-                var reform = HistoricalGapKind.ChangedStep;
+                var reform = HistoricalGapKind.Ambiguous;
                 var name = division.Latest.Name;
                 var kin = new List<PackDivision>();
                 kin.AddRange(found.Values.Select(f => f.Division));

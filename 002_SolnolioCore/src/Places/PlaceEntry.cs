@@ -11,7 +11,10 @@ public sealed partial record PlaceEntry(
     string Name,
     IReadOnlyList<string> OtherNames,
     double? Latitude,
-    double? Longitude);
+    double? Longitude)
+{
+    public bool HasCoordinates => Latitude is not null && Longitude is not null;
+}
 
 /// <summary>A point, with a record of how confident the algorithm is in it.</summary>
 public sealed record EventLocation(

@@ -17,6 +17,9 @@ public sealed record PlaceReading(
     bool CountryAssumed,
     int Score)
 {
+    /// <summary>A reading of these places, with no country assumed and no priority.</summary>
+    public PlaceReading(IReadOnlyList<PlacePart> parts) : this(parts, false, 0) { }
+
     /// <summary>Whether any place in the reading is linked.</summary>
     public bool IsLinked => Parts.Any(p => p.IsLinked);
 
@@ -57,4 +60,7 @@ public sealed partial record PlacePart(
 {
     /// <summary>Whether the place is worked out rather than written.</summary>
     public bool IsAssumed => Written.Length == 0;
+
+    /// <summary>Whether the place has a gazetteer identity.</summary>
+    public bool IsLinked => Ref is not null;
 }

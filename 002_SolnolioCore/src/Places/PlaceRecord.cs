@@ -56,7 +56,7 @@ public sealed record PlaceRecord(
         // later change to OtherNames or Parents does not alter a node already built. ParentId
         // passes through as the structural parent even when Parents is null, in which case the
         // dated-parent set is empty rather than null.
-        return new PlaceNode(Id, Name, Pack, ParentId, new TimeVaryingSet<DatedName>([.. alternateNames]), new TimeVaryingSet<DatedParent>([.. parents]));
+        return new PlaceNode(Id, Name, Pack, ParentId, [.. alternateNames], [.. parents]);
     }
 }
 

@@ -38,9 +38,9 @@ public sealed record PersonRecord(
     /// <summary>
     /// The flag comes from VitalEvents alongside the picked event; null when nothing qualifies.
     /// </summary>
-    public (PersonEventRecord, bool)? Birth => VitalEvents.PickBirth(OwnEvents, e => e.Vital);
+    public (PersonEventRecord Event, bool Substituted)? Birth => VitalEvents.PickBirth(OwnEvents, e => e.Vital);
 
-    public (PersonEventRecord, bool)? Death => VitalEvents.PickDeath(OwnEvents, e => e.Vital);
+    public (PersonEventRecord Event, bool Substituted)? Death => VitalEvents.PickDeath(OwnEvents, e => e.Vital);
 
     public bool IsDeceased => VitalEvents.IsDeceased(OwnEvents, e => e.Vital);
 

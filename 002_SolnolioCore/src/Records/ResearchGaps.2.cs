@@ -148,7 +148,7 @@ public static partial class ResearchGaps
         return gaps;
     }
 
-    internal static (List<ResearchFactEvent> Own, (ResearchFactEvent, bool)? Birth, (ResearchFactEvent, bool)? Death, bool? Living) Assess(
+    internal static (List<ResearchFactEvent> Own, (ResearchFactEvent Event, bool Split)? Birth, (ResearchFactEvent Event, bool Split)? Death, bool? Living) Assess(
         ResearchFacts facts,
         DateColumns today)
     {
@@ -182,6 +182,10 @@ public static partial class ResearchGaps
                 c.Column.SourceId,
                 c.Column.Title));
     }
+
+    /// <summary>A census the person should be in but is not found in, from a source one can look in.</summary>
+    private static bool ShouldSearch(CensusCell cell) =>
+        cell.Status == CensusStatus.Missing && cell.Column.SourceId is not null;
 
     public static IReadOnlyList<CensusCell> Census(ResearchFacts facts, DateColumns today, IReadOnlyList<CensusColumn> columns)
     {
@@ -240,7 +244,7 @@ public static partial class ResearchGaps
                         && (c.Country == null || CountryAt(placed, c.Date) == c.Country));
                 }
 
-                yield return new CensusCell(column, expected ? CensusStatus.Missing : CensusStatus.Unknown, false);
+                yield return new CensusCell(column, expected ? CensusStatus.Missing : CensusStatus.NotExpected, false);
             }
         }
     }

@@ -103,4 +103,8 @@ public static partial class PersonSearchTerms
 	/// Ordinal prefix match: "188" matches the year "1885", and "an" matches "anna".
 	/// </summary>
 	private static bool StartsAny(string[] words, string start) => words.Any(w => w.StartsWith(start, StringComparison.Ordinal));
+
+	/// <summary>A word of three or four digits is taken for a year, or the start of one.</summary>
+	[System.Text.RegularExpressions.GeneratedRegex("^[0-9]{3,4}$")]
+	private static partial System.Text.RegularExpressions.Regex YearPattern();
 }

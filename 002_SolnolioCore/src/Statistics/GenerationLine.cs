@@ -1,6 +1,4 @@
 namespace Solnolio.Core.Statistics;
 
-using Solnolio.Core.Domain;
-
 /// <summary>A line representing an indirect (Generations) relationship between two persons.</summary>
 public sealed record GenerationLine(int Generations, StatPersonRef From, StatPersonRef To);

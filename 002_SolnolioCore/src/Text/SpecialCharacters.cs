@@ -1,7 +1,6 @@
 using System.Globalization;
 using System.Text;
 using Solnolio.Core.Localization;
-using Texts = Solnolio.Core.Localization.Texts;
 
 namespace Solnolio.Core.Text;
 
