@@ -65,6 +65,21 @@ public static class NameMatcher
 {
     public static NameKeys Keys(NameParts name) => new(Words(name.Given), Words(name.Surname));
 
+    /// <summary>
+    /// How well name <paramref name="a"/> is found in name <paramref name="b"/>: 3 when a's first
+    /// given name is among b's (2 for a later one), 1 for each further shared given name, and 2
+    /// for a shared surname; "Anna Hansen" against itself scores 5. Zero when a's given names
+    /// are all missing from b, or when both birth years are known and more than 5 apart.
+    /// </summary>
+    public static int Score(NameKeys a, int? aYear, NameKeys b, int? bYear)
+    {
+        if (aYear is { } x && bYear is { } y && Math.Abs(x - y) > 5) return 0;
+        var shared = a.Given.Count(b.Given.Contains);
+        var given = shared == 0 ? 0 : (b.Given.Contains(a.Given[0]) ? 3 : 2) + shared - 1;
+        if (a.Given.Count > 0 && given == 0) return 0;
+        return given + (a.Family.Any(b.Family.Contains) ? 2 : 0);
+    }
+
     public static IReadOnlyList<string> Words(string? text)
     {
         if (string.IsNullOrWhiteSpace(text)) return [];

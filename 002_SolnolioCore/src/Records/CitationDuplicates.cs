@@ -94,7 +94,7 @@ public static partial class CitationDuplicates
         Q(CitationField.Informant,
             Join('\u001F', a.InformantPersonId?.ToString("N"), Clean(a.InformantName), Clean(a.InformantRelation)),
             Join('\u001F', b.InformantPersonId?.ToString("N"), Clean(b.InformantName), Clean(b.InformantRelation)));
-        Q(CitationField.Contemporary, a.IsContemporary?.ToString(), b.IsContemporary?.ToString());
+        Q(CitationField.Recorded, a.IsContemporary?.ToString(), b.IsContemporary?.ToString());
         return set;
 
         void Q(CitationField field, string? x, string? y)
@@ -109,6 +109,9 @@ public static partial class CitationDuplicates
     /// 4" compare equal, and "" compares equal to null.
     /// </summary>
     private static string? Clean(string? text) => string.IsNullOrWhiteSpace(text) ? null : text.Trim();
+
+    /// <summary>Where in the source a page points, as a loose key: "p. 4" and "P 4" meet.</summary>
+    private static string PlaceKey(string? page) => SourceDuplicates.Key(page);
 
     private static string Join(char separator, params string?[] parts) =>
         string.Join(separator, parts.Select(p => (p ?? "\u001C")));

@@ -24,8 +24,8 @@ public sealed record CoupleState(
     public static CoupleState Ongoing { get; } = new(CoupleStatus.Ongoing);
 
     /// <summary>
-    /// Attached, unattached and ended all mean the couple is no longer together; any other status
+    /// Divorced, annulled and ended all mean the couple is no longer together; any other status
     /// is not former.
     /// </summary>
-    public bool IsFormer => Status is CoupleStatus.Attached or CoupleStatus.Unattached or CoupleStatus.Ended;
+    public bool IsFormer => Status is CoupleStatus.Divorced or CoupleStatus.Annulled or CoupleStatus.Ended;
 }

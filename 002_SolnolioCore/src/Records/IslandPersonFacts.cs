@@ -13,5 +13,5 @@ public sealed record IslandPersonFacts(
     int? DeathYear,
     int? FirstSort,
     int? LastSort,
-    IReadOnlyList<(string Name, string Type)> Places,
+    IReadOnlyList<(string Pool, string Display)> Places,
     long AddedAt);

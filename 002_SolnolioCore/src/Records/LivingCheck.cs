@@ -18,8 +18,8 @@ public sealed record LivingFacts(Guid Id, bool? Living, bool Deceased, int? Birt
 /// </summary>
 public enum LivingIssue
     {
-    AliveButDead,
-    AliveButOld,
+    MarkedLivingButDied,
+    MarkedLivingButTooOld,
     ProbablyDeceased,
 
     /// <summary>No flag either way, and nothing shows them to be dead.</summary>
@@ -72,7 +72,7 @@ public static class LivingCheck
             {
             if (person.Living == true && person.Deceased)
                 {
-                findings.Add(new(person.Id, LivingIssue.AliveButDead, LivingEvidence.Death, null, null, person.Locked));
+                findings.Add(new(person.Id, LivingIssue.MarkedLivingButDied, LivingEvidence.Death, null, null, person.Locked));
                 // A recorded death outranks the age test, so a person gets at most one finding.
                 continue;
                 }
@@ -81,7 +81,7 @@ public static class LivingCheck
             // born at or before today less Years, e.g. 19100000 against 20250101 with 110 years.
             if (person.Living == true && person.BirthSort is { } born && rule.Derive(false, born, today) == false)
                 {
-                findings.Add(new(person.Id, LivingIssue.AliveButOld, LivingEvidence.Birth, born / 10000, null, person.Locked));
+                findings.Add(new(person.Id, LivingIssue.MarkedLivingButTooOld, LivingEvidence.Birth, born / 10000, null, person.Locked));
                 continue;
                 }
 

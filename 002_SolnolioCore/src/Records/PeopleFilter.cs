@@ -33,6 +33,18 @@ public sealed partial class PeopleFilter
     /// <summary>Whether only people with no tags at all are kept; meaningful when Tags and AnyTag are not set.</summary>
     public bool NoTags { get; }
 
+    private PeopleFilter(IEnumerable<string> sexes, IEnumerable<PeopleLabel> labels, IEnumerable<PeopleLabel> notLabels,
+        IEnumerable<Guid> tags, IEnumerable<Guid> notTags, bool anyTag, bool noTags)
+    {
+        Sexes = sexes.ToHashSet(StringComparer.Ordinal);
+        Labels = labels.ToHashSet();
+        NotLabels = notLabels.ToHashSet();
+        Tags = tags.ToHashSet();
+        NotTags = notTags.ToHashSet();
+        AnyTag = anyTag;
+        NoTags = noTags;
+    }
+
     /// <summary>Whether no sex, label, or tag is kept and the no-tags switch is off.</summary>
     public bool IsEmpty => Count == 0;
 

@@ -210,7 +210,7 @@ public static class PersonMergePlanner
                 usedOther.Add(pair.Item2.Id);
                 // A matched pair keeps only the keep event. A differing once-type pair keeps both,
                 // leaving the user to choose.
-                rows.Add(new MergeEventRow(pair.Item1, pair.Item2, pair.Item3, pair.Item3 == MergeEventMatch.Differs ? MergeEventAction.Both : MergeEventAction.OnlyKeep));
+                rows.Add(new MergeEventRow(pair.Item1, pair.Item2, pair.Item3, pair.Item3 == MergeEventMatch.Differs ? MergeEventAction.KeepBothPreferKeep : MergeEventAction.OnlyKeep));
             }
             rows.AddRange(k.Where(e => !usedKeep.Contains(e.Id)).Select(e => new MergeEventRow(e, null, MergeEventMatch.OnlyKeep, MergeEventAction.OnlyKeep)));
             rows.AddRange(o.Where(e => !usedOther.Contains(e.Id)).Select(e => new MergeEventRow(null, e, MergeEventMatch.OnlyOther, MergeEventAction.OnlyOther)));
@@ -300,7 +300,7 @@ public static class PersonMergePlanner
         {
             var o = other.FirstOrDefault(o => o.RelativeId == l.RelativeId);
             if (o is not null && (o.Pedigree != l.Pedigree || o.Status != l.Status))
-                yield return new MergeLinkConflict(role, l.RelativeId, l, o, Suggested: l.Status is null && o.Status is not null);
+                yield return new MergeLinkConflict(role, l.RelativeId, l, o, DefaultUseOther: l.Status is null && o.Status is not null);
         }
     }
 

@@ -28,9 +28,6 @@ public sealed record PersonMergeFacts(
     IReadOnlyCollection<(Guid PersonId, Guid OtherPersonId)> MarkedNotSame,
     bool OneIsAncestor);
 
-public enum MergeEventMatch { Unmatched, Identical, Similar }
-public enum MergeEventAction { Keep, UseOther }
-
 /// <summary>One line in the event reconciliation list, and the default for it.</summary>
 public sealed record MergeEventRow(
     PersonEventRecord? Keep,
@@ -49,11 +46,6 @@ public sealed record MergeEventRow(
     /// </summary>
     public Guid? CoupleId => (Keep ?? Other)?.CoupleId;
 }
-
-/// <summary>
-/// Father and Mother are separate roles, so a parent conflict is per role.
-/// </summary>
-public enum MergeRole { Father, Mother, Child }
 
 /// <summary>The same relative is linked twice. One link has to win.</summary>
 public sealed record MergeLinkConflict(MergeRole Role, Guid RelativeId, MergeLink Keep, MergeLink Other, bool DefaultUseOther);

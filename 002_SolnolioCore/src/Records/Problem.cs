@@ -41,11 +41,11 @@ public sealed record Problem(
     /// </summary>
     public ProblemGroup Group => Kind switch
     {
-        >= ProblemKind.MissingBirthEventCandidate and
-        <= ProblemKind.BirthParentsAreBreakpointConsorts => ProblemGroup.Parents,
+        >= ProblemKind.ParentBornAfterChild and
+        <= ProblemKind.ParentDiedLongBeforeBirth => ProblemGroup.Parents,
 
-        >= ProblemKind.CommonNeighbour and
-        <= ProblemKind.StructuralRoundNickname => ProblemGroup.Names,
+        >= ProblemKind.PlaceholderName and
+        <= ProblemKind.ExtraSpaces => ProblemGroup.Names,
 
         ProblemKind.RelationshipRoleInGroup => ProblemGroup.Events,
 

@@ -52,7 +52,7 @@ public static partial class ProblemFinder
         // once and the per-event checks are skipped, since every event would otherwise be flagged
         // both ways.
         if (earliest?.Min is int min && latest?.Max is int max && max < min)
-        { result.Add(new Problem(p.Id, ProblemKind.LifeTooShort)); }
+        { result.Add(new Problem(p.Id, ProblemKind.DiedBeforeBirth)); }
         else
             foreach (var e in p.Events)
             {
@@ -71,7 +71,7 @@ public static partial class ProblemFinder
             // word matches is reported; a blank phrase gives nothing to show or correct.
             if (!DateWords.IsReadable(e.Value) && !string.IsNullOrWhiteSpace(e.Phrase)
                 && DateWords.Of(e.Phrase) is null)
-                result.Add(new Problem(p.Id, ProblemKind.UnreadableDate, Type: e.Type,
+                result.Add(new Problem(p.Id, ProblemKind.DateCanBeRead, EventType: e.Type,
                     Text: e.Phrase.Trim(), RecordId: e.Id));
         }
     }
@@ -98,7 +98,7 @@ public static partial class ProblemFinder
                 RelationProblem.MotherTooOld => ProblemKind.MotherTooOld,
                 RelationProblem.MotherDiedBeforeBirth => ProblemKind.MotherDiedBeforeBirth,
                 _ => ProblemKind.ParentDiedLongBeforeBirth
-            }, OtherId: parent.Id));
+            }, Other: parent.Id));
     }
 
     private static void Names(ProblemPerson p, List<Problem> result)
@@ -119,7 +119,7 @@ public static partial class ProblemFinder
             if (string.IsNullOrWhiteSpace(name.Given)
                 && name.Surname?.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries).Length > 1
                 && !IsPlaceholder(name.Surname))
-                result.Add(new Problem(p.Id, ProblemKind.SurnameAsGiven, Text: name.Surname.Trim(),
+                result.Add(new Problem(p.Id, ProblemKind.GivenNamesInSurname, Text: name.Surname.Trim(),
                     RecordId: id, Name: name));
             // One problem per name, however many of its parts carry leading, trailing or doubled
             // spaces.
@@ -131,6 +131,10 @@ public static partial class ProblemFinder
 
     /// <summary>Whether a name part is a placeholder.</summary>
     public static bool IsPlaceholder(string? part) => part!=null && Placeholders.Contains(part.Trim());
+
+    /// <summary>Whether a name part is written in capitals, such as "HANSEN"; a placeholder or a lone letter is not.</summary>
+    public static bool IsCapitals(string? part) => part != null && !IsPlaceholder(part)
+        && part.Count(char.IsLetter) > 1 && !part.Any(char.IsLower);
 
     /// <summary>Whether a name part carries accidental spaces.</summary>
     public static bool HasExtraSpaces(string? part) => part!=null && part.Length > 0

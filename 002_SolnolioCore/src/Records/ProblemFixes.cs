@@ -57,6 +57,11 @@ public static partial class ProblemFixes
         };
     }
 
+    /// <summary>Whether the problem is of a kind that has a fix, on a record the fix can change.</summary>
+    public static bool CanFix(Problem problem) => problem.RecordId is not null && problem.Kind is
+        ProblemKind.SurnameInCapitals or ProblemKind.ExtraSpaces or ProblemKind.RelationshipRoleInGroup
+        or ProblemKind.DateCanBeRead;
+
     /// <summary>The dates a phrase could be read as.</summary>
     public static IReadOnlyList<GenDate> Readings(string? text, DateInputOptions? options = null)
     {

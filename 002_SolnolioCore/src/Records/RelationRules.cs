@@ -184,8 +184,8 @@ public static class RelationRules
         // clash with.
         if (parent.Sex is "M" or "F" && parents.Any(p => p.Sex == parent.Sex))
         {
-            Add(issues, parent.Row, parent.Sex == "M" ? RelationProblem.TwoFathers
-                : RelationProblem.TwoMothers);
+            Add(issues, parent.Row, parent.Sex == "M" ? RelationProblem.TwoBirthFathers
+                : RelationProblem.TwoBirthMothers);
 
             return;
         }

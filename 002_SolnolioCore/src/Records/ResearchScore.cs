@@ -79,7 +79,7 @@ public static class ResearchScore
         items.AddRange(Vital(ResearchScoreItemKind.DeathDate, ResearchScoreItemKind.DeathPlace,
             ResearchScoreItemKind.DeathSource, own, main, deathMain,
             VitalEvents.Death, VitalEvents.DeathSubstitutes,
-            neverMarried == true ? ResearchScoreSkip.AssumedDeceased : ResearchScoreSkip.None));
+            neverMarried == true ? ResearchScoreSkip.Living : ResearchScoreSkip.None));
 
         var neverMarriedFlag = ResearchGaps.NeverMarried(facts);
         // Preferred events come first, then MARR ahead of other wedding types, then the earliest;
@@ -98,7 +98,7 @@ public static class ResearchScore
         var skipPartner = facts.HasPartner == false && neverMarriedFlag == false
             && preferredMarriage == null
             && ResearchGaps.KnownChild(dated, main, neverMarried, today) == true
-            ? ResearchScoreSkip.NoPartnerBelongs
+            ? ResearchScoreSkip.Child
             : ResearchScoreSkip.None;
 
         items.Add(Item(ResearchScoreItemKind.Partner, facts.HasPartner == true || neverMarriedFlag ? 1 : 0,

@@ -104,4 +104,12 @@ public static partial class SourceDuplicates
     /// equal; " Smith " equals "Smith".
     /// </summary>
     private static string? Clean(string? text) => string.IsNullOrWhiteSpace(text) ? null : text.Trim();
+
+    /// <summary>
+    /// Text as a loose key: its letters and digits in lower case, one space between runs, so
+    /// "Parish Book, Vol. 2" and "parish book vol 2" meet; blank text gives "".
+    /// </summary>
+    internal static string Key(string? text) => string.Join(' ',
+        new string((text ?? "").Select(c => char.IsLetterOrDigit(c) ? char.ToLowerInvariant(c) : ' ').ToArray())
+            .Split(' ', StringSplitOptions.RemoveEmptyEntries));
 }
