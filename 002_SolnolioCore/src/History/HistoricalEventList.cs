@@ -1,7 +1,7 @@
 using Solnolio.Core.Localization;
+using Texts = Solnolio.Core.Localization.Texts.HistoricalEvents;
 
 namespace Solnolio.Core.History;
-using Texts = Solnolio.Core.Localization.Texts.HistoricalEvents;
 
 /// Catalog of historical events. Each entry is a point (or short) event in the past,
 /// either global or tied to specific countries. Titles and descriptions come from the

@@ -4,6 +4,80 @@ using System.Text;
 
 namespace Solnolio.Core.Maps;
 
+/// <summary>A decoded vector tile: its layers, in the order the tile holds them.</summary>
+public sealed record VectorTile(IReadOnlyList<VectorTileLayer> Layers);
+
+/// <summary>
+/// One layer of a tile. Its features name their properties by index into <see cref="Keys"/> and
+/// <see cref="Values"/>, which the layer hands to each feature.
+/// </summary>
+public sealed class VectorTileLayer
+{
+    public VectorTileLayer(string name, int extent, string[] keys, VectorTileValue[] values, VectorTileFeature[] features)
+    {
+        Name = name;
+        Extent = extent;
+        Keys = keys;
+        Values = values;
+        Features = features;
+        foreach (var feature in features) feature.Values = values;
+    }
+
+    public string Name { get; }
+    /// <summary>The side of the layer's tile-local coordinates.</summary>
+    public int Extent { get; }
+    public string[] Keys { get; }
+    public VectorTileValue[] Values { get; }
+    public VectorTileFeature[] Features { get; }
+
+    /// <summary>The index of a property name, or -1 when no feature of the layer uses it.</summary>
+    public int KeyIndex(string key) => Array.IndexOf(Keys, key);
+}
+
+/// <summary>
+/// One feature: its geometry as parts of x,y pairs in tile units (one ring, line or point each)
+/// and its properties as key/value index pairs in <see cref="Tags"/>.
+/// </summary>
+public sealed record VectorTileFeature(ulong? Id, VectorGeometryKind Kind, uint[] Tags, IReadOnlyList<int[]> Parts)
+{
+    internal VectorTileValue[] Values { get; set; } = [];
+
+    /// <summary>The value of the property with this key index; false when the feature has none.</summary>
+    public bool TryGet(int key, out VectorTileValue value)
+    {
+        for (var i = 0; key >= 0 && i + 1 < Tags.Length; i += 2)
+        {
+            if (Tags[i] == key && Tags[i + 1] < Values.Length)
+            {
+                value = Values[Tags[i + 1]];
+                return true;
+            }
+        }
+        value = default;
+        return false;
+    }
+}
+
+/// <summary>A property value: text, a floating number, an integer, or a boolean kept as 0 or 1.</summary>
+public readonly record struct VectorTileValue(VectorValueKind Kind, string? Text, double Number, long Integer)
+{
+    /// <summary>The value as a number; null for text.</summary>
+    public double? AsNumber => Kind switch
+    {
+        VectorValueKind.Number => Number,
+        VectorValueKind.Integer or VectorValueKind.Boolean => Integer,
+        _ => null,
+    };
+
+    public override string ToString() => Kind switch
+    {
+        VectorValueKind.Number => Number.ToString(System.Globalization.CultureInfo.InvariantCulture),
+        VectorValueKind.Integer => Integer.ToString(System.Globalization.CultureInfo.InvariantCulture),
+        VectorValueKind.Boolean => Integer != 0 ? "true" : "false",
+        _ => Text ?? "",
+    };
+}
+
 /// <summary>
 /// Decodes a Mapbox Vector Tile (MVT) protobuf payload.
 /// </summary>
@@ -176,6 +250,54 @@ internal ref partial struct ProtoReader(ReadOnlySpan<byte> data)
 {
     private readonly ReadOnlySpan<byte> _data = data;
     private int _at = 0;
+
+    /// <summary>The next field's number and wire type; false at the end of the message.</summary>
+    public bool Next(out int field, out int wire)
+    {
+        field = wire = 0;
+        if (_at >= _data.Length) return false;
+        var key = Varint();
+        field = (int)(key >> 3);
+        wire = (int)(key & 7);
+        return true;
+    }
+
+    public ulong Varint()
+    {
+        ulong value = 0;
+        for (var shift = 0; shift < 64; shift += 7)
+        {
+            var b = Take(1)[0];
+            value |= (ulong)(b & 0x7F) << shift;
+            if (b < 0x80) return value;
+        }
+        throw new InvalidDataException("A vector tile has a number it cannot read.");
+    }
+
+    /// <summary>A length-delimited field's bytes.</summary>
+    public ReadOnlySpan<byte> Bytes()
+    {
+        var length = Varint();
+        if (length > int.MaxValue) throw new InvalidDataException("A vector tile has a field longer than itself.");
+        return Take((int)length);
+    }
+
+    /// <summary>Varints, packed in one length-delimited field (wire 2) or given one at a time (wire 0).</summary>
+    public void Packed(int wire, List<uint> into)
+    {
+        if (wire == 0) { into.Add((uint)Varint()); return; }
+        if (wire != 2) throw new InvalidDataException("A vector tile has a field it cannot read.");
+        var packed = new ProtoReader(Bytes());
+        while (packed._at < packed._data.Length) into.Add((uint)packed.Varint());
+    }
+
+    private ReadOnlySpan<byte> Take(int count)
+    {
+        if (count < 0 || count > _data.Length - _at) throw new InvalidDataException("A vector tile ends too soon.");
+        var taken = _data.Slice(_at, count);
+        _at += count;
+        return taken;
+    }
 
     public uint Fixed32() => BinaryPrimitives.ReadUInt32LittleEndian(Take(4));
     public ulong Fixed64() => BinaryPrimitives.ReadUInt64LittleEndian(Take(8));

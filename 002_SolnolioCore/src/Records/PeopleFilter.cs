@@ -81,6 +81,15 @@ public sealed partial class PeopleFilter
         _ => false
     };
 
+    /// <summary>Whether a person passes every kept sex, label and tag.</summary>
+    public bool Matches(PersonFlags person, bool isLiving) =>
+        (Sexes.Count == 0 || Sexes.Contains(person.Sex))
+        && Labels.All(l => Has(person, isLiving, l)) && !NotLabels.Any(l => Has(person, isLiving, l))
+        && !person.Tags.Any(NotTags.Contains)
+        && (Tags.Count > 0 ? person.Tags.Any(Tags.Contains)
+            : AnyTag ? person.Tags.Count > 0
+            : !NoTags || person.Tags.Count == 0);
+
     /// <summary>Where a label stands against this filter.</summary>
     public PeopleFilterState StateOf(PeopleLabel label) =>
         Labels.Contains(label) ? PeopleFilterState.Has :

@@ -53,6 +53,9 @@ public static partial class StatisticsCalculator
 		return AgeCalculator.Between( birth.Date, at, birth.IsSubstitute );
 	}
 
+	/// A date an age can be taken from: one whose year is known to within five years.
+	private static bool Usable( DateColumns date ) => YearOf( date, 5 ) is not null;
+
 	internal static StatPersonRef Ref( StatPerson person ) => new( person.Id, person.Sex, person.Name, person.Birth, person.Death, person.IsDeceased );
 
 	private static double Median( List<int> values )

@@ -237,6 +237,53 @@ public static partial class StatisticsCalculator
 				 c is StatCheck.VeryLongLife or StatCheck.YoungParent or StatCheck.OldMother
 					 ? Top( _checks[c], c == StatCheck.YoungParent, 25 )
 					 : _checks[c].OrderBy( f => f.Person.Birth?.Date.Sort ?? int.MaxValue ).ThenBy( f => f.Person.Id ).Take( 25 ).ToArray() );
+
+		/// <summary>Everything gathered, with the family figures beside it.</summary>
+		public FamilyStatistics Result( FamilyFigures families ) => new()
+		{
+			Persons = persons.Count,
+			Males = _males,
+			Females = _females,
+			OtherSex = _other,
+			UnknownSex = _unknown,
+			Living = _living,
+			Deceased = _deceased,
+			LivingUnknown = _livingUnknown,
+			Surnames = _surnames.Top(),
+			MaleGivenNames = _maleNames.Top(),
+			FemaleGivenNames = _femaleNames.Top(),
+			BirthPlaces = _birthPlaces.Top(),
+			DeathPlaces = _deathPlaces.Top(),
+			BirthCountries = _countries.Top(),
+			BirthsWithoutCountry = _withoutCountry,
+			BirthsAndDeaths = _births.Keys.Union( _deaths.Keys ).Order()
+				.Select( d => new DecadeCount( d, _births.GetValueOrDefault( d ), _deaths.GetValueOrDefault( d ) ) ).ToArray(),
+			LifeExpectancy = ByDecade( _lifeByDecade ),
+			ChildrenPerFamily = ByDecade( families.ChildrenByDecade ),
+			BirthMonths = _birthMonths,
+			MarriageMonths = families.MarriageMonths,
+			DeathMonths = _deathMonths,
+			AgeAtDeath = Summary( _agesAtDeath ),
+			FirstMarriageMen = Summary( families.FirstMarriageMen ),
+			FirstMarriageWomen = Summary( families.FirstMarriageWomen ),
+			Centenarians = _centenarians,
+			Twins = families.Twins,
+			Triplets = families.Triplets,
+			OldestAtDeath = Top( _oldest ),
+			MostChildren = families.MostChildren,
+			MostMarriages = families.MostMarriages,
+			OldestFathers = families.OldestFathers,
+			OldestMothers = families.OldestMothers,
+			YoungestFathers = families.YoungestFathers,
+			YoungestMothers = families.YoungestMothers,
+			EarliestBorn = Top( _earliest, lowest: true ),
+			LargestFamilies = families.LargestFamilies,
+			LongestMarriages = families.LongestMarriages,
+			LongestLine = families.LongestLine,
+			Completeness = new Completeness( persons.Count, _withBirthDate, _withBirthPlace, _deceased, _withDeathDate,
+				families.WithBothParents, families.WithAParent, families.WithoutRelatives, _withoutEvents ),
+			Checks = _checks.Keys.Order().Select( Result ).ToArray(),
+		};
 	}
 
 	/// <summary>Figures about couples, parents and children, gathered family by family.</summary>
@@ -454,6 +501,46 @@ public static partial class StatisticsCalculator
 			}
 
 			LongestLine = FindLongestLine();
+		}
+
+		/// <summary>
+		/// The longest line of birth links, from its eldest ancestor down to the last descendant;
+		/// null when no one has a recorded birth parent. Among lines of equal length the one whose
+		/// top was born first wins.
+		/// </summary>
+		private GenerationLine FindLongestLine()
+		{
+			var children = new Dictionary<Guid, List<Guid>>();
+			foreach ( var (child, parents) in _birthParents )
+				foreach ( var parent in parents )
+					Set( children, parent ).Add( child );
+
+			var deepest = new Dictionary<Guid, (int Generations, Guid Last)>();
+			(int Generations, Guid Last) Down( Guid id )
+			{
+				if ( deepest.TryGetValue( id, out var known ) )
+					return known;
+				// Marked before the descent, so a loop in the links ends instead of running forever.
+				deepest[id] = (1, id);
+				var best = (Generations: 1, Last: id);
+				foreach ( var child in (children.GetValueOrDefault( id ) ?? []).Where( persons.ContainsKey ) )
+				{
+					var below = Down( child );
+					if ( below.Generations + 1 > best.Generations )
+						best = (below.Generations + 1, below.Last);
+				}
+				return deepest[id] = best;
+			}
+
+			GenerationLine? longest = null;
+			foreach ( var top in children.Keys.Where( persons.ContainsKey )
+						  .OrderBy( id => persons[id].Birth?.Date.Sort ?? int.MaxValue ).ThenBy( id => id ) )
+			{
+				var (generations, last) = Down( top );
+				if ( generations > (longest?.Generations ?? 1) )
+					longest = new GenerationLine( generations, Ref( persons[top] ), Ref( persons[last] ) );
+			}
+			return longest!;
 		}
 
 		private static HashSet<Guid> Set( Dictionary<Guid, HashSet<Guid>> map, Guid key )
