@@ -33,6 +33,18 @@ public sealed partial class PeopleFilter
     /// <summary>Whether only people with no tags at all are kept; meaningful when Tags and AnyTag are not set.</summary>
     public bool NoTags { get; }
 
+    private PeopleFilter(IEnumerable<string> sexes, IEnumerable<PeopleLabel> labels, IEnumerable<PeopleLabel> notLabels,
+        IEnumerable<Guid> tags, IEnumerable<Guid> notTags, bool anyTag, bool noTags)
+    {
+        Sexes = sexes.ToHashSet(StringComparer.Ordinal);
+        Labels = labels.ToHashSet();
+        NotLabels = notLabels.ToHashSet();
+        Tags = tags.ToHashSet();
+        NotTags = notTags.ToHashSet();
+        AnyTag = anyTag;
+        NoTags = noTags;
+    }
+
     /// <summary>Whether no sex, label, or tag is kept and the no-tags switch is off.</summary>
     public bool IsEmpty => Count == 0;
 
@@ -68,6 +80,15 @@ public sealed partial class PeopleFilter
         PeopleLabel.Locked => person.Locked,
         _ => false
     };
+
+    /// <summary>Whether a person passes every kept sex, label and tag.</summary>
+    public bool Matches(PersonFlags person, bool isLiving) =>
+        (Sexes.Count == 0 || Sexes.Contains(person.Sex))
+        && Labels.All(l => Has(person, isLiving, l)) && !NotLabels.Any(l => Has(person, isLiving, l))
+        && !person.Tags.Any(NotTags.Contains)
+        && (Tags.Count > 0 ? person.Tags.Any(Tags.Contains)
+            : AnyTag ? person.Tags.Count > 0
+            : !NoTags || person.Tags.Count == 0);
 
     /// <summary>Where a label stands against this filter.</summary>
     public PeopleFilterState StateOf(PeopleLabel label) =>
