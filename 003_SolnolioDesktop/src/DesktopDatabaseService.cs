@@ -672,7 +672,7 @@ public sealed class DesktopDatabaseService : IDatabaseService
 
             // Windows are told first, so none is left replaying undo entries for rows that
             // are about to be gone.
-            Rewinding?.Invoke(session, SyncPause.AfterThis);
+            Rewinding?.Invoke(session, SyncPause.Forgotten);
             result = session.Forget(deletions, description);
         });
         // Forgotten goes to whatever session is open once the gate is released. If a switch got in

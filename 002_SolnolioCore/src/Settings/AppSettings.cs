@@ -68,6 +68,8 @@ public sealed class UpdateSettings
     /// <summary>UTC ticks of the last successful check.</summary>
     public long LastChecked { get; set; }
     public bool CheckAtStart { get; set; } = true;
+    /// <summary>The release manifest's address; empty means none is set and no check can be made.</summary>
+    public string ManifestUrl { get; set; } = "";
 }
 
 /// <summary>Printing a sheet.</summary>
