@@ -1332,15 +1332,16 @@ public sealed class DesktopDatabaseService : IDatabaseService
         // called. RequireSession is checked again inside the gate in case the tree was closed in
         // between.
         var path = _session?.Path ?? throw new InvalidOperationException(Texts.Databases.NoneOpen);
-        // The media store is looked up while the path still points at the live tree. After the
-        // restore it is used to bring back media files that the restored database refers to.
-        var copies = MediaStore.For(path);
+        // The backups' media folder of this tree; after the restore it brings back media files
+        // that the restored database refers to.
+        string? copies = null;
         var missing = 0;
 
         await _gate.WaitAsync();
         try
         {
             var session = RequireSession();
+            copies = _backups.MediaFolderOf(session.TreeId);
             var chosen = new DatabaseBackup(backup.Path, backup.MadeAt, backup.Size, backup.BeforeRestore);
 
             // The live file is copied aside first, so that it too can be put back.

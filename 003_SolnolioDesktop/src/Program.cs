@@ -38,7 +38,7 @@ internal static class Program
 
             App.Paths = paths;
             App.DatabaseServiceFactory = p => new DesktopDatabaseService(p);
-            App.CrashLog = new CrashLog(paths.LogsFolder);
+            App.CrashLog = new CrashLog(paths);
             App.MediaDecoder = new DesktopMediaDecoder();
             App.SheetPrinter = new PdfSheetWriter(paths.SheetsFolder);
             App.MapTileCacheFactory = p => new DiskTileCache(p);
