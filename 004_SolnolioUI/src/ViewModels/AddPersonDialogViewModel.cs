@@ -110,9 +110,9 @@ public sealed partial class AddPersonDialogViewModel : PersonFieldsDialogViewMod
         var rows = FilledRows;
         var birth = VitalEvents.PickBirth(rows, r => r.Vital);
         var death = VitalEvents.PickDeath(rows, r => r.Vital);
-        var date = birth?.Row.Date.ToColumns();
+        var date = birth?.Item1.Date.ToColumns();
         return new RelativeFacts(Guid.Empty, SelectedSex.Value, LifeDates.From(
-            date?.Min, date?.Max, birth?.Row.Cites ?? false, death?.Row.Date.ToColumns()?.Max),
+            date?.Min, date?.Max, birth?.Item1.Cites ?? false, death?.Item1.Date.ToColumns()?.Max),
             []);
     }
 
@@ -181,7 +181,7 @@ public sealed partial class AddPersonDialogViewModel : PersonFieldsDialogViewMod
         // The table exists only when a relative search is given. Otherwise Relations is an empty
         // list and CanUseExisting stays false.
         Relationships = relatives?.Search is null ? null : new RelationTable(
-            relatives, onUiThread, Self, id => _people.FirstOrDefault(p => p.Id == id)?.Name, kindRequired: true);
+            relatives, onUiThread, Self, id => _people.FirstOrDefault(p => p.Id == id)?.Name);
         if (Relationships is not null) {
             Relationships.Changed += (_, _) => {
                 Changed();
@@ -216,7 +216,7 @@ public sealed partial class AddPersonDialogViewModel : PersonFieldsDialogViewMod
 
     /// <summary>The sort key of the birth picked from the rows, so the
     /// duplicate lookup can weigh how far apart two people are born.</summary>
-    protected override int? BirthSort => VitalEvents.PickBirth(FilledRows, r => r.Vital)?.Row.Vital.DateSort;
+    protected override int? BirthSort => VitalEvents.PickBirth(FilledRows, r => r.Vital)?.Item1.Vital.DateSort;
 
     void RowChanged() {
         Relationships?.Check();
@@ -370,7 +370,7 @@ public sealed partial class AddPersonDialogViewModel : PersonFieldsDialogViewMod
     /// <summary>The country of the picked birth's place, when the place
     /// can be looked up.</summary>
     string? BirthCountry() =>
-        VitalEvents.PickBirth(FilledRows, r => r.Vital)?.Row.Place.LookupTarget()?.Country;
+        VitalEvents.PickBirth(FilledRows, r => r.Vital)?.Item1.Place.LookupTarget()?.Country;
 
     /// <summary>Guesses the sex from the given name, unless the user has
     /// chosen one. The name list is learned off the UI thread.</summary>

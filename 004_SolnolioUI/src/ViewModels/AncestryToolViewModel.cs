@@ -3,6 +3,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Solnolio.Core.Localization;
 using Solnolio.Graph;
+using Solnolio.Graph.Layout;
 using Solnolio.UI.Services;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;

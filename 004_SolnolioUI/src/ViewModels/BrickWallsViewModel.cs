@@ -273,34 +273,32 @@ public sealed partial class BrickWallsViewModel : ViewModelBase, IDisposable
             // cancelled load from continuing once the work has already run.
             cancellationToken.ThrowIfCancellationRequested();
 
-            var details = await Task.Run(() =>
-                    TreeDetails.For(_database.Store!,
-                                    found.Select(e => e.PersonId)),
-                cancellationToken).ConfigureAwait(false);
+            var details = await _database.ReadTreeDetailsAsync(
+                    new TreeDetailsRequest(found.Select(e => e.PersonId).Append(person).ToHashSet(), []),
+                    cancellationToken).ConfigureAwait(false);
             cancellationToken.ThrowIfCancellationRequested();
 
             // An unread person scores nothing: until a document
             // has been read there is no ratio to give.
             Dictionary<Guid, int>? scores = null;
-            var reads = await _database.Store!
-                .ResearchAsync(Descendant.Any,
-                               found.Select(e => e.PersonId), cancellationToken)
+            var reads = await _database
+                .ReadResearchFactsAsync(found.Select(e => e.PersonId).ToList(), cancellationToken)
                 .ConfigureAwait(false);
             cancellationToken.ThrowIfCancellationRequested();
             // With no research read at all, scores stays null and every row carries a null score
             // rather than zero.
             if (reads.Count > 0)
             {
-                var today = _today().Columns();
+                var today = ResearchSuggestions.Today(_today());
                 scores = reads.ToDictionary(f => f.PersonId,
                     f => ResearchScore.Of(
                         f, details.Person(f.PersonId).Name, today).Percent);
             }
 
             // A person with neither parent known gets no card.
-            var card = graph.Node(person).MissingBoth
+            var card = graph.Parents(person).Count == 0
                 ? null
-                : RelationshipStep.Card(graph, person);
+                : new RelationshipStep(person, details.Person(person).Name, _text.Life(details.Person(person)));
 
             var rows = found
                 .Select(e => (e, details.Person(e.PersonId)))
@@ -355,9 +353,9 @@ public sealed partial class BrickWallsViewModel : ViewModelBase, IDisposable
         // This builds a direct blood line of the given number of generations, from the person up
         // to the ancestor, so the namer can phrase it.
         var relationship = new Relationship(
-            person, end.PersonId, end.Generations, 0, LineKind.Blood,
+            person, end.PersonId, end.Generations, 0, LineKind.Direct,
             new[] { end.PersonId }, null, new[] { person },
-            Array.Empty<Guid>(), BloodLine: true);
+            Array.Empty<Guid>(), IsBlood: true, IsUncertain: false);
         var name = _namer.Name(relationship, graph.SexOf);
         // An empty name is returned as it is. Otherwise only the first letter is raised, using the
         // current culture.

@@ -157,7 +157,7 @@ public sealed partial class CensusGridViewModel : AncestryToolViewModel
         if (p.Generations == 0) return "";
         string name = _namer.Name(new Relationship(
             person, p.PersonId, p.Generations, 0, LineKind.Direct,
-            [p.PersonId], null, [person], [], Lives: true, Multiple: false),
+            [p.PersonId], null, [person], [], IsBlood: true, IsUncertain: false),
             graph.SexOf);
         // Only the first letter is raised; an empty name is returned unchanged.
         return name.Length == 0 ? name : char.ToUpper(name[0]) + name[1..];

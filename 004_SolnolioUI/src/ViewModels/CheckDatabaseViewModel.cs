@@ -15,14 +15,14 @@ public sealed record CheckRow(DatabaseCheckResult Result, string Title, string O
 {
     public DatabaseCheckResult Result { get; } = Result;
 
-    /// <summary>The check kinds <see cref="DatabaseService.RepairAsync"/> can
+    /// <summary>The check kinds <see cref="IDatabaseService.RepairDatabaseAsync"/> can
     /// act on; an unrepairable problem (a file re-hashing wrongly) is reported
     /// but never offered a fix.</summary>
     public static IReadOnlySet<DatabaseCheckKind> Repairable { get; } =
         new HashSet<DatabaseCheckKind>
         {
             DatabaseCheckKind.Registry, DatabaseCheckKind.LinksToDeleted,
-            DatabaseCheckKind.NameOrder, DatabaseCheckKind.SiblingGroups,
+            DatabaseCheckKind.NameOrder, DatabaseCheckKind.SiblingGroupsOfOne,
         };
 
     public bool IsOk => Result.IsOk;
@@ -30,7 +30,7 @@ public sealed record CheckRow(DatabaseCheckResult Result, string Title, string O
     /// rather than merely a count that needs attention.</summary>
     public bool IsDamage => HasProblems
         && Result.Kind is DatabaseCheckKind.Integrity or DatabaseCheckKind.ForeignKeys;
-    public bool CanLocate => HasProblems && Result.Kind == DatabaseCheckKind.MediaPresent;
+    public bool CanLocate => HasProblems && Result.Kind == DatabaseCheckKind.MediaMissing;
     public bool HasProblems => !Result.IsOk && !Result.Skipped;
     public bool IsSkipped => Result.Skipped;
     public IReadOnlyList<string> Examples => Result.Examples;
@@ -186,12 +186,13 @@ public sealed partial class CheckDatabaseViewModel : ViewModelBase, IDisposable
 
         // With no dialog host the repair runs unconfirmed, so callers that omit showDialog get no
         // prompt before writing.
-        var ok = _showDialog is null || await _showDialog(new DialogViewModel(
-            title: Texts.CheckDatabase.RepairTitle,
-            message: Texts.CheckDatabase.RepairMessage,
-            primaryText: Texts.CheckDatabase.RepairPrimary,
-            secondaryText: Texts.Common.Cancel,
-            cancelText: Texts.Common.Cancel));
+        var ok = _showDialog is null || await _showDialog(new MessageDialogViewModel
+        {
+            Title = Texts.CheckDatabase.RepairTitle,
+            Message = Texts.CheckDatabase.RepairMessage,
+            ConfirmText = Texts.CheckDatabase.Repair,
+            CancelText = Texts.Common.Cancel
+        });
         if (!ok) return;
 
         // IsChecking also disables Check during a repair, but Repair itself has no CanExecute and
@@ -202,17 +203,13 @@ public sealed partial class CheckDatabaseViewModel : ViewModelBase, IDisposable
         Notice = null;
         try
         {
-            // Kinds come from the last check's rows, so only what was seen on screen is repaired,
-            // not whatever has gone wrong since.
-            var kinds = Rows.Where(r => r.HasProblems && CheckRow.Repairable.Contains(r.Result.Kind))
-                .Select(r => r.Result.Kind).ToHashSet();
-
-            // A local function rather than a lambda, so it can go straight to RepairAsync and also
-            // be wrapped in Progress<double> for the verification run; this.Progress names the
-            // property the local shadows.
+            // A local function rather than a lambda, so it can be wrapped in Progress<double> for
+            // the verification run; this.Progress names the property the local shadows.
             void Progress(double p) => _onUiThread(() => this.Progress = p);
 
-            var actions = await _database.RepairAsync(kinds, Progress, _run.Token);
+            // The service backs the file up first, keeping as many backups as the settings say.
+            var actions = await _database.RepairDatabaseAsync(
+                Texts.ToolsHistory.RepairedDatabase, _backupsToKeep?.Invoke() ?? 10);
 
             // Verify against the state now on disk — a repair that claims a
             // count gets checked, not believed.
@@ -226,9 +223,9 @@ public sealed partial class CheckDatabaseViewModel : ViewModelBase, IDisposable
             Rows = rows;
             CanRepair = Rows.Any(r => r.HasProblems && CheckRow.Repairable.Contains(r.Result.Kind));
 
-            // The repair report states what RepairAsync claimed; Summary below reflects the
+            // The repair report states what RepairDatabaseAsync claimed; Summary below reflects the
             // re-check, and the two may disagree.
-            Repaired = Texts.CheckDatabase.RepairedReport(actions);
+            Repaired = Texts.CheckDatabase.RepairedCount(actions);
             // ProblemsRemain rather than a count, since the rows already carry each count.
             Summary = report.Results.Count(r => !r.IsOk && !r.Skipped) == 0
                 ? Texts.CheckDatabase.AllInOrder
@@ -249,44 +246,37 @@ public sealed partial class CheckDatabaseViewModel : ViewModelBase, IDisposable
     }
 
     /// <summary>
-    /// Reveals the first file the check could not find — in the folder itself
-    /// when the folder is the trouble, not merely the file — so a check that
-    /// reports someone's media missing is followed by finding it rather than by
+    /// Asks for the folder the missing files were moved to and finds them there again, so a
+    /// check that reports someone's media missing is followed by finding it rather than by
     /// reasons to doubt it.
     /// </summary>
     [RelayCommand]
     private async Task LocateMedia()
     {
-        if (_database.Current is null) return;
-
-        // Only the first media root is consulted; files missing under any other root are never
-        // revealed here.
-        var root = (await _database.GetMediaRootsAsync()).FirstOrDefault();
-        if (root is null)
-        {
-            Notice = Texts.CheckDatabase.CannotLocateMedia;
-            return;
-        }
-
-        // Ask the root folder, so what is shown is what the check decided.
-        var relative = await _database.LocateMediaAsync(root.Id, "");
-        if (relative is null)
-        {
-            Notice = Texts.CheckDatabase.CannotLocateMedia;
-            return;
-        }
-
-        var fileDialogs = _fileDialogs?.Invoke();
         // Without a file-dialog host the command ends silently, with no notice.
-        if (fileDialogs is null) return;
+        if (_database.Current is null || _fileDialogs?.Invoke() is not { } fileDialogs) return;
+        if (await fileDialogs.PickFolderAsync(null) is not { } folder) return;
 
+        _run = new CancellationTokenSource();
+        IsChecking = true;
+        Notice = null;
         try
         {
-            await fileDialogs.RevealInFileManagerAsync(root.Path, relative);
+            var found = await _database.LocateMediaFilesAsync(folder,
+                new Progress<double>(p => _onUiThread(() => Progress = p)), _run.Token);
+            Notice = Texts.CheckDatabase.MediaFound(found);
         }
         catch (OperationCanceledException)
         {
-            // the user dismissed a directory prompt — not a complaint to show
+        }
+        catch (Exception e) when (e is InvalidOperationException or System.IO.IOException
+                                     or UnauthorizedAccessException)
+        {
+            Notice = e.Message;
+        }
+        finally
+        {
+            IsChecking = false;
         }
     }
 
@@ -300,8 +290,8 @@ public sealed partial class CheckDatabaseViewModel : ViewModelBase, IDisposable
         DatabaseCheckKind.Registry => Texts.CheckDatabase.Registry,
         DatabaseCheckKind.LinksToDeleted => Texts.CheckDatabase.LinksToDeleted,
         DatabaseCheckKind.NameOrder => Texts.CheckDatabase.NameOrder,
-        DatabaseCheckKind.SiblingGroups => Texts.CheckDatabase.SiblingGroups,
-        DatabaseCheckKind.MediaPresent => Texts.CheckDatabase.MediaPresent,
+        DatabaseCheckKind.SiblingGroupsOfOne => Texts.CheckDatabase.SiblingGroups,
+        DatabaseCheckKind.MediaMissing => Texts.CheckDatabase.MediaPresent,
         _ => Texts.CheckDatabase.MediaUnchanged,
     };
 

@@ -174,7 +174,7 @@ public sealed partial class CitationDialogViewModel : DialogViewModel
             _newSource = PersonalKnowledge.NewSource(_personal.MeName);
             SourceText = _newSource.Title;
         }
-        InformantPerson = new PersonOption(_personal.MeId, _personal.MeName);
+        InformantPerson = new PersonOption(_personal.MeId, _personal.MeName, "");
         // NewSourceText depends on _newSource, which is not observable, so its change is raised by
         // hand.
         OnPropertyChanged(nameof(NewSourceText));
@@ -243,7 +243,7 @@ public sealed partial class CitationDialogViewModel : DialogViewModel
             }
             // Entry 0 always has a null id and stands for a fresh citation, so
             // SourceCitations.Count > 1 in CanReuse means at least one real citation exists.
-            var choices = new List<CitationChoice> { new(null, Texts.Citations.ANewCitation) };
+            var choices = new List<CitationChoice> { new(null, Texts.Citations.ANewCitation, null) };
             choices.AddRange(citations.Select(c => new CitationChoice(c.Id, CitationName(c), c)));
             SourceCitations = choices;
             // Selecting the first entry under _filling keeps OnSelectedCitationChanged from wiping
@@ -308,7 +308,7 @@ public sealed partial class CitationDialogViewModel : DialogViewModel
     /// be confirmed.
     /// </summary>
     private DateFieldViewModel NewDate(CitationRecord? citation) => new(
-        citation?.DateValue, citation?.DatePhrase, _parser, _dates, _normalizeDates, compact: true)
+        citation?.DateValue, citation?.DatePhrase, _parser, _dates, _normalizeDates)
     {
         Confirm = () => { if (ConfirmCommand.CanExecute(null)) { ConfirmCommand.Execute(null); } }
     };

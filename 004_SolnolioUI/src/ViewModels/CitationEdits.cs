@@ -16,7 +16,7 @@ public static class CitationEdits
         CitationEditing editing)
     {
         CitationDialogViewModel dialog =
-            new(citation, sources: editing.Sources, dates: editing.Dates,
+            new(citation, null, sources: editing.Sources, dates: editing.Dates,
                 normalizeDates: editing.NormalizeDates, personSearch: editing.PersonSearch,
                 personal: editing.Personal, media: editing.Media?.Invoke())
             { Title = Texts.Citations.EditCitation, ConfirmText = Texts.Common.Save };
@@ -69,7 +69,7 @@ public static class CitationEdits
     public static async Task AddAsync(IDatabaseService database,
         Func<DialogViewModel, Task<bool>> showDialog, Guid? sourceId, CitationEditing editing)
     {
-        CitationDialogViewModel dialog = new(sources: editing.Sources,
+        CitationDialogViewModel dialog = new(null, null, sources: editing.Sources,
             sourceId: sourceId, dates: editing.Dates, normalizeDates: editing.NormalizeDates,
             personSearch: editing.PersonSearch, personal: editing.Personal, media: editing.Media?.Invoke())
             { Title = Texts.Sources.AddCitation, ConfirmText = Texts.Common.Add };

@@ -26,20 +26,31 @@ internal sealed class CoupleActions(IDatabaseService database, Action<Action> on
       {
          return;
       }
-      var dialog = new CoupleDialogViewModel(couple, dates);
-      dialog.OnAddTask = () => AddTaskAsync(couple, showNested);
-      FactCitationsViewModel citations = new(database, onUiThread, dialog, citationEditing);
-      citations.Load();
-      // Citations are looked up by the dialog's entity id under the "couple" kind; an empty result
-      // keeps the text set by the earlier Load.
-      IReadOnlyList<FactCitationRecord> loaded = await database.ReadFactCitationsAsync("couple", dialog.EntityId);
-      if (loaded.Count > 0)
+      // Citations are looked up under the "couple" kind; their own dialogs open above this one.
+      FactCitationsViewModel citations = new(
+         await database.ReadFactCitationsAsync("couple", couple.Id), await citationEditing(showNested));
+      var dialog = new CoupleDialogViewModel(couple, citations, dates, () => AddTaskAsync(couple, showNested))
       {
-         citations.Load(loaded);
-         dialog.CitationsText = citations.Text;
+         Title = Texts.Couples.EditTitle,
+         ConfirmText = Texts.Common.Save
+      };
+      if (!await showNested(dialog))
+      {
+         return;
       }
-      dialog.OnCitations = citations.Manage;
-      await showNested(dialog);
+      if (dialog.RemoveRequested)
+      {
+         await RemoveAsync(couple, dialog);
+         return;
+      }
+      try
+      {
+         await database.ChangeCoupleAsync(couple.Id, dialog.ToChange(), dialog.Description());
+      }
+      catch (Exception exception) when (exception is InvalidOperationException or IOException)
+      {
+         await ShowErrorAsync(Texts.Couples.NotSaved, exception.Message);
+      }
    }
 
    private async Task RemoveAsync(CoupleRecord couple, CoupleDialogViewModel dialog)

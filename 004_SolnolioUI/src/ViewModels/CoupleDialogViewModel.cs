@@ -122,7 +122,7 @@ public sealed partial class CoupleDialogViewModel : DialogViewModel
             // is reported as overruled before its own help text is picked.
             return SelectedStatus?.Value switch
             {
-                null => state.Status == CoupleStatus.Unknown
+                null => state.Status == CoupleStatus.Ongoing
                     ? Texts.Couples.AutomaticNothing
                     : Texts.Couples.AutomaticShows(autoName),
                 _ when !state.IsChosen => Texts.Couples.ChosenOverruled(autoName),

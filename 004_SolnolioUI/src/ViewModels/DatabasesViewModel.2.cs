@@ -58,7 +58,7 @@ public partial class DatabasesViewModel : ViewModelBase
 
         // Forced, so the details are read even if nothing has changed since the view model was
         // made; with no database open there is nothing to show.
-        TreeInfo.LoadAsync(forced: true);
+        TreeInfo.LoadAsync(force: true);
     }
 
     /// <summary>
@@ -340,14 +340,16 @@ public partial class DatabasesViewModel : ViewModelBase
     /// </summary>
     public WelcomeDialogViewModel NewWelcome()
     {
-        var dialog = new WelcomeDialogViewModel { Title = Texts.Databases.WelcomeTitle };
+        // Folders are picked with the platform's dialogs, starting at the default place — as NewDatabase does.
+        var dialogs = FileDialogs;
+        var dialog = new WelcomeDialogViewModel
+        {
+            Title = Texts.Databases.WelcomeTitle,
+            ChooseFolder = dialogs is null ? null : () => dialogs.PickFolderAsync(_service.DefaultFolder),
+            CanPickFiles = dialogs is not null
+        };
         dialog.Folder = IsAvailable ? _service.DefaultFolder : null;
 
-        // Folders are picked with the platform's dialogs, starting at the default place — as NewDatabase does.
-        if (FileDialogs is { } dialogs)
-            dialog.ChooseFolder = () => dialogs.PickFolderAsync(_service.DefaultFolder);
-
-        dialog.CanPickFiles = FileDialogs is not null;
         // Preselects the country from the system's regional settings, which the person may change
         // in the dialog.
         dialog.Country.Selected = CountryPickerViewModel.Option(RegionInfo.CurrentRegion.TwoLetterISORegionName);
@@ -381,12 +383,10 @@ public partial class DatabasesViewModel : ViewModelBase
             Label = Texts.Common.Name,
             Help = Texts.Databases.NewHelp,
             ConfirmText = Texts.Databases.Create,
-            Folder = _service.DefaultFolder
+            Folder = _service.DefaultFolder,
+            // Folders are picked with the platform's dialogs, starting at the default place.
+            ChooseFolder = FileDialogs is { } dialogs ? () => dialogs.PickFolderAsync(_service.DefaultFolder) : null
         };
-
-        // Folders are picked with the platform's dialogs, starting at the default place.
-        if (FileDialogs is { } dialogs)
-            dialog.ChooseFolder = () => dialogs.PickFolderAsync(_service.DefaultFolder);
 
         if (!await _showDialog(dialog)) return;
         await CreateAsync(dialog.Text, dialog.Folder);
@@ -546,7 +546,7 @@ public partial class DatabasesViewModel : ViewModelBase
                 () => _service.SaveTreeInfoAsync(changed, Texts.DatabaseHistory.ChangedSubmitter));
 
             // Show the tree's details as they now are.
-            await TreeInfo.LoadAsync(forced: true);
+            await TreeInfo.LoadAsync(force: true);
         }
 
         var progress = new ProgressDialogViewModel
@@ -668,7 +668,7 @@ public partial class DatabasesViewModel : ViewModelBase
         if (await _showDialog(dialog) is false) return;
         // The folder is chosen after the dialog, and the site is written into a folder inside it
         // named by the options.
-        if (await FileDialogs.PickFolderAsync() is not { } parent) return;
+        if (await FileDialogs.PickFolderAsync(null) is not { } parent) return;
 
         // The original home id is passed on so the options can tell it apart from a choice made in
         // the dialog.
@@ -1107,7 +1107,7 @@ public partial class DatabasesViewModel : ViewModelBase
         RefreshCountsAsync();
 
         // The tree's details are the open database's own.
-        TreeInfo.LoadAsync(forced: true);
+        TreeInfo.LoadAsync(force: true);
 
         // Raised after this view model's own state is updated, so listeners that read Current see
         // the new database.

@@ -28,7 +28,7 @@ public sealed partial class DateCalculatorViewModel : ViewModelBase
     {
         _dates = dates;
         // Outside a shell the field still tidies typed dates, because the default is true.
-        EventDate = new DateFieldViewModel(null, null, null, dates?.Formatter, normalizesTypedDates: dates?.NormalizesTypedDates ?? true)
+        EventDate = new DateFieldViewModel(null, null, null, dates?.Formatter, normalize: dates?.NormalizesTypedDates ?? true)
         {
             Label = Texts.DateCalculator.EventDate,
             Placeholder = Texts.DateCalculator.EventDatePlaceholder,

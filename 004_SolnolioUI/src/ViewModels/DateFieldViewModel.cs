@@ -110,6 +110,8 @@ public sealed partial class DateFieldViewModel : ViewModelBase
     [ObservableProperty, NotifyPropertyChangedFor(nameof(HasPreview))]
     public partial string? Preview { get; private set; }
 
+    public bool HasPreview => Preview is not null;
+
     [ObservableProperty]
     public partial bool PreviewIsWarning { get; private set; }
 
@@ -409,10 +411,10 @@ public sealed partial class DateFieldViewModel : ViewModelBase
 
     private string ReadAs(string date, DateParseNote? note) => note switch
     {
-        DateParseNote.DayFirstAssumed => _dates.NumericOrder == DateOrder.DayMonthYear
-            ? Texts.DateField.ReadAsDayFirst(date)
-            : Texts.DateField.ReadAsMonthFirst(date),
-        DateParseNote.Approximate => Texts.DateField.ReadAsApproximate(date),
+        DateParseNote.NonPreferredOrder => _dates.NumericOrder == DateOrder.DayMonthYear
+            ? Texts.DateField.ReadAsMonthFirst(date)
+            : Texts.DateField.ReadAsDayFirst(date),
+        DateParseNote.QuestionMarkAsApproximate => Texts.DateField.ReadAsApproximate(date),
         _ => Texts.DateField.ReadAs(date),
     };
 
@@ -421,8 +423,8 @@ public sealed partial class DateFieldViewModel : ViewModelBase
 
     private static string? Hint(DateParseNote? note) => note switch
     {
-        DateParseNote.DayFirstReading => Texts.DateField.DayFirst,
-        DateParseNote.MonthFirstReading => Texts.DateField.MonthFirst,
+        DateParseNote.DayFirst => Texts.DateField.DayFirst,
+        DateParseNote.MonthFirst => Texts.DateField.MonthFirst,
         _ => null,
     };
 }

@@ -48,8 +48,8 @@ public sealed class EventTypeMenuItem {
         foreach (var g in groups) {
             if (headings)
                 items.Add(Heading(g.Key switch {
-                    Solnolio.Core.Records.EventTypeGroup.Vital => Texts.Common.Events,
-                    Solnolio.Core.Records.EventTypeGroup.Family => Texts.Events.FamilyEvents,
+                    Solnolio.Core.Records.EventTypeGroup.Events => Texts.Common.Events,
+                    Solnolio.Core.Records.EventTypeGroup.FamilyEvents => Texts.Events.FamilyEvents,
                     _ => Texts.Events.Facts,
                 }));
             items.AddRange(g.Select(For));

@@ -153,7 +153,7 @@ public sealed partial class FactCitationsViewModel : ViewModelBase
         // Guid.Empty marks the draft as not yet stored.
         var draft = date != null
             ? new CitationRecord(Guid.Empty, entry.SourceId, row.Name, null,
-                date.Value, date.Phrase, null, null, null, null, null, [], [])
+                date.Value, date.Phrase, null, null, null, null, null, [], [], 0)
             : null;
         // Without a draft, the dialog is opened on the suggested source.
         var dialog = NewDialog(draft == null ? entry.SourceId : null, draft);
@@ -235,14 +235,14 @@ public sealed partial class FactCitationsViewModel : ViewModelBase
     /// Callers check that editing support exists before building a dialog.
     /// </summary>
     private CitationDialogViewModel NewDialog(Guid? sourceId, CitationRecord? draft) => new(
-        eventToEdit: null,
+        existing: null,
         analysis: CitationAnalysis.None,
         sources: _editing!.Sources,
         citationsOf: _editing.CitationsOf,
-        normalizeDates: false,
+        isLinked: false,
         sourceId: sourceId,
-        formatter: _editing.Dates,
-        normalizeForViewer: _editing.NormalizeDates,
+        dates: _editing.Dates,
+        normalizeDates: _editing.NormalizeDates,
         draft: draft,
         personSearch: _editing.PersonSearch,
         personal: _editing.Personal,
@@ -287,6 +287,37 @@ public sealed partial class FactCitationsViewModel : ViewModelBase
             IsChanged = true;
         };
         return row;
+    }
+
+    /// <summary>
+    /// Edits a row's citation in the shared dialog, starting from its pending changes; the
+    /// changes are written with the fact. A linked row can also be taken off here.
+    /// </summary>
+    private async Task EditAsync(FactCitationRow row)
+    {
+        if (!CanEdit || _editing == null) return;
+        var dialog = new CitationDialogViewModel(row.Base, row.Analysis, _editing.Sources,
+            citationsOf: _editing.CitationsOf, isLinked: row.LinkId != null, dates: _editing.Dates,
+            normalizeDates: _editing.NormalizeDates, draft: row.Draft(), personSearch: _editing.PersonSearch,
+            personal: _editing.Personal, informant: row.Informant, media: _editing.Media?.Invoke(),
+            pendingMedia: row.PendingMedia)
+        {
+            Title = Texts.Citations.EditCitation,
+            ConfirmText = Texts.Common.Ok
+        };
+        if (!await _editing.ShowNested(dialog))
+            return;
+        if (dialog.RemoveRequested)
+        {
+            Rows.Remove(row);
+            IsChanged = true;
+            return;
+        }
+        var input = dialog.ToInput();
+        row.Update(input, dialog.ToAnalysis(), Name(input));
+        row.Informant = dialog.InformantPerson;
+        row.PendingMedia = PendingMedia(dialog) ?? row.PendingMedia;
+        IsChanged = true;
     }
 
     /// <summary>

@@ -1,3 +1,5 @@
+using CommunityToolkit.Mvvm.ComponentModel;
+
 namespace Solnolio.UI.ViewModels;
 
 /// <summary>Options to export the tree as a GEDCOM document (SPEC §12.1.4).</summary>

@@ -26,7 +26,7 @@ public static class HistoricalText
         // Precedence: an explicit place, then the world label, then the localized country name,
         // then the raw country value, then the generic national label.
         if (lived.Event.Where is { } where) return where;
-        if (lived.Event.Scope == HistoricalScope.World) return Texts.Historical.World;
+        if (lived.Event.Scope == HistoricalScope.Global) return Texts.Historical.World;
         return Countries.Find(lived.Country)?.Name(language) ?? lived.Country ?? Texts.Historical.National;
     }
 

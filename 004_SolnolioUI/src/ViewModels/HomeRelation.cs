@@ -32,7 +32,7 @@ public sealed record HomeRelation(
         // The home person is answered before any search, so the graph is never asked how someone
         // relates to themselves.
         if (home == person) return new HomeRelation(HomeRelationKind.Home, []);
-        var options = new RelationshipOptions { Traversal = Traversal.ConsanguinityAndMarriage };
+        var options = new RelationshipOptions { Traversal = Traversal.Blood };
 
         // Kin by blood or marriage wins outright; the partner checks below run only when this
         // finds nothing.

@@ -198,8 +198,7 @@ public sealed partial class IslandsViewModel : ViewModelBase, IDisposable
     {
         try
         {
-            var report = await Task.Run(
-                () => _database.ReadIslands(home), cancellationToken).ConfigureAwait(false);
+            var report = await _database.ReadIslandsAsync(home, cancellationToken).ConfigureAwait(false);
             _onUiThread(() =>
             {
                 // A stale result is ignored without touching _load, IsLoading or Notice, since

@@ -21,7 +21,7 @@ public sealed partial class LinkRelativesDialogViewModel : DialogViewModel
         _onUiThread = onUiThread;
         // The table reads facts lazily through this delegate, so it always sees whatever the
         // latest read stored, or null while one runs.
-        Table = new RelationTable(relatives, onUiThread, () => _facts, nameOf, assemblesFamily: !choosesPerson);
+        Table = new RelationTable(relatives, onUiThread, () => _facts, nameOf);
         Table.Changed += (_, _) => ConfirmCommand.NotifyCanExecuteChanged();
         if (choosesPerson)
         {
@@ -107,7 +107,7 @@ public sealed partial class LinkRelativesDialogViewModel : DialogViewModel
     private void AddNew()
     {
         AddNewInstead = true;
-        Close(success: false);
+        Close(false);
     }
 
     /// <summary>Read the person's own facts, so the table can tell duplicates and existing spouses.</summary>
@@ -151,7 +151,7 @@ public sealed partial class LinkRelativesDialogViewModel : DialogViewModel
         var relatives = Table.Rows.Where(r => r.SelectedKind is not null).ToList();
         // When every chosen kind is Child, the person is phrased as the parent of the named
         // children, as one act.
-        if (relatives.Count > 0 && relatives.All(r => r.SelectedKind == RelationKind.Child))
+        if (relatives.Count > 0 && relatives.All(r => r.SelectedKind?.Value == RelationKind.Child))
             return Linked(QuickActions.ParentKind(Person?.Sex), of, Names(relatives.Select(r => r.Name).ToList()));
         // Otherwise one relative is phrased by kind, and two or more fall back to a count.
         if (relatives.Count == 1) return Linked(relatives[0].SelectedKind!.Value, relatives[0].Name, of);

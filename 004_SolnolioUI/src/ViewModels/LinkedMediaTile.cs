@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using Solnolio.Core.Localization;
-using Solnolio.Graph.Io;
-using Solnolio.Graph.Model;
 using Solnolio.UI.Services;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;

@@ -1,6 +1,5 @@
 using Solnolio.Core.Dates;
 using Solnolio.Core.Localization;
-using Solnolio.Core.Paths;
 using Solnolio.Core.Records;
 using Solnolio.UI.Services;
 using Avalonia;
@@ -146,7 +145,7 @@ public sealed partial class LinkedMediaViewModel : ViewModelBase
                     all.Add(new LinkedMediaTile(new MediaTile(shown.Item, _thumbnails, _onUiThread, dates),
                         shown.Link.Id,
                         isOwn: own != null,
-                        description: descriptions.Count == 0 ? null : string.Join("; ", descriptions),
+                        via: descriptions.Count == 0 ? null : string.Join("; ", descriptions),
                         isFromCitation: fromCitation));
                 }
                 // This record's own media first, then the citations'.
@@ -210,6 +209,65 @@ public sealed partial class LinkedMediaViewModel : ViewModelBase
         catch (Exception ex) when (ex is InvalidOperationException or IOException)
         {
             await ShowErrorAsync(Texts.Media.MediaNotLinked, ex.Message);
+        }
+    }
+
+    /// <summary>
+    /// Copy new files into the tree and link them to this record in the same change; a file the
+    /// tree already holds is linked as it is.
+    /// </summary>
+    [RelayCommand(CanExecute = nameof(CanEdit))]
+    private async Task Import()
+    {
+        if (_target is not { } target || _showDialog == null || _fileDialogs?.Invoke() is not { } dialogs)
+        {
+            return;
+        }
+        var paths = await dialogs.PickMediaAsync();
+        if (paths.Count == 0)
+        {
+            return;
+        }
+        var progress = new ProgressDialogViewModel
+        {
+            Title = Texts.Media.ImportingMedia,
+            Message = Texts.Media.CopyingFilesFor(RecordName),
+            ConfirmText = ""
+        };
+        // The progress dialog stays up while the files are copied; its cancel stops the import.
+        var shown = _showDialog(progress);
+        MediaImportResult? result = null;
+        string? error = null;
+        try
+        {
+            result = await _database.ImportMediaAsync(paths, new Progress<double>(p => progress.Progress = p),
+                progress.CancellationToken, linkTo: target);
+            var existing = result.Duplicates.Select(d => d.ExistingId).Distinct().ToList();
+            if (existing.Count > 0)
+            {
+                await _database.LinkMediaAsync(existing, new[] { target },
+                    Texts.MediaHistory.LinkedMediaTo(RecordName, existing.Count));
+            }
+        }
+        catch (OperationCanceledException)
+        {
+        }
+        catch (Exception ex) when (ex is InvalidOperationException or IOException)
+        {
+            error = ex.Message;
+        }
+        finally
+        {
+            progress.Finish();
+            await shown;
+        }
+        if (error is null && result is { Failed.Count: > 0 })
+        {
+            error = string.Join(Environment.NewLine, result.Failed.Select(f => $"{Path.GetFileName(f.Path)}: {f.Reason}"));
+        }
+        if (error is not null)
+        {
+            await ShowErrorAsync(Texts.Media.FilesNotImported, error);
         }
     }
 

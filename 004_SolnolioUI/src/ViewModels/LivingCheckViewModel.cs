@@ -193,9 +193,12 @@ public sealed partial class LivingCheckViewModel : ViewModelBase, IDisposable
     {
         try
         {
-            var findings = await _database.FindLivingAsync().ConfigureAwait(false);
-            var rule = await _database.GetLivingRuleAsync().ConfigureAwait(false);
-            var details = await _database.LoadTreeDetailsAsync(findings.Select(f => f.Id).ToList()).ConfigureAwait(false);
+            var today = _today();
+            var findings = await _database.ReadLivingCheckAsync(today.Year * 10000 + today.Month * 100 + today.Day,
+                cancellationToken).ConfigureAwait(false);
+            var rule = await _database.ReadLivingRuleAsync(cancellationToken).ConfigureAwait(false);
+            var details = await _database.ReadTreeDetailsAsync(
+                new TreeDetailsRequest(findings.Select(f => f.Id).ToList(), []), cancellationToken).ConfigureAwait(false);
             var located = findings.Select(f => (f, details.Person(f.Id))).ToArray();
             // Rows are grouped by issue, then sorted by name and birth order inside each group.
             var ordered = located.OrderBy(x => x.Item1.Issue).ThenBy(x => (x.Item2.Name, x.Item2.BirthSort));

@@ -15,7 +15,7 @@ public sealed partial class MediaBatchDialogViewModel : DialogViewModel
         bool normalizeDates = false)
     {
         Count = count;
-        Date = new DateFieldViewModel(parser: parser, formatter: dates, normalizeOnBlur: normalizeDates, allowRange: true)
+        Date = new DateFieldViewModel(null, null, parser, dates, normalizeDates)
         {
             Confirm = () => { if (ConfirmCommand.CanExecute(null)) ConfirmCommand.Execute(null); },
         };

@@ -29,11 +29,11 @@ public sealed partial class MediaDialogViewModel : DialogViewModel
         // The Enter-key callback goes through CanExecute first, so confirming from the date field
         // never bypasses the dialog's own enable rule.
         Date = new DateFieldViewModel(record.DateValue, record.DatePhrase, parser, _dates,
-                                      normalizeDates: normalizeDates, leaveValueOnJunk: true) { Confirm = () => { if (ConfirmCommand.CanExecute(null)) ConfirmCommand.Execute(null); } };
+                                      normalizeDates) { Confirm = () => { if (ConfirmCommand.CanExecute(null)) ConfirmCommand.Execute(null); } };
 
         Place = new PlaceFieldViewModel(record.PlaceRecorded ?? record.Place, places, placeFormatter,
                                         () => { var d = Date.ReadDate(); return d is null ? new PlaceContext(null, null, defaultCountry) : new PlaceContext(d.MinKey, d.MaxKey, defaultCountry); },
-                                        includeStarter: true, completer: placeCompleter) { Placeholder = Texts.MediaDialogs.PlacePlaceholder, Confirm = () => { if (ConfirmCommand.CanExecute(null)) ConfirmCommand.Execute(null); } };
+                                        completer: placeCompleter) { Placeholder = Texts.MediaDialogs.PlacePlaceholder, Confirm = () => { if (ConfirmCommand.CanExecute(null)) ConfirmCommand.Execute(null); } };
 
         // Only the first attached file supplies the camera date and file name; with no files both
         // stay null and the date offer is hidden.
@@ -55,13 +55,13 @@ public sealed partial class MediaDialogViewModel : DialogViewModel
     // Offer the photo's own timestamp, in the stored format — "confirm" the recorded date with
     // a click. Shown only when there is one.
     public bool   HasExifDate   => _exifDate is not null;
-    public string UseExifDateText => Texts.MediaDialogs.UseDateTaken(_dates.Format(_exifDate));
+    public string UseExifDateText => Texts.MediaDialogs.UseDateTaken(_dates.Format(_exifDate, null));
 
     [RelayCommand]
     private void UseExifDate()
     {
         // Formatting can yield null, in which case the field is left untouched.
-        var text = _dates.Format(_exifDate);
+        var text = _dates.Format(_exifDate, null);
         if (text is null) return;
         Date.Text = text;
         // Calling Leave runs the same parsing as tabbing out of the field, so the offered date is

@@ -364,7 +364,7 @@ public sealed partial class MediaLinkDialogViewModel : DialogViewModel
                 .OrderBy(e => !e.DateSort.HasValue).ThenBy(e => e.DateSort)
                 .ThenBy(e => e.TypeOrder)
                 .ToList();
-            var personName = PersonText.Name(detail.Name);
+            var personName = PersonText.Name(detail.PreferredName?.Parts ?? new NameParts());
             var choices = events
                 .Select(e => (e.Type, new MediaLinkChoice(
                     "event", e.Id, EventText(e), e.Place, EventName(e, personName))))
@@ -521,7 +521,7 @@ public sealed partial class MediaLinkDialogViewModel : DialogViewModel
     {
         try
         {
-            var citations = await _database.ReadCitationsAsync(sourceId).ConfigureAwait(false);
+            var citations = await _database.ReadSourceCitationsAsync(sourceId).ConfigureAwait(false);
             var choices = citations.Select(c => new MediaLinkChoice(
                 "citation", c.Id,
                 c.Page ?? Texts.MediaDialogs.NoPage,

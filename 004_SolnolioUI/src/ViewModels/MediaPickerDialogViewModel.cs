@@ -66,7 +66,7 @@ public sealed partial class MediaPickerDialogViewModel : DialogViewModel
     {
         try
         {
-            var catalog = await database.Db.For<MediaCatalog>().GetAsync(MediaCatalog.Key).ConfigureAwait(false);
+            var catalog = await database.ReadMediaAsync().ConfigureAwait(false);
             Func<MediaListEntry, MediaTile> tile = entry
                 => new(entry, thumbnails, onUiThread, dates);
             // ToDictionary throws on a repeated id in the catalog; the catch below then shows the

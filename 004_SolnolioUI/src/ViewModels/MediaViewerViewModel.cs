@@ -53,7 +53,7 @@ public sealed partial class MediaViewerViewModel : ViewModelBase
     public partial double? Zoom { get; private set; }
 
     public Func<Bitmap, MediaDisplay, Task<(double, double)>> AutoContrastOf { get; } = TonedPictures.AutoContrastAsync;
-    public IReadOnlyList<ToneOption> Tones { get; } = [new(PictureTone.Neutral), new(PictureTone.WarmFading), new(PictureTone.CoolFading)];
+    public IReadOnlyList<ToneOption> Tones { get; } = [new(PictureTone.None), new(PictureTone.Sepia), new(PictureTone.Gray)];
 
     public MediaCopies? Copies { get; init; }
     public bool ShowsCopy => Copies is not null && !IsEditing && File is not null;
@@ -66,7 +66,7 @@ public sealed partial class MediaViewerViewModel : ViewModelBase
                 return null;
 
             return new MediaCopyItem(Tile.Entry.Title, file,
-                ShowOriginal ? file.Display with { Crop = null, Tone = PictureTone.Neutral, Brightness = 0, Contrast = 0 } : file.Display);
+                ShowOriginal ? file.Display with { Crop = null, Tone = PictureTone.None, Brightness = 0, Contrast = 0 } : file.Display);
         }
     }
 
@@ -202,6 +202,9 @@ public sealed partial class MediaViewerViewModel : ViewModelBase
     /// <summary>
     /// The original view drops only the crop; a file without display settings shows upright.
     /// </summary>
+    public bool ShowsOriginalToggle => !IsEditing && File?.Display is { } display
+        && display != display with { Crop = null, Tone = PictureTone.None, Brightness = 0, Contrast = 0 };
+
     public MediaDisplay ShownDisplay => File?.Display is not { } display ? MediaDisplay.Upright : ShowOriginal ? display with { Crop = null } : display;
 
     partial void OnTileChanged(MediaTile value)

@@ -1,0 +1,7 @@
+using CommunityToolkit.Mvvm.ComponentModel;
+
+namespace Solnolio.UI.ViewModels;
+
+public abstract class ViewModelBase : ObservableObject
+{
+}
