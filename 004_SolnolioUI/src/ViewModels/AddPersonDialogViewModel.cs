@@ -112,7 +112,7 @@ public sealed partial class AddPersonDialogViewModel : PersonFieldsDialogViewMod
         var death = VitalEvents.PickDeath(rows, r => r.Vital);
         var date = birth?.Item1.Date.ToColumns();
         return new RelativeFacts(Guid.Empty, SelectedSex.Value, LifeDates.From(
-            date?.Min, date?.Max, birth?.Item1.Cites ?? false, death?.Item1.Date.ToColumns()?.Max),
+            date?.Min, date?.Max, birth?.Item2 ?? false, death?.Item1.Date.ToColumns()?.Max),
             []);
     }
 
@@ -370,7 +370,7 @@ public sealed partial class AddPersonDialogViewModel : PersonFieldsDialogViewMod
     /// <summary>The country of the picked birth's place, when the place
     /// can be looked up.</summary>
     string? BirthCountry() =>
-        VitalEvents.PickBirth(FilledRows, r => r.Vital)?.Item1.Place.LookupTarget()?.Country;
+        VitalEvents.PickBirth(FilledRows, r => r.Vital)?.Item1.Place.LookupTarget()?.Item2;
 
     /// <summary>Guesses the sex from the given name, unless the user has
     /// chosen one. The name list is learned off the UI thread.</summary>

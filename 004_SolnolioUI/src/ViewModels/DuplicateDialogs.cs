@@ -67,13 +67,13 @@ public sealed class MergeDialogViewModel: DialogViewModel
     public static MergeDialogViewModel ForCitations(CitationPair pair,
         Solnolio.Core.Dates.DateFormatter dates) => new()
     {
-        Title = Localization.Texts.Sources.CompareTitle,
-        ConfirmText = Localization.Texts.Sources.CompareConfirm,
-        Message = Localization.Texts.Sources.CompareMessage,
-        FirstHeading = Localization.Texts.Sources.CompareFirst,
-        SecondHeading = Localization.Texts.Sources.CompareSecond,
-        FirstNote = Localization.Texts.Sources.CompareSupports(pair.First.Facts),
-        SecondNote = Localization.Texts.Sources.CompareSupports(pair.Second.Facts),
+        Title = Texts.Sources.CompareTitle,
+        ConfirmText = Texts.Sources.CompareConfirm,
+        Message = Texts.Sources.CompareMessage,
+        FirstHeading = Texts.Sources.CompareFirst,
+        SecondHeading = Texts.Sources.CompareSecond,
+        FirstNote = Texts.Sources.CompareSupports(pair.First.Facts),
+        SecondNote = Texts.Sources.CompareSupports(pair.Second.Facts),
         Fields = CitationDuplicates.Differences(pair.First, pair.Second)
             .Select(f => Choice((int) f, CitationLabel(f),
                 CitationText(pair.First, f, dates), CitationText(pair.Second, f, dates))).ToList()
@@ -85,13 +85,13 @@ public sealed class MergeDialogViewModel: DialogViewModel
     /// </summary>
     private static string CitationLabel(CitationField field) => field switch
     {
-        CitationField.Page => Localization.Texts.Sources.FieldPage,
-        CitationField.Date => Localization.Texts.Common.Date,
-        CitationField.Transcription => Localization.Texts.Sources.FieldRecordSays,
-        CitationField.AccessedDate => Localization.Texts.Sources.FieldConsulted,
+        CitationField.Page => Texts.Sources.FieldPage,
+        CitationField.Date => Texts.Common.Date,
+        CitationField.Transcription => Texts.Sources.FieldRecordSays,
+        CitationField.Accessed => Texts.Sources.FieldConsulted,
         CitationField.Informant =>
-            Localization.Texts.Sources.FieldInformant,
-        _ => Localization.Texts.Sources.FieldRecorded
+            Texts.Sources.FieldInformant,
+        _ => Texts.Sources.FieldRecorded
     };
 
     /// <summary>
@@ -104,14 +104,14 @@ public sealed class MergeDialogViewModel: DialogViewModel
         CitationField.Page => c.Page,
         CitationField.Date => dates.Format(c.DateValue, c.DatePhrase),
         CitationField.Transcription => c.Transcription,
-        CitationField.AccessedDate => c.AccessedDate,
+        CitationField.Accessed => c.AccessedDate,
         CitationField.Informant => string.Join(", ", new[]
             { c.InformantPersonName is { } p ? PersonText.Name(p) : null,
                 c.InformantName, c.InformantRelation }
             .Where(s => !string.IsNullOrWhiteSpace(s))),
         // Whether the record was written at the time, not whether the text is true.
         _ => c.IsContemporary is { } written
-            ? (written ? Localization.Texts.Sources.RecordedAtTheTime : Localization.Texts.Sources.RecordedLater)
+            ? (written ? Texts.Sources.RecordedAtTheTime : Texts.Sources.RecordedLater)
             : null
     };
 
@@ -119,13 +119,13 @@ public sealed class MergeDialogViewModel: DialogViewModel
 
     public static MergeDialogViewModel ForSources(SourceRecord first, SourceRecord second) => new()
     {
-        Title = Localization.Texts.Sources.CompareSourcesTitle,
-        ConfirmText = Localization.Texts.Sources.CompareConfirm,
-        Message = Localization.Texts.Sources.CompareSourcesMessage,
+        Title = Texts.Sources.CompareSourcesTitle,
+        ConfirmText = Texts.Sources.CompareConfirm,
+        Message = Texts.Sources.CompareSourcesMessage,
         FirstHeading = first.Title,
         SecondHeading = second.Title,
-        FirstNote = Localization.Texts.Sources.CompareCitations(first.Citations.Count),
-        SecondNote = Localization.Texts.Sources.CompareCitations(second.Citations.Count),
+        FirstNote = Texts.Sources.CompareCitations(first.Citations.Count),
+        SecondNote = Texts.Sources.CompareCitations(second.Citations.Count),
         Fields = SourceDuplicates.Differences(first, second)
             .Select(f => Choice((int) f, SourceLabel(f),
                 SourceText(first, f), SourceText(second, f))).ToList()
@@ -136,14 +136,14 @@ public sealed class MergeDialogViewModel: DialogViewModel
     /// </summary>
     private static string SourceLabel(SourceField field) => field switch
     {
-        SourceField.Title => Localization.Texts.Common.Title,
-        SourceField.Abbreviation => Localization.Texts.Sources.FieldShortTitle,
-        SourceField.Author => Localization.Texts.Sources.FieldAuthor,
-        SourceField.Publication => Localization.Texts.Sources.FieldPublication,
-        SourceField.Publisher => Localization.Texts.Sources.FieldPublisher,
-        SourceField.Type => Localization.Texts.Common.Type,
-        SourceField.Classification => Localization.Texts.Sources.FieldClassification,
-        _ => Localization.Texts.Sources.FieldAgency
+        SourceField.Title => Texts.Common.Title,
+        SourceField.Abbreviation => Texts.Sources.FieldShortTitle,
+        SourceField.Author => Texts.Sources.FieldAuthor,
+        SourceField.Publication => Texts.Sources.FieldPublication,
+        SourceField.Publisher => Texts.Sources.FieldPublisher,
+        SourceField.Type => Texts.Common.Type,
+        SourceField.Classification => Texts.Sources.FieldClassification,
+        _ => Texts.Sources.FieldAgency
     };
 
     /// <summary>
@@ -165,13 +165,13 @@ public sealed class MergeDialogViewModel: DialogViewModel
 
     public static MergeDialogViewModel ForRepositories(RepositoryRecord first, RepositoryRecord second) => new()
     {
-        Title = Localization.Texts.Sources.CompareRepositoriesTitle,
-        ConfirmText = Localization.Texts.Sources.CompareConfirm,
-        Message = Localization.Texts.Sources.CompareRepositoriesMessage,
+        Title = Texts.Sources.CompareRepositoriesTitle,
+        ConfirmText = Texts.Sources.CompareConfirm,
+        Message = Texts.Sources.CompareRepositoriesMessage,
         FirstHeading = first.Name,
         SecondHeading = second.Name,
-        FirstNote = first.Sources == 0 ? Localization.Texts.Sources.HoldsNoSources : Localization.Texts.Sources.HoldsSources(first.Sources),
-        SecondNote = second.Sources == 0 ? Localization.Texts.Sources.HoldsNoSources : Localization.Texts.Sources.HoldsSources(second.Sources),
+        FirstNote = first.Sources == 0 ? Texts.Sources.HoldsNoSources : Texts.Sources.HoldsSources(first.Sources),
+        SecondNote = second.Sources == 0 ? Texts.Sources.HoldsNoSources : Texts.Sources.HoldsSources(second.Sources),
         Fields = SourceDuplicates.Differences(first, second)
             .Select(f => Choice((int) f, RepositoryLabel(f),
                 RepositoryText(first, f), RepositoryText(second, f))).ToList()
@@ -182,12 +182,12 @@ public sealed class MergeDialogViewModel: DialogViewModel
     /// </summary>
     private static string RepositoryLabel(RepositoryField field) => field switch
     {
-        RepositoryField.Name => Localization.Texts.Common.Name,
-        RepositoryField.Type => Localization.Texts.Common.Type,
-        RepositoryField.Address => Localization.Texts.Common.Address,
-        RepositoryField.Phone => Localization.Texts.Sources.FieldPhone,
-        RepositoryField.Email => Localization.Texts.Sources.FieldEmail,
-        _ => Localization.Texts.Common.Description
+        RepositoryField.Name => Texts.Common.Name,
+        RepositoryField.Type => Texts.Common.Type,
+        RepositoryField.Address => Texts.Common.Address,
+        RepositoryField.Phone => Texts.Sources.FieldPhone,
+        RepositoryField.Email => Texts.Sources.FieldEmail,
+        _ => Texts.Common.Description
     };
 
     /// <summary>
@@ -214,5 +214,5 @@ public sealed class MergeDialogViewModel: DialogViewModel
     /// empty rather than as an invisible value.
     /// </summary>
     private static string Shown(string? text) =>
-        string.IsNullOrWhiteSpace(text) ? Localization.Texts.Sources.CompareNothing : text.Trim();
+        string.IsNullOrWhiteSpace(text) ? Texts.Sources.CompareNothing : text.Trim();
 }

@@ -191,7 +191,7 @@ public sealed partial class DuplicatesViewModel : ViewModelBase, IDisposable
     {
         try
         {
-            var report = await _database.FindDuplicatesAsync(cancellationToken)
+            var report = await _database.ReadDuplicatesAsync(cancellationToken)
                 .ConfigureAwait(false);
             _onUiThread(() =>
             {
@@ -306,7 +306,7 @@ public sealed partial class DuplicatesViewModel : ViewModelBase, IDisposable
             _database, first, second, Formatter,
             _onUiThread,
             result => _onUiThread(() => OnMergeFinished(first, second, result)),
-            arrivedFromDuplicates: _waiting.Count > 0);
+            hasMoreWaiting: _waiting.Count > 0);
         Merge = session;
         _ = session.LoadAsync();
     }
@@ -320,13 +320,13 @@ public sealed partial class DuplicatesViewModel : ViewModelBase, IDisposable
             case PersonMergeEnd.MergeFirst when result.First is { } nested:
                 // Put the pair in front so it comes round once the one they clash with is done.
                 _waiting.AddFirst((first, second));
-                Compare(nested.first, nested.second);
+                Compare(nested.A, nested.B);
                 return;
             case PersonMergeEnd.Merged:
                 Message = result.Message;
                 if (result.Kept is { } kept)
                 {
-                    FollowMerge(kept.id, kept.subsumed);
+                    FollowMerge(kept.A, kept.B);
                 }
                 // Reversed because each AddFirst pushes to the front: Next of A, B ends up queued
                 // as A, B, ahead of older waiting pairs.
@@ -366,8 +366,9 @@ public sealed partial class DuplicatesViewModel : ViewModelBase, IDisposable
             {
                 _people.SetMe(kept);
             }
-            // Home is moved only when it was chosen, not when it is a default.
-            if (_people.HomeIsChosen && _people.Home is { } home && home == merged)
+            // Home is moved only when it was chosen, not when it is a default: with Me moved above,
+            // a default home can no longer name the merged record.
+            if (_people.Home is { } home && home == merged)
             {
                 _people.SetHome(kept);
             }
@@ -462,7 +463,7 @@ public sealed partial class DuplicatesViewModel : ViewModelBase, IDisposable
     /// </summary>
     DateFormatter Formatter => _dates?.Formatter ?? DefaultFormatter;
 
-    static readonly DateFormatter DefaultFormatter = new(parseLocale: null);
+    static readonly DateFormatter DefaultFormatter = new();
 
     /// <summary>The evidence found, shown in language rather than as codes.</summary>
     static IReadOnlyList<DuplicateEvidenceChip> Chips(DuplicateMatch match, DuplicateReport report)
@@ -472,20 +473,20 @@ public sealed partial class DuplicatesViewModel : ViewModelBase, IDisposable
         var chips = new List<DuplicateEvidenceChip>();
         foreach (var evidence in match.Evidence)
         {
-            // Weak evidence is never shown as a chip.
-            if (evidence.Fact == DuplicateFact.Weak)
+            // The name match every pair starts from is never shown as a chip.
+            if (evidence.Fact == DuplicateFact.Name)
             {
                 continue;
             }
             var label = evidence.Fact switch
             {
-                DuplicateFact.Birth when evidence.Agreement == DuplicateAgreement.Same => Texts.Duplicates.SameBirthDate,
-                DuplicateFact.Birth when evidence.Agreement == DuplicateAgreement.Agree => Texts.Duplicates.BirthDatesAgree,
-                DuplicateFact.Birth => Texts.Duplicates.BirthDatesDiffer,
+                DuplicateFact.BirthDate when evidence.Agreement == DuplicateAgreement.Same => Texts.Duplicates.SameBirthDate,
+                DuplicateFact.BirthDate when evidence.Agreement == DuplicateAgreement.Overlaps => Texts.Duplicates.BirthDatesAgree,
+                DuplicateFact.BirthDate => Texts.Duplicates.BirthDatesDiffer,
                 DuplicateFact.BirthPlace => Texts.Duplicates.SameBirthPlace,
-                DuplicateFact.Death when evidence.Agreement == DuplicateAgreement.Same => Texts.Duplicates.SameDeathDate,
-                DuplicateFact.Death when evidence.Agreement == DuplicateAgreement.Agree => Texts.Duplicates.DeathDatesAgree,
-                DuplicateFact.Death => Texts.Duplicates.DeathDatesDiffer,
+                DuplicateFact.DeathDate when evidence.Agreement == DuplicateAgreement.Same => Texts.Duplicates.SameDeathDate,
+                DuplicateFact.DeathDate when evidence.Agreement == DuplicateAgreement.Overlaps => Texts.Duplicates.DeathDatesAgree,
+                DuplicateFact.DeathDate => Texts.Duplicates.DeathDatesDiffer,
                 DuplicateFact.DeathPlace => Texts.Duplicates.SameDeathPlace,
                 DuplicateFact.Parent => Texts.Duplicates.SameParent(Named(evidence.Shared)),
                 DuplicateFact.Partner => Texts.Duplicates.SamePartner(Named(evidence.Shared)),

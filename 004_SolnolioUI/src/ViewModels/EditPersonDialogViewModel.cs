@@ -21,7 +21,7 @@ public sealed partial class EditPersonDialogViewModel : PersonFieldsDialogViewMo
     }
 
     protected override bool HasDeath => _record.IsDeceased;
-    protected override int? BirthSort => _record.Birth?.ev.DateSort;
+    protected override int? BirthSort => _record.Birth?.Item1.DateSort;
 
     public bool DeleteRequested { get; private set; }
 

@@ -1,3 +1,4 @@
+using Solnolio.Core.Dates;
 using Solnolio.Core.History;
 using Solnolio.Core.Localization;
 using Solnolio.Core.Places;
@@ -41,6 +42,19 @@ public sealed record OwnHistoricalRow(OwnHistoricalEvent Event, string Date, str
 /// </summary>
 public sealed partial class HistoricalEventDialogViewModel : DialogViewModel
 {
+    public HistoricalEventDialogViewModel(OwnHistoricalEvent? existing, DateFormatter dates, Gazetteer? places = null,
+        PlaceFormatter? formatter = null, string? defaultCountry = null, Task<PlaceCompleter>? completer = null)
+    {
+        Title_ = existing?.Title ?? "";
+        Description = existing?.Description ?? "";
+        Date = new DateFieldViewModel(existing?.DateValue, existing?.DatePhrase, null, dates);
+        // The place is read in the time the date gives, in the tree's own country when it names none.
+        Place = new PlaceFieldViewModel(existing?.PlaceRecorded, places, formatter,
+            () => Date.ReadDate() is { } d ? new PlaceContext(d.MinKey, d.MaxKey, defaultCountry) : new PlaceContext(null, null, defaultCountry),
+            isLinked: existing?.PlaceId is not null, completer: completer);
+        SelectedRegion = Regions.FirstOrDefault(r => r.Id == existing?.Region) ?? Regions[0];
+    }
+
     [ObservableProperty] [NotifyCanExecuteChangedFor(nameof(ConfirmCommand))] private string title_ = "";
     [ObservableProperty] private string description = "";
 
@@ -56,8 +70,8 @@ public sealed partial class HistoricalEventDialogViewModel : DialogViewModel
         HistoricalRegions.All.Select(r => new RegionOption(r, HistoricalRegions.Name(r))).ToList();
 
     /// <summary>
-    /// Starts as null despite the annotation; ToInput reads its Id whenever no place is typed, so
-    /// it has to be set first.
+    /// Set by the constructor to the event's region, else the whole world; ToInput reads its Id
+    /// whenever no place is typed.
     /// </summary>
     [ObservableProperty] private RegionOption selectedRegion = null!;
 

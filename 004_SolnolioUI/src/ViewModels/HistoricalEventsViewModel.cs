@@ -167,13 +167,17 @@ public sealed partial class HistoricalEventsViewModel : ViewModelBase, IDisposab
     {
         // Delete has the same guard as edit. It asks for confirmation before removing anything.
         if (_showDialog is null || _database.Current is null) return;
-        var dialog = new ConfirmationViewModel(
-            Texts.Historical.RemoveOwnTitle, Texts.Historical.RemoveOwnMessage(row.Title), Texts.Common.Remove)
-        { ConfirmText = Texts.Common.Remove };
+        var dialog = new MessageDialogViewModel
+        {
+            Title = Texts.Historical.DeleteOwnTitle(row.Title),
+            Message = Texts.Historical.DeleteOwnMessage,
+            ConfirmText = Texts.Common.Remove,
+            IsDestructive = true
+        };
         if (!await _showDialog(dialog)) return;
         try
         {
-            await _database.DeleteHistoricalEventAsync(row.Event.Id, Texts.ToolsHistory.RemovedHistoricalEvent(row.Title));
+            await _database.DeleteHistoricalEventAsync(row.Event.Id, Texts.ToolsHistory.DeletedHistoricalEvent(row.Title));
         }
         catch (Exception ex) when (ex is InvalidOperationException or IOException)
         {

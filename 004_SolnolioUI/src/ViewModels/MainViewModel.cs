@@ -1,9 +1,7 @@
 using System.Windows.Input;
-using Solnolio.Core.Backup;
 using Solnolio.Core.Localization;
 using Solnolio.Core.Records;
 using Solnolio.Core.Settings;
-using Solnolio.Core.Working;
 using Solnolio.UI.Services;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
@@ -67,12 +65,12 @@ public partial class MainViewModel : ViewModelBase
         var copies = mediaCopiesFolder == null ? null : new MediaCopies(databases, mediaCopiesFolder, mediaDecoder);
         var maps = settings.Current.Maps;
         // The tile cache is trimmed to its limit at startup.
-        mapTileCache?.PruneAsync(SettingsViewModel.TileCacheBytes(maps.TileCacheMegabytes))
+        mapTileCache?.PruneAsync(SettingsViewModel.TileCacheBytes(maps.TileCacheMegabytes), default)
             .ContinueWith(t => _ = t.Exception, TaskContinuationOptions.OnlyOnFaulted);
         var vectorTiles = new VectorTiles(offlineMaps, uiThread,
             () => maps.VectorTileUrl is { Length: > 0 } url ? url : "https://vector-tiles.example/tiles/{z}/{x}/{y}.mvt",
             mapTileCache);
-        var mapTiles = new MapTiles(maps, uiThread, mapTileCache, vectorTiles: vectorTiles);
+        var mapTiles = new MapTiles(maps, uiThread, mapTileCache, vector: vectorTiles);
         if (offlineMaps != null)
             Settings.MapDownloads = new MapDownloadsViewModel(offlineMaps, vectorTiles);
         var printing = printer == null ? null :
@@ -89,7 +87,7 @@ public partial class MainViewModel : ViewModelBase
                     ShowDialogAsync, dates, _people, families, null, thumbnails, mapTiles, places,
                     settings.Current.Media, () => Databases?.FileDialogs, ShowNestedDialogAsync, printing, copies),
                 AppSection.Tree => new TreeViewModel(pane, databases, settings.Current.Tree, uiThread,
-                    thumbnails, ShowDialogAsync, dates, _people, privacyPlaces: places),
+                    thumbnails, ShowDialogAsync, dates, _people, places: places),
                 AppSection.Research => new ResearchViewModel(pane, databases, settings.Current.Research,
                     uiThread, ShowDialogAsync),
                 AppSection.Sources => new SourcesViewModel(pane, databases, settings.Current.Sources, uiThread,
