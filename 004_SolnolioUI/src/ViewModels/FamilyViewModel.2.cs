@@ -81,9 +81,9 @@ public sealed partial class FamilyViewModel : ViewModelBase, IDisposable, IPageP
         if (ShowNationalEvents) combined = combined.Concat(_nationalEvents);
         if (ShowGlobalEvents) combined = combined.Concat(_globalEvents);
         if (ShowOwnHistoricalEvents) combined = combined.Concat(_ownHistory);
-        // Rows are ordered by slot first and year second, so the sorting is stable within a slot
+        // Rows are ordered by date first and group second, so the sorting is stable within a date
         // and the shown list is rebuilt from scratch each time a source is toggled.
-        Events = [.. combined.OrderBy(r => r.Slot).ThenBy(r => r.Year).Select(r => r.Row)];
+        Events = [.. combined.OrderBy(r => r.Sort).ThenBy(r => r.Group).Select(r => r.Row)];
     }
 
     public EventMapViewModel Map { get; }
@@ -213,7 +213,7 @@ public sealed partial class FamilyViewModel : ViewModelBase, IDisposable, IPageP
     {
         // Only a change of record or family can change which couple belongs on the card; other
         // pane properties are ignored.
-        if (e?.PropertyName is not (nameof(CardPaneState.RecordId) or nameof(CardPaneState.Family)))
+        if (e?.PropertyName is not (nameof(PaneViewModel.RecordId) or nameof(PaneViewModel.Family)))
             return;
         var current = _family;
         // The same family with no record, or with a record that is one of its partners, needs no

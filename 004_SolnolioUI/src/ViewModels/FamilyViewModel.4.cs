@@ -31,10 +31,6 @@ public sealed partial class FamilyViewModel : ViewModelBase, IDisposable, IPageP
         var detail = string.Join(" · ", new[] { couple, FamilyText.Children(family.Children.Count) }.OfType<string>());
         var married = record?.IsMarried ?? false;
 
-        // Each partner's related families, flattened; used below so a child-family link is offered
-        // only when that family is also among the partners' related families.
-        var related0 = family.Partners.SelectMany(p => related[p]).ToList();
-
         var partners = family.Partners.ToArray();
         var childOrder = Solnolio.Graph.ChildOrdering.Sort(family.Children, c => c.PersonId, partners, details);
         ChildOrderList? order = null;
@@ -44,23 +40,21 @@ public sealed partial class FamilyViewModel : ViewModelBase, IDisposable, IPageP
         {
             var ids = partners;
             order = new ChildOrderList(ids, [.. childOrder.Select(c => c.PersonId)], details,
-                ids.Length == 2 ? Texts.FamilyHistory.TwoPartners(Name(ids[0]), Name(ids[1])) : string.Join(", ", ids.Select(Name)),
+                ids.Length == 2
+                    ? Texts.FamilyHistory.TwoPartners(PersonName(details, ids[0]), PersonName(details, ids[1]))
+                    : string.Join(", ", ids.Select(id => PersonName(details, id))),
                 _database, ShowErrorAsync);
         }
 
-        var children = childOrder.Select(c => Child(graph, family, c)).ToList();
-        var notes = record?.Notes.Select(n => WithImages(_text.Note(n.Type, n.Text), n.Type, n.Images)).ToList()
-                    ?? [];
+        var children = childOrder.Select(c => ChildRow(details, family, childFamilies, order, c)).ToList();
+        var notes = record?.Notes.Select(n => NoteRow(record, n)).ToList() ?? [];
 
         // The page detail is null rather than empty when there is neither a couple note nor a
         // child count.
         return new Page(family, record, title, detail.Length > 0 ? detail : null,
-            Role(family, details.SexOf(family.Partner1Id), details.SexOf(family.Partner2Id), married, family.Former1),
-            Role(family, details.SexOf(family.Partner2Id), details.SexOf(family.Partner1Id), married, family.Former2),
-            family.Partners.SelectMany(p => from c2 in childFamilies[p]
-                                            let o = c2.FromPartner1 == p ? c2.FromPartner1! : c2.FromPartner2!
-                                            where related0.Contains(c2)
-                                            select new FamilyLink(FamilyText.Line(o, having: true), c2)).ToList(),
+            PartnerCard(graph, details, family, married, state, family.Partner1Id, family.Partner2Id),
+            PartnerCard(graph, details, family, married, state, family.Partner2Id, family.Partner1Id),
+            family.Partners.SelectMany(p => PartnerLinks(details, family, related, p)).ToList(),
             EventRows(graph, family, record, details, vitals, childFamilies, childEvents),
             HistoricalRows(partnerFacts, HistoricalScope.National, []),
             HistoricalRows(partnerFacts, HistoricalScope.Global, []),
@@ -72,28 +66,19 @@ public sealed partial class FamilyViewModel : ViewModelBase, IDisposable, IPageP
     /// The historical events of either partner's timeline, each once, in order: those of the given
     /// scope, or the own entries when no scope is given.
     /// </summary>
-    private List<(FamilyEventRow, int, int)> HistoricalRows(IReadOnlyList<ResearchFacts> partners,
+    private List<(FamilyEventRow Row, int Sort, int Group)> HistoricalRows(IReadOnlyList<ResearchFacts> partners,
         HistoricalScope? scope, IReadOnlyList<HistoricalEvent> own)
     {
         var today = ResearchSuggestions.Today(_today());
         var language = _places?.Style.Language ?? PlaceLanguage.English;
-        // Each event is listed once even when both partners' timelines hold it; the first
-        // occurrence wins, so its owner and place come from the first partner in order.
-        return partners.SelectMany(p => (scope is { }
-            ? new HistoricalEventFilter(p).InTimeline(_people.HistoricalEvents(scope.Value))
-            : from l in own
-              where (l.OwnerId is not { } owner || owner == p.PersonId)
-                    && (l.Place is not ({ } countryShare, _, _) || countryShare != p.Place?.CountryId)
-              select l).Select(l => new LivedHistoricalEvent(l.Event, l.Owner, l.Place, l.DateValue)))
-                .GroupBy(l => l.Event.EventId.ToString("D"), StringComparer.Ordinal)
-                .Select(g =>
-                {
-                    var l = g.First();
-                    var row = EventRow(l.Event, Texts.History.OwnerLabel, () => _places?.NameOf(l.Place),
-                        [], l.DateValue, today, language);
-                    // Side is always 0 here; rows sort only by the event's section value.
-                    return (Row: row, Side: 0, Order: (int)l.Event.Section);
-                }).OrderBy(r => r.Order).ToList();
+        // Each event is listed once even when both partners lived it, with every scope it was
+        // lived in; the own entries are kept apart from the built-in ones.
+        return partners.SelectMany(p => HistoricalEvents.During(p, today,
+                    scope != HistoricalScope.Global, scope != HistoricalScope.National, scope is null ? own : null))
+                .Where(l => l.Event.OwnId is not null == scope is null)
+                .GroupBy(l => l.Event.Id, StringComparer.Ordinal)
+                .Select(g => HistoryRow(g, language))
+                .OrderBy(r => r.Sort).ToList();
     }
 
     /// <summary>
@@ -105,26 +90,25 @@ public sealed partial class FamilyViewModel : ViewModelBase, IDisposable, IPageP
         Dictionary<Guid, IReadOnlyList<FamilyUnit>> childFamilies, IReadOnlyList<CoupleEventRecord> childEvents)
     {
         var byPerson = vitals.ToLookup(v => v.PersonId);
-        var lives = family.Partners.Select(p => _people.Life(p)).ToList();
+        var lives = family.Partners.Select(p => Lifespan(byPerson, p)).ToList();
         var rows = new List<(FamilyEventRow, int, int)>();
-        var secondLabel = PlacePreferences.SecondLabel((_places?.Style ?? new PlaceStyle(PlaceForm.Full,
-            PlaceLanguage.Original, PlaceForm.Full, PlaceForm.Short)).Second);
+        var secondLabel = PlacePreferences.SecondLabel((_places?.Style ?? new PlaceStyle()).Second);
         foreach (var e in record?.Events ?? (IReadOnlyList<CoupleEventRecord>)[])
-            Add(e.EventId, e.TypeName, [], e.DateValue, e.DatePhrase, e.DateSort,
+            AddEventRow(rows, secondLabel, e.EventId, e.TypeName, [], e.DateValue, e.DatePhrase, e.DateSort,
                 e.Place, e.PlaceRecorded, true, !e.Occurred, 0,
                 (e.PlaceSecond, e.PlaceNote, e.PlaceUnion), e.Description);
         foreach (var p in family.Partners)
-            foreach (var v in byPerson[p]) Add(v.EventId, Texts.Family.EventOfPartner(v.TypeName),
-                [ Link(p) ], v.DateValue, v.DatePhrase, v.DateSort,
+            foreach (var v in byPerson[p]) AddEventRow(rows, secondLabel, v.EventId, Texts.Family.EventOfPartner(v.TypeName),
+                [ PersonLink(details, p) ], v.DateValue, v.DatePhrase, v.DateSort,
                 v.Place, v.PlaceRecorded, false, false, 1,
                 (v.PlaceSecond, v.PlaceNote, v.PlaceUnion), v.Description);
         foreach (var child in family.Children)
         {
             var kin = Kin(graph, family, child);
-            // Only child events that pass EntersCouple against the partners' lives are shown.
-            foreach (var v in byPerson[child.PersonId].Where(v => EntersCouple(v, lives)))
-                Add(v.EventId, Texts.Family.EventOfChild(v.TypeName, kin),
-                    [ Link(child.PersonId) ], v.DateValue, v.DatePhrase, v.DateSort,
+            // Only child events that KeptVital passes against the partners' lives are shown.
+            foreach (var v in byPerson[child.PersonId].Where(v => KeptVital(v, lives)))
+                AddEventRow(rows, secondLabel, v.EventId, Texts.Family.EventOfChild(v.TypeName, kin),
+                    [ PersonLink(details, child.PersonId) ], v.DateValue, v.DatePhrase, v.DateSort,
                     v.Place, v.PlaceRecorded, false, false, 2,
                     (v.PlaceSecond, v.PlaceNote, v.PlaceUnion), v.Description);
             // The child's other families are listed here; this family is skipped so its events are
@@ -132,18 +116,20 @@ public sealed partial class FamilyViewModel : ViewModelBase, IDisposable, IPageP
             foreach (var own in childFamilies[child.PersonId].Where(f => f != family))
             {
                 var spouse = own.OtherPartner(child.PersonId);
-                // Only events of people who are children of that other family are added, named
+                // Only that family's marriage, while a partner of this one lived, is added, named
                 // with this child's kinship wording.
-                foreach (var e in childEvents.Where(e => own.Children.Any(c => c.PersonId == e.PersonId)))
-                    Add(e.EventId, Texts.Family.EventOfChild(e.TypeName, kin),
-                        spouse is { } s ? [ Link(child.PersonId), Link(s, Texts.Family.And) ] : [ Link(child.PersonId) ],
+                foreach (var e in childEvents.Where(e => IsMarriage(e, own, lives)))
+                    AddEventRow(rows, secondLabel, e.EventId, Texts.Family.EventOfChild(e.TypeName, kin),
+                        spouse is { } s
+                            ? [ PersonLink(details, child.PersonId), PersonLink(details, s, Texts.Family.And) ]
+                            : [ PersonLink(details, child.PersonId) ],
                         e.DateValue, e.DatePhrase, e.DateSort, e.Place, e.PlaceRecorded,
                         false, false, 2,
                         (e.PlaceSecond, e.PlaceNote, e.PlaceUnion), e.Description);
             }
         }
-        // Side 0 is the couple's own events, 1 the partners' events, 2 the children's; OrderBy and
-        // ThenBy are stable, so rows with equal side and order keep the order they were added in.
+        // Rows go by date, then by group: 0 the couple's own events, 1 the partners' events, 2 the
+        // children's; OrderBy and ThenBy are stable, so equal rows keep the order they were added in.
         return rows.OrderBy(r => r.Item2).ThenBy(r => r.Item3).ToList();
     }
 
@@ -153,13 +139,13 @@ public sealed partial class FamilyViewModel : ViewModelBase, IDisposable, IPageP
     /// </summary>
     private static string Kin(FamilyGraph graph, FamilyUnit family, FamilyUnitChild child)
     {
-        // Adoptive, foster and other non-birth links are named by their kind; only birth or
-        // unknown links fall through to a relationship name.
-        if (child.Closest is not (Pedigree.Birth or Pedigree.Unknown))
-            return PersonText.LinkLabel(child.Closest);
+        // Adoptive, foster and other non-birth links are named by their kind; only birth links, or
+        // none recorded, fall through to a relationship name.
+        if (child.Closest is not Pedigree.Birth)
+            return PersonText.LinkLabel(child.Closest, false);
         // Partner 1 is preferred as the parent; with no partner at all an empty id is used.
         var parent = family.Partner1Id ?? family.Partner2Id ?? Guid.Empty;
-        var relationship = new Relationship(parent, child.PersonId, 0, 1, LineKind.Chain,
+        var relationship = new Relationship(parent, child.PersonId, 0, 1, LineKind.Direct,
                 [], null, [], [], child.Closest == Pedigree.Birth, child.IsUncertain);
         return RelationshipNamers.Current.Name(relationship, graph.SexOf);
     }
@@ -175,11 +161,11 @@ public sealed partial class FamilyViewModel : ViewModelBase, IDisposable, IPageP
         // adds nothing.
         if (child.FromPartner1 is { } v && child.FromPartner2 is { } w && v == w)
         {
-            if (v != Pedigree.Birth) parts.Add(Capitalize(PersonText.LinkLabel(v)));
+            if (v != Pedigree.Birth) parts.Add(Capitalize(PersonText.LinkLabel(v, false)));
         }
         else foreach (var (pedigree, guid) in new[] { (child.FromPartner1, family.Partner1Id), (child.FromPartner2, family.Partner2Id) })
             if (pedigree is { } p and not Pedigree.Birth && guid is { } id)
-                parts.Add(Texts.Family.LinkOfPartner(Capitalize(PersonText.LinkLabel(p)), PersonText.Name(details.Person(id).Name)));
+                parts.Add(Texts.Family.LinkOfPartner(Capitalize(PersonText.LinkLabel(p, false)), PersonText.Name(details.Person(id).Name)));
         if (child.IsUncertain) parts.Add(Texts.Family.UncertainLink);
         // The flag is returned as well as the text, so uncertainty can be shown even when no other
         // label exists.
@@ -253,7 +239,7 @@ public sealed partial class FamilyViewModel : ViewModelBase, IDisposable, IPageP
             _pane.ShowRecord(recorded, page.Title);
     }
 
-    private void Clear(string notice)
+    private void Clear(string? notice = null)
     {
         _family = null;
         _record = null;
@@ -292,7 +278,7 @@ public sealed partial class FamilyViewModel : ViewModelBase, IDisposable, IPageP
                 .. page.Family.Partners.Concat(page.Family.Children.Select(c => c.PersonId)).Distinct()
                     .Select(p => new MediaLinkTarget("person", p))
             ],
-            page.Record is { Locked: false }, memberAbsent: false);
+            page.Record is { Locked: false });
     }
 
     private string NameOf(Guid id) =>

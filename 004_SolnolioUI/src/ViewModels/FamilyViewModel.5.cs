@@ -6,10 +6,8 @@ using Solnolio.Core.Records;
 using Solnolio.Core.Settings;
 using Solnolio.Core;
 using Solnolio.Graph;
-using Solnolio.UI.Messages;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using Solnolio.UI.Models;
 using Solnolio.UI.Services;
 using Avalonia.Controls;
 using Avalonia.Media;
@@ -26,19 +24,19 @@ public sealed partial class FamilyViewModel : ViewModelBase, IDisposable, IPageP
     private static readonly TimeSpan DataChangeDelay = TimeSpan.FromMilliseconds(150);
     private sealed record Page(
         FamilyUnit Family,
-        FamilyRecord Record,
+        FamilyRecord? Record,
         string Title,
         string Detail,
         FamilyPartnerCard Partner1,
         FamilyPartnerCard Partner2,
         IReadOnlyList<FamilyLink> Related,
-        IReadOnlyList<(FamilyEventRow Event, int Before, int After)> Events,
-        IReadOnlyList<(FamilyEventRow Event, int Before, int After)> NationalEvents,
-        IReadOnlyList<(FamilyEventRow Event, int Before, int After)> GlobalEvents,
-        IReadOnlyList<(FamilyEventRow Event, int Before, int After)> OwnHistory,
+        IReadOnlyList<(FamilyEventRow Row, int Sort, int Group)> Events,
+        IReadOnlyList<(FamilyEventRow Row, int Sort, int Group)> NationalEvents,
+        IReadOnlyList<(FamilyEventRow Row, int Sort, int Group)> GlobalEvents,
+        IReadOnlyList<(FamilyEventRow Row, int Sort, int Group)> OwnHistory,
         IReadOnlyList<PersonNoteRow> Notes,
         IReadOnlyList<FamilyChildRow> Children,
-        ChildOrderList ChildOrder);
+        ChildOrderList? ChildOrder);
 
     /// <summary>
     /// When the stored value carries date words, the words are shown quoted and the formatted date
@@ -81,7 +79,6 @@ public sealed partial class FamilyViewModel : ViewModelBase, IDisposable, IPageP
     partial void OnShowEventImagesChanged(bool value) { _settings.ShowEventImages = value; ApplyEventImages(); }
     partial void OnShowEventDescriptionsChanged(bool value) { _settings.ShowEventDescriptions = value; ApplyEventDescriptions(); }
 
-    [RelayCommand] private void ToggleList() => ShowList = !ShowList;
     partial void OnShowListChanged(bool value)
     {
         // Until the saved panel state has been read, changes come from initialisation and must not
@@ -97,19 +94,6 @@ public sealed partial class FamilyViewModel : ViewModelBase, IDisposable, IPageP
     partial void OnIsListNarrowChanged(bool value) => IsListOverlayOpen = false;
     partial void OnListWidthChanged(double value) => _settings.FamiliesWidth = value;
 
-    [RelayCommand] private void OpenPerson(Guid id) => Navigate(new PersonArguments(_pane.Kind, id));
-    [RelayCommand] private Task AddFirstPerson() => _pane.CreatePersonAsync();
-    [RelayCommand] private void OpenFamily(FamilyLink link) => Navigate(new FamilyArguments(_pane.Kind, link.Id));
-    [RelayCommand] private void ShowInTree() => _pane.ShowFamilyInTree(Family);
-    [RelayCommand] private Task Print() => _pane.PrintAsync();
-    /// <summary>
-    /// With no dialog host the command does nothing rather than fail.
-    /// </summary>
-    [RelayCommand] private Task AddTask() => _showDialog is not null ? TaskEditor.AddAsync(_pane.Database, _pane.Context, _showDialog, Partner1, Partner2) : Task.CompletedTask;
-    [RelayCommand(CanExecute=nameof(CanAddChild))] private Task AddChild(string? role) => AddChildAsync(role);
-    [RelayCommand(CanExecute=nameof(CanEditCouple))] private Task EditCouple() => EditCoupleDetailsAsync();
-    [RelayCommand(CanExecute=nameof(CanEditNotes))] private Task AddNote() => EditNoteAsync(null);
-    [RelayCommand] private Task EditNote(PersonNoteRow? note) => EditNoteAsync(note);
     /// <summary>
     /// Cancels the previous source before installing a new one, so only the latest load can still
     /// complete; the old source is not disposed here.

@@ -99,7 +99,7 @@ public sealed partial class FamilyViewModel : ViewModelBase, IDisposable, IPageP
 			open, name);
 	}
 
-	private FamilyChildRow ChildRow(TreeDetails details, FamilyUnit family, Dictionary<Guid, IReadOnlyList<FamilyUnit>> childFamilies, ChildOrderList order, FamilyUnitChild c)
+	private FamilyChildRow ChildRow(TreeDetails details, FamilyUnit family, Dictionary<Guid, IReadOnlyList<FamilyUnit>> childFamilies, ChildOrderList? order, FamilyUnitChild c)
 	{
 		// Every child on the family must have an entry in childFamilies, which Relatives builds
 		// from the same children list; a missing key would throw.

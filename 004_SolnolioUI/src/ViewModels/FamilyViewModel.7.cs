@@ -3,13 +3,14 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using System.IO;
+using Solnolio.Core.Localization;
 
 using Solnolio.Core.Records;
 using Solnolio.Graph;
 using Solnolio.Graph.Layout;
 using Solnolio.Core.History;
 
-using Solnolio.UI.Models;
 using Solnolio.UI.Services;
 using Solnolio.UI.ViewModels;
 
@@ -22,6 +23,26 @@ namespace Solnolio.UI.ViewModels;
 // researched.
 public sealed partial class FamilyViewModel : ViewModelBase, IDisposable, IPagePanels
 {
+    // Finds the family the pane asks for and shows its page, unless a newer load has started.
+    private async Task LoadAsync(FamilyGraph graph, FamilyKey? key, Guid? personId, int version,
+        CancellationToken cancellationToken)
+    {
+        try
+        {
+            var family = await ResolveAsync(graph, key, personId, cancellationToken).ConfigureAwait(false);
+            var page = family is null ? null : await LoadAsync(family, graph, cancellationToken).ConfigureAwait(false);
+            _onUiThread(() => Finish(version, page, family is not null ? null
+                : personId is { } person ? Texts.Family.NoFamilyOfPerson(NameOf(person)) : Texts.Family.FamilyGone));
+        }
+        catch (OperationCanceledException)
+        {
+        }
+        catch (Exception ex) when (ex is InvalidOperationException or IOException)
+        {
+            _onUiThread(() => Fail(version, ex));
+        }
+    }
+
     // Builds a family's page: the focal parents, their partners and children, the vital and
     // couple events of all of them as rows, and the facts on record about whichever of them's
     // been researched.
@@ -30,9 +51,7 @@ public sealed partial class FamilyViewModel : ViewModelBase, IDisposable, IPageP
     {
         // Both graph walks run off the calling thread in one task, so cancellation before it
         // starts skips both.
-        var (related, childFamilies) = await Task.Run(
-            () => (Accost.Related(graph, family.Person), Accost.Generation(graph, family)),
-            cancellationToken).ConfigureAwait(false);
+        var (related, childFamilies) = await Task.Run(() => Relatives(graph, family), cancellationToken).ConfigureAwait(false);
 
         var allFamilies = related.Values.SelectMany(f => f)
             .Concat(childFamilies.Values.SelectMany(f => f)).ToList();
@@ -69,17 +88,18 @@ public sealed partial class FamilyViewModel : ViewModelBase, IDisposable, IPageP
         own.AddRange((await _database.ReadHistoricalEventsAsync(cancellationToken).ConfigureAwait(false)).Select(e => e.AsEvent()).OfType<HistoricalEvent>());
 
         var record_ = await record.ConfigureAwait(false);
-        var page = await Task.Run(() => new Page(familyId: record_?.Id), cancellationToken).ConfigureAwait(false);
+        var page = await Task.Run(() => Build(graph, family, record_, details, vitals, related, childFamilies, childEvents,
+            partnerFacts, own), cancellationToken).ConfigureAwait(false);
         var imageEvents = await _database.ReadEventImagesAsync(page.Events.Select(e => e.Row.EventId).ToList(), cancellationToken).ConfigureAwait(false);
         // Pages with no event pictures are returned unchanged, without building the image lookup.
         if (imageEvents.Count == 0)
             return page;
 
         var imagesOf = EventImages.ByEvent(imageEvents, _thumbnails, _onUiThread, _eventImages, _datePreferences.Formatter);
-        // Only each row's Images change; offsets and spans are carried over as they were.
+        // Only each row's Images change; sorts and groups are carried over as they were.
         return page with
         {
-            Events = page.Events.Select(e => (e.Row with { Images = imagesOf(e.Row.EventId) }, e.Offset, e.Span)).ToList(),
+            Events = page.Events.Select(e => WithImages(e, imagesOf)).ToList(),
         };
     }
 }

@@ -98,16 +98,10 @@ public sealed partial class FamilyViewModel : ViewModelBase, IDisposable, IPageP
     /// Each event layer keeps its rows with two counts beside them, so the visible list can be
     /// rebuilt when a layer is toggled without loading again.
     /// </summary>
-    private IReadOnlyList<(FamilyEventRow Row, int Attached, int Nested)> _ownEvents = [];
-    private IReadOnlyList<(FamilyEventRow Row, int Attached, int Nested)> _nationalEvents = [];
-    private IReadOnlyList<(FamilyEventRow Row, int Attached, int Nested)> _globalEvents = [];
-    private IReadOnlyList<(FamilyEventRow Row, int Attached, int Nested)> _ownHistory = [];
-
-    [ObservableProperty]
-    public partial IReadOnlyList<PersonNoteRow> Notes { get; private set; } = Array.Empty<PersonNoteRow>();
-
-    [ObservableProperty]
-    public partial IReadOnlyList<FamilyChildRow> Children { get; private set; } = Array.Empty<FamilyChildRow>();
+    private IReadOnlyList<(FamilyEventRow Row, int Sort, int Group)> _ownEvents = [];
+    private IReadOnlyList<(FamilyEventRow Row, int Sort, int Group)> _nationalEvents = [];
+    private IReadOnlyList<(FamilyEventRow Row, int Sort, int Group)> _globalEvents = [];
+    private IReadOnlyList<(FamilyEventRow Row, int Sort, int Group)> _ownHistory = [];
 
     public FamilyListViewModel List { get; }
 
@@ -165,7 +159,7 @@ public sealed partial class FamilyViewModel : ViewModelBase, IDisposable, IPageP
             onUiThread, copies: copies);
         _places = places;
         Map = new EventMapViewModel(
-            database, mapTiles, onUiThread, events: MapItems.Events, places: places);
+            database, mapTiles, onUiThread, items: MapItems.Events, places: places);
         _thumbnails = thumbnails;
         _pane = pane;
         // All five sections share the pane's collapsed-section store, so collapsing a section here
@@ -178,7 +172,7 @@ public sealed partial class FamilyViewModel : ViewModelBase, IDisposable, IPageP
         MediaSection = new FamilySectionViewModel(_collapsed, FamilySection.Media, Family.SectionMedia);
         Media = new LinkedMediaViewModel(
             database, thumbnails, onUiThread, showDialog, dates, fileDialogs,
-            openMedia: pane.OpenMedia);
+            open: pane.OpenMedia);
         _database = database;
         _settings = settings;
         _onUiThread = onUiThread;
