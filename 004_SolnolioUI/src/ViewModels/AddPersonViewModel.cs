@@ -10,7 +10,7 @@ namespace Solnolio.UI.ViewModels;
 
 public sealed record AddPrefill(
     string Title,
-    string Sex,
+    string? Sex,
     IReadOnlyList<(PersonOption Person, RelationKind Kind)> Relatives);
 
 /// <summary>The outcome of an add: what to open, or what to open instead.</summary>
@@ -26,6 +26,58 @@ internal sealed class PersonAdder(
     Func<Task<IReadOnlyList<EventTypeRecord>>> eventTypes,
     PlacePreferences? places = null)
 {
+    /// <summary>
+    /// Asks for a new person and writes them with the relatives the dialog holds. The dialog may
+    /// instead open someone already in the tree, or link that someone as the relative; Save and
+    /// add another asks again, without the prefill, for the next person.
+    /// </summary>
+    public async Task<AddOutcome> AddAsync(AddPrefill? prefill = null)
+    {
+        var types = await eventTypes();
+        var uses = await database.ReadEventTypeUsesAsync();
+        Guid? added = null;
+        while (true)
+        {
+            var dialog = new AddPersonDialogViewModel(people.All, types, onUiThread, null, dates.Formatter,
+                dates.NormalizesTypedDates, today, RelativeLinker.Lookup(database, onUiThread),
+                places is null ? null : await PlacePreferences.PlacesAsync(),
+                places is null ? null : await places.FormatterAsync(),
+                places?.DefaultCountry, places?.CompleterAsync(), uses,
+                people.GuessesSexFromName ? id => PersonText.SexCode(database.Graph?.SexOf(id)) : null,
+                people.SuggestsSurnames ? SurnameFamilyReader.Lookup(database, people) : null)
+            {
+                Title = prefill?.Title ?? Texts.Edit.AddPersonTitle,
+                ConfirmText = Texts.Common.Add
+            };
+            if (prefill?.Sex is { } sex)
+                dialog.SelectedSex = dialog.SexChoices.FirstOrDefault(c => c.Value == sex) ?? dialog.SelectedSex;
+            foreach (var (person, kind) in prefill?.Relatives ?? [])
+                dialog.AddRelative(person, kind);
+
+            if (!await showDialog(dialog))
+            {
+                if (dialog.OpenInstead is { } open)
+                    return new AddOutcome(added, open);
+                if (dialog.UseInstead is { } candidate && await LinkInsteadAsync(dialog, candidate))
+                    return new AddOutcome(added, null, candidate.Id);
+                return new AddOutcome(added, null);
+            }
+            try
+            {
+                added = await database.AddPersonAsync(dialog.ToInput(),
+                    Texts.EditHistory.AddedPerson(PersonText.Name(dialog.Name.Parts)));
+            }
+            catch (Exception e) when (e is InvalidOperationException or IOException)
+            {
+                await ShowErrorAsync(Texts.Edit.NotAdded, e.Message);
+                return new AddOutcome(added, null);
+            }
+            if (!dialog.AddAnother)
+                return new AddOutcome(added, null);
+            prefill = null;
+        }
+    }
+
     /// <summary>Links someone found as a duplicate, the way the editor does (#24).</summary>
     private async Task<bool> LinkInsteadAsync(AddPersonDialogViewModel dialog, DuplicateCandidate candidate)
     {
