@@ -7,7 +7,6 @@ using Solnolio.Core.Maps;
 using Solnolio.Core.Names;
 using Solnolio.Core.Places;
 using Solnolio.Core.Records;
-using Solnolio.Core.Repositories;
 using Solnolio.UI.Services;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
@@ -21,37 +20,25 @@ namespace Solnolio.UI.ViewModels;
 /// follows the declared social arrangement: one line for an individual event, a partner for a
 /// couple one, and any number of principals for a group one.
 /// </summary>
-public sealed partial class EventDialogViewModel(
-    IReadOnlyList<EventTypeRecord> types,
-    IReadOnlyList<RoleTypeRecord> roles,
-    ParticipantPerson self,
-    PersonEventRecord? existing = null,
-    Func<Task<GivenNameSexes>>? learnNameSexes = null,
-    DateInputParser? parser = null,
-    DateFormatter? dates = null,
-    bool normalizeDates = false,
-    Gazetteer? places = null,
-    PlaceFormatter? placeFormatter = null,
-    string defaultCountry = "",
-    Task<PlaceCompleter>? placeCompleter = null) : DialogViewModel
+public sealed partial class EventDialogViewModel : DialogViewModel
 {
-    private readonly bool _originalNotHappened = existing?.NotHappened is true;
-    private readonly ParticipantPerson _self = self;
-    private readonly EventParticipantRow _selfRow = new(ParticipantKind.Principal, self, editable: false);
-    private readonly IReadOnlyList<RoleTypeRecord> _roles = roles;
+    private readonly bool _originalNotHappened;
+    private readonly ParticipantPerson _self;
+    private readonly EventParticipantRow _selfRow;
+    private readonly IReadOnlyList<RoleTypeRecord> _roles;
     private ParticipantPerson? _newPartner;
     private bool _othersChanged;
     private bool _rolesConverted;
-    private readonly Func<Task<GivenNameSexes>>? _learnNameSexes = learnNameSexes;
+    private readonly Func<Task<GivenNameSexes>>? _learnNameSexes;
     private Task<GivenNameSexes>? _nameSexes;
-    private readonly DateInputParser _parser = parser ?? DateInputParser.Default;
-    private readonly DateFormatter _dates = dates ?? DateFormatter.Default;
-    private readonly bool _normalizeDates = normalizeDates;
-    private readonly Gazetteer _places = places ?? Gazetteer.Sample;
-    private readonly PlaceFormatter _placeFormatter = placeFormatter ?? PlaceFormatter.Default;
+    private readonly DateInputParser _parser;
+    private readonly DateFormatter _dates;
+    private readonly bool _normalizeDates;
+    private readonly Gazetteer? _places;
+    private readonly PlaceFormatter? _placeFormatter;
     // The project's own country, used when reading places.
-    private readonly string _defaultCountry = defaultCountry;
-    private readonly Task<PlaceCompleter>? _placeCompleter = placeCompleter;
+    private readonly string _defaultCountry;
+    private readonly Task<PlaceCompleter>? _placeCompleter;
     private BornAs _bornAs;
     private readonly Func<DialogViewModel, Task<bool>>? _showNested;
     private readonly FactCitationsViewModel? _citations;
@@ -59,17 +46,80 @@ public sealed partial class EventDialogViewModel(
     private readonly LifeWindow? _life;
     private readonly List<EventParticipantRow> _others = [];
 
+    public EventDialogViewModel(
+        IReadOnlyList<EventTypeRecord> types,
+        IReadOnlyList<RoleTypeRecord> roles,
+        ParticipantPerson self,
+        PersonEventRecord? existing = null,
+        Func<Task<GivenNameSexes>>? learnNameSexes = null,
+        DateInputParser? parser = null,
+        DateFormatter? dates = null,
+        bool normalizeDates = false,
+        Gazetteer? places = null,
+        PlaceFormatter? placeFormatter = null,
+        string defaultCountry = "",
+        Task<PlaceCompleter>? placeCompleter = null,
+        Func<Action<PersonOption>, PersonSearchViewModel>? personSearch = null,
+        IReadOnlyDictionary<string, int>? typeUses = null)
+    {
+        _originalNotHappened = existing is { Occurred: false };
+        _self = self;
+        _selfRow = new(ParticipantKind.Self, self, false, static _ => { }, static () => { }, existing?.Role, existing?.Position);
+        _roles = roles;
+        _learnNameSexes = learnNameSexes;
+        _dates = dates ?? new DateFormatter();
+        _parser = parser ?? new DateInputParser(new DateInputOptions(_dates.NumericOrder));
+        _normalizeDates = normalizeDates;
+        _places = places;
+        _placeFormatter = placeFormatter;
+        _defaultCountry = defaultCountry;
+        _placeCompleter = placeCompleter;
+        Existing = existing;
+        Date = new(existing?.DateValue, existing?.DatePhrase, _parser, _dates, normalizeDates);
+        Types = [.. types.Select(t => new EventTypeChoice(t, t.Name))];
+        TypeMenu = new EventTypeMenu(EventTypeMenuItem.Build(Types, typeUses), c => SelectedType = c);
+        Partners = self.Partners;
+        // The place is read in the time the date gives, in the project's own country when it
+        // names none.
+        Place = new PlaceFieldViewModel(existing?.PlaceRecorded ?? existing?.Place, places, placeFormatter,
+            () => Date.ReadDate() is { } d ? new PlaceContext(d.MinKey, d.MaxKey, defaultCountry) : new PlaceContext(null, null, defaultCountry),
+            existing?.Place is not null, placeCompleter);
+        Place.PropertyChanged += (_, e) =>
+        {
+            if (e.PropertyName != nameof(PlaceFieldViewModel.Text)) return;
+            OnPropertyChanged(nameof(Latitude));
+            OnPropertyChanged(nameof(Longitude));
+            OnPropertyChanged(nameof(CoordinatesHelp));
+            LookUpCoordinatesCommand.NotifyCanExecuteChanged();
+        };
+        Date.PropertyChanged += (_, e) => { if (e.PropertyName == nameof(DateFieldViewModel.Text)) SuggestSources(); };
+        ParticipantSearch = personSearch?.Invoke(OnPersonPicked);
+        Value = existing?.Value ?? "";
+        Descriptor = existing?.Descriptor ?? "";
+        PlaceDetail = existing?.PlaceDetail ?? "";
+        Age = existing?.Age ?? "";
+        Cause = existing?.Cause ?? "";
+        Description = existing?.Description ?? "";
+        DidNotHappen = _originalNotHappened;
+        // The other principals of a group event, and everyone else taking part, as stored.
+        foreach (var p in existing?.Principals?.Where(p => p.Id != self.Id) ?? [])
+            _others.Add(OtherRow(new(p.Id, PersonText.Name(p.Name), null, null, p.Name), "_PRIN"));
+        foreach (var p in existing?.OtherParticipants ?? [])
+            _others.Add(new(ParticipantKind.Other, new(p.Id, PersonText.Name(p.Name), null, null, p.Name),
+                true, RemoveParticipant, OnRoleChosen));
+        SelectedType = Types.FirstOrDefault(t => t.Type.Code == existing?.Type);
+        RebuildParticipants();
+    }
+
     /// <summary>The event being edited, or null when this record is new.</summary>
-    public PersonEventRecord? Existing { get; } = existing;
+    public PersonEventRecord? Existing { get; }
 
     public bool IsEdit => Existing is not null;
-    public DateFieldViewModel Date { get; } = new(
-        !normalizeDates && (existing?.HasDate ?? false),
-        parser, dates);
+    public DateFieldViewModel Date { get; }
     public override bool IsResizable => true;
-    public IReadOnlyList<EventTypeChoice> Types { get; } = [.. types.Select(t => new EventTypeChoice(t, t.Name))];
-    public EventTypeMenu TypeMenu { get; } = new();
-    public IReadOnlyList<PartnerChoice> Partners { get; } = [.. self.Partners];
+    public IReadOnlyList<EventTypeChoice> Types { get; }
+    public EventTypeMenu TypeMenu { get; }
+    public IReadOnlyList<PartnerChoice> Partners { get; }
     public bool DeleteRequested { get; private set; }
 
     [ObservableProperty, NotifyPropertyChangedFor(nameof(IsCouple), nameof(ShowsValue),
@@ -130,7 +180,7 @@ public sealed partial class EventDialogViewModel(
     partial void OnValueChanged(string value)
     {
         OnPropertyChanged(nameof(ShowsValue));
-        ValueResearchTask.Refresh();
+        ValueResearchTask?.Refresh();
     }
 
     /// <summary>An attribute's value is what the entry is about; otherwise the value line shows
@@ -197,7 +247,7 @@ public sealed partial class EventDialogViewModel(
     /// record's own. Null while the event's existing coordinates still stand.</summary>
     private GeoPoint? _lookedUp;
 
-    public CoordinateLookup? Lookup { get; }
+    public CoordinateLookup? Lookup { get; } = CoordinateLookup.Shared;
     public bool OffersLookup => ShowNested is not null;
 
     /// <summary>Looking coordinates up changes nothing until the event is saved, so it is offered
@@ -312,7 +362,7 @@ public sealed partial class EventDialogViewModel(
         // Suggestions use the date only when it reads as valid, and otherwise go undated.
         DateColumns? date = Date.ReadDate() is { IsValid: true } read
             ? DateColumns.FromDate(read) : null;
-        _citations.Suggest(SelectedType?.Type.Code, SelectedType?.Name, date, _life);
+        _citations.Suggest(SelectedType?.Type.Code, SelectedType?.Name, date, _life ?? default);
     }
 
     private void FillFromSource(SuggestedSourceFill fill)
@@ -377,9 +427,8 @@ public sealed partial class EventDialogViewModel(
     {
         Date.ResearchTask.Refresh();
         Place.ResearchTask.Refresh();
-        // RefreshFieldTasks relies on the FieldTasks setup having run, which only sets these for
-        // an existing event.
-        ValueResearchTask!.Refresh();
+        // The value's task is set up only for an existing event with FieldTasks given.
+        ValueResearchTask?.Refresh();
     }
 
     private static bool IsFullDate(GenDate? date) =>
@@ -403,25 +452,25 @@ public sealed partial class EventDialogViewModel(
             ?? throw new InvalidOperationException("No event type is chosen.");
         // A partner is only chosen when the event is created. On edit, the couple link already
         // stored stays, so no partner id is sent.
-        return new(type.Code, PartnerId: type.IsCouple && !IsEdit ? SelectedPartner?.CoupleId : null,
-            Happened: !DidNotHappen, Value: Value,
+        return new(type.Code, CoupleId: type.IsCouple && !IsEdit ? SelectedPartner?.CoupleId : null,
+            Occurred: !DidNotHappen, Value: Value,
             Descriptor: Descriptor, Description: Description,
             Date: Date.ToColumns(),
-            PlaceSet: PlaceChanged,
-            PlaceName: Place.Text, PlaceDetail: PlaceDetail,
+            SetPlace: PlaceChanged,
+            Place: Place.Text, PlaceDetail: PlaceDetail,
             Age: type.IsCouple ? null : Age,
-            Role: type.IsCouple ? null : Blank(_selfRow.Position), Cause: Cause,
+            Position: type.IsCouple ? null : Blank(_selfRow.Position), Cause: Cause,
             // A person already on file chosen as a new partner goes by id; one created here
             // goes as a record.
-            NewPartner: type.IsCouple && !IsEdit && SelectedPartner is null
+            PartnerId: type.IsCouple && !IsEdit && SelectedPartner is null
                 ? _newPartner is { New: null } partner ? partner.Id : null
                 : null,
             Others: OthersToWrite(type),
             Citations: Citations?.ToInputs(),
-            Place: PlaceChanged ? Place.ToReading() : null,
-            Coordinates: _lookedUp,
+            PlaceReading: PlaceChanged ? Place.ToReading() : null,
+            PlaceCoordinates: _lookedUp,
             Media: Media?.ToIds(),
-            NewPartnerRecord: type.IsCouple && !IsEdit && SelectedPartner is null && _newPartner is not null
+            NewPartner: type.IsCouple && !IsEdit && SelectedPartner is null && _newPartner is not null
                 ? NewPersonToWrite(_newPartner) : null);
     }
 
@@ -486,7 +535,7 @@ public sealed partial class EventDialogViewModel(
         if (type.NeedsDescriptor && Descriptor.Trim().Length == 0) return false;
         // Every other participant needs a role before confirming. Individual types skip this, as
         // their rows are not written.
-        return type.IsIndividual || _others.All(r => r.SelectedRole is not null);
+        return type.IsIndividual || IsEdit && !_othersChanged || _others.All(r => r.SelectedRole is not null);
     }
 
     /// <summary>A result chosen in the people search. Adds them as a participant (or marks them
@@ -627,8 +676,8 @@ public sealed partial class EventDialogViewModel(
         if (type is { IsCouple: true } && (IsEdit || HasPartner))
         {
             Participants.Add(new EventParticipantRow(
-                ParticipantKind.Partner, partner, editable: !IsEdit, onRemove: RemoveParticipant,
-                onRoleChanged: OnRoleChosen)
+                ParticipantKind.Partner, partner, canRemove: !IsEdit, remove: RemoveParticipant,
+                roleChosen: OnRoleChosen)
             { RoleText = CoupleRoles.Name(type.Code, partner?.Sex, _self.Sex) });
         }
         List<RoleChoice> roles = AllowedRoles();

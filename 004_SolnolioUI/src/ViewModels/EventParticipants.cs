@@ -6,7 +6,11 @@ namespace Solnolio.UI.ViewModels;
 /// <summary>One event participant as the setup shows them.</summary>
 public sealed record ParticipantPerson(
     System.Guid Id, string Name, string? Life, string? Sex,
-    NameParts? Parts = null, PersonInput? New = null, string? Age = null);
+    NameParts? Parts = null, PersonInput? New = null, string? Age = null)
+{
+    /// <summary>The person's partnerships, for a couple event to be one of.</summary>
+    public IReadOnlyList<PartnerChoice> Partners { get; init; } = [];
+}
 
 /// <summary>A non-self participant with how they relate to the event.</summary>
 public sealed record OtherParticipant(
