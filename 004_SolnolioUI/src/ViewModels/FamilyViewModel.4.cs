@@ -75,7 +75,7 @@ public sealed partial class FamilyViewModel : ViewModelBase, IDisposable, IPageP
         // lived in; the own entries are kept apart from the built-in ones.
         return partners.SelectMany(p => HistoricalEvents.During(p, today,
                     scope != HistoricalScope.Global, scope != HistoricalScope.National, scope is null ? own : null))
-                .Where(l => l.Event.OwnId is not null == scope is null)
+                .Where(l => (l.Event.OwnId is not null) == (scope is null))
                 .GroupBy(l => l.Event.Id, StringComparer.Ordinal)
                 .Select(g => HistoryRow(g, language))
                 .OrderBy(r => r.Sort).ToList();

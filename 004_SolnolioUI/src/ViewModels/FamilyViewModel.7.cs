@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.IO;
-using Solnolio.Core.Localization;
 
 using Solnolio.Core.Records;
 using Solnolio.Graph;

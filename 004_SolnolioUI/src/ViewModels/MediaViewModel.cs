@@ -529,7 +529,8 @@ public sealed partial class MediaViewModel : ViewModelBase, IDisposable, IPagePa
     {
         if (Selected is not [var tile]) return;
         Viewer = new MediaViewerViewModel(tile, _database, _thumbnails, _onUiThread,
-            (from, step) => _shown.ElementAtOrDefault(_shown.ToList().IndexOf(from) + step)!,
+            (from, step) => _shown.ToList().FindIndex(t => t.Id == from.Id) is var i and >= 0
+                ? _shown.ElementAtOrDefault(i + step)! : null!,
             shown => Select(shown), () => Viewer = null, ShowErrorAsync,
             openInPlayer: CanOpenInPlayer(tile) ? OpenInPlayer : null)
         {
