@@ -8,17 +8,16 @@ using Solnolio.Core.Diagnostics;
 using Solnolio.Core.Localization;
 using Solnolio.UI.Services;
 using Solnolio.UI.ViewModels;
+using Solnolio.UI.ViewModels.Settings;
 using Solnolio.UI.Views;
 
 namespace Solnolio.UI;
 
 public partial class App : Application
 {
-    static Func<AppPaths, IDatabaseService, ISyncService>? syncServiceFactory;
-
     public static AppPaths? Paths { get; set; }
     public static Func<AppPaths, IDatabaseService>? DatabaseServiceFactory { get; set; }
-    public static Func<AppPaths, IDatabaseService, ISyncService>? SyncServiceFactory => syncServiceFactory;
+    public static Func<AppPaths, IDatabaseService, ISyncService>? SyncServiceFactory { get; set; }
     public static CrashLog? CrashLog { get; set; }
     public static IMediaDecoder? MediaDecoder { get; set; }
     public static ISheetPrinter? SheetPrinter { get; set; }
@@ -66,13 +65,13 @@ public partial class App : Application
                 settingsService,
                 new AppearanceService(),
                 databases,
-                uiThread: null,
-                decoder: MediaDecoder,
+                onUiThread: null,
+                mediaDecoder: MediaDecoder,
                 mapTileCache: MapTileCacheFactory?.Invoke(paths),
                 offlineMaps: OfflineMapsFactory?.Invoke(paths),
                 sync: sync,
-                sheetPrinter: SheetPrinter,
-                mediaCopyRoot: DatabaseServiceFactory is null ? null : paths.MediaCopiesFolder,
+                printer: SheetPrinter,
+                mediaCopiesFolder: DatabaseServiceFactory is null ? null : paths.MediaCopiesFolder,
                 updater: Updater);
             var window = new MainWindow(settingsService) { DataContext = viewModel };
             if (CanRestart)

@@ -90,7 +90,7 @@ public static class KinMarkPainter {
         brush("Solnolio.Brush.KinHome")!
       }
       : on.Select(i => brush(ColorKey(i < marks.Colors.Count ? marks.Colors[i] : ""))!).ToArray();
-    var handed = mark.Kinship == Kinship.MarriedIn;
+    var handed = mark.Kinship == Kinship.Partner;
     var thickness = rect.Width * 0.24;
     var center = rect.Center;
     // A ring's pen straddles its radius, so the radius is pulled in by half the thickness to keep

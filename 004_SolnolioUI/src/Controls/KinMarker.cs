@@ -105,6 +105,6 @@ public sealed class KinMarker : Control {
   private IBrush? Brush(string key) {
     // A missing key or a resource that isn't a brush gives null, and the painter then leaves out
     // whatever needed it.
-    return TryFindResource(key, ActualThemeVariant, out var resource) && resource is IBrush brush ? brush : null;
+    return this.TryFindResource(key, ActualThemeVariant, out var resource) && resource is IBrush brush ? brush : null;
   }
 }

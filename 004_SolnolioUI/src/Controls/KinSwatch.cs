@@ -8,7 +8,7 @@ namespace Solnolio.UI.Controls;
 
 /// <summary>
 /// One symbol of a kin mark, in its theme color, for places where a mark appears on its own, such as the marks
-/// settings. A Line symbol is a filled circle in its line's color; MarriedIn is an open ring; DirectLine and ChildIn
+/// settings. A Line symbol is a filled circle in its line's color; MarriedIn is an open ring; DirectLine and Blood
 /// are diamonds, filled for DirectLine.
 /// </summary>
 public sealed class KinSwatch : Control {
@@ -43,11 +43,11 @@ public sealed class KinSwatch : Control {
     var bounds = new Rect((Bounds.Width - size) / 2, (Bounds.Height - size) / 2, size, size);
     var key = Symbol switch {
       KinSymbol.Line => KinMarkPainter.ColorKey(ColorId ?? ""),
-      KinSymbol.DirectLine or KinSymbol.ChildIn => "Solnolio.Brush.TextMuted",
+      KinSymbol.DirectLine or KinSymbol.Blood => "Solnolio.Brush.TextMuted",
       _ => "Solnolio.Brush.KinHome"
     };
     // Without a matching brush in the current theme, nothing is drawn.
-    if (!TryFindResource(key, ActualThemeVariant, out var resource) || resource is not IBrush brush) return;
+    if (!this.TryFindResource(key, ActualThemeVariant, out var resource) || resource is not IBrush brush) return;
     switch (Symbol) {
       case KinSymbol.MarriedIn: {
         // The same open ring the line mark draws for a spouse (KinMarkPainter.Draw).
@@ -56,7 +56,7 @@ public sealed class KinSwatch : Control {
         context.DrawEllipse(null, new Pen(brush, thickness), bounds.Center, outer, outer);
         break;
       }
-      case KinSymbol.DirectLine or KinSymbol.ChildIn: KinMarkPainter.DrawDiamond(context, bounds, brush, Symbol == KinSymbol.DirectLine); break;
+      case KinSymbol.DirectLine or KinSymbol.Blood: KinMarkPainter.DrawDiamond(context, bounds, brush, Symbol == KinSymbol.DirectLine); break;
       default: context.DrawEllipse(brush, null, bounds.Center, size / 2, size / 2); break;
     }
   }

@@ -24,7 +24,7 @@ public class LeadingSquarePanel : Panel
         AffectsMeasure<LeadingSquarePanel>(MinSideProperty, SpacingProperty);
     }
 
-    private (Control? Square, Control? Rest) Parts()
+    private (Control? Square, Control? Other) Parts()
         => (this.Children is { Count: >= 1 } c && c[0] is { IsVisible: true } first ? first : null,
             this.Children is { Count: >= 2 } r && r[1] is { IsVisible: true } second ? second : null);
 

@@ -36,7 +36,7 @@ public class MediaImage : Control
     /// </summary>
     public static readonly AttachedProperty<PictureTone> PersonPictureLookProperty =
         AvaloniaProperty.RegisterAttached<MediaImage, AvaloniaObject, PictureTone>(
-            "PersonPictureLook", PictureTone.Default, inherits: true);
+            "PersonPictureLook", PictureTone.None, inherits: true);
 
     static MediaImage()
     {

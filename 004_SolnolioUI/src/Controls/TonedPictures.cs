@@ -179,7 +179,7 @@ public static class TonedPictures
         return read(pixels, size.Width, size.Height, locked.RowBytes);
     }
 
-    private static Bitmap MakeAdjusted(Bitmap source, PictureAdjustment adjustment)
+    internal static Bitmap MakeAdjusted(Bitmap source, PictureAdjustment adjustment)
     {
         var made = Copy(source);
         using var locked = made.Lock();

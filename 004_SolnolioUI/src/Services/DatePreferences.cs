@@ -41,8 +41,8 @@ public sealed class DatePreferences : ObservableObject
     /// <summary>The numeric date orders offered.</summary>
     public static IReadOnlyList<DateOrderOption> Orders { get; } =
     [
-        new("day-first", DateOrder.DayFirst, Texts.SettingsDates.DayFirst),
-        new("month-first", DateOrder.MonthFirst, Texts.SettingsDates.MonthFirst),
+        new("day-first", DateOrder.DayMonthYear, Texts.SettingsDates.DayFirst),
+        new("month-first", DateOrder.MonthDayYear, Texts.SettingsDates.MonthFirst),
     ];
 
     /// <summary>
@@ -117,14 +117,14 @@ public sealed class DatePreferences : ObservableObject
     public bool NormalizesTypedDates => _settings.Normalize;
 
     /// <summary>
-    /// Normalizing is the inverse of keeping the typed original, hence retainOriginal is the
+    /// Normalizing is the inverse of keeping the typed original, hence asWritten is the
     /// negation of Normalize.
     /// </summary>
     private DateFormatter Create() => new(
-        culture: null,
+        language: null,
         style: Option(_settings.Format).Style,
-        retainOriginal: !_settings.Normalize,
-        order: SelectedOrder.Order);
+        asWritten: !_settings.Normalize,
+        numericOrder: SelectedOrder.Order);
 
     /// <summary>
     /// The formatter is rebuilt before anything is notified, so listeners reading Formatter or
@@ -158,11 +158,11 @@ public sealed class DatePreferences : ObservableObject
         var example = GedcomDateParser.Parse("22 JUN 1892").Date!;
         (string id, DateDisplayStyle style)[] styles =
         [
-            ("short", DateDisplayStyle.Short), ("long", DateDisplayStyle.Long),
+            ("short", DateDisplayStyle.ShortMonth), ("long", DateDisplayStyle.LongMonth),
             ("numeric", DateDisplayStyle.Numeric), ("iso", DateDisplayStyle.Iso),
             ("gedcom", DateDisplayStyle.Gedcom),
         ];
-        // Examples are rendered with normalization on (retainOriginal false), so they show the
+        // Examples are rendered with normalization on (asWritten false), so they show the
         // style itself rather than any original text.
         return styles.Select(f => new DateFormatOption(f.id, f.style,
             new DateFormatter(null, f.style, false, order).Format(example))).ToList();

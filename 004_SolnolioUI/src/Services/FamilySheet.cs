@@ -109,7 +109,7 @@ public static class FamilySheet
         facts.AddRange(Vitals(record, people, dates, notes));
         // Broken parent links are left off the sheet; a hidden parent's name still appears, but
         // without the link kind.
-        facts.AddRange(parents.Where(p => p.Status != LinkStatus.Broken)
+        facts.AddRange(parents.Where(p => p.Status != LinkStatus.Disproven)
                               .Select(p => new PrintFact(people.ParentLabel(p.PersonId), null,
                                   people.NameWithLife(p.PersonId),
                                   people.IsHidden(p.PersonId) ? null : PersonFacts.LinkKind(p.Pedigree, p.Status, true),

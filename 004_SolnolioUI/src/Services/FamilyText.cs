@@ -1,6 +1,5 @@
 using Solnolio.Core.Names;
 using Solnolio.UI.ViewModels;
-using Texts = Solnolio.Core.Localization.Texts;
 
 namespace Solnolio.UI.Services;
 

@@ -1,5 +1,3 @@
-using Solnolio.Graph.Index.Classifying;
-
 namespace Solnolio.UI.Services;
 
 /// <summary>One row of the legend: the mark, the colour it is drawn in, and what it means

@@ -196,7 +196,7 @@ public sealed class HomeMarks
     /// </summary>
     private string? NameOf(Guid id) =>
         _names.TryGetValue(id, out var name)
-        && NameTruncator.Render(name, NameTruncationLevel.Full, NameOrder.GivenFamily) is { Length: > 0 } text
+        && NameTruncator.Render(name, NameTruncationLevel.Full, NameOrder.GivenFirst) is { Length: > 0 } text
             ? text
             : null;
 
@@ -254,11 +254,11 @@ public sealed class HomeMarks
     /// </summary>
     private static int Rank(Kinship kinship) => kinship switch
     {
-        Kinship.Self => 0,
+        Kinship.Home => 0,
         Kinship.Ancestor => 1,
         Kinship.Descendant => 2,
         Kinship.Blood => 3,
-        Kinship.InLaw => 4,
+        Kinship.Partner => 4,
         _ => 5,
     };
 
@@ -279,7 +279,7 @@ public sealed class HomeMarks
         var lines = LinesText(mark.Lines);
         var relation = mark.Kinship switch
         {
-            Kinship.Self => Texts.ShellLines.HomePerson,
+            Kinship.Home => Texts.ShellLines.HomePerson,
             Kinship.Ancestor => lines is null ? Texts.ShellLines.AncestorOf(home) : Texts.ShellLines.AncestorOfInLines(home, lines),
             Kinship.Descendant => Texts.ShellLines.DescendantOf(home),
             Kinship.Blood => lines is null ? Texts.ShellLines.BloodRelativeOf(home) : Texts.ShellLines.BloodRelativeOfInLines(home, lines),

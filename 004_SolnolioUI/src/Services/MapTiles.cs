@@ -221,6 +221,34 @@ public sealed partial class MapTiles
         });
     }
 
+    /// <summary>
+    /// One tile: from the disk cache while fresh, else from the server, and then written to the
+    /// cache. A stale copy still serves when the server can't be reached; after failures in a row
+    /// the server is left alone for a while.
+    /// </summary>
+    private async Task<Bitmap?> FetchAsync(string template, TileKey tile)
+    {
+        var cached = _cache is null ? null : await _cache.ReadAsync(template, tile, CancellationToken.None).ConfigureAwait(false);
+        if (cached is var (stored, at) && DateTimeOffset.UtcNow - at < Stale && Decode(stored) is { } fresh) return fresh;
+        lock (_lock) if (DateTime.UtcNow < _offlineUntil) return cached is { } old ? Decode(old.Item1) : null;
+        byte[] data;
+        try
+        {
+            data = await _http.GetByteArrayAsync(AddressOf(template, tile)).ConfigureAwait(false);
+            lock (_lock) _failuresInARow = 0;
+        }
+        catch (Exception ex) when (ex is HttpRequestException or TaskCanceledException)
+        {
+            // Only an unreachable server counts towards going offline; an error answer is one tile's.
+            if (ex is not HttpRequestException { StatusCode: not null })
+                lock (_lock) if (++_failuresInARow >= 3) _offlineUntil = DateTime.UtcNow + Offline;
+            return cached is { } old ? Decode(old.Item1) : null;
+        }
+        var picture = Decode(data);
+        if (picture is not null && _cache is not null) await _cache.WriteAsync(template, tile, data).ConfigureAwait(false);
+        return picture;
+    }
+
     /// <summary>The picture the bytes hold, or null when they are not one.</summary>
     private static Bitmap? Decode(byte[] data)
     {

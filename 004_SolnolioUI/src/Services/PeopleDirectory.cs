@@ -330,7 +330,7 @@ public sealed class PeopleDirectory
     // counts as living under the tree's rule.
     PersonListEntry Entry(Guid id, TreePersonInfo person, PersonFlags? flags, LivingRule rule, int today)
     {
-        var name = NameTruncator.Render(person.Name, NameTruncationLevel.None, NameOrder.GivenFamily);
+        var name = NameTruncator.Render(person.Name, NameTruncationLevel.Full, NameOrder.GivenFirst);
         if (name.Length == 0) name = Texts.Common.NoName;
         bool? isLiving = flags?.IsLiving(rule, person.IsDeceased, person.BirthSort, today);
         // An unknown living state, from missing flags, is shown as not living.

@@ -90,7 +90,7 @@ public static class PersonSheet
             people.ParentLabel(p.PersonId), null, people.NameWithLife(p.PersonId),
             people.IsHidden(p.PersonId) ? null : PersonFacts.LinkKind(p.Pedigree, p.Status, true),
             notes.For(record, f => f.Kind == "parent_child" && f.Relative == p.PersonId),
-            footnoted: true)).ToList();
+            Wide: true)).ToList();
 
         if (parents.Count > 0)
         {
@@ -154,7 +154,7 @@ public static class PersonSheet
                 union.CoupleId is { } cited
                     ? notes.For(record, f => f.Kind == "couple" && f.Id == cited)
                     : null,
-                footnoted: true));
+                Wide: true));
         }
         else
         {
@@ -162,7 +162,7 @@ public static class PersonSheet
             // all.
             facts.Add(new PrintFact(label, null, Texts.Printing.Unknown,
                 union.CoupleId is null ? Texts.Person.OtherParentNotRecorded : Texts.Person.PartnerUnknown,
-                null, footnoted: true));
+                null, Wide: true));
         }
 
         for (int i = 0; i < union.Children.Count; i++)
@@ -171,8 +171,8 @@ public static class PersonSheet
             facts.Add(new PrintFact(
                 i == 0 ? Texts.Printing.Children : "", null,
                 people.NameWithLife(child.PersonId),
-                people.IsHidden(child.PersonId) ? null : PersonFacts.LinkKind(child.Pedigree, child.Status),
-                null, footnoted: true));
+                people.IsHidden(child.PersonId) ? null : PersonFacts.LinkKind(child.Pedigree, child.Status, false),
+                null, Wide: true));
         }
 
         return facts;

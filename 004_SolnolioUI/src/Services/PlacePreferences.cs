@@ -80,8 +80,8 @@ namespace Solnolio.UI.Services
 
         public static IReadOnlyList<PlaceLanguageOption> Languages { get; } =
         [
-            new(PlaceLanguage.OwnName, "own", Texts.SettingsPlaces.LanguageOwn),
-            new(PlaceLanguage.AppLanguage, "app",
+            new(PlaceLanguage.Own, "own", Texts.SettingsPlaces.LanguageOwn),
+            new(PlaceLanguage.App, "app",
                 Texts.SettingsPlaces.LanguageApp(CountryNames.InAppLanguage("DE") ?? "Germany")),
         ];
 
@@ -89,7 +89,7 @@ namespace Solnolio.UI.Services
         [
             new(null, Texts.Common.None),
             .. Countries.All
-                .Select(country => (Country: country, Name: country.Name(PlaceLanguage.AppLanguage)))
+                .Select(country => (Country: country, Name: country.Name(PlaceLanguage.App)))
                 .OrderBy(country => country.Name, StringComparer.CurrentCulture)
                 .Select(country => new CountryOption(country.Country.Code,
                     country.Name == country.Country.Local ? country.Name : country.Name + " (" + country.Country.Local + ")")),

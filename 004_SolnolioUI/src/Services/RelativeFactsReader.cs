@@ -49,7 +49,7 @@ public static class RelativeFactsReader
     {
         Sex.Male => "M",
         Sex.Female => "F",
-        Sex.Indeterminate => "X",
+        Sex.Other => "X",
         _ => "U",
     };
 }

@@ -127,7 +127,7 @@ public sealed partial class SheetPrinting
 
         // The detail: the couple's facts (omitted when any partner is hidden) and the children's line.
         var detail = PersonFacts.Join(
-            family.CoupleId is { } couple && !family.Partners.Any(people.IsHidden) ? people.CoupleNote(couple) : null,
+            family.CoupleId is { } couple && !family.Partners.Any(people.IsHidden) ? people.CoupleNote(couple, null) : null,
             FamilyText.Children(family.Children.Count));
 
         var partners = family.Partners.ToArray();
@@ -211,6 +211,26 @@ public sealed partial class SheetPrinting
         return drawn is null ? null : new PrintPicture(drawn.Bytes, drawn.Width, drawn.Height);
     }
 
+    /// <summary>
+    /// Builds the sheet off the UI thread, writes it and opens the file; a sheet that can't be
+    /// written or opened is told in a message.
+    /// </summary>
+    private async Task WriteAsync(Func<PrintDocument> build, PaperSize paper)
+    {
+        string path;
+        try
+        {
+            path = await Task.Run(() => _printer.Write(build(), paper));
+        }
+        catch (Exception e) when (e is IOException or UnauthorizedAccessException)
+        {
+            await ShowAsync(Texts.Printing.WriteFailed(e.Message));
+            return;
+        }
+        if (!await _files().OpenFileAsync(path))
+            await ShowAsync(Texts.Printing.OpenFailed(path));
+    }
+
     private Task ShowAsync(string message) => _showDialog(new MessageDialogViewModel
     {
         Title = Texts.Printing.Print,
@@ -228,7 +248,7 @@ public sealed partial class SheetPrinting
         // zero.
         var today = _today().ToString("d MMM yyyy", CultureInfo.InvariantCulture).ToUpperInvariant();
         // When the formatter can't handle the text, the raw invariant date is printed instead.
-        return Texts.Printing.Footer(_dates.Formatter.Format(today) ?? today);
+        return Texts.Printing.Footer(_dates.Formatter.Format(today, null) ?? today);
     }
 
     /// <summary>

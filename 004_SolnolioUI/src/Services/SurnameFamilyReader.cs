@@ -39,16 +39,16 @@ public static class SurnameFamilyReader
             {
                 // The first match wins, because ??= never overwrites. An explicit Father and a
                 // male Spouse compete in the order they appear in the relatives list.
-                case (RelationKind.Father, _) or (RelationKind.Spouse, Sex.Male):
+                case (RelationKind.Father, _) or (RelationKind.Partner, Sex.Male):
                     father ??= id;
                     break;
-                case (RelationKind.Mother, _) or (RelationKind.Spouse, Sex.Female):
+                case (RelationKind.Mother, _) or (RelationKind.Partner, Sex.Female):
                     mother ??= id;
                     break;
             }
         }
 
-        foreach (var (id, kind) in relatives.Where(r => r.Relation is RelationKind.Father or RelationKind.Mother or RelationKind.Spouse))
+        foreach (var (id, kind) in relatives.Where(r => r.Relation is RelationKind.Father or RelationKind.Mother or RelationKind.Partner))
             Settle(id, kind);
 
         var siblings = relatives.Where(r => r.Relation == RelationKind.Sibling).Select(r => r.Id).ToList();
@@ -57,7 +57,7 @@ public static class SurnameFamilyReader
         // placed. Their parents are then sorted into father or mother by sex.
         if (father is null && mother is null && siblings.Count > 0)
             foreach (var id in graph.Parents(siblings[0]))
-                Settle(id, RelationKind.Spouse);
+                Settle(id, RelationKind.Partner);
 
         // With both parents known, only the children of both count. With one parent known, all of
         // that parent's children count.

@@ -26,7 +26,7 @@ public static class ThemeDimming
             return adjusted;
         }
         // A surface at Oklab lightness 0.5 or above counts as light and makes everything darken.
-        var light = Oklab.FromColor(surface).L >= 0.5;
+        var light = ThemeContrast.Oklab.FromColor(surface).L >= 0.5;
         foreach (var (key, color) in colors)
         {
             if (color.A == 255)
@@ -59,7 +59,7 @@ public static class ThemeDimming
         {
             return color;
         }
-        var lab = Oklab.FromColor(color);
+        var lab = ThemeContrast.Oklab.FromColor(color);
         var lightness = light
             ? lab.L * (1 - 0.025 * level)
             : lab.L + 0.03 * level * (1 - lab.L);

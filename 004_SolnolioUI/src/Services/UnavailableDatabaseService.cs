@@ -163,7 +163,7 @@ public sealed class UnavailableDatabaseService : IDatabaseService
     public Task<Guid> LinkPlaceAsync(Guid placeId, PackRef reference, Phrase description)
         => throw new NotSupportedException(Message);
     public Task UnlinkPlaceAsync(Guid placeId, Phrase description) => throw new NotSupportedException(Message);
-    public Task MovePlaceUnderAsync(Guid placeId, PackRef? parent, Phrase description) => throw new NotSupportedException(Message);
+    public Task MovePlaceUnderAsync(Guid placeId, PackRef parent, Phrase description) => throw new NotSupportedException(Message);
     public Task<PlaceListImportResult> AddPlaceListAsync(PlaceListFile list, Phrase description) => throw new NotSupportedException(Message);
     public Task MergePlacesAsync(Guid keepId, IReadOnlyCollection<Guid> otherIds, Phrase description) => throw new NotSupportedException(Message);
     public Task UpdatePlaceAsync(Guid placeId, PlaceInput input, Phrase description) => throw new NotSupportedException(Message);
@@ -172,7 +172,7 @@ public sealed class UnavailableDatabaseService : IDatabaseService
     public Task UpdatePlaceNameAsync(Guid nameId, PlaceNameInput input, Phrase description) => throw new NotSupportedException(Message);
     public Task DeletePlaceNameAsync(Guid nameId, Phrase description) => throw new NotSupportedException(Message);
     public Task AddPlaceParentAsync(Guid placeId, Guid parentId, DateColumns period, Phrase description) => throw new NotSupportedException(Message);
-    public Task ChoosePlaceLineAsync(Guid placeId, PackRef? chosen, int untilKey, Phrase description) => throw new NotSupportedException(Message);
+    public Task ChoosePlaceLineAsync(Guid placeId, PackRef chosen, int untilKey, Phrase description) => throw new NotSupportedException(Message);
     public Task DeletePlaceParentAsync(Guid rowId, Phrase description) => throw new NotSupportedException(Message);
     /// <summary>
     /// The default country is null, meaning none is set. Setting one throws.

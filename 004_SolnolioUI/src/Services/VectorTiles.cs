@@ -3,6 +3,7 @@ using System.Buffers;
 using System.Collections.Generic;
 using System.IO.Compression;
 using System.Linq;
+using System.Net;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
@@ -84,7 +85,7 @@ public sealed partial class VectorTiles
     /// <summary>Reads the offline maps again, the smallest first.</summary>
     public async Task ReloadAsync()
     {
-        var maps = _offline is null ? new List<PmTilesArchive>() : await _offline.LoadAsync().ConfigureAwait(false);
+        var maps = _offline is null ? new List<PmTilesArchive>() : await _offline.OpenAsync(CancellationToken.None).ConfigureAwait(false);
         // Smallest area first, so a small detailed extract is read before a large one that also
         // covers the place.
         lock (_lock) _archives = maps.OrderBy(m => Bounds(m).Width * Bounds(m).Height).ToList();
@@ -194,7 +195,7 @@ public sealed partial class VectorTiles
         // For example, at zoom 3 there are 8 tiles a side, so tile X = 5 spans 0.625 to 0.75.
         var zoom = 1 << tile.Zoom;
         var area = new WorldRect((double)tile.X / zoom, (double)tile.Y / zoom, (double)(tile.X + 1) / zoom, (double)(tile.Y + 1) / zoom);
-        var reaching = maps.Where(m => Bounds(m).Intersects(area) && m.Header.TileType == PmTilesTileType.Mvt).ToList();
+        var reaching = maps.Where(m => Bounds(m).Intersects(area) && m.Header.TileType == PmTilesTileType.VectorTile).ToList();
         // Maps that hold this scale are asked first, the smallest first.
         foreach (var map in reaching.Where(m => m.Header.MaxZoom >= tile.Zoom))
         {
@@ -227,6 +228,38 @@ public sealed partial class VectorTiles
         // while in memory.
         return (true, tile, null);
     }
+
+    /// <summary>
+    /// A tile's bytes from the server: from the disk cache while fresh, else downloaded and written
+    /// back. Null when the server can't be reached (a stale copy still serves then), empty when it
+    /// has no tile there. After failures in a row the server is left alone for a while.
+    /// </summary>
+    private async Task<byte[]?> FetchAsync(string server, TileKey tile)
+    {
+        var cached = _cache is null ? null : await _cache.ReadAsync(server, tile, CancellationToken.None).ConfigureAwait(false);
+        if (cached is var (stored, at) && DateTimeOffset.UtcNow - at < (stored.Length == 0 ? StaleEmpty : Stale)) return stored;
+        lock (_lock) if (DateTime.UtcNow < _offlineUntil) return cached?.Item1;
+        byte[] data;
+        try
+        {
+            using var response = await _http.GetAsync(MapTiles.AddressOf(server, tile)).ConfigureAwait(false);
+            data = response.StatusCode is HttpStatusCode.NotFound or HttpStatusCode.NoContent
+                ? []
+                : await response.EnsureSuccessStatusCode().Content.ReadAsByteArrayAsync().ConfigureAwait(false);
+            lock (_lock) _failuresInARow = 0;
+        }
+        catch (Exception ex) when (ex is HttpRequestException or TaskCanceledException)
+        {
+            lock (_lock) if (++_failuresInARow >= 3) _offlineUntil = DateTime.UtcNow + Offline;
+            return cached?.Item1;
+        }
+        if (_cache is not null) await _cache.WriteAsync(server, tile, data).ConfigureAwait(false);
+        return data;
+    }
+
+    /// <summary>A decoded tile sorted into the paints and labels the map draws at this zoom.</summary>
+    private VectorTilePaints Sorted(byte[] data, int zoom, int maxZoom)
+        => VectorMapStyle.Sort(VectorTileReader.Read(data), zoom, maxZoom, _nameKey);
 
     /// <summary>The tile at no more than the given scale that holds this one.</summary>
     private static TileKey Within(TileKey tile, int maxZoom)

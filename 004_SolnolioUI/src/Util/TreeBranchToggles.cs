@@ -14,8 +14,7 @@ namespace Solnolio.UI.Util;
 /// For a branch shown by default the sets mean <i>collapsed</i> and
 /// <i>expanded</i>, and a collapse erases any earlier expansion of the same
 /// branch while an expansion erases a collapse. For a branch hidden by default
-/// only the expansion is kept: a collapse erases it, and collapsing a
-/// grandparents branch also erases the parents expansion of the same person.
+/// only the expansion is kept: a collapse erases it.
 /// Keeping the pane's two dictionaries and its panel's two sets in step
 /// lives here rather than in either of them.
 /// </remarks>
@@ -35,14 +34,6 @@ public static class TreeBranchToggles
             {
                 // Hidden branches keep no collapsed entry, so collapsing just drops the expansion.
                 expanded.Remove(branch);
-                if (branch.Branch is TreeBranch.Grandparent)
-                {
-                    // TreeBranchKey is copied by value here, so changing the copy's branch leaves
-                    // the original key intact and removes the same person's parents expansion.
-                    var one = branch;
-                    one.Branch = TreeBranch.Parent;
-                    expanded.Remove(one);
-                }
             }
             else
             {
@@ -71,17 +62,14 @@ public static class TreeBranchToggles
     /// the same control offers, phrased the way a chart asks it.
     /// </summary>
     /// <remarks>
-    /// Grandparents default to hidden at every depth; siblings default to
-    /// hidden except the focus's own while those are shown; and a parents
-    /// branch defaults to hidden for a person whose card on the chart holds
-    /// the <see cref="TreeCardRole.SelfParents"/> role.
+    /// Siblings default to hidden except the focus's own while those are
+    /// shown; the other branches follow the chart's depths, which the layout
+    /// reads from both sets.
     /// </remarks>
     public static bool HiddenOnChart(TreeBranchKey branch, TreeLayout layout, Guid? focus, bool focusSiblingsShown)
         => branch.Branch switch
         {
-            TreeBranch.Grandparent => true,
-            TreeBranch.Sibling => !focusSiblingsShown || branch.PersonId != focus,
-            TreeBranch.Parent => layout is not null && layout.Cards.Any(c => c.PersonId == branch.PersonId && c.Role is TreeCardRole.SelfParents),
+            TreeBranch.Siblings => !focusSiblingsShown || branch.PersonId != focus,
             _ => false,
         };
 }
