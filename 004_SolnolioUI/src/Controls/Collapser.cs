@@ -44,6 +44,6 @@ public class Collapser : Decorator
     {
         // The child keeps its natural width and is cut off on the right rather than squeezed.
         Child?.Arrange(new Rect(0, 0, Math.Max(NaturalWidth, finalSize.Width), finalSize.Height));
-        return finalSize;
+        return new Size(Math.Min(finalSize.Width, NaturalWidth * Math.Clamp(Openness, 0, 1)), finalSize.Height);
     }
 }
