@@ -11,15 +11,6 @@ namespace Solnolio.UI.ViewModels;
 
 public partial class PersonViewModel : ViewModelBase, IDisposable, IPagePanels
 {
-    /// <summary>
-    /// Plain property that raises no change notification. Setting it alone does not make bindings
-    /// re-read PeopleExpanded; only changes to IsPeopleNarrow or IsPeopleOverlayOpen do.
-    /// </summary>
-    public bool ShowPeople { get; set; }
-
-    public IAsyncRelayCommand MarkPictureCommand { get; }
-    public IAsyncRelayCommand RemovePictureCommand { get; }
-
     [ObservableProperty]
     [NotifyPropertyChangedFor(nameof(PeopleExpanded))]
     public partial bool IsPeopleNarrow { get; set; }

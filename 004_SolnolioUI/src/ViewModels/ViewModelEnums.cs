@@ -157,15 +157,6 @@ public enum SourceView
     Citations,
 }
 
-public enum SyncBadge
-{
-    None,
-    Synced,
-    Syncing,
-    Off,
-    Attention,
-}
-
 public enum TaskLinkAdding
 {
     None,
