@@ -73,7 +73,7 @@ public sealed partial class NameDialogViewModel: DialogViewModel
             if (value is not null && Existing is { } edited)
             {
                 var id = edited.Id;
-                Fields.GivenResearchTask = value.For(ResearchField.Given, id, () => null,
+                Fields.GivenResearchTask = value.For(ResearchField.GivenName, id, () => null,
                     () => (ResearchGaps.NamePartIsMissing(Fields.Given), Fields.Given));
                 Fields.SurnameResearchTask = value.For(ResearchField.Surname, id, () => null,
                     () => (ResearchGaps.NamePartIsMissing(Fields.Surname), Fields.Surname));

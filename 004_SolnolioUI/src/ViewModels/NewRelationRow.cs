@@ -142,7 +142,7 @@ public sealed partial class NewRelationRow : ViewModelBase
         // cannot-be-saved sentence.
         return issue.Problem switch
         {
-            RelationProblem.Duplicate => Texts.Relations.AlreadyInList(name),
+            RelationProblem.AlreadyAdded => Texts.Relations.AlreadyInList(name),
             RelationProblem.TooManyBirthParents
                 => sibling ? Texts.Relations.SharedTooManyBirthParents(name, them)
                            : Texts.Relations.TooManyBirthParents(themStart),
@@ -153,24 +153,24 @@ public sealed partial class NewRelationRow : ViewModelBase
                 => sibling ? Texts.Relations.SharedTwoBirthMothers(name, them)
                            : Texts.Relations.TwoBirthMothers(themStart),
             RelationProblem.ChildHasTwoParents => Texts.Relations.ChildHasTwoParents(name),
-            RelationProblem.ChildHasOtherBirthParent
+            RelationProblem.ChildHasParentOfSameSex
                 => selfSex == "M" ? Texts.Relations.ChildHasBirthFather(name)
                                   : Texts.Relations.ChildHasBirthMother(name),
             RelationProblem.SiblingWithoutParents
                 => subject is null ? Texts.Relations.SiblingWithoutParentsNew(name)
                                    : Texts.Relations.SiblingWithoutParents(name, them),
             RelationProblem.AlsoAParent => Texts.Relations.AlsoAParent(name, them),
-            RelationProblem.ParentIsDescendant
+            RelationProblem.ChildIsAncestor
                 => subject is null ? Texts.Relations.ChildIsAncestorNew(name)
                                    : Texts.Relations.ChildIsAncestor(name, them),
-            RelationProblem.SiblingParentIsDescendant
+            RelationProblem.ParentIsDescendant
                 => sibling ? Texts.Relations.SiblingParentIsDescendant(name, them)
                            : Texts.Relations.ParentIsDescendant(name, them),
-            RelationProblem.ChildBeforeParent
+            RelationProblem.ParentBornAfterChild
                 => self ? Texts.Relations.ChildBornBefore(name, them)
                         : sibling ? Texts.Relations.SiblingParentBornAfter(name, them)
                                   : Texts.Relations.ParentBornAfter(name, them),
-            RelationProblem.ParentSexUnexpected
+            RelationProblem.SexDiffers
                 => kind == RelationKind.Father ? Texts.Relations.RecordedAsFemale(name)
                                                : Texts.Relations.RecordedAsMale(name),
             RelationProblem.ParentTooYoung
@@ -181,11 +181,11 @@ public sealed partial class NewRelationRow : ViewModelBase
                 => self ? Texts.Relations.SelfTooOld(themStart, 55, name)
                         : sibling ? Texts.Relations.SiblingMotherTooOld(name, 55, them)
                                   : Texts.Relations.MotherTooOld(name, 55, them),
-            RelationProblem.ParentDiedBefore
+            RelationProblem.MotherDiedBeforeBirth
                 => self ? Texts.Relations.SelfDiedBefore(themStart, name)
                         : sibling ? Texts.Relations.SiblingMotherDiedBefore(name, them)
                                   : Texts.Relations.DiedBefore(name, them),
-            RelationProblem.ParentDiedLongBefore
+            RelationProblem.ParentDiedLongBeforeBirth
                 => self ? Texts.Relations.SelfDiedLongBefore(themStart, name)
                         : sibling ? Texts.Relations.SiblingParentDiedLongBefore(name, them)
                                   : Texts.Relations.DiedLongBefore(name, them),

@@ -10,7 +10,7 @@ namespace Solnolio.UI.ViewModels;
 /// </summary>
 public sealed class OutlineRowViewModel
 {
-    public OutlineRowViewModel(OutlineRow row, string name, string? life, string? note, string heading)
+    public OutlineRowViewModel(OutlineRow row, string name, string? life, string? note, string heading = "")
     {
         Row = row;
         // A null name becomes an empty string, so bindings never see null here.
@@ -26,20 +26,20 @@ public sealed class OutlineRowViewModel
     public OutlineRow Row { get; }
     public Guid PersonId => Row.PersonId;
     /// <summary>
-    /// This is true only for rows of kind Person; every other kind, including Header and Focus,
-    /// counts as IsPerson.
+    /// This is true only for rows of kind Header; every other kind, including Focus, counts as
+    /// IsPerson.
     /// </summary>
-    public bool IsHeader => Row.Kind == OutlineRowKind.Person;
+    public bool IsHeader => Row.Kind == OutlineRowKind.Header;
     public bool IsPerson => !IsHeader;
     public bool IsFocus => Row.Kind == OutlineRowKind.Focus;
     public bool IsDuplicate => Row.IsDuplicate;
     public string Heading { get; }
 
     /// <summary>
-    /// Tree-style number: the fold-out "+" on header and collapsed rows, otherwise the row's
+    /// Tree-style number: the fold-out "+" on header rows, otherwise the row's
     /// number (blank when it has none).
     /// </summary>
-    public string Number => Row.Kind == OutlineRowKind.Header || Row.Kind == OutlineRowKind.Collapsed
+    public string Number => Row.Kind == OutlineRowKind.Header
         ? "+"
         : Row.Number ?? "";
 

@@ -55,8 +55,8 @@ public sealed partial class PeopleFilterChoice : ViewModelBase
     /// <summary>Whether the filter asks for the tag to be missing.</summary>
     public bool IsHasNot
     {
-        get => _state() == PeopleFilterState.Missing;
-        set => Set(PeopleFilterState.Missing, value);
+        get => _state() == PeopleFilterState.HasNot;
+        set => Set(PeopleFilterState.HasNot, value);
     }
 
     /// <summary>
@@ -67,7 +67,7 @@ public sealed partial class PeopleFilterChoice : ViewModelBase
     private void Set(PeopleFilterState state, bool on)
     {
         if (on) _set(state);
-        else if (_state() == state) _set(PeopleFilterState.Neither);
+        else if (_state() == state) _set(PeopleFilterState.Off);
     }
 
     /// <summary>

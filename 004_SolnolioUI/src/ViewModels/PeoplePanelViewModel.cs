@@ -310,8 +310,8 @@ public sealed partial class PeoplePanelViewModel : ViewModelBase
         _tagsListed = tags;
         var pool = TagRules.Find(tags, TagSearch);
         // The list is kept short: every applied tag, plus at most 30 unapplied ones.
-        var listed = pool.Where(t => Filter.StateOf(t.Id) != PeopleFilterState.Neutral)
-            .Concat(pool.Where(t => Filter.StateOf(t.Id) == PeopleFilterState.Neutral).Take(30))
+        var listed = pool.Where(t => Filter.StateOf(t.Id) != PeopleFilterState.Off)
+            .Concat(pool.Where(t => Filter.StateOf(t.Id) == PeopleFilterState.Off).Take(30))
             .ToList();
         List<PeopleFilterChoice> choices = [];
         choices.AddRange(listed.Select(tag => new PeopleFilterChoice(
@@ -337,7 +337,7 @@ public sealed partial class PeoplePanelViewModel : ViewModelBase
     }
 
     private static string Chip(string name, PeopleFilterState state) =>
-        state == PeopleFilterState.Negative ? Texts.People.NotChip(name) : name;
+        state == PeopleFilterState.HasNot ? Texts.People.NotChip(name) : name;
 
     public void Attach()
     {

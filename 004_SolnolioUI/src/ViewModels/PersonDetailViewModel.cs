@@ -146,9 +146,9 @@ public static class QuickActions
     /// <summary>Which relationship a given sex makes to a child.</summary>
     public static RelationKind ParentKind(string? sex) => sex switch
     {
-        "M" => RelationKind.BiologicalFather,
-        "F" => RelationKind.BiologicalMother,
-        _   => RelationKind.BiologicalParent,
+        "M" => RelationKind.Father,
+        "F" => RelationKind.Mother,
+        _   => RelationKind.Parent,
     };
 }
 

@@ -139,7 +139,7 @@ public sealed partial class PersonMergeViewModel : ViewModelBase
 		IsRefused = plan.Refusal != MergeRefusal.None;
 		Notice = plan.Refusal switch
 		{
-			MergeRefusal.SameAncestor => Texts.Merge.RefusedAncestor,
+			MergeRefusal.Ancestor => Texts.Merge.RefusedAncestor,
 			MergeRefusal.Partners => Texts.Merge.RefusedPartners,
 			MergeRefusal.Locked => Texts.Merge.RefusedLocked,
 			_ => null,

@@ -21,7 +21,7 @@ public sealed class PersonText
 
     public static string Name(NameParts name)
     {
-        var text = NameTruncator.Render(name, NameTruncationLevel.None, NameOrder.GivenThenParticles);
+        var text = NameTruncator.Render(name, NameTruncationLevel.Full, NameOrder.GivenThenParticles);
         // A name that renders to nothing shows the no-name word instead of an empty string.
         return text.Length > 0 ? text : Texts.Common.NoName;
     }
@@ -201,7 +201,7 @@ public sealed class PersonText
         {
             Solnolio.Core.Records.CoupleStatus.Engaged when couple?.EventType == "ENGA" && CoupleDate(couple) is not null => null,
             Solnolio.Core.Records.CoupleStatus.Engaged => date is null ? PersonWords.Engaged : PersonWords.EngagedYear(date),
-            Solnolio.Core.Records.CoupleStatus.Filed => date is null ? PersonWords.DivorceFiled : PersonWords.DivorceFiledYear(date),
+            Solnolio.Core.Records.CoupleStatus.DivorceFiled => date is null ? PersonWords.DivorceFiled : PersonWords.DivorceFiledYear(date),
             Solnolio.Core.Records.CoupleStatus.Divorced => date is null ? PersonWords.Divorced : PersonWords.DivorcedYear(date),
             Solnolio.Core.Records.CoupleStatus.Annulled => date is null ? PersonWords.Annulled : PersonWords.AnnulledYear(date),
             Solnolio.Core.Records.CoupleStatus.Separated => PersonWords.Separated,

@@ -29,7 +29,7 @@ public partial class PersonViewModel : ViewModelBase, IDisposable, IPagePanels
         RelativeLinker linker = new(_database, _people, _onUiThread, _showDialog);
         List<(PersonOption, RelationKind, string?)> children = union.Children.Select(c => (
             linker.Option(c.PersonId, c.Name, c.Life, c.Parts),
-            RelationKind.Unknown,
+            RelationKind.Child,
             (string?)null)).ToList();
         // The same partner can appear in several unions, so options are made unique by id before
         // they are offered as possible other parents.
@@ -50,7 +50,7 @@ public partial class PersonViewModel : ViewModelBase, IDisposable, IPagePanels
                 : Texts.Person.AddOtherParentOfChild(only);
             // The same children, all with unknown relation, are carried into the add dialog. The
             // new person is then linked to them as the other parent.
-            await AddPersonAsync(new AddPrefill(title, null, children.Select(c => (c.Item1, RelationKind.Unknown)).ToArray()));
+            await AddPersonAsync(new AddPrefill(title, null, children.Select(c => (c.Item1, RelationKind.Child)).ToArray()));
         }
     }
 

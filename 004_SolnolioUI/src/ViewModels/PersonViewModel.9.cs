@@ -83,7 +83,7 @@ public partial class PersonViewModel
         {
             IsNational = national,
             IsGlobal = !national,
-            ScopeText = HistoricalText.Scope(lived, _places?.Style.Language ?? PlaceLanguage.Original),
+            ScopeText = HistoricalText.Scope(lived, _places?.Style.Language ?? PlaceLanguage.Own),
             AgeText = HistoricalText.Age(lived)
         };
     }

@@ -757,9 +757,9 @@ public sealed partial class PlacesViewModel : ViewModelBase, IDisposable, IPageP
                 : "");
         return historical.Gap?.Kind switch
         {
-            HistoricalGapKind.Unknown when historical.Gap.KnownFrom is { } knownFrom => Texts.Places.ThenNotKnownFrom(historical.Gap.Place, knownFrom / 10000),
+            HistoricalGapKind.NotKnown when historical.Gap.KnownFrom is { } knownFrom => Texts.Places.ThenNotKnownFrom(historical.Gap.Place, knownFrom / 10000),
             HistoricalGapKind.Ambiguous => Texts.Places.ThenAmbiguous(Or(historical.Gap.Choices.Select(c => c.Latest.Name))),
-            HistoricalGapKind.Change => Texts.Places.ThenSpansChange,
+            HistoricalGapKind.SpansChange => Texts.Places.ThenSpansChange,
             _ => Texts.Places.ThenNotKnown,
         };
     }

@@ -35,7 +35,7 @@ public sealed partial class ProblemFixChoice(ProblemRow row, string from, string
 	/// <summary>
 	/// Whether the suggestion is a surname the writer may still change.
 	/// </summary>
-	public bool IsEditable => Row.Fix?.Kind is ProblemKind.People;
+	public bool IsEditable => Row.Fix?.Kind is ProblemKind.SurnameInCapitals;
 
 	/// <summary>
 	/// The complement of <see cref="IsEditable"/>.

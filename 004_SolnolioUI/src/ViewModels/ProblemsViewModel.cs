@@ -250,7 +250,7 @@ public sealed partial class ProblemsViewModel : ViewModelBase, IDisposable
     {
         // A date problem that offers readings is taken to carry the id of the record holding the
         // date.
-        var fix = new ProblemFix(ProblemKind.UnsureDate, reading.Row.Problem.PersonId,
+        var fix = new ProblemFix(ProblemKind.DateCanBeRead, reading.Row.Problem.PersonId,
             reading.Row.Problem.RecordId!.Value, Date: reading.Date);
         return Write([fix], Describe(reading.Row, fix));
     }
@@ -335,10 +335,10 @@ public sealed partial class ProblemsViewModel : ViewModelBase, IDisposable
         {
             // The fix is set first because To reads it back from the row to word the change.
             row = row with { Fix = fix };
-            return row with { FixText = fix.Kind == ProblemKind.MisplacedPrincipal ? Texts.Problems.BecomesPrincipal(fix.Position!) : Texts.Problems.Becomes(To(row)) };
+            return row with { FixText = fix.Kind == ProblemKind.RelationshipRoleInGroup ? Texts.Problems.BecomesPrincipal(fix.Position!) : Texts.Problems.Becomes(To(row)) };
         }
 
-        if (row.Problem.Kind == ProblemKind.UnsureDate)
+        if (row.Problem.Kind == ProblemKind.DateCanBeRead)
         {
             var text = row.Problem.Text;
             if (text != null)
@@ -360,7 +360,7 @@ public sealed partial class ProblemsViewModel : ViewModelBase, IDisposable
     /// What is wrong as it stands; for extra spaces, the name with its spaces made visible.
     /// </summary>
     private static string From(ProblemRow row) =>
-        row.Problem.Kind == ProblemKind.ExtraSpace && row.Problem.Name is { } name
+        row.Problem.Kind == ProblemKind.ExtraSpaces && row.Problem.Name is { } name
             ? Visible(name)
             : row.Problem.Text ?? "";
 
@@ -369,9 +369,9 @@ public sealed partial class ProblemsViewModel : ViewModelBase, IDisposable
     /// </summary>
     private string To(ProblemRow row) => row.Fix switch
     {
-        { Kind: ProblemKind.MiscapitalisedSurname, Surname: { } s } => s,
-        { Kind: ProblemKind.MisplacedPrincipal } f => Texts.Problems.PrincipalPosition(f.Position!),
-        { Kind: ProblemKind.ExtraSpace } when row.Problem.Name is { } name => PersonText.Name(ProblemFixes.Tidy(name)),
+        { Kind: ProblemKind.SurnameInCapitals, Surname: { } s } => s,
+        { Kind: ProblemKind.RelationshipRoleInGroup } f => Texts.Problems.PrincipalPosition(f.Position!),
+        { Kind: ProblemKind.ExtraSpaces } when row.Problem.Name is { } name => PersonText.Name(ProblemFixes.Tidy(name)),
         { Date: { } date } => _dates.Formatter.Format(date),
         _ => "",
     };
@@ -394,9 +394,9 @@ public sealed partial class ProblemsViewModel : ViewModelBase, IDisposable
 
         return fix.Kind switch
         {
-            ProblemKind.MiscapitalisedSurname => Texts.ToolsHistory.WroteSurnameInNormalCase(person),
-            ProblemKind.ExtraSpace => Texts.ToolsHistory.RemovedExtraSpaces(person),
-            ProblemKind.MisplacedPrincipal => Texts.ToolsHistory.MadePrincipal(person),
+            ProblemKind.SurnameInCapitals => Texts.ToolsHistory.WroteSurnameInNormalCase(person),
+            ProblemKind.ExtraSpaces => Texts.ToolsHistory.RemovedExtraSpaces(person),
+            ProblemKind.RelationshipRoleInGroup => Texts.ToolsHistory.MadePrincipal(person),
             _ => Texts.ToolsHistory.WroteDateKeptAsText(person),
         };
     }
@@ -416,24 +416,24 @@ public sealed partial class ProblemsViewModel : ViewModelBase, IDisposable
 
         return p.Kind switch
         {
-            ProblemKind.Posthumous => Texts.Problems.DiedBeforeBirth,
-            ProblemKind.BeforeBirth => Texts.Problems.EventBeforeBirth(kind),
-            ProblemKind.AfterDeath => Texts.Problems.EventAfterDeath(kind),
+            ProblemKind.DiedBeforeBirth => Texts.Problems.DiedBeforeBirth,
+            ProblemKind.EventBeforeBirth => Texts.Problems.EventBeforeBirth(kind),
+            ProblemKind.EventAfterDeath => Texts.Problems.EventAfterDeath(kind),
 
             ProblemKind.ParentBornAfterChild => Texts.Problems.ParentBornAfterChild(parent),
             ProblemKind.ParentTooYoung => Texts.Problems.ParentTooYoung(parent, 13),
-            ProblemKind.ParentTooOld => Texts.Problems.MotherTooOld(parent, 55),
+            ProblemKind.MotherTooOld => Texts.Problems.MotherTooOld(parent, 55),
 
             ProblemKind.MotherDiedBeforeBirth => Texts.Problems.MotherDiedBeforeBirth(parent),
-            ProblemKind.DeadParent => Texts.Problems.ParentDiedLongBeforeBirth(parent),
+            ProblemKind.ParentDiedLongBeforeBirth => Texts.Problems.ParentDiedLongBeforeBirth(parent),
 
-            ProblemKind.Placeholder => Texts.Problems.PlaceholderName(p.Text!),
-            ProblemKind.MiscapitalisedSurname => Texts.Problems.SurnameInCapitals(p.Text!),
-            ProblemKind.MisplacedGivenNames => Texts.Problems.GivenNamesInSurname(p.Text!),
-            ProblemKind.ExtraSpace => Texts.Problems.ExtraSpaces(p.Text!),
-            ProblemKind.UnsureDate => Texts.Problems.DateCanBeRead(kind, p.Text!),
+            ProblemKind.PlaceholderName => Texts.Problems.PlaceholderName(p.Text!),
+            ProblemKind.SurnameInCapitals => Texts.Problems.SurnameInCapitals(p.Text!),
+            ProblemKind.GivenNamesInSurname => Texts.Problems.GivenNamesInSurname(p.Text!),
+            ProblemKind.ExtraSpaces => Texts.Problems.ExtraSpaces(p.Text!),
+            ProblemKind.DateCanBeRead => Texts.Problems.DateCanBeRead(kind, p.Text!),
 
-            ProblemKind.MisplacedPrincipal => p.Other != null
+            ProblemKind.RelationshipRoleInGroup => p.Other != null
                 ? Texts.Problems.RelationshipRole(p.Text!, kind, parent)
                 : Texts.Problems.RelationshipRoleNoPrincipal(p.Text!, kind),
 

@@ -82,13 +82,13 @@ public static class ResearchScoreText
         var notes = new List<string>();
         if (item.Notes.HasFlag(ResearchScoreNotes.StandIn))
             notes.Add(Texts.ResearchScore.FromStandIn(StandIn(item.StandIn)));
-        if (item.Notes.HasFlag(ResearchScoreNotes.NoDay))
+        if (item.Notes.HasFlag(ResearchScoreNotes.MonthOnly))
             notes.Add(Texts.ResearchScore.NoDay);
-        if (item.Notes.HasFlag(ResearchScoreNotes.NotExact))
+        if (item.Notes.HasFlag(ResearchScoreNotes.Imprecise))
             notes.Add(Texts.ResearchScore.NotExact);
         if (item.Notes.HasFlag(ResearchScoreNotes.WordsOnly))
             notes.Add(Texts.ResearchScore.WordsOnly);
-        if (item.Notes.HasFlag(ResearchScoreNotes.NoDate))
+        if (item.Notes.HasFlag(ResearchScoreNotes.Undated))
             notes.Add(Texts.ResearchScore.NoDate);
         if (item.Notes.HasFlag(ResearchScoreNotes.NeverMarried))
             notes.Add(Texts.ResearchScore.NeverMarried);

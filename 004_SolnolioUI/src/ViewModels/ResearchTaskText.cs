@@ -83,7 +83,7 @@ public static class ResearchTaskText
             ResearchField.Date => Texts.Research.GapDateOf(EventWords(gap, eventType)),
             ResearchField.Place => Texts.Research.GapPlaceOf(EventWords(gap, eventType)),
             ResearchField.Value => Capitalize(EventWords(gap, eventType)),
-            ResearchField.GivenNames => Texts.Common.GivenNames,
+            ResearchField.GivenName => Texts.Common.GivenNames,
             _ => Texts.Common.Surname,
         },
         _ => Texts.Research.GapSourceFor(EventWords(gap, eventType)),
@@ -109,7 +109,7 @@ public static class ResearchTaskText
                 ? hasValue ? Texts.Research.FieldIdentifyPlace(name) : Texts.Research.FieldPlace(name)
                 : hasValue ? Texts.Research.FieldIdentifyPlaceOf(about, name) : Texts.Research.FieldPlaceOf(about, name),
             ResearchField.Value => about is null ? Texts.Research.FieldValue(name) : Texts.Research.FieldValueOf(about, name),
-            ResearchField.GivenNames => Texts.Research.FieldGivenNames(name),
+            ResearchField.GivenName => Texts.Research.FieldGivenNames(name),
             _ => Texts.Research.FieldSurname(name),
         };
     }

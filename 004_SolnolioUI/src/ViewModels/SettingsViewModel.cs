@@ -92,8 +92,8 @@ public partial class SettingsViewModel : ViewModelBase
     /// <summary>How the photos on the person page read: in their own colours or as sepia or black and white.</summary>
     public IReadOnlyList<ToneOption> PictureLooks { get; } = new[]
     {
-        new ToneOption(Solnolio.Core.Media.PictureTone.Colour, Solnolio.Core.Localization.Texts.SettingsMedia.AsTheyAre),
-        new ToneOption(Solnolio.Core.Media.PictureTone.Grey, Solnolio.Core.Localization.Texts.SettingsMedia.BlackAndWhite),
+        new ToneOption(Solnolio.Core.Media.PictureTone.None, Solnolio.Core.Localization.Texts.SettingsMedia.AsTheyAre),
+        new ToneOption(Solnolio.Core.Media.PictureTone.Gray, Solnolio.Core.Localization.Texts.SettingsMedia.BlackAndWhite),
         new ToneOption(Solnolio.Core.Media.PictureTone.Sepia, Solnolio.Core.Localization.Texts.SettingsMedia.Sepia),
     };
 

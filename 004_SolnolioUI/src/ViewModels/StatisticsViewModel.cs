@@ -529,7 +529,7 @@ public sealed partial class StatisticsViewModel(
         // Activity is null, not an empty chart, when nothing has been recorded. The card is hidden
         // rather than drawn bare.
         var data = new ChartData(
-            ChartKind.Bars,
+            ChartKind.Columns,
             [.. d.Activity.Select(m => new DateTime(m.Year, m.Month, 1).ToString("MMM yy", CultureInfo.CurrentCulture))],
             [new(Texts.Statistics.Changes, [.. d.Activity.Select(m => (double?)m.Count)])],
             v => N((long)v));
@@ -696,7 +696,7 @@ public sealed partial class StatisticsViewModel(
     {
         var f = s.Family;
         // Countries are named in the language the place preferences choose.
-        var language = _places?.Style.Language ?? PlaceLanguage.Original;
+        var language = _places?.Style.Language ?? PlaceLanguage.Own;
         // A country code the country list does not know is shown as it was recorded.
         var countries = f.BirthCountries.Select(c => ((Countries.Find(c.Key)?.Name(language)) ?? c.Key, c.Count));
         string? withoutCountry = f.BirthsWithoutCountry > 0
@@ -728,7 +728,7 @@ public sealed partial class StatisticsViewModel(
         if (f.BirthsAndDeaths.Count > 0)
         {
             var data = new ChartData(
-                ChartKind.Bars,
+                ChartKind.Columns,
                 [.. f.BirthsAndDeaths.Select(d => Decade(d.Decade))],
                 [
                     new(Texts.Statistics.Births, [.. f.BirthsAndDeaths.Select(d => (double?)d.Births)]),
@@ -759,7 +759,7 @@ public sealed partial class StatisticsViewModel(
             var months = Enumerable.Range(1, 12)
                 .Select(m => new DateTime(2000, m, 1).ToString("MMM", CultureInfo.CurrentCulture)).ToList();
             var data = new ChartData(
-                ChartKind.Bars, months,
+                ChartKind.Columns, months,
                 [
                     new(Texts.Statistics.Births, [.. f.BirthMonths.Select(c => births == 0 ? null : (double?)(100.0 * c / births))]),
                     new(Texts.Statistics.Deaths, [.. f.DeathMonths.Select(c => deaths == 0 ? null : (double?)(100.0 * c / deaths))]),
@@ -776,7 +776,7 @@ public sealed partial class StatisticsViewModel(
             var months = Enumerable.Range(1, 12)
                 .Select(m => new DateTime(2000, m, 1).ToString("MMM", CultureInfo.CurrentCulture)).ToList();
             var data = new ChartData(
-                ChartKind.Bars, months,
+                ChartKind.Columns, months,
                 [new(Texts.Statistics.Marriages, [.. f.MarriageMonths.Select(c => (double?)c)])],
                 v => N((long)Math.Round(v)));
             charts.Add(new(
@@ -837,14 +837,14 @@ public sealed partial class StatisticsViewModel(
         // that have no number to show render an empty value.
         var (title, help, value) = check.Check switch
         {
-            StatCheck.LongLife => (Texts.Statistics.CheckLongLife(110), Texts.Statistics.CheckLongLifeHelp,
+            StatCheck.VeryLongLife => (Texts.Statistics.CheckLongLife(110), Texts.Statistics.CheckLongLifeHelp,
                 (System.Func<PersonFigure, string>)(p => Texts.Statistics.Years(Approx(p)))),
-            StatCheck.DeathBeforeBirth => (Texts.Statistics.CheckDiedBeforeBirth, Texts.Statistics.CheckDiedBeforeBirthHelp, (System.Func<PersonFigure, string>)(_ => "")),
-            StatCheck.ParentTooYoung => (Texts.Statistics.CheckYoungParent(13), Texts.Statistics.AgeAtChildBirth,
+            StatCheck.DiedBeforeBirth => (Texts.Statistics.CheckDiedBeforeBirth, Texts.Statistics.CheckDiedBeforeBirthHelp, (System.Func<PersonFigure, string>)(_ => "")),
+            StatCheck.YoungParent => (Texts.Statistics.CheckYoungParent(13), Texts.Statistics.AgeAtChildBirth,
                 (System.Func<PersonFigure, string>)(p => Texts.Statistics.Age(Approx(p)))),
-            StatCheck.ParentTooOld => (Texts.Statistics.CheckOldMother(55), Texts.Statistics.AgeAtChildBirth,
+            StatCheck.OldMother => (Texts.Statistics.CheckOldMother(55), Texts.Statistics.AgeAtChildBirth,
                 (System.Func<PersonFigure, string>)(p => Texts.Statistics.Age(Approx(p)))),
-            StatCheck.ChildAfterDeathOfMother => (Texts.Statistics.CheckBornAfterMother, Texts.Statistics.CheckBornAfterMotherHelp, (System.Func<PersonFigure, string>)(_ => "")),
+            StatCheck.BornAfterMotherDied => (Texts.Statistics.CheckBornAfterMother, Texts.Statistics.CheckBornAfterMotherHelp, (System.Func<PersonFigure, string>)(_ => "")),
             _ => (Texts.Statistics.CheckBornAfterFather, Texts.Statistics.CheckBornAfterFatherHelp, (System.Func<PersonFigure, string>)(_ => "")),
         };
         // When a check found more people than it lists, the heading gives both numbers. Otherwise

@@ -30,7 +30,7 @@ public partial class TreeViewModel : ViewModelBase, IDisposable, IPagePanels
 	public IReadOnlyList<TreeChoice<TreeSpacing>> Spacings { get; } =
 		[
 			new(TreeSpacing.Compact, Texts.Tree.SpacingCompact),
-			new(TreeSpacing.Spacious, Texts.Tree.SpacingSpacious)
+			new(TreeSpacing.Symmetrical, Texts.Tree.SpacingSpacious)
 		];
 	public IReadOnlyList<TreeChoice<TreePictureSize>> PictureSizes { get; } =
 		[
@@ -482,7 +482,7 @@ public partial class TreeViewModel : ViewModelBase, IDisposable, IPagePanels
 		if (TreeBranchToggles.HiddenOnChart(branch, Layout, _pane.RecordId, ShowSiblings)) return true;
 		//The outline has no layout to read siblings from, only these rows
 		return branch.Branch == TreeBranch.Descendants && OutlineRows.Any(r => r.PersonId == branch.PersonId
-			&& r.Row.Kind is OutlineRowKind.HalfSibling or OutlineRowKind.Sibling);
+			&& r.Row.Kind is OutlineRowKind.Sibling or OutlineRowKind.AncestorSibling);
 	}
 
 	/// <summary>Whether any sibling branch is drawn open and can be hidden.</summary>
@@ -664,7 +664,7 @@ public partial class TreeViewModel : ViewModelBase, IDisposable, IPagePanels
 		=> OptionChanged(() => _settings.PictureSize = value.Value == TreePictureSize.Small ? "small" : "large");
 
 	partial void OnSpacingChanged(TreeChoice<TreeSpacing> value)
-		=> OptionChanged(() => _settings.Spacing = value.Value == TreeSpacing.Spacious ? "spacious" : "compact");
+		=> OptionChanged(() => _settings.Spacing = value.Value == TreeSpacing.Symmetrical ? "spacious" : "compact");
 
 	partial void OnViewModeChanged(TreeChoice<TreeViewMode> value)
 	{
@@ -941,7 +941,7 @@ public partial class TreeViewModel : ViewModelBase, IDisposable, IPagePanels
 		var rows = new List<OutlineRowViewModel>(outline.Rows.Count);
 		foreach (var row in outline.Rows)
 		{
-			if (row.Kind == OutlineRowKind.Heading)
+			if (row.Kind == OutlineRowKind.Header)
 			{
 				rows.Add(new OutlineRowViewModel(row, null, null, null,
 					row.Section == OutlineSection.Ancestors ? Texts.Outline.HeadingAncestors : Texts.Outline.HeadingSiblings));
@@ -950,17 +950,17 @@ public partial class TreeViewModel : ViewModelBase, IDisposable, IPagePanels
 			var details_ = new List<string>();
 			switch (row.Kind)
 			{
-				case OutlineRowKind.Couple:
+				case OutlineRowKind.Partner:
 					if (CoupleDate(row.CoupleId, details) is { } marriage) details_.Add(marriage);
 					break;
-				case OutlineRowKind.Partner:
+				case OutlineRowKind.OtherPartner:
 					details_.Add(Texts.Outline.PartnerOf(NameOf(row.RelatedPersonId)));
 					if (CoupleDate(row.CoupleId, details) is { } span) details_.Add(span);
 					break;
-				case OutlineRowKind.Sibling:
+				case OutlineRowKind.AncestorSibling:
 					details_.Add(Texts.Outline.SiblingOf(NameOf(row.RelatedPersonId)));
 					break;
-				case OutlineRowKind.HalfSibling:
+				case OutlineRowKind.Sibling:
 					if (row.RelatedPersonId is not null)
 						details_.Add(row.OtherPersonId is null ? Texts.Outline.HalfSiblingThrough(NameOf(row.RelatedPersonId))
 							: Texts.Outline.HalfSiblingThroughOther(NameOf(row.RelatedPersonId), NameOf(row.OtherPersonId)));
@@ -968,8 +968,8 @@ public partial class TreeViewModel : ViewModelBase, IDisposable, IPagePanels
 			}
 			// Birth links go without a label
 			if (row.Pedigree != Pedigree.Birth
-				&& row.Kind is OutlineRowKind.Parent or OutlineRowKind.Child or OutlineRowKind.Sibling or OutlineRowKind.HalfSibling)
-				details_.Add(LinkLabel(row.Pedigree, row.Kind == OutlineRowKind.Parent));
+				&& row.Kind is OutlineRowKind.Ancestor or OutlineRowKind.Descendant or OutlineRowKind.AncestorSibling or OutlineRowKind.Sibling)
+				details_.Add(LinkLabel(row.Pedigree, row.Kind == OutlineRowKind.Ancestor));
 			if (row.IsUncertain) details_.Add(Texts.Outline.ChallengedLink);
 			// A repeated person points to the row number where they are shown in full, or else
 			// says they are shown above.

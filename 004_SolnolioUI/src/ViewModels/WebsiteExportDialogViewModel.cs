@@ -16,7 +16,7 @@ public sealed partial class WebsiteExportDialogViewModel : DialogViewModel
         new(WebsiteScope.WholeTree, Texts.Website.WholeTree, Texts.Website.WholeTreeTip),
         new(WebsiteScope.Ancestors, Texts.Website.Ancestors, Texts.Website.AncestorsTip),
         new(WebsiteScope.Descendants, Texts.Website.Descendants, Texts.Website.DescendantsTip),
-        new(WebsiteScope.Both, Texts.Website.Both, Texts.Website.BothTip),
+        new(WebsiteScope.AncestorsAndDescendants, Texts.Website.Both, Texts.Website.BothTip),
     ];
 
     /// <summary>The chosen one of the scopes.</summary>
