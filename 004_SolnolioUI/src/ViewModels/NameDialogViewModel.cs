@@ -22,8 +22,8 @@ public sealed partial class NameDialogViewModel: DialogViewModel
         var format = dates ?? new Solnolio.Core.Dates.DateFormatter();
         Period = new DateFieldViewModel(existing?.DateValue, existing?.DatePhrase, parser, format, normalizeDates)
         {
-            Label = Localization.Texts.Names.PeriodLabel,
-            Placeholder = Localization.Texts.Names.PeriodPlaceholder,
+            Label = Texts.Names.PeriodLabel,
+            Placeholder = Texts.Names.PeriodPlaceholder,
             Confirm = () => { if (ConfirmCommand.CanExecute(null)) ConfirmCommand.Execute(null); }
         };
         Existing = existing;
@@ -107,8 +107,8 @@ public sealed partial class NameDialogViewModel: DialogViewModel
     /// </summary>
     public bool CanChangePreferred => !WasPreferred;
     public string PreferredHelp => WasPreferred
-        ? Localization.Texts.Names.PreferredHelpWas
-        : Localization.Texts.Names.PreferredHelp;
+        ? Texts.Names.PreferredHelpWas
+        : Texts.Names.PreferredHelp;
     public bool IsOnlyName { get; }
 
     /// <summary>

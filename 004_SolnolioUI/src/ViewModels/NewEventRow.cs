@@ -8,7 +8,7 @@ using Solnolio.Core.Localization;
 using Solnolio.Core.Maps;
 using Solnolio.Core.Places;
 using Solnolio.Core.Records;
-using static Solnolio.Core.Localization.Texts;
+using Solnolio.Core.Localization.Texts;
 
 namespace Solnolio.UI.ViewModels;
 

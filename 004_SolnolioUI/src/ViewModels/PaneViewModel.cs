@@ -352,6 +352,9 @@ public partial class PaneViewModel : ViewModelBase
         return opening is not null && opening(personId);
     }
 
+    /// <summary>Shows a record by its id alone, or no record; its page titles it once read.</summary>
+    public void ShowRecord(Guid? recordId) => ShowRecord(recordId, "", null);
+
     /// <summary>Shows a record that has no name parts, or no record.</summary>
     public void ShowRecord(Guid? recordId, string title)
     {

@@ -2,7 +2,6 @@ using Solnolio.Core.Names;
 using Solnolio.Core.Records;
 using Solnolio.UI.Services;
 using Avalonia.Media;
-using Texts = Solnolio.Core.Localization.Texts;
 
 namespace Solnolio.UI.ViewModels;
 

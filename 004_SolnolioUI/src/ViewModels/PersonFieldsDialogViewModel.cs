@@ -4,7 +4,7 @@ using System.Linq;
 using CommunityToolkit.Mvvm.ComponentModel;
 using Solnolio.Core.Localization;
 using Solnolio.Core.Records;
-using static Solnolio.Core.Localization.Texts;
+using Solnolio.Core.Localization.Texts;
 
 namespace Solnolio.UI.ViewModels;
 

@@ -7,7 +7,7 @@ using Solnolio.Core.Records;
 using Solnolio.Graph;
 using Solnolio.Graph.Layout;
 using Solnolio.Core.Localization;
-using static Solnolio.Core.Localization.Texts;
+using Solnolio.Core.Localization.Texts;
 
 namespace Solnolio.UI.ViewModels;
 
@@ -15,13 +15,13 @@ namespace Solnolio.UI.ViewModels;
 /// Formatting for one person's page: names, lives, spouses and the couple
 /// facts.
 /// </summary>
-public sealed class PersonText
+public sealed partial class PersonText
 {
     readonly DateFormatter _years = new();
 
     public static string Name(NameParts name)
     {
-        var text = NameTruncator.Render(name, NameTruncationLevel.Full, NameOrder.GivenThenParticles);
+        var text = NameTruncator.Render(name, NameTruncationLevel.Full, NameOrder.GivenFirst);
         // A name that renders to nothing shows the no-name word instead of an empty string.
         return text.Length > 0 ? text : Texts.Common.NoName;
     }
@@ -33,7 +33,7 @@ public sealed class PersonText
     /// </summary>
     public static string NameKind(string? type, string? phrase)
     {
-        var known = NameTypes.Of(type, phrase);
+        var known = Solnolio.Core.Names.NameTypes.Of(type, phrase);
         return known.Key switch
         {
             "birth" => PersonWords.BirthName,
@@ -53,7 +53,7 @@ public sealed class PersonText
     /// The same word for a fact list, where it reads as a sentence: lower-case,
     /// because a sentence is not a column's uppercase word.
     /// </summary>
-    public static Phrase NameKindPhrase(string? type, string? phrase) => NameTypes.Of(type, phrase).Key switch
+    public static Phrase NameKindPhrase(string? type, string? phrase) => Solnolio.Core.Names.NameTypes.Of(type, phrase).Key switch
     {
         "birth" => KindsHistory.NameBirth,
         "married" => KindsHistory.NameMarried,

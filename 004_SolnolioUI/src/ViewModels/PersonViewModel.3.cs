@@ -1,5 +1,4 @@
 using System;
-using Solnolio.Core.Data;
 using Solnolio.Core.Localization;
 using Solnolio.UI.Services;
 using Solnolio.UI.ViewModels;

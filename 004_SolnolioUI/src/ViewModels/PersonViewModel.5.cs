@@ -158,7 +158,7 @@ public partial class PersonViewModel : ViewModelBase, IDisposable, IPagePanels
         if (_tasks == null || PersonId is not { } personId || _record is not { } record) return;
         NameParts? name = record.PreferredName?.Parts;
         string about = name == null ? Texts.Person.Unnamed : PersonText.Name(name);
-        await _tasks.AddAsync(new TaskLinkRow("person", personId, about, name) { PersonId = personId });
+        await _tasks.AddAsync([new TaskLinkRow("person", personId, about, name) { PersonId = personId }]);
     }
 
     /// <summary>What a new task about one of this person's fields can link and be assigned from, and the
@@ -182,8 +182,8 @@ public partial class PersonViewModel : ViewModelBase, IDisposable, IPagePanels
         ResearchTaskActions actions = new(_database, _onUiThread, nested);
         // The task gets two links, one to the person and one to the event, both carrying this
         // person's id.
-        return actions.AddAsync(new TaskLinkRow("person", record.Id, about, name) { PersonId = record.Id },
-            new TaskLinkRow("event", e.Id, Texts.Person.EventOfPerson(e.TypeName, about), null) { PersonId = record.Id });
+        return actions.AddAsync([new TaskLinkRow("person", record.Id, about, name) { PersonId = record.Id },
+            new TaskLinkRow("event", e.Id, Texts.Person.EventOfPerson(e.TypeName, about), null) { PersonId = record.Id }]);
     }
 
     [RelayCommand]

@@ -1,12 +1,7 @@
-using Solnolio.Core.Loading.Ancestors;
-using Solnolio.Core.Loading.Descendants;
 using Solnolio.Core.Localization;
 using Solnolio.Core.Names;
 using Solnolio.Core.Records;
-using Solnolio.Graph.Graph;
-using Solnolio.Graph.Ids;
 using Solnolio.Graph.Layout;
-using Solnolio.Graph.Visible;
 using Solnolio.UI.Services;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
@@ -60,7 +55,7 @@ public partial class PersonViewModel: ViewModelBase, IDisposable, IPagePanels {
 						: [];
 		// Without a nested dialog the viewer is read-only.
 		return _showNestedDialog is not {} showNested
-			   ? new(citations)
+			   ? new(citations, null)
 			   : new(citations, await CitationEditingAsync(showNested));
 	}
 

@@ -66,7 +66,7 @@ public partial class PersonViewModel : ViewModelBase, IDisposable, IPagePanels
             var line = sibling.Kind switch
             {
                 SiblingKind.Full => LineKind.Full,
-                SiblingKind.Step => LineKind.Step,
+                SiblingKind.Unknown => LineKind.Unknown,
                 _ => LineKind.Half,
             };
             // Siblings sit one generation up and one down through a shared parent. Adoptive
@@ -309,7 +309,8 @@ public partial class PersonViewModel : ViewModelBase, IDisposable, IPagePanels
         PersonId = id;
         _record = page.Record;
         // IsLiving can return null, and only a definite true counts as living.
-        OnlineSearch.Show(id, page.SearchPerson, page.Record.IsLiving(_today().ToKey()) == true,
+        var today = _today();
+        OnlineSearch.Show(id, page.SearchPerson, page.Record.IsLiving(today.Year * 10000 + today.Month * 100 + today.Day) == true,
             page.Record.Privacy == "private");
         OnlineSearch.LoadSearchesAsync();
         _partners = page.Partners;
@@ -372,21 +373,15 @@ public partial class PersonViewModel : ViewModelBase, IDisposable, IPagePanels
             page.Names.Count,
             page.Parents.Count,
             page.Siblings.Count,
-            page.Unions.Sum(union => union.Children.Count) + page.Unions.Count(union => !union.IsUnknown));
+            page.Unions.Sum(union => union.Children.Count) + page.Unions.Count(union => union.HasPartner));
         Notice = null;
         HasRecord = true;
-        // Media can be linked to the events that carry a reference, to their places, and to the
-        // person's sources that are general or tied to one of those events.
-        var events = page.Record.Events.Where(evt => EventReferences.Has(evt.Link)).ToList();
-        var eventIds = events.Select(evt => evt.Id).ToHashSet();
+        // Media can be linked to the person's events and to the citations of the person's sources.
         Media.Show(new MediaLinkTarget("person", id), page.Name,
-            [.. events.Select(evt => MediaLinkTarget.Evt(evt.Id)),
-            ..events.Where(evt => EventReferences.HasPlace(evt.Link) && evt.PlaceId is not null)
-                .Select(evt => MediaLinkTarget.Place(evt.PlaceId!.Value)).Distinct(),
-            ..page.Record.Sources.Where(source => source.EventId is null || eventIds.Contains(source.EventId.Value))
-                .Select(source => MediaLinkTarget.Src(source.SourceId, clippingId: source.ClippingId)).Distinct()],
+            [.. page.Record.Events.Select(evt => new MediaLinkTarget("event", evt.Id)),
+            .. page.Record.Sources.Select(source => new MediaLinkTarget("citation", source.CitationId)).Distinct()],
             CanEdit,
-            allowUntagged: true);
+            markCitations: true);
         People.SetCurrent(id);
         _people.Visited(id);
         IsPinned = _people.IsPinned(id);

@@ -5,6 +5,7 @@ using Solnolio.Core.Localization;
 using Solnolio.Core.Names;
 using Solnolio.Core.OnlineSearches;
 using Solnolio.Core.Places;
+using Solnolio.Core.Records;
 using Solnolio.Graph;
 using Solnolio.Graph.Layout;
 using CommunityToolkit.Mvvm.ComponentModel;
@@ -72,7 +73,7 @@ public partial class PersonViewModel : ViewModelBase, IDisposable, IPagePanels
         IReadOnlyList<Solnolio.Core.Records.EventImage> images,
         IReadOnlyList<HistoricalEvent> own)
     {
-        Func<Guid, IReadOnlyList<EventImageView>> imagesOf = EventImages.ByEvent(
+        var imagesOf = EventImages.ByEvent(
             images, _thumbnails, _onUiThread, _eventImages,
             _datePreferences.Formatter);
         var facts = ResearchSuggestions.FactsOf(record, _database.Graph);
@@ -85,15 +86,18 @@ public partial class PersonViewModel : ViewModelBase, IDisposable, IPagePanels
 
         // Own events always go in as editable here, yet EventRow still makes an event editable
         // only where it is also the person's own.
-        var ownRows = record.Events.Select(e => EventRow(record, e, true)).ToList();
+        var ownRows = record.Events
+            .Select(e => EventRow(record, e, true) with { Images = imagesOf.GetValueOrDefault(e.Id) }).ToList();
 
-        // The historical events are found once and then split by scope into the national, global
-        // and own lists of the page. An event whose scope is none of these three shows in no list.
-        var lives = HistoricalEvents.During(facts, today, own: own);
-        // Each family row takes its images from the same lookup as the historical rows, and it
-        // keeps the count that came with it.
+        // The historical events are found once and then split into the national, global and own
+        // lists of the page; each keeps its start for the merge into the person's events.
+        var lives = HistoricalEvents.During(facts, today, true, true, own);
+        List<(PersonEventRow, int)> History(Func<HistoricalEvent, bool> belongs) =>
+            [.. lives.Where(h => belongs(h.Event)).Select(h => (HistoricalRow(h), h.Event.Sort))];
+        // Each family row takes its images from the same lookup as the person's own rows, and it
+        // keeps the sort key that came with it.
         var familyRows = FamilyEventRows(record, family, details, vitals)
-            .Select(r => (r.Row with { Images = imagesOf(r.Row.Id) }, r.Count)).ToList();
+            .Select(r => (r.Row with { Images = imagesOf.GetValueOrDefault(r.Row.Id) }, r.Sort)).ToList();
 
         // A record with no preferred name still gets an all-null set of parts, so the name and the
         // initials are built the same way either way.
@@ -102,14 +106,17 @@ public partial class PersonViewModel : ViewModelBase, IDisposable, IPagePanels
             Texts.Person.Born, Texts.Person.BornOn, Texts.Person.BaptizedOn);
         var (death, deathPlace) = Vital(record, record.Death, Solnolio.Core.Records.VitalEvents.Death,
             Texts.Person.Died, Texts.Person.DiedOn, Texts.Person.BuriedOn);
+        var editable = _showDialog is not null && !record.Locked;
+        var partners = family.Unions.Select(u => u.PartnerId).OfType<Guid>().Distinct().ToList();
+        Func<ResearchScoreSummary?> scoreOf = () =>
+            new ResearchScoreSummary(PersonText.Name(name), Solnolio.Core.Records.ResearchScore.Of(facts, name, today));
 
         // The argument order has to follow the constructor of Page exactly. Several lists next to
         // each other have the same type, so a swap would still compile.
         return new Page(record,
-            family.Unions.Where(u => u.PartnerId is not null)
-                .Select(u => new PartnerChoice(u.PartnerId!.Value,
-                    PersonText.Name(details.Person(u.PartnerId.Value).Name)))
-                .ToList(),
+            [.. family.Unions.Where(u => u.CoupleId is not null && u.PartnerId is not null)
+                .Select(u => new PartnerChoice(u.CoupleId!.Value,
+                    PersonText.Name(details.Person(u.PartnerId!.Value).Name), Participant(details, u.PartnerId.Value)))],
             PersonText.Name(name),
             PersonText.Initials(name),
             vital, vitalPlace, death, deathPlace,
@@ -118,35 +125,71 @@ public partial class PersonViewModel : ViewModelBase, IDisposable, IPagePanels
             [.. record.Tags.Select(TagChip.From)],
             [.. record.Names.Select(n => NameRow(record, n))],
             ownRows, familyRows,
-            [.. lives.Where(h => h.Scope == HistoryScope.National).Select(h => HistoryRow(h, imagesOf))],
-            [.. lives.Where(h => h.Scope == HistoryScope.Global).Select(h => HistoryRow(h, imagesOf))],
-            [.. lives.Where(h => h.Scope == HistoryScope.Own).Select(h => HistoryRow(h, imagesOf))],
-            SourceGroups(record),
-            [.. record.Notes.Select(n => new PersonNoteRow(n.Id, n.Text, RelativeTime(n.EditedAt)))],
-            [.. record.Tasks.Select(t => new PersonTaskRow(t.Id, t.Name, t.Done))],
-            [.. family.Parents.Select(p => new RelativeRow(p.PersonId, PersonText.Name(details.Person(p.PersonId).Name)) { Unknown = PedigreeText(p.Pedigree) })],
-            [.. family.Siblings.Select(s => new RelativeRow(s.PersonId, PersonText.Name(details.Person(s.PersonId).Name)))],
-            [.. family.Unions.Select(u => new UnionRow(
-                u.PartnerId, u.PartnerId is { } id ? details.Person(id).Name : null,
-                u.Status switch { LinkStatus.Current => Texts.Person.Current, LinkStatus.Former => Texts.Person.Former, LinkStatus.Disputed => Texts.Person.Disputed, _ => null },
-                null, null)
-            { Avatar = u.PartnerId is { } partner ? AvatarOf(details, partner, 400) : null })],
+            History(e => e.OwnId is null && e.Scope == HistoricalScope.National),
+            History(e => e.OwnId is null && e.Scope != HistoricalScope.National),
+            History(e => e.OwnId is not null),
+            SourceGroups(record, editable),
+            [.. record.Notes.Select(n => new PersonNoteRow(n.Id, n.Text,
+                n.Type == "general" ? null : NoteTypes.Name(n.Type),
+                n.SharedWith == 0 ? null : Texts.Person.SharedWithRecords(n.SharedWith),
+                editable, NoteTasks(record, n)))],
+            [.. record.Tasks.Select(t => new PersonTaskRow(t.Id, t.Title,
+                ResearchTaskStatuses.Name(t.Status) ?? t.Status, !ResearchTaskStatuses.IsOpen(t.Status),
+                ResearchTaskStatuses.IsOpen(t.Status) && t.Priority == "high",
+                ResearchSuggestions.LooksResolved(t.GoalKey, ResearchTaskStatuses.IsOpen(t.Status), unresolved)))],
+            [.. family.Parents.Select(p => Relative(details, p.PersonId,
+                    LinkLabel(p.Pedigree, p.Status, ParentLinkCitations(record, p.PersonId), true)!,
+                    p.Status is LinkStatus.Challenged or LinkStatus.Disproven)
+                with { Link = new ParentLinkKey(p.PersonId, record.Id) })],
+            [.. family.Siblings.Select(s => Relative(details, s.PersonId, SiblingLabel(s)!, s.IsUncertain))],
+            [.. family.Unions.Select(u => Union(record, u, details))],
             LifeTimelineOf(record, ownRows),
-            [.. family.Parents.Where(p => p.Pedigree == Pedigree.Birth).Select(p => PersonText.Name(details.Person(p.PersonId).Name))],
-            [.. family.Unions.Where(u => u.PartnerId is not null).Select(u => u.PartnerId!.Value).Distinct().Select(id =>
-                new PersonOption(id, PersonText.Name(details.Person(id).Name),
-                    AvatarOf(details, id, 200)))],
+            [.. family.Parents.Where(p => p.Pedigree == Pedigree.Birth && p.Status != LinkStatus.Disproven)
+                .Select(p => PersonText.SexCode(SexOf(p.PersonId)) ?? "")],
+            [.. partners.Select(id => new PersonOption(id, PersonText.Name(details.Person(id).Name),
+                _text.Life(details.Person(id)) ?? "", PersonText.SexCode(SexOf(id)), details.Person(id).Name))],
             new PersonAvatar(PersonText.Initials(name),
                 details.Picture(record.Id), _thumbnails, _onUiThread, 400, SexOf(record.Id)),
-            [.. ResearchSuggestions.Open(gaps,
-                record.Tasks.Select(t => t.Basis).OfType<string>())
-                .Select(gap => new ResearchSuggestionRow(
-                    ResearchSuggestions.Phrase(gap),
-                    gap.Action))],
-            _research.Score ? Score() : null,
-            Score,
+            [.. ResearchSuggestions.Open(gaps, record.Tasks.Select(t => t.GoalKey).OfType<string>())
+                .Select(gap => SuggestionRow(record, gap, name))],
+            _research.Score ? scoreOf() : null,
+            scoreOf,
             SearchPersonOf(record, family, details));
     }
+
+    /// <summary>One partnership: the partner, the couple's date and state, and the children,
+    /// in the order the couple has them.</summary>
+    private UnionRow Union(Solnolio.Core.Records.PersonRecord record, FamilyUnion union, TreeDetails details)
+    {
+        var couple = union.CoupleId is { } id ? details.Couples.GetValueOrDefault(id) : null;
+        var note = union.CoupleId is { } coupleId
+            ? _text.CoupleNote(couple, details.CoupleState(coupleId), record.Id, SexOf(record.Id)) : null;
+        var partner = union.PartnerId is { } partnerId
+            ? Relative(details, partnerId,
+                PersonText.PartnerLabel(SexOf(partnerId), SexOf(record.Id), couple?.Kind == CoupleKind.Married), false)
+            : null;
+        var name = PersonText.Name(details.Person(record.Id).Name);
+        // Children can be put in order only where a dialog can report a failure.
+        var order = _showDialog is not null && union.Children.Count > 0
+            ? new ChildOrderList(union.ParentsWith(record.Id), [.. union.Children.Select(c => c.PersonId)], details,
+                partner is null ? name : Texts.FamilyHistory.TwoPartners(name, partner.Name), _database, ShowErrorAsync)
+            : null;
+        var children = union.Children.Select(c => Relative(details, c.PersonId,
+                LinkLabel(c.Pedigree, c.Status, record.ChildLinkCitations.GetValueOrDefault(c.PersonId), false)!,
+                c.Status is LinkStatus.Challenged or LinkStatus.Disproven)
+            with { Link = new ParentLinkKey(record.Id, c.PersonId), Order = order }).ToList();
+        return new UnionRow(partner, note, children, order)
+        {
+            CoupleId = union.CoupleId,
+            CanLinkOtherParent = union.PartnerId is null && children.Count > 0 && !record.Locked,
+            CanEditCouple = union.CoupleId is not null,
+        };
+    }
+
+    /// <summary>A relative as an event's participant.</summary>
+    private ParticipantPerson Participant(TreeDetails details, Guid personId) =>
+        new(personId, PersonText.Name(details.Person(personId).Name), _text.Life(details.Person(personId)),
+            PersonText.SexCode(SexOf(personId)), details.Person(personId).Name);
 
     /// <summary>The record as the person search sees it, with the
     /// immediate family in role order.</summary>
@@ -156,39 +199,39 @@ public partial class PersonViewModel : ViewModelBase, IDisposable, IPagePanels
         // One block of parents only, and that the birth one; a parent
         // whose link is disputed is left out.
         var birthParents = family.Parents
-            .Where(p => p.Pedigree == Pedigree.Birth && p.Status != LinkStatus.Disputed)
+            .Where(p => p.Pedigree == Pedigree.Birth && p.Status is not (LinkStatus.Challenged or LinkStatus.Disproven))
             .Select(p => p.PersonId).Distinct().ToList();
 
         // Only birth parents with a link that is not disputed get a role, and a parent whose sex
         // is neither male nor female fills neither role.
         List<Solnolio.Core.Records.RecordPerson> RolePeople(Sex sex) => [.. birthParents
             .Where(id => SexOf(id) == sex)
-            .Select(id => details.Person(id).Name)];
+            .Select(id => new Solnolio.Core.Records.RecordPerson(id, details.Person(id).Name))];
 
         // Every distinct partner of a union goes into this third list, and a union with no partner
         // adds nothing to it.
         var children = family.Unions.Select(u => u.PartnerId).OfType<Guid>().Distinct()
-            .Select(id => details.Person(id).Name).ToList();
+            .Select(id => new Solnolio.Core.Records.RecordPerson(id, details.Person(id).Name)).ToList();
 
         return OnlineSearchPerson.From(record,
             RolePeople(Sex.Male), RolePeople(Sex.Female), children);
     }
 
     /// <summary>
-    /// Citations are grouped by source, and each group is titled from its first citation. A source
-    /// note shared by several citations shows only once, and blank notes are left out.
+    /// Citations are grouped by source, and each group is titled from its first citation.
     /// </summary>
-    private List<PersonSourceGroup> SourceGroups(Solnolio.Core.Records.PersonRecord record) =>
+    private List<PersonSourceGroup> SourceGroups(Solnolio.Core.Records.PersonRecord record, bool editable) =>
     [.. record.Sources.GroupBy(c => c.SourceId).Select(group =>
-        new PersonSourceGroup(PersonText.SourceSubject(group.First().Source), [.. group.Select(c =>
-            new PersonCitationRow(c.Id, c.SourceId, c.Source.Title,
-                DateOrWords(c.DateValue, c.DatePhrase),
-                c.Source.Deleted ? c.Source.DeletedReason : null,
-                SupportsText(record, c.Supports)))])
-        {
-            Notes = [.. group.Select(c => c.Source.Note)
-                .Where(n => !string.IsNullOrWhiteSpace(n)).Distinct()]
-        })];
+        new PersonSourceGroup(group.Key, group.First().Title, [.. group.Select(c =>
+            new PersonSourceRow(c.SourceId, c.Title,
+                Join(c.Page, DateOrWords(c.DateValue, c.DatePhrase)),
+                Texts.Person.FactCount(c.Facts), c.CitationId, editable,
+                SupportsText(record, c.Supports))
+            {
+                FactKeys = [.. c.Supports.Select(f => f.Id).Distinct()],
+                Links = [.. c.Links.Select(l => new DetailLink(l.Url,
+                    string.IsNullOrWhiteSpace(l.Label) ? l.Url : l.Label, WebLinkTypes.Name(l.Type)))],
+            })]))];
 
     private static string SupportsText(Solnolio.Core.Records.PersonRecord record,
         IReadOnlyList<Solnolio.Core.Records.CitedPersonFact> facts)

@@ -40,7 +40,7 @@ public partial class PersonViewModel
         // both first and last. With none, the timeline is empty.
         return points.Select((p, i) => new LifeTimelineEntry(
             p.Row,
-            _dates.FormatYear(p.Event.DateValue) ?? "?",
+            _dates.FormatYear(p.Event.DateValue, null) ?? "?",
             p.Event.TypeName,
             Join(p.Row.Date, p.Row.Place),
             i == 0, i == points.Count - 1)).ToList();
@@ -72,7 +72,7 @@ public partial class PersonViewModel
             HistoricalText.RowId(item),
             item.Title,
             item.Description,
-            _dates.Format(item.Date!.Value),
+            _dates.Format(item.Date.Value, null),
             null,
             null,
             false,

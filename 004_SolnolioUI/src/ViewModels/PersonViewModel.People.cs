@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Threading.Tasks;
 using Solnolio.Core.Localization;
-using Solnolio.Core.Relations;
+using Solnolio.Graph.Naming;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 
@@ -97,15 +97,17 @@ public partial class PersonViewModel
         // Replacing the token cancels an earlier lookup, so a slower old result cannot overwrite a
         // newer one.
         var token = Replace(ref _relationLoad).Token;
-        Task.Run(async () =>
+        Task.Run(() =>
         {
-            var result = await RelationFinder.FindAsync(graph, id, home, token);
+            var relation = HomeRelation.Find(graph, home, id, RelationshipNamers.Current);
+            token.ThrowIfCancellationRequested();
             _onUiThread(() =>
-                HomeRelationText = result is { } r
-                    ? RelationTexts.Describe(r.Steps, Name, _people.Name(home) ?? "")
-                    : null);
+                HomeRelationText = relation.Text(NameOf(home), relation.Via is { } via ? NameOf(via) : null));
         }, token).ContinueWith(t => t.Exception, TaskScheduler.Default);
     }
+
+    /// <summary>A person's name as the people list has it.</summary>
+    private string NameOf(Guid id) => _people.Find(id)?.Name ?? Texts.Person.Unnamed;
 
     [ObservableProperty, NotifyPropertyChangedFor(nameof(HomeTip))]
     public partial bool IsHome { get; private set; }

@@ -157,8 +157,8 @@ public partial class PersonViewModel
         if (_showDialog is null) return Task.CompletedTask;
         var linker = new RelativeLinker(_database, _people, _onUiThread, _showDialog);
         return linker.LinkAsync(linker.Dialog(
-            Texts.Person.LinkPersonTitle(Name), self, Array.Empty<(PersonOption, RelationKind, string)>(), subjectIntro: Texts.Person.LinkPersonIntro,
-            familyNames: FamilyNames()));
+            Texts.Person.LinkPersonTitle(Name), self, Array.Empty<(PersonOption, RelationKind, string)>(), intro: Texts.Person.LinkPersonIntro,
+            names: FamilyNames()));
     }
 
     /// <summary>The names of this person and of the relatives in view, by id.</summary>

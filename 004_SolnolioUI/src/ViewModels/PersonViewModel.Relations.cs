@@ -1,6 +1,5 @@
 using System;
 using Solnolio.Core.Localization;
-using Solnolio.Core.Relations;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.ComponentModel;
 
