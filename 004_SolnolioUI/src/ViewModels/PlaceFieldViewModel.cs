@@ -83,6 +83,8 @@ public sealed partial class PlaceFieldViewModel : ViewModelBase
     [NotifyPropertyChangedFor(nameof(HasPreview))]
     public partial string? Preview { get; private set; }
 
+    public bool HasPreview => !string.IsNullOrEmpty(Preview);
+
     [ObservableProperty]
     public partial bool PreviewIsWarning { get; private set; }
 

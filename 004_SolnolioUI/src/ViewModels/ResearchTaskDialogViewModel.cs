@@ -89,6 +89,9 @@ public sealed partial class ResearchTaskDialogViewModel : DialogViewModel
     [NotifyPropertyChangedFor(nameof(IsClosed))]
     public partial TreeChoice<string> SelectedStatus { get; set; }
 
+    /// <summary>Whether the chosen status is a shut one, done or cancelled.</summary>
+    public bool IsClosed => !ResearchTaskStatuses.IsOpen(SelectedStatus?.Value);
+
     public IReadOnlyList<TreeChoice<string>> Priorities { get; }
 
     [ObservableProperty]

@@ -1,7 +1,6 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Solnolio.Core.Localization;
-using Solnolio.Core.Sources;
 using Solnolio.Core.Names;
 using Solnolio.Core.Records;
 
@@ -108,11 +107,11 @@ public sealed class ResearchTaskDetails
         Links = links;
         var notes = new List<PersonNoteRow>();
         // The note type "general" shows no type label, and a SharedWith of zero shows no sharing
-        // text. Notes here are editable, but no remove action is passed.
+        // text. Notes here are editable, and those that can link to tasks can be copied to another.
         notes.AddRange(entry.NoteList.Select(n => new PersonNoteRow(n.Id, n.Text,
             n.Type == "general" ? null : NoteTypes.Name(n.Type),
             n.SharedWith == 0 ? null : Texts.Research.NoteShared(n.SharedWith),
-            editable: true, onRemove: null, linksToTasks: NoteTypes.LinksToTasks(n.Type))));
+            IsEditable: true, CanCopy: NoteTypes.LinksToTasks(n.Type))));
         Notes = notes.AsReadOnly();
         LooksResolved = looksResolved;
     }

@@ -34,6 +34,7 @@ public sealed partial class ResearchViewModel : ViewModelBase, IDisposable, IPag
     private Guid? _selectedId;
 
     private ResearchTaskCatalog _catalog = ResearchTaskCatalog.Empty;
+    private List<ResearchTaskRow>? _allRows;
     private int _gapsVersion;
     private CancellationTokenSource? _gapsLoad;
     private IReadOnlyDictionary<Guid, IReadOnlyList<ResearchGap>> _gaps =
@@ -353,15 +354,9 @@ public sealed partial class ResearchViewModel : ViewModelBase, IDisposable, IPag
 
     private async Task LoadAsync(int version, CancellationToken cancellationToken)
     {
-        var database = _database.Current;
-        if (database is null)
-        {
-            return;
-        }
         try
         {
-            var catalog = await Task.Run(() => database.Tasks.All(cancellationToken), cancellationToken)
-                .ConfigureAwait(false);
+            var catalog = await _database.ReadResearchTasksAsync(cancellationToken).ConfigureAwait(false);
             _onUiThread(() =>
             {
                 // Only the newest load may publish its catalog; later steps such as the gap load
@@ -422,19 +417,12 @@ public sealed partial class ResearchViewModel : ViewModelBase, IDisposable, IPag
 
     private async Task LoadGapsAsync(IReadOnlyList<Guid> persons, int version, CancellationToken cancellationToken)
     {
-        var database = _database.Current;
-        if (database is null)
-        {
-            return;
-        }
         try
         {
             // Today is read once for the whole batch, so every verdict in it uses the same date.
-            var today = new DateColumns(_today());
-            var facts = await Task.Run(() => database.Research.Facts(persons, cancellationToken), cancellationToken)
-                .ConfigureAwait(false);
-            var coverage = await Task.Run(() => database.Coverage.All(cancellationToken), cancellationToken)
-                .ConfigureAwait(false);
+            var today = ResearchSuggestions.Today(_today());
+            var facts = await _database.ReadResearchFactsAsync(persons, cancellationToken).ConfigureAwait(false);
+            var coverage = await _database.ReadSourceCoverageAsync(cancellationToken).ConfigureAwait(false);
             // Each person's list is the date gaps followed by the field gaps.
             var gaps = facts.ToDictionary(f => f.PersonId,
                 f => (IReadOnlyList<ResearchGap>)[.. ResearchGaps.Find(f, today, coverage), .. ResearchGaps.Fields(f)]);
@@ -465,6 +453,41 @@ public sealed partial class ResearchViewModel : ViewModelBase, IDisposable, IPag
     private bool LooksResolved(ResearchTaskEntry task)
         => task.GoalPersonId is { } person && _gaps.TryGetValue(person, out var gaps)
            && ResearchSuggestions.LooksResolved(task.GoalKey, task.IsOpen, gaps);
+
+    /// <summary>Filters and sorts the tasks into the list and the board, keeping the selection
+    /// where it still shows. With build the rows are made anew from the catalog and the gaps;
+    /// otherwise the rows already made are filtered again.</summary>
+    private void ApplyFilters(bool build)
+    {
+        // Restoring or clearing several filters at once refilters only after the last of them.
+        if (_applying) return;
+        if (build || _allRows is null)
+            _allRows = [.. _catalog.Tasks.Select(t => new ResearchTaskRow(t, _catalog.Names, EventTypeName, LooksResolved(t)))];
+        var words = SearchText.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        var statuses = StatusFilters.Where(f => f.IsChecked).Select(f => f.Key).ToHashSet();
+        var priorities = PriorityFilters.Where(f => f.IsChecked).Select(f => f.Key).ToHashSet();
+        // No box ticked in a group means that group keeps every task.
+        Rows = [.. Sorted(_allRows.Where(r =>
+            (statuses.Count == 0 || statuses.Contains(r.Entry.Status))
+            && (priorities.Count == 0 || priorities.Contains(r.Entry.Priority))
+            && (!OnlyPersons || r.Entry.Concerns(_persons))
+            && Matches(words, r.Title, r.Entry.Description, r.AboutAll)))];
+        BoardColumns = [.. ResearchTaskStatuses.All.Select(status => new ResearchBoardColumn(status,
+            ResearchTaskStatuses.Name(status), [.. Rows.Where(r => r.Entry.Status == status)], OnBoardSelected))];
+        OnPropertyChanged(nameof(Rows));
+        OnPropertyChanged(nameof(BoardColumns));
+        OnPropertyChanged(nameof(Heading));
+        OnPropertyChanged(nameof(IsEmpty));
+        OnPropertyChanged(nameof(EmptyText));
+        OnPropertyChanged(nameof(IsFiltered));
+        // A remembered task that the filters now hide leaves nothing selected.
+        _applying = true;
+        SelectedTask = Rows.FirstOrDefault(r => r.Id == _selectedId);
+        _applying = false;
+        SyncBoardSelection();
+        ShowSelected();
+        RememberFilters();
+    }
 
     private IEnumerable<ResearchTaskRow> Sorted(IEnumerable<ResearchTaskRow> rows)
     {

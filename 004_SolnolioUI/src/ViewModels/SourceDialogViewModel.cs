@@ -140,6 +140,9 @@ public sealed partial class SourceDialogViewModel : DialogViewModel
     [NotifyPropertyChangedFor(nameof(HasRepository))]
     public partial RepositoryChoice SelectedRepository { get; set; }
 
+    /// <summary>Whether a repository is chosen; the "None" entry has no id.</summary>
+    public bool HasRepository => SelectedRepository?.Id is not null;
+
     [ObservableProperty]
     public partial string CallNumber { get; set; }
 

@@ -1,9 +1,7 @@
 using System.Collections.Concurrent;
 using Solnolio.Core.Dates;
-using Solnolio.Core.Export;
 using Solnolio.Core.Localization;
 using Solnolio.Core.Names;
-using Solnolio.Core.Persistence;
 using Solnolio.Core.Records;
 using Solnolio.Core.Settings;
 using Solnolio.UI.Services;

@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using Solnolio.Core.Files;
 using Solnolio.Core.Localization;
 using Solnolio.Core.Records;
 using Avalonia.Threading;
@@ -48,7 +47,7 @@ public sealed partial class SourcesViewModel : ViewModelBase, IDisposable, IPage
             // in sentence order.
             if (text.Length > 0)
             {
-                pieces.Add(new FactPiece(text.ToString()));
+                pieces.Add(new FactPiece(text.ToString(), null));
                 text.Clear();
             }
             var position = int.Parse(marked.AsSpan(at + 1, end - at - 1), CultureInfo.InvariantCulture);
@@ -57,14 +56,14 @@ public sealed partial class SourcesViewModel : ViewModelBase, IDisposable, IPage
             // without a link.
             pieces.Add(catalog.Names.TryGetValue(principal, out var name)
                 ? new FactPiece(PersonText.Name(name), principal)
-                : new FactPiece(Texts.Sources.UnknownPerson));
+                : new FactPiece(Texts.Sources.UnknownPerson, null));
             // Scanning resumes after the closing marker, so one pass covers every principal.
             at = end + 1;
         }
         // Text after the last marker, or a sentence with no principals at all, ends up here.
         if (text.Length > 0)
         {
-            pieces.Add(new FactPiece(text.ToString()));
+            pieces.Add(new FactPiece(text.ToString(), null));
         }
         return new SupportedFact(pieces);
     }

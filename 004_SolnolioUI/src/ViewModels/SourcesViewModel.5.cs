@@ -163,7 +163,7 @@ public sealed partial class SourcesViewModel : ViewModelBase, IDisposable, IPage
     [RelayCommand]
     private void OpenPerson(Guid personId)
     {
-        _pane.ShowRecord(personId, recordType: null);
+        _pane.ShowRecord(personId);
         _pane.Section = AppSection.Person;
     }
 
@@ -258,7 +258,7 @@ public sealed partial class SourcesViewModel : ViewModelBase, IDisposable, IPage
     {
         SourceView.Repositories => EditRepositoryAsync(null),
         SourceView.Collections => EditCollectionAsync(null),
-        SourceView.Citations => AddCitationAsync(),
+        SourceView.Citations => AddCitationAsync(null),
         _ => EditSourceAsync(null),
     };
 

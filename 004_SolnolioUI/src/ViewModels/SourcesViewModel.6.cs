@@ -13,17 +13,11 @@ using Solnolio.Core.Localization;
 
 using Solnolio.Core.Dates;
 
-using Solnolio.Core.Images;
-
-using Solnolio.Core.Narrative;
-
 using Solnolio.Core.Names;
 
 using Solnolio.Core.Records;
 
 using Solnolio.Core.Text;
-
-using Solnolio.Core.Transfer;
 
 using Solnolio.UI.Services;
 
@@ -70,10 +64,10 @@ public sealed partial class SourcesViewModel : ViewModelBase, IDisposable, IPage
         // never block.
         Func<DialogViewModel, Task<bool>> dialog = _showDialog ?? (_ => Task.FromResult(false));
         var nested = _showNestedDialog;
-        return new CitationEditing(sources, dialog, formatter: _datePreferences.Formatter,
-            normalizes: _datePreferences.NormalizesTypedDates,
-            people: choose => new PersonSearchViewModel(_database, _onUiThread, choose), personalSource: personal,
-            media: nested is null ? null
+        return new CitationEditing(sources, dialog, Dates: _datePreferences.Formatter,
+            NormalizeDates: _datePreferences.NormalizesTypedDates,
+            PersonSearch: choose => new PersonSearchViewModel(_database, _onUiThread, choose), Personal: personal,
+            Media: nested is null ? null
                 : () => new EditorMediaViewModel(_database, _thumbnails, _onUiThread, nested, _fileDialogs,
                     _datePreferences.Formatter));
     }
@@ -178,7 +172,7 @@ public sealed partial class SourcesViewModel : ViewModelBase, IDisposable, IPage
     {
         _settings.View = value.Value.ToString().ToLowerInvariant();
         OnPropertyChanged(nameof(PersonsTip));
-        ApplyFilters(rebuild: true);
+        ApplyFilters(reloadDetails: true);
         EnsureCitations();
     }
 

@@ -209,14 +209,14 @@ public sealed partial class SourcesViewModel : ViewModelBase, IDisposable, IPage
         {
             // FormatException is caught here as well as in the census path because this file comes
             // from outside the app and may not parse. Exceptions of any other type are not caught.
-            result = await _database.ImportSourcesAsync(await SourceFile.ReadAsync(path));
+            result = await _database.ImportSourcesAsync(path, Texts.SourcesHistory.ImportedSources(Path.GetFileName(path)));
         }
         catch (Exception e) when (e is InvalidOperationException or IOException or UnauthorizedAccessException or FormatException)
         {
-            await ShowErrorAsync(Texts.Sources.NothingImported, e.Message);
+            await ShowErrorAsync(Texts.Sources.SourcesNotImported, e.Message);
             return;
         }
-        await ShowMessageAsync(Texts.Sources.ImportFinished, ImportSummary(result));
+        await ShowMessageAsync(Texts.Sources.SourcesImported, ImportSummary(result));
     }
 
     /// <summary>What a census or a file brought, in words.</summary>
