@@ -32,7 +32,7 @@ public sealed partial class NoteDialogViewModel : DialogViewModel
     /// <summary>A task-note loses its links only when saved: choosing a type that doesn't link.</summary>
     public bool LosesTasks => Existing is { TaskIds: { Count: > 0 } ids }
         && SelectedType?.Value != Existing.Type && !TypeLinksToTasks;
-    private bool TypeLinksToTasks => NoteTypes.LinksToTasks(SelectedType?.Value ?? NoteTypes.General);
+    private bool TypeLinksToTasks => NoteTypes.LinksToTasks(SelectedType?.Value ?? "general");
 
     public NoteRecord? Existing { get; }
     public bool IsEdit => Existing is not null;
@@ -71,7 +71,7 @@ public sealed partial class NoteDialogViewModel : DialogViewModel
         Types = [.. NoteTypes.All
             .Where(t => onTask
                 ? NoteTypes.LinksToTasks(t) || existing?.Type == t
-                : t is not NoteTypes.Biography || offersBiography || existing?.Type == NoteTypes.Biography)
+                : t is not "biography" || offersBiography || existing?.Type == "biography")
             .Select(t => new TreeChoice<string>(t, NoteTypes.Name(t)))];
         // Falls back to the first type when the saved type isn't offered or the note is new; this
         // assumes at least one type passes the filter.
@@ -82,11 +82,11 @@ public sealed partial class NoteDialogViewModel : DialogViewModel
     /// <summary>Help for the chosen type; a general note's depends on the record it's kept at.</summary>
     public string TypeHelp => SelectedType?.Value switch
     {
-        NoteTypes.Biography => Texts.Notes.BiographyHelp,
-        NoteTypes.Research => Texts.Notes.ResearchHelp,
-        NoteTypes.Analysis => Texts.Notes.AnalysisHelp,
-        NoteTypes.Transcript => Texts.Notes.TranscriptHelp,
-        NoteTypes.Story => Texts.Notes.StoryHelp,
+        "biography" => Texts.Notes.BiographyHelp,
+        "research" => Texts.Notes.ResearchHelp,
+        "analysis" => Texts.Notes.AnalysisHelp,
+        "transcript" => Texts.Notes.TranscriptHelp,
+        "story" => Texts.Notes.StoryHelp,
         _ => _record switch
         {
             "person" => Texts.Notes.GeneralHelpPerson,
@@ -126,7 +126,7 @@ public sealed partial class NoteDialogViewModel : DialogViewModel
     /// and a list replaces them.
     /// </summary>
     public NoteInput ToInput() => new(
-        SelectedType?.Value ?? NoteTypes.General,
+        SelectedType?.Value ?? "general",
         Text,
         LosesTasks ? []
             : !ShowsTasks ? null

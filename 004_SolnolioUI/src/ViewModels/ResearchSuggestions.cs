@@ -39,6 +39,13 @@ public static partial class ResearchSuggestions
         };
     }
 
+    /// <summary>One of the person's events as the gap finder reads it, with the sources that
+    /// support it; its place counts as linked when the event names the places it lies in.</summary>
+    private static ResearchFactEvent FactEvent(PersonEventRecord e, ILookup<Guid, Guid> sources) =>
+        new(e.Id, e.Type, e.CoupleId is not null, e.Occurred, e.DateValue, e.DatePhrase, e.DateSort,
+            e.IsPreferred, (e.Place ?? e.PlaceRecorded) is not null, e.Citations, e.PlaceCountry,
+            [.. sources[e.Id].Distinct()], e.PlaceLine is { Count: > 0 }, e.IsAttribute, e.Value, e.PlaceLine);
+
     /// <summary>Today as the tree writes a date.</summary>
     public static DateColumns Today(DateOnly today)
         => DateColumns.FromGedcom(today.ToString("d MMM yyyy", CultureInfo.InvariantCulture).ToUpperInvariant(), null);

@@ -63,12 +63,12 @@ internal sealed class ResearchTaskActions
     // was created, or null when the dialog was cancelled.
     public async Task<Guid?> AddAsync(IReadOnlyList<TaskLinkRow> links)
     {
+        if (await SourcesAsync(Texts.Research.ErrorAdd) is not { } sources) return null;
         var dialog = new ResearchTaskDialogViewModel(
-            null, links, EventTypeName, PersonSearch, SourcesAsync)
+            null, links, PersonSearch, sources, SourceCitationsAsync)
         {
             Title = Texts.Research.AddTitle,
             ConfirmText = Texts.Common.Add,
-            NotePerson = links.Select(l => l.LinkedPersonId).FirstOrDefault(p => p is not null)
         };
         // A cancelled dialog writes nothing and returns null, the same as a failed write, so
         // callers cannot tell the two apart.
@@ -76,9 +76,8 @@ internal sealed class ResearchTaskActions
             return null;
         try
         {
-            // The history description uses the dialog's Title, which the dialog sets from what the
-            // user entered in place of the Add title given above.
-            var id = await _database.AddResearchTaskAsync(dialog.ToInput(), Texts.ResearchHistory.Added(dialog.Title));
+            // The history description names the task by the title the user entered.
+            var id = await _database.AddResearchTaskAsync(dialog.ToInput(), Texts.ResearchHistory.Added(dialog.TaskTitle.Trim()));
             return id;
         }
         catch (Exception ex) when (ex is InvalidOperationException or IOException)
@@ -96,30 +95,33 @@ internal sealed class ResearchTaskActions
         // edited.
         var catalog = await _database.ReadResearchTasksAsync();
         // Only open tasks can be edited; a done or cancelled task is ignored here.
-        var task = catalog.Open.FirstOrDefault(t => t.Id == taskId);
+        var task = catalog.Tasks.FirstOrDefault(t => t.Id == taskId && t.IsOpen);
         if (task is null) return;
         await EnsureEventTypesAsync();
         // Stops when the event types could not be loaded, so the dialog never opens with link text
         // that falls back to raw codes.
-        if (_eventTypes is null) return;
+        if (_eventTypes is null || await SourcesAsync(Texts.Research.ErrorOpen) is not { } sources) return;
         var dialog = new ResearchTaskDialogViewModel(
-            task, Rows(task, catalog.Names).ToArray(), EventTypeName, PersonSearch, SourcesAsync)
+            task, Rows(task, catalog.Names).ToArray(), PersonSearch, sources, SourceCitationsAsync)
         {
             Title = Texts.Research.EditTitle,
             ConfirmText = Texts.Common.Save
         };
-        if (await _showDialog(dialog))
-            try
-            {
-                // The edited task goes through the same add call as a new one; the dialog's input
-                // is taken to carry the existing task, and the history entry is worded as a
-                // change.
-                await _database.AddResearchTaskAsync(dialog.ToInput(), Texts.ResearchHistory.Changed(dialog.Title));
-            }
-            catch (Exception ex) when (ex is InvalidOperationException or IOException)
-            {
-                await ShowErrorAsync(Texts.Research.ErrorSave, ex.Message);
-            }
+        if (!await _showDialog(dialog)) return;
+        if (dialog.DeleteRequested)
+        {
+            await DeleteAsync(task);
+            return;
+        }
+        try
+        {
+            // The history entry is worded as a change and names the task by its edited title.
+            await _database.UpdateResearchTaskAsync(task.Id, dialog.ToInput(), Texts.ResearchHistory.Changed(dialog.TaskTitle.Trim()));
+        }
+        catch (Exception ex) when (ex is InvalidOperationException or IOException)
+        {
+            await ShowErrorAsync(Texts.Research.ErrorSave, ex.Message);
+        }
     }
 
     public async Task DeleteAsync(ResearchTaskEntry task)
@@ -152,10 +154,9 @@ internal sealed class ResearchTaskActions
         try
         {
             // Logged under the person and gap key with fixed defaults: to do, medium priority, no
-            // due date, no links.
+            // links.
             var id = await _database.AddResearchGapTaskAsync(suggestion.PersonId, suggestion.Gap.Key,
-                new ResearchTaskInput(suggestion.Title, TaskDescription: null, Status: "todo",
-                    Priority: "medium", DueAt: null, Links: Array.Empty<ResearchTaskLinkInput>()),
+                new ResearchTaskInput(suggestion.Title, "", "todo", "medium", "", Array.Empty<ResearchTaskLinkInput>()),
                 Texts.ResearchHistory.Added(suggestion.Title));
             return id;
         }
@@ -174,8 +175,7 @@ internal sealed class ResearchTaskActions
             // The cancelled task is stored under the gap's key like a real one, so the gap is
             // recorded as decided; a failure leaves it undecided and it can be dismissed again.
             await _database.AddResearchGapTaskAsync(suggestion.PersonId, suggestion.Gap.Key,
-                new ResearchTaskInput(suggestion.Title, TaskDescription: null, Status: "cancelled",
-                    Priority: "low", DueAt: null, Links: Array.Empty<ResearchTaskLinkInput>()),
+                new ResearchTaskInput(suggestion.Title, "", "cancelled", "low", "", Array.Empty<ResearchTaskLinkInput>()),
                 Texts.ResearchHistory.Dismissed(suggestion.Title));
         }
         catch (Exception ex) when (ex is InvalidOperationException or IOException)
@@ -206,8 +206,7 @@ internal sealed class ResearchTaskActions
     // Opens the note dialog in add mode and appends the note it returns to the task.
     public async Task AddNoteAsync(ResearchTaskEntry task)
     {
-        var dialog = new NoteDialogViewModel(person: null, restrictToPeople: false,
-            parentKind: "research task", csvData: null, offerCopy: true)
+        var dialog = new NoteDialogViewModel(null, false, "research task", onTask: true)
         {
             Title = Texts.Research.AddNote,
             ConfirmText = Texts.Common.Add
@@ -231,8 +230,7 @@ internal sealed class ResearchTaskActions
     // note.
     public async Task EditNoteAsync(ResearchTaskEntry task, NoteRecord note)
     {
-        var dialog = new NoteDialogViewModel(note, restrictToPeople: false,
-            parentKind: "research task", csvData: null, offerCopy: true)
+        var dialog = new NoteDialogViewModel(note, false, "research task", onTask: true)
         {
             Title = Texts.Research.EditNoteTitle(NoteTypes.Kind(note.Type)),
             ConfirmText = Texts.Common.Save

@@ -202,7 +202,7 @@ public sealed partial class SourcesViewModel : ViewModelBase, IDisposable, IPage
     {
         IFileDialogs? dialogs = _fileDialogs?.Invoke();
         if (dialogs is null) return;
-        string? path = await dialogs.OpenSourcesFileAsync();
+        string? path = await dialogs.PickSourcesFileAsync();
         if (path is null) return;
         SourceImportResult result;
         try
