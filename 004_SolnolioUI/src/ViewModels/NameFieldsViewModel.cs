@@ -4,7 +4,6 @@ using System.Linq;
 using Solnolio.Core.Localization;
 using Solnolio.Core.Names;
 using Solnolio.Core.Records;
-using Solnolio.UI.Research;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 

@@ -34,8 +34,7 @@ public sealed partial class NewEventRow : ViewModelBase
         // notifications as setting the type directly.
         TypeMenu = new EventTypeMenu(menu, choice => SelectedType = choice);
         SelectedType = type;
-        Date = new DateFieldViewModel(
-            parser: parser, dates: dates, normalizeDates: normalizeDates)
+        Date = new DateFieldViewModel(null, null, parser, dates, normalizeDates)
         {
             Label = Common.Date,
             Placeholder = Edit.ShortDatePlaceholder,
@@ -45,17 +44,16 @@ public sealed partial class NewEventRow : ViewModelBase
         // event row is searched against the span the row's own date reads as, with the
         // default country as qualifier, or the country alone when no date reads.
         Place = new PlaceFieldViewModel(
-            places: places, format: placeFormatter,
-            dateContext: () =>
+            null, places, placeFormatter,
+            () =>
             {
                 // Read each time the place asks, so the context always reflects the date's current
                 // text rather than the one at construction.
                 var reading = Date.ReadDate();
                 return reading is null
-                    ? new PlaceContext(Qualifier: defaultCountry)
+                    ? new PlaceContext(DefaultCountry: defaultCountry)
                     : new PlaceContext(reading.MinKey, reading.MaxKey, defaultCountry);
             },
-            completeOnEdit: true,
             completer: placeCompleter)
         {
             // Place takes an empty placeholder where the date shows a short-date hint.
@@ -143,9 +141,9 @@ public sealed partial class NewEventRow : ViewModelBase
     /// row — its type code, and whether the row carries a date at all.</summary>
     public VitalCandidate Vital => new(
         SelectedType?.Type.Code ?? "",
-        Dated: !string.IsNullOrWhiteSpace(Date.Text),
-        Group: false,
-        Sort: Date.ToColumns()?.Sort);
+        HasDate: !string.IsNullOrWhiteSpace(Date.Text),
+        IsPreferred: false,
+        DateSort: Date.ToColumns()?.Sort);
 
     /// <summary>
     /// The row does not remove itself; the owner's callback decides what removal means.
@@ -164,19 +162,16 @@ public sealed partial class NewEventRow : ViewModelBase
         // Value and descriptor are kept only where the type calls for them, so text left over from
         // a previously chosen type is dropped.
         return new EventInput(
-            TypeCode: type.Code,
-            GroupParentId: null,
-            GroupParentCertainty: true,
-            Note: type.IsAttribute ? Clean(Value) : null,
+            Type: type.Code,
+            Value: type.IsAttribute ? Clean(Value) : null,
             Descriptor: type.NeedsDescriptor ? Clean(Descriptor) : null,
-            Project: null,
-            When: Date.ToColumns(),
+            Date: Date.ToColumns(),
             // An empty place field makes no claim (§3.20).
-            HasPlace: !string.IsNullOrWhiteSpace(Place.Text),
-            PlaceText: Clean(Place.Text),
+            SetPlace: !string.IsNullOrWhiteSpace(Place.Text),
+            Place: Clean(Place.Text),
             // The reading is what the field holds, chosen or raw (§3.10): exactly what
             // the person sees.
-            Reading: Clean(Place.Text) is null ? null : Place.ToReading());
+            PlaceReading: Clean(Place.Text) is null ? null : Place.ToReading());
     }
 
     /// <summary>

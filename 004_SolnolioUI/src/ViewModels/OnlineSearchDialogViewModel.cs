@@ -71,7 +71,7 @@ public sealed partial class OnlineSearchFieldRow : ViewModelBase
     [ObservableProperty] public partial TreeChoice<string> SelectedPlacePart { get; set; }
 
     public bool IsText => SelectedChoice.Id == "text";
-    public bool IsNameFact => SelectedChoice.Field?.Kind == OnlineSearchFieldKind.Name;
+    public bool IsNameFact => SelectedChoice.Field?.Kind == OnlineSearchFieldKind.Text;
     public bool IsDateFact => SelectedChoice.Field?.Kind == OnlineSearchFieldKind.Date;
     public bool IsPlaceFact => SelectedChoice.Field?.Kind == OnlineSearchFieldKind.Place;
 
@@ -84,7 +84,7 @@ public sealed partial class OnlineSearchFieldRow : ViewModelBase
             var options = new List<string>();
             switch (field.Kind)
             {
-                case OnlineSearchFieldKind.Name:
+                case OnlineSearchFieldKind.Text:
                     if (FirstWord) options.Add("first");
                     if (Wildcard) options.Add("wild");
                     break;

@@ -8,7 +8,6 @@ using Solnolio.Core.Localization;
 using Solnolio.Core.OnlineSearches;
 using Solnolio.Core.Records;
 using Solnolio.Core.Settings;
-using Solnolio.Core.Tree;
 using Solnolio.UI.Services;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
@@ -138,7 +137,7 @@ public sealed partial class OnlineSearchPanelViewModel : ViewModelBase
         // Prefer what is selected now and fall back to the last search saved in settings. If
         // neither is still on the menu, take the first entry, or null when the menu is empty.
         var previous = SelectedSearch?.Key ?? _settings.LastOnlineSearch;
-        Searches = OnlineSearchRules.ForMenu(all);
+        Searches = OnlineSearchRules.ForMenu(all, _settings.LastOnlineSearch);
         // Setting this runs OnSelectedSearchChanged, which saves the key and rebuilds the rows.
         SelectedSearch = Searches.FirstOrDefault(s => s.Key == previous) ?? Searches.FirstOrDefault();
     }

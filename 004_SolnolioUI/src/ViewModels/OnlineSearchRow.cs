@@ -15,14 +15,14 @@ public sealed record OnlineSearchRow(OnlineSearch Search)
     /// <summary>
     /// A changed copy is checked first, so it reads as changed by you even if it was shipped.
     /// </summary>
-    public string Kind => Search.IsChangedCopy ? Texts.OnlineSearches.ChangedByYou
+    public string Kind => Search is { OwnId: not null, IsShipped: true } ? Texts.OnlineSearches.ChangedByYou
         : Search.IsShipped ? Texts.OnlineSearches.Shipped : Texts.OnlineSearches.Own;
 
     public bool IsHidden => Search.Hidden;
     public string? HideText => Search.Hidden ? Texts.OnlineSearches.Show : Texts.OnlineSearches.Hide;
     /// <summary>Hidden lines aren't reported back, so flagging one would be noise.</summary>
     public bool HasNewAddress => Search.ShippedChanged && !Search.Hidden;
-    public bool CanRestore => Search.IsChangedCopy;
+    public bool CanRestore => Search is { OwnId: not null, IsShipped: true };
     /// <summary>
     /// Shipped searches can only be hidden, never deleted.
     /// </summary>

@@ -159,7 +159,7 @@ public sealed partial class OnlineSearchesViewModel : ViewModelBase, IDisposable
     {
         // Only a changed copy that has its own id can be restored; restoring deletes that own
         // entry.
-        if (row?.Search is not { IsChangedCopy: true, OwnId: { } id }) return;
+        if (row?.Search is not { IsShipped: true, OwnId: { } id }) return;
         if (!await Confirm(Solnolio.Core.Localization.Texts.OnlineSearches.RestoreTitle(row.Name),
                            Solnolio.Core.Localization.Texts.OnlineSearches.RestoreMessage,
                            Solnolio.Core.Localization.Texts.OnlineSearches.Restore)) return;

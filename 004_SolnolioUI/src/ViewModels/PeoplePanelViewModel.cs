@@ -336,6 +336,23 @@ public sealed partial class PeoplePanelViewModel : ViewModelBase
         }
     }
 
+    /// <summary>One chip for each condition the filter holds, each taking that one condition out:
+    /// the sexes, the labels, the tags in the directory's order, and the no-tags condition.</summary>
+    private IReadOnlyList<PeopleFilterChip> MakeChips()
+    {
+        var chips = new List<PeopleFilterChip>();
+        chips.AddRange(PeopleFilter.SexValues.Where(Filter.Sexes.Contains)
+            .Select(sex => new PeopleFilterChip(SexName(sex), null, Filter.WithSex(sex, false))));
+        chips.AddRange(Enum.GetValues<PeopleLabel>().Where(label => Filter.StateOf(label) != PeopleFilterState.Off)
+            .Select(label => new PeopleFilterChip(Chip(LabelName(label), Filter.StateOf(label)), null,
+                Filter.WithLabel(label, PeopleFilterState.Off))));
+        chips.AddRange(_directory.Tags.Where(tag => Filter.StateOf(tag.Id) != PeopleFilterState.Off)
+            .Select(tag => new PeopleFilterChip(Chip(tag.Name, Filter.StateOf(tag.Id)), TagSwatches.Brush(tag.Color),
+                Filter.WithTag(tag.Id, PeopleFilterState.Off))));
+        if (Filter.NoTags) chips.Add(new PeopleFilterChip(Texts.Tags.NoTags, null, Filter.WithNoTags(false)));
+        return chips;
+    }
+
     private static string Chip(string name, PeopleFilterState state) =>
         state == PeopleFilterState.HasNot ? Texts.People.NotChip(name) : name;
 

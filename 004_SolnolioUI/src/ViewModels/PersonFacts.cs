@@ -18,13 +18,13 @@ public static class PersonFacts
         {
             return null;
         }
-        var birth = DateColumns.FromGedcom(b.ev.DateValue, b.ev.DatePhrase);
+        var birth = DateColumns.FromGedcom(b.Item1.DateValue, b.Item1.DatePhrase);
         if (record.Death is { } d)
         {
-            var died = DateColumns.FromGedcom(d.ev.DateValue, d.ev.DatePhrase);
+            var died = DateColumns.FromGedcom(d.Item1.DateValue, d.Item1.DatePhrase);
             // An age is approximate when either the birth or the death is marked, not only the
             // birth.
-            var age = AgeCalculator.Between(birth, died, b.marked || d.marked);
+            var age = AgeCalculator.Between(birth, died, b.Item2 || d.Item2);
             // An age of zero whole years has its own wording for an infant rather than "0 years".
             return age is not { } a ? null
                 : a.Years != 0 ? (a.IsApproximate ? Texts.Person.AgeAtDeathAbout(a.Years) : Texts.Person.AgeAtDeath(a.Years))
@@ -38,7 +38,7 @@ public static class PersonFacts
         }
         var now = ResearchSuggestions.Today(today);
         // Only the birth's mark counts here, because today's date is exact.
-        return AgeCalculator.Between(birth, now, b.marked) is not { } age2 ? null
+        return AgeCalculator.Between(birth, now, b.Item2) is not { } age2 ? null
             : age2.Years != 0 ? (age2.IsApproximate ? Texts.Person.AgeTodayAbout(age2.Years) : Texts.Person.AgeToday(age2.Years))
             : Texts.Person.AgeTodayInfant;
     }
@@ -46,13 +46,13 @@ public static class PersonFacts
     /// <summary>The person's age at an event's date. Null without a birth or a computable age.</summary>
     public static string? AgeAt(PersonRecord record, string? dateValue, string? datePhrase)
         => record.Birth is not { } b ? null
-            : AgeCalculator.Between(DateColumns.FromGedcom(b.ev.DateValue, b.ev.DatePhrase),
-                DateColumns.FromGedcom(dateValue, datePhrase), b.marked) is not { } a ? null
+            : AgeCalculator.Between(DateColumns.FromGedcom(b.Item1.DateValue, b.Item1.DatePhrase),
+                DateColumns.FromGedcom(dateValue, datePhrase), b.Item2) is not { } a ? null
             : PersonText.AgeText(a);
 
     /// <summary>The person's age at an event, or null when the event is the birth itself.</summary>
     public static string? EventAge(PersonRecord record, PersonEventRecord e)
-        => !VitalEvents.Birth.Contains(e.Type) && e.Id != record.Birth?.ev.Id
+        => !VitalEvents.Birth.Contains(e.Type) && e.Id != record.Birth?.Item1.Id
             ? AgeAt(record, e.DateValue, e.DatePhrase) : null;
 
     /// <summary>An event's visible heading — the descriptor alone when the type is a catch-all,
@@ -171,8 +171,8 @@ public static class PersonFacts
     /// has one.</summary>
     public static string? LinkKind(Pedigree pedigree, LinkStatus status, bool parent)
     {
-        // An unknown pedigree shows no kind, so only the evidence status remains.
-        string? kind = pedigree == Pedigree.Unknown ? null
+        // A birth link shows no kind, so only the evidence status remains.
+        string? kind = pedigree == Pedigree.Birth ? null
             : Capitalize(PersonText.LinkLabel(pedigree, parent));
         string? evidence = status switch
         {

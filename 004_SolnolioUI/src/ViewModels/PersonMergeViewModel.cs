@@ -95,7 +95,7 @@ public sealed partial class PersonMergeViewModel : ViewModelBase
 	{
 		try
 		{
-			var facts = await _database.LoadMergeCandidateAsync(_first, _second).ConfigureAwait(false);
+			var facts = await _database.ReadMergeAsync(_first, _second).ConfigureAwait(false);
 			// The load finishes off the UI thread (ConfigureAwait(false)), so every property
 			// change is marshalled back through _onUiThread.
 			_onUiThread(() =>
@@ -103,7 +103,7 @@ public sealed partial class PersonMergeViewModel : ViewModelBase
 				IsLoading = false;
 				// Null facts mean there is no pair to merge; the dialog ends as skipped instead of
 				// showing an empty comparison.
-				if (facts is null) { _finished(new PersonMergeResult(PersonMergeEnd.Skipped)); return; }
+				if (facts is null) { _finished(new PersonMergeResult(PersonMergeEnd.Skipped, Array.Empty<(Guid, Guid)>())); return; }
 				_facts = facts;
 				Show(PersonMergePlanner.DefaultKeep(facts));
 			});
@@ -149,20 +149,20 @@ public sealed partial class PersonMergeViewModel : ViewModelBase
 		Names = NameRows(plan);
 		var events = new List<MergeEventRowViewModel>();
 		events.AddRange(plan.Events.Select(EventRow));
-		Events = new AssuranceList<MergeEventRowViewModel>(events);
+		Events = events;
 		var linkRows = new List<MergeChoiceRow>();
 		linkRows.AddRange(plan.LinkConflicts.Select(c =>
 			new MergeChoiceRow(
 				Texts.Merge.RelativeLabel(RoleWord(c.Role, c.RelativeId), RelativeName(c.RelativeId)),
 				LinkText(c.Keep), LinkText(c.Other), c.DefaultUseOther, c.RelativeId)));
-		LinkRows = new AssuranceList<MergeChoiceRow>(linkRows);
+		LinkRows = linkRows;
 		var parentRows = new List<MergeParentConflictRow>();
 		parentRows.AddRange(plan.BirthParentConflicts.Select(ParentRow));
-		ParentConflicts = new AssuranceList<MergeParentConflictRow>(parentRows);
+		ParentConflicts = parentRows;
 		FamilyLines = Moving(plan);
 		var relatives = new List<MergeRelativeRow>();
 		relatives.AddRange(plan.Relatives.Select(RelativeRow));
-		Relatives = new AssuranceList<MergeRelativeRow>(relatives);
+		Relatives = relatives;
 		MovesText = Moves(plan.Other);
 
 		// CanMerge reads _plan, which has no change notification of its own, so it is raised by
@@ -195,7 +195,7 @@ public sealed partial class PersonMergeViewModel : ViewModelBase
 
 			// Relatives judged to be the same person are handed on to be merged next.
 			var alsoSame = Relatives
-				.Where(r => r.Decision == RelativeMergeDecision.Merge)
+				.Where(r => r.Decision == 0) // merge next
 				.Select(r => (r.Pair.KeepRelativeId, r.Pair.OtherRelativeId))
 				.ToList();
 			// The merged pair is reported alongside any relative pairs still to be merged, so the
@@ -254,25 +254,25 @@ public sealed partial class PersonMergeViewModel : ViewModelBase
 			Living = Pick("living", keptRecord.Living, otherRecord.Living, plan.DefaultLiving),
 			Privacy = Pick("privacy", keptRecord.Privacy, otherRecord.Privacy, plan.DefaultPrivacy),
 			PreferredNameId = Names.FirstOrDefault(n => n.IsPreferred)?.Id ?? plan.DefaultPreferredName,
-			Events = new AssuranceList<MergeEventChoice>(Events
+			Events = Events
 				.Where(e => e.IsPair)
 				.Select(e => new MergeEventChoice(e.Row.Keep.Id, e.Row.Other.Id, e.Action))
-				.ToList()),
+				.ToList(),
 			UseOtherLinkFor = LinkRows
 				.Where(r => r.UseRight)
 				.Select(r => (Guid)r.Tag)
 				.ToHashSet(),
-			DisproveLinks = new AssuranceList<Guid>(ParentConflicts
+			DisproveLinks = ParentConflicts
 				.Select(r => r.Disproved)
 				.OfType<Guid>()
-				.ToList()),
+				.ToList(),
 			PictureMediaId = Pick("picture",
 				plan.Keep.PictureMediaId, plan.Other.PictureMediaId,
 				plan.Keep.PictureMediaId ?? plan.Other.PictureMediaId),
-			NotSame = new AssuranceList<(Guid, Guid)>(Relatives
-				.Where(r => r.Decision == RelativeMergeDecision.NotSame)
+			NotSame = Relatives
+				.Where(r => r.Decision == 2) // not the same person
 				.Select(r => (r.Pair.KeepRelativeId, r.Pair.OtherRelativeId))
-				.ToList()),
+				.ToList(),
 		};
 	}
 

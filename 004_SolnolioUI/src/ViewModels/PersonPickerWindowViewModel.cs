@@ -109,7 +109,7 @@ public sealed partial class PersonPictureDialogViewModel : DialogViewModel
 	{
 		// With a null id this matches a link that has no person, if any; otherwise the default
 		// square is used.
-		var link = _links.FirstOrDefault(link => link.PersonId == personId);
+		var link = _links.FirstOrDefault(link => (link.EntityType == "person" ? link.EntityId : (Guid?)null) == personId);
 		return link?.Region
 			?? new PersonPicture(MediaId, default, File, null).Shown;
 	}

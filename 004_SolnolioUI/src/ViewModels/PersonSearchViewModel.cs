@@ -120,11 +120,15 @@ public partial class PersonSearchViewModel : ViewModelBase
         cancellationToken.ThrowIfCancellationRequested();
         try
         {
-            var details = await _database.SearchTreeToCenterAsync(text, cancellationToken).ConfigureAwait(false);
-            var graph = await _database.GetGraphAsync(cancellationToken).ConfigureAwait(false);
-            var relations = Relations(graph, details.People.Keys.ToArray(), cancellationToken);
-            var options = details.People
-                .Select(p => (Id: p.Key, Info: details.Person(p.Key)))
+            // The first 50 matches, best first, with what the tree knows of each.
+            var ids = await _database.FindPersonsAsync(text, 50, cancellationToken).ConfigureAwait(false);
+            var graph = _database.Graph;
+            var relations = Relations(graph, ids, cancellationToken);
+            // The couples the relation words speak of are read with the people.
+            var details = await _database.ReadTreeDetailsAsync(new TreeDetailsRequest(ids,
+                [.. relations.Values.Select(r => r.CoupleId).OfType<Guid>()]), cancellationToken).ConfigureAwait(false);
+            var options = ids
+                .Select(id => (Id: id, Info: details.Person(id)))
                 .Select(p => relations.TryGetValue(p.Id, out var relation)
                     ? new PersonOption(p.Id, PersonText.Name(p.Info.Name), _text.Life(p.Info), PersonText.SexCode(graph?.SexOf(p.Id)), p.Info.Name,
                         RelationWord(graph, p.Id, relation, details))
@@ -166,9 +170,9 @@ public partial class PersonSearchViewModel : ViewModelBase
         {
             cancellationToken.ThrowIfCancellationRequested();
             var relation = HomeRelation.Find(graph, relativeTo, id, names);
-            // Kin and step relations are left out of the map, so those people appear without a
-            // relation word.
-            if (relation.Kind is not (HomeRelationKind.Kin or HomeRelationKind.Step))
+            // People with no relation, and the person open, are left out of the map, so they
+            // appear without a relation word.
+            if (relation.Kind is not (HomeRelationKind.None or HomeRelationKind.Home))
             {
                 // A partner with no names gets the couple id, letting the word tell current from
                 // former partner.
@@ -191,10 +195,10 @@ public partial class PersonSearchViewModel : ViewModelBase
         FamilyGraph? graph, Guid id,
         (HomeRelation Relation, Guid? CoupleId) found, TreeDetails details)
     {
-        // A couple counts as active only when the search details hold it with the Active kind; a
-        // missing couple is not active.
+        // A couple counts as married only when the search details hold it with the Married kind;
+        // a missing couple is not married.
         var active = found.CoupleId is { } c
-            && details.Couples.GetValueOrDefault(c) is { Kind: CoupleKind.Active };
+            && details.Couples.GetValueOrDefault(c) is { Kind: CoupleKind.Married };
         var former = found.CoupleId is { } f && details.CoupleState(f).IsFormer;
         return found.Relation.Word(PersonText.PartnerLabel(
             graph!.SexOf(id), graph.SexOf(RelativeTo!.Value), active, former));

@@ -187,8 +187,8 @@ public sealed partial class ProblemsViewModel : ViewModelBase, IDisposable
                 .Concat(problems.Select(p => p.Other).OfType<Guid>())
                 .Distinct()
                 .ToList();
-            var details = await _database.ReadTreeDetailsAsync(ids, cancellationToken).ConfigureAwait(false);
-            var types = (await _database.ReadEventCatalogAsync(cancellationToken).ConfigureAwait(false))
+            var details = await _database.ReadTreeDetailsAsync(new TreeDetailsRequest(ids, []), cancellationToken).ConfigureAwait(false);
+            var types = (await _database.ReadEventTypesAsync(cancellationToken).ConfigureAwait(false))
                 .ToDictionary(t => t.Code, t => t.Name);
             // Sorted by group, then kind, then person name and birth, so problems of one kind stay
             // together and a person's several problems of that kind sit side by side.

@@ -145,10 +145,9 @@ public sealed partial class RelationTable : ViewModelBase
     {
         try
         {
-            // The lookup runs off the UI thread. A null result, from either a missing FactsOf or
-            // an unknown id, is shown as the person no longer being in the tree.
-            var facts = await Task.Run(() =>
-                _relatives.FactsOf?.Invoke(row.Person.Id)).ConfigureAwait(false);
+            // The lookup runs off the UI thread. A null result, for an unknown id, is shown as the
+            // person no longer being in the tree.
+            var facts = await _relatives.ReadFacts(row.Person.Id, CancellationToken.None).ConfigureAwait(false);
             // ConfigureAwait(false) leaves the code on a pool thread, so row state may only be
             // touched inside _onUiThread.
             _onUiThread(() =>
@@ -278,7 +277,7 @@ public sealed partial class RelationTable : ViewModelBase
                 => Texts.Relations.RecordedParent(row.Name, subject),
             RelationKind.Child when family.Unions.Any(u => u.Children.Any(c => c.PersonId == id))
                 => Texts.Relations.RecordedChild(row.Name, subject),
-            RelationKind.Partner when family.Unions.Any(u => u.Partners.Any(p => p.PersonId == id))
+            RelationKind.Partner when family.Unions.Any(u => u.PartnerId == id)
                 => Texts.Relations.RecordedPartners(row.Name, subject),
             RelationKind.Sibling when SharesEverything(row.Facts!, self, family)
                 => Texts.Relations.RecordedSiblings(row.Name, subject),

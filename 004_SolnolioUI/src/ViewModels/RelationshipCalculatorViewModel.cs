@@ -284,15 +284,17 @@ public sealed partial class RelationshipCalculatorViewModel : ViewModelBase, IDi
             // operators hold because Recalculate returns early when both are null.
             var first = a ?? b!.Value;
             var second = b ?? a!.Value;
-            var options = new RelationshipOptions { IncludeNonBlood = adoption };
+            var options = new RelationshipOptions { Traversal = adoption ? Traversal.BloodAndAdoption : Traversal.Blood };
 
             var result = await Task.Run(() => graph.FindRelationships(first, second, options), cancellationToken)
                 .ConfigureAwait(false);
 
             // Details are looked up only for the people the result refers to. Step relies on every
             // id it is given being among them.
-            var details = await Task.Run(
-                    () => new TreeCalculator().Details(graph, new TreeQuery(result.People)), cancellationToken)
+            var people = result.Relationships
+                .SelectMany(r => r.PathFromA.Concat(r.PathFromB).Concat(r.CommonAncestors))
+                .Prepend(second).Prepend(first).Distinct().ToList();
+            var details = await _database.ReadTreeDetailsAsync(new TreeDetailsRequest(people, []), cancellationToken)
                 .ConfigureAwait(false);
 
             RelationshipStep Step(Guid id) =>
@@ -360,7 +362,7 @@ public sealed partial class RelationshipCalculatorViewModel : ViewModelBase, IDi
         {
             LineKind.Full => RelationshipCalculatorTexts.FullLine,
             LineKind.Half => RelationshipCalculatorTexts.HalfLine,
-            LineKind.SiblingsUnknown => RelationshipCalculatorTexts.SiblingsUnknown,
+            LineKind.Unknown => RelationshipCalculatorTexts.SiblingsUnknown,
             _ => RelationshipCalculatorTexts.DirectLine,
         });
 

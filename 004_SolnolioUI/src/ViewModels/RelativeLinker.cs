@@ -52,7 +52,7 @@ internal sealed class RelativeLinker
                 RelativeFactsReader.ReadAsync(database, id, cancellationToken),
             // Without a loaded tree nobody is related to anybody yet.
             (ancestor, person) =>
-                database.Graph?.IsAncestorOf(ancestor, person, Traversal.AllParents) == true,
+                database.Graph?.IsAncestorOf(ancestor, person, Traversal.BloodAndAdoption) == true,
             // No tree means no marriages to know about.
             (a, b) => database.Graph?.Partners(a).Contains(b) == true,
             // No tree means a new person is no one's anything either.

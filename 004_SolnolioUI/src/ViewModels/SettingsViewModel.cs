@@ -183,11 +183,11 @@ public partial class SettingsViewModel : ViewModelBase
     [RelayCommand]
     private async Task SaveTranslationFile()
     {
-        var path = await (FileDialogs?.Invoke().PickTranslationSaveAsync(
-            Language.SavePrefix(), Solnolio.Core.Localization.Language.Extension(Language.Chosen)) ?? Task.FromResult<string?>(null));
+        var path = await (FileDialogs?.Invoke().SaveTranslationAsync(Language.SuggestedFileName) ?? Task.FromResult<string?>(null));
         if (path is not null)
         {
-            LanguageMessage = Language.SaveTranslationFile(path);
+            Language.SaveTranslationFile(path);
+            LanguageMessage = Texts.Language.Saved(System.IO.Path.GetFileName(path));
         }
     }
 

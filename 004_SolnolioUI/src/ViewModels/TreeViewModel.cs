@@ -11,6 +11,7 @@ using Solnolio.Graph;
 using Solnolio.Graph.Layout;
 using Solnolio.UI.Controls;
 using Solnolio.UI.Services;
+using Solnolio.UI.Util;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 
@@ -313,6 +314,7 @@ public partial class TreeViewModel : ViewModelBase, IDisposable, IPagePanels
 	[ObservableProperty, NotifyCanExecuteChangedFor(nameof(GoHomeCommand))]
 	public partial Guid? HomeId { get; private set; }
 	private void OnPeopleChanged(object? sender, EventArgs e) => HomeId = _people.Home;
+	private bool HasHome() => HomeId is not null;
 	[RelayCommand(CanExecute = nameof(HasHome))]
 	private void GoHome()
 	{
@@ -446,6 +448,7 @@ public partial class TreeViewModel : ViewModelBase, IDisposable, IPagePanels
 	private Task ShowErrorAsync(string title, string message)
 		=> _showDialog?.Invoke(new MessageDialogViewModel { Title = title, Message = message,
 			ConfirmText = Texts.Common.Ok, CancelText = "" }) ?? Task.CompletedTask;
+	private bool CanOpenSelected() => SelectedPersonId is not null || _pane.RecordId is not null;
 	[RelayCommand(CanExecute = nameof(CanOpenSelected))]
 	private void OpenSelected()
 	{

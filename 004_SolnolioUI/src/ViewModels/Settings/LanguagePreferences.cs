@@ -5,7 +5,7 @@ using Solnolio.Core.Settings;
 using Avalonia.Threading;
 using CommunityToolkit.Mvvm.ComponentModel;
 
-namespace Solnolio.UI.ViewModels.Settings;
+namespace Solnolio.UI.ViewModels;
 
 public sealed record LanguageOption(string Id, string Name)
 {
