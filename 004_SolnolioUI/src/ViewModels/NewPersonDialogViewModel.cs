@@ -24,35 +24,39 @@ namespace Solnolio.UI.ViewModels
         private bool _sexChosen;
         private bool _settingGuess;
 
+        /// <param name="typed">what was typed in the search that asked for a new person; the
+        /// name starts from it.</param>
         /// <param name="nameSexes">the open tree's given-name sexes, so the dialog can guess the
         /// sex from a first name (null when there is no tree; loading it must not delay the
         /// dialog itself).</param>
         /// <param name="eventDate">the event's date an age is counted back from (null when
         /// there is none).</param>
-        /// <param name="bornChoices">how one is born - a birth date or an age.</param>
-        /// <param name="bornAs">the choice selected at first.</param>
-        /// <param name="placeLookup">looks up the birth place as it is typed.</param>
+        /// <param name="bornAs">the choice selected at first, a birth date or an age.</param>
         /// <param name="defaultCountry">the tree's default country, where the place search
         /// starts.</param>
-        /// <param name="names">the shared name block.</param>
         /// <param name="dates">formats dates as the tree shows them.</param>
         public NewPersonDialogViewModel(
+            string typed,
             Task<GivenNameSexes>? nameSexes,
             Func<GenDate?>? eventDate,
-            IReadOnlyList<TreeChoice<BornAs>> bornChoices,
             BornAs bornAs,
-            GenPlaceLookup placeLookup,
+            DateInputParser? parser,
+            DateFormatter dates,
+            bool normalizeDates,
+            Gazetteer? places,
+            PlaceFormatter? placeFormatter,
             string defaultCountry,
-            NameFieldsViewModel names,
-            DateFormatter dates)
-            : base(placeLookup, names, SexChoices)
+            Task<PlaceCompleter>? placeCompleter)
+            : base("U", null, null)
         {
             _nameSexes = nameSexes;
             // Without an event date the function returns null, so the age help warns that there is
             // no date instead of failing.
             _eventDate = eventDate ?? (() => null);
+            _dates = dates;
 
-            Name = names;
+            Name = new NameFieldsViewModel(null, true) { Confirm = Submit };
+            if (!string.IsNullOrWhiteSpace(typed)) Name.Fill(NameParts.ParseDisplayName(typed));
 
             // Confirm is off while the name has nothing to tell it by.
             Name.PropertyChanged += (_, e) =>
@@ -68,19 +72,21 @@ namespace Solnolio.UI.ViewModels
                 }
             };
 
-            BornChoices = bornChoices;
+            BornChoices = [new(BornAs.Date, Texts.Events.BornAsDate), new(BornAs.Age, Texts.Events.BornAsAge)];
 
-            // The constructor throws if bornAs is not among bornChoices; SelectedBornAs must be
-            // set before BirthPlace and Birth are built.
-            SelectedBornAs = bornChoices.First(c => c.Value == bornAs);
+            // SelectedBornAs is set before BirthPlace and Birth are built.
+            SelectedBornAs = BornChoices.First(c => c.Value == bornAs);
 
             // The context is read lazily, so the place search always uses the birth date as it
             // stands at that moment, typed or worked back from an age.
-            BirthPlace = Place(() => new PlaceContext(
-                BirthDate()?.MinKey, BirthDate()?.MaxKey, defaultCountry), IsTyping);
+            BirthPlace = new PlaceFieldViewModel(null, places, placeFormatter,
+                () => new PlaceContext(BirthDate()?.MinKey, BirthDate()?.MaxKey, defaultCountry),
+                completer: placeCompleter)
+            {
+                Confirm = Submit,
+            };
 
-            Birth = Date(Texts.Events.BirthDateShown, false, Texts.Events.NeedsBirthDate,
-                Texts.Events.BirthDateBadStart);
+            Birth = new DateFieldViewModel(null, null, parser, dates, normalizeDates) { Confirm = Submit };
 
             // Only a change to the typed text or the picked date can move the birth date the place
             // search uses.
@@ -91,8 +97,6 @@ namespace Solnolio.UI.ViewModels
                     BirthPlace.DateChanged();
                 }
             };
-
-            _dates = dates;
         }
 
         /// <summary>The shared name block.</summary>

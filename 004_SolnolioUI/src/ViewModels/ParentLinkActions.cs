@@ -37,19 +37,22 @@ internal sealed class ParentLinkActions
     }
 
     /// <summary>
-    /// Reads the link fresh, then shows the dialog; nothing is written unless some field differs
+    /// Reads the link fresh, then shows the dialog; nothing is written unless something differs
     /// from what was read.
     /// </summary>
     public async Task EditAsync(Guid parentId, Guid childId)
     {
         Records.ParentLinkRecord? link;
+        FactCitationsViewModel citations;
         try
         {
             link = await _database.ReadParentLinkAsync(parentId, childId);
+            // The link's citations are edited in dialogs opened above the link's own.
+            citations = new FactCitationsViewModel(link?.Citations, await _citationEditing(_showNested));
         }
         catch (Exception ex) when (ex is InvalidOperationException or IOException)
         {
-            await ShowErrorAsync(Texts.ParentLinks.EditParent, ex.Message);
+            await ShowErrorAsync(Texts.Links.NotOpened, ex.Message);
             return;
         }
 
@@ -57,105 +60,34 @@ internal sealed class ParentLinkActions
         // message, not a dialog.
         if (link is null)
         {
-            await ShowErrorAsync(Texts.ParentLinks.EditParent, Texts.ParentLinks.MissingTitle);
+            await ShowErrorAsync(Texts.Links.NotOpened, Texts.Links.NoLongerLinked);
             return;
         }
 
-        var citations = new FactCitationsViewModel();
-        citations.Set(link.Citations);
-
-        var dialog = new ParentLinkDialogViewModel
+        var dialog = new ParentLinkDialogViewModel(link, citations, () => AddTaskAsync(link, _showNested))
         {
-            Links = LinkActions.Rows(link.Links),
-            Conclusion = link.Conclusion,
+            Title = Texts.Links.EditTitle,
+            ConfirmText = Texts.Common.Save,
         };
-        dialog.SetParentName(PersonText.Name(link.Names.GetValueOrDefault(parentId)
-            ?? new NameParts(null, null, null, null, null, null)));
-        // Citation editing wraps the dialog: Discard drops every change, Keep reuses the stored
-        // citations and links unchanged, and anything else takes the edited citations with no
-        // citation links.
-        var editing = await _citationEditing(_ => _showDialog(dialog));
-        if (editing == CitationEditing.Discard)  return;
+        if (!await _showDialog(dialog)) return;
+        if (dialog.RemoveRequested)
+        {
+            await RemoveAsync(link, dialog);
+            return;
+        }
 
-        var conclusion = dialog.Conclusion.Trim();
-        // A blank or whitespace-only conclusion is saved as null rather than as an empty string.
-        var conclusionText = conclusion.Length == 0 ? null : conclusion;
-        var citationValues = editing == CitationEditing.Keep
-            ? link.Citations
-            : citations.Values;
-        var citationText = editing == CitationEditing.Keep
-            ? link.CitationText
-            : citations.Text;
-        var citationLinks = editing == CitationEditing.Keep
-            ? link.CitationLinks
-            : Array.Empty<Guid>();
-        // Compared field by field so that closing the dialog without changes writes nothing; a
-        // blank conclusion counts as unchanged when the stored one is null.
-        var changed = link.Kind != dialog.Kind
-            || link.ConclusionId != dialog.ConclusionId
-            || link.Certainty != dialog.Certainty
-            || (conclusion.Length == 0 ? link.Conclusion is not null : link.Conclusion != conclusion)
-            || !CitationValues.Same(citationValues, link.Citations)
-            || !Links.Same(citationLinks, link.CitationLinks)
-            || dialog.Dates.Date != link.Date
-            || dialog.Dates.DateNote != link.DateNote
-            || dialog.Places.Place != link.Place
-            || !Citations.Equivalent(citationText, link.CitationText)
-            || dialog.Dates.DateFact != link.DateFact
-            || dialog.Dates.DateFactId != link.DateFactId
-            || dialog.Places.PlaceFact != link.PlaceFact
-            || dialog.Places.PlaceFactId != link.PlaceFactId;
-        if (!changed)  return;
-
-        // Only Birth is passed as a kind; every other kind goes to the save as null.
-        Records.ParentLinkKind? valueToSave = dialog.Kind == Records.ParentLinkKind.Birth ? dialog.Kind : null;
-
-        Records.ResearchTaskRecord? task = null;
-        // A research task is offered only when the link newly becomes Marriage and carries a date,
-        // and only if the nested prompt is confirmed.
-        if (dialog.Kind == Records.ParentLinkKind.Marriage && dialog.Dates.Date is not null
-                && link.Kind != Records.ParentLinkKind.Marriage
-                && await _showNested(new MessageDialogViewModel
-                {
-                    Title = Texts.Marriages.OfferTitle,
-                    Message = Texts.Marriages.Missing,
-                    ConfirmText = Texts.Links.MissingTask,
-                    CancelText = Texts.Marriages.Skip,
-                }))
-            task = await AddTaskAsync(link, _showNested);
-
+        var change = dialog.ToChange();
+        // Closing the dialog without changes writes nothing.
+        if (!dialog.StatusChanged && !dialog.KindChanged && change.Reason is null
+            && change.Tasks is null && !citations.IsChanged) return;
         try
         {
-            // The two bool-like flags after the place say whether the citation text and the date
-            // and place fact links changed, so the store can skip the unchanged ones.
-            await _database.EditParentLinkAsync(link, valueToSave, dialog.ConclusionId,
-                conclusionText, dialog.Certainty, citationValues, citationText,
-                citationLinks, dialog.Dates.Date, dialog.Dates.DateNote, dialog.Places.Place,
-                !Citations.Equivalent(citationText, link.CitationText), null,
-                dialog.Dates.DateFact,
-                dialog.Places.PlaceFact,
-                Citations.LinkChanged(dialog.Dates.DateFact, link.DateFact, dialog.Dates.DateFactId, link.DateFactId),
-                Citations.LinkChanged(dialog.Places.PlaceFact, link.PlaceFact, dialog.Places.PlaceFactId, link.PlaceFactId));
+            await _database.ChangeParentLinkAsync(link.Id, change, dialog.Description());
         }
         catch (Exception ex) when (ex is InvalidOperationException or IOException)
         {
-            // The task was added before the save; if the save fails it is taken out again, and a
-            // failure of that cleanup is swallowed so the original error is the one shown.
-            if (task is not null)
-                try { await _database.RemoveResearchTaskAsync(task.Id); }
-                catch (Exception cleanup) when (cleanup is InvalidOperationException or IOException) { }
-            await ShowErrorAsync(Texts.ParentLinks.EditParent, ex.Message);
-            return;
+            await ShowErrorAsync(Texts.Links.NotSaved, ex.Message);
         }
-
-        // The dialog's task list is bound to the UI, so the new task is added on the UI thread.
-        _onUiThread(() =>
-        {
-            if (task is not null)
-            {
-                dialog.AddTask(task);
-            }
-        });
     }
 
     /// <summary>
@@ -203,29 +135,36 @@ internal sealed class ParentLinkActions
     private Task ShowErrorAsync(string title, string message)
         => _showDialog(new MessageDialogViewModel { Title = title, Message = message, ConfirmText = Texts.Common.Ok, CancelText = "" });
 
-    /// <summary>Removing a parent cannot be undone and the link may hold
-    /// citations, so it asks first.</summary>
+    /// <summary>Removing a parent may leave couples the parent formed only through this child,
+    /// so it asks first, and asks which of those couples go too.</summary>
     private async Task RemoveAsync(Records.ParentLinkRecord link, ParentLinkDialogViewModel dialog)
     {
         string Name(Guid id) => PersonText.Name(link.Names.GetValueOrDefault(id) ?? new NameParts(null, null, null, null, null, null));
 
-        // Each couple the parent forms with another partner of this child becomes a question
-        // whether to remove that couple too.
-        var couples = await _database.ReadParentLinkCouplesAsync(link.ChildId, link.ParentId);
-        var questions = couples.Select(c => new LooseCoupleChoice(c.CoupleId, Texts.Links.AlsoRemoveCouple(
-            dialog.ParentName, Name(c.PartnerId)))).ToList();
-        var remove = new RemoveParentLinkDialogViewModel(
-            Name(link.ParentId),
-            Name(link.ChildId),
-            link.Citations.Count, questions);
-        if (!await _showDialog(remove))  return;
+        var remove = new RemoveParentLinkDialogViewModel
+        {
+            Title = Texts.Links.RemoveTitle,
+            Message = Texts.Links.RemoveMessage(dialog.ParentName, dialog.ChildName),
+            ConfirmText = Texts.Common.Remove,
+            IsDestructive = true,
+            Couples = [.. link.LooseCouples.Select(c => new LooseCoupleChoice(c.CoupleId,
+                Texts.Links.AlsoRemoveCouple(dialog.ParentName, Name(c.PartnerId))))],
+        };
+        if (!await _showDialog(remove)) return;
 
-        var remaining = remove.SelectedCouples.Select(q => q.Id).ToList();
-        var count = couples.Count(c => remaining.Contains(c.CoupleId));
-        // No couple ticked keeps them all, every couple ticked removes them all, anything between
-        // removes only the ticked ones.
-        var choice = count == 0 ? ParentLinkRemoval.Keep : count == couples.Count ? ParentLinkRemoval.Remove : ParentLinkRemoval.Selected;
-        await _database.RemoveParentLinkAsync(link.ParentId, link.ChildId, [], choice, remaining);
-        _onUiThread(dialog.Finish);
+        var couples = remove.ChosenCouples;
+        // The history names the partners of the couples removed along with the link.
+        var partners = string.Join(", ", link.LooseCouples.Where(c => couples.Contains(c.CoupleId)).Select(c => Name(c.PartnerId)));
+        var description = couples.Count == 0
+            ? Texts.EditHistory.RemovedLink(dialog.ParentName, dialog.ChildName)
+            : Texts.EditHistory.RemovedLinkAndCouple(dialog.ParentName, dialog.ChildName, partners);
+        try
+        {
+            await _database.RemoveParentLinkAsync(link.Id, couples, description);
+        }
+        catch (Exception ex) when (ex is InvalidOperationException or IOException)
+        {
+            await ShowErrorAsync(Texts.Links.NotRemoved, ex.Message);
+        }
     }
 }
