@@ -333,8 +333,8 @@ public sealed partial class PersonMergeViewModel : ViewModelBase
 		}
 		var matched = row.Match switch
 		{
-			MergeEventMatch.Identical => Texts.Merge.Same,
-			MergeEventMatch.Agreeable => Texts.Merge.Agrees,
+			MergeEventMatch.Same => Texts.Merge.Same,
+			MergeEventMatch.Agrees => Texts.Merge.Agrees,
 			MergeEventMatch.Differs => Texts.Merge.Differs,
 			_ => null,
 		};

@@ -11,7 +11,6 @@ using Solnolio.UI.Services;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Solnolio.Core.Localization;
-using Core = Solnolio.Core.Localization.Texts.People;
 
 namespace Solnolio.UI.ViewModels;
 
@@ -31,7 +30,7 @@ public partial class PersonSearchViewModel : ViewModelBase
     [ObservableProperty, NotifyPropertyChangedFor(nameof(CanAddNew), nameof(AddNewText))] private string text = "";
     [ObservableProperty] public partial bool FoundNone { get; private set; }
     [ObservableProperty] public partial string? Notice { get; private set; }
-    [ObservableProperty] private string _placeholder = Core.TypeAName;
+    [ObservableProperty] private string _placeholder = Texts.People.TypeAName;
 
     public PersonSearchViewModel(
         IDatabaseService database,
@@ -62,7 +61,7 @@ public partial class PersonSearchViewModel : ViewModelBase
     }
 
     public bool CanAddNew => AddNew is not null && !string.IsNullOrWhiteSpace(Text);
-    public string AddNewText => Core.AddAsNew(Text.Trim());
+    public string AddNewText => Texts.People.AddAsNew(Text.Trim());
 
     [RelayCommand]
     private void AddNewPerson()
@@ -113,7 +112,7 @@ public partial class PersonSearchViewModel : ViewModelBase
 
     private async Task SearchAsync(string text, CancellationToken cancellationToken)
     {
-        _onUiThread(() => Notice = Core.PreparingSearch);
+        _onUiThread(() => Notice = Texts.People.PreparingSearch);
         // Cancellation during the delay throws here, outside the try, so the discarded task ends
         // cancelled and shows no notice.
         await Task.Delay(SearchDelay, cancellationToken).ConfigureAwait(false);
@@ -144,8 +143,8 @@ public partial class PersonSearchViewModel : ViewModelBase
                     Results.Add(option);
                 // Exactly 50 options is taken to mean the result was cut off, so the notice says
                 // only the first 50 are shown.
-                Notice = options.Count == 0 ? Core.NoOneFound
-                    : options.Count == 50 ? Core.ShowingFirst(50)
+                Notice = options.Count == 0 ? Texts.People.NoOneFound
+                    : options.Count == 50 ? Texts.People.ShowingFirst(50)
                     : null;
                 FoundNone = options.Count == 0;
             });

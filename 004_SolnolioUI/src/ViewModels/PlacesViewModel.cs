@@ -282,8 +282,8 @@ public sealed partial class PlacesViewModel : ViewModelBase, IDisposable, IPageP
         try
         {
             var places = await _database.ReadPlacesAsync(cancellationToken).ConfigureAwait(false);
-            var gazetteer = await _places.ForDatabaseAsync(cancellationToken).ConfigureAwait(false);
-            var formatter = await _places.DisplayAsync(cancellationToken).ConfigureAwait(false);
+            var gazetteer = await PlacePreferences.PlacesAsync().ConfigureAwait(false);
+            var formatter = await _places.FormatterAsync().ConfigureAwait(false);
             _onUiThread(() =>
             {
                 // The reads ran off the UI thread; a newer reload or a detach may have started
@@ -815,7 +815,7 @@ public sealed partial class PlacesViewModel : ViewModelBase, IDisposable, IPageP
             Title = Texts.Places.ParentTitle(details.Record.Name),
             Help = Texts.Places.ParentHelp,
             ConfirmText = Texts.Common.Add,
-            Period = new DateFieldViewModel(formatter: _dates.Formatter, normalize: _dates.NormalizesTypedDates)
+            Period = new DateFieldViewModel(null, null, null, _dates.Formatter, _dates.NormalizesTypedDates)
             { Label = Texts.Places.When, Placeholder = Texts.Places.ParentPlaceholder },
         };
         // Cancelling, choosing nothing, or leaving the period unreadable adds nothing.
@@ -920,7 +920,7 @@ public sealed partial class PlacesViewModel : ViewModelBase, IDisposable, IPageP
     {
         try
         {
-            var events = await _database.ReadPlaceEventsAsync(places, 100, cancellationToken).ConfigureAwait(false);
+            var events = await _database.ReadPlaceEventsAsync(places, cancellationToken).ConfigureAwait(false);
             _onUiThread(() =>
             {
                 // A newer selection or a reloaded details pane makes this result stale.
@@ -987,7 +987,7 @@ public sealed partial class PlacesViewModel : ViewModelBase, IDisposable, IPageP
             // folded text, at most 10 in all.
             rows.AddRange(_gazetteer.CountriesNamed(text).Concat(Countries.All.Where(c => c.AllNames.Any(
                     name => PlaceNames.Fold(name).StartsWith(PlaceNames.Fold(text), StringComparison.Ordinal)))).Distinct().Take(10).Select(c =>
-                new PlaceChooserRow(new PackRef(c.Code), c.Name(_formatter.Language), Texts.Places.KindCountry)));
+                new PlaceChooserRow(new PackRef(c.Code, null), c.Name(_formatter.Language), Texts.Places.KindCountry)));
         }
         foreach (var (pack, division) in _gazetteer.Search(text, country, 50))
         {

@@ -1,6 +1,5 @@
 using Solnolio.Core;
 using Solnolio.Core.Localization;
-using Solnolio.Core.Paths;
 using Solnolio.Core.Settings;
 
 namespace Solnolio.UI.ViewModels;

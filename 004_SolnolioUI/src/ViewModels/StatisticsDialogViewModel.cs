@@ -15,7 +15,7 @@ public sealed record SplitTemplateChoice(SplitTemplate Template, string Name, bo
 }
 
 // One tile in the dialog's strip of headline numbers.
-public sealed record StatTile(string Label, string Value, string Detail, AppSection? Section)
+public sealed record StatTile(string Label, string Value, string? Detail = null, AppSection? Section = null)
 {
     /// <summary>The tile's glyph: the entry it opens, or Statistics for a tile that opens nothing.</summary>
     public AppSection Icon => Section ?? AppSection.Statistics;

@@ -271,12 +271,7 @@ public sealed partial class StatisticsViewModel(
     {
         try
         {
-            var database = _database;
-            // The database is read into a local before the work goes to the pool. Compute runs on
-            // a background thread and also calls _now there, so the clock passed in must tolerate
-            // being called off the UI thread.
-            var statistics = await Task.Run(() => TreeStatistics.Compute(database, _now()), cancellationToken)
-                .ConfigureAwait(false);
+            var statistics = await _database.ReadStatisticsAsync(cancellationToken).ConfigureAwait(false);
             // A newer Reload or a closed tree has bumped _version since this job started. Its
             // figures belong to an older state and are dropped without touching the UI.
             if (version != _version)
@@ -651,7 +646,7 @@ public sealed partial class StatisticsViewModel(
     private static StatPersonRow Row(FamilyFigure family, string value) => new(
         family.Partner1?.Id, family.Partner1?.Name ?? new NameParts(),
         family.Partner2?.Id, family.Partner2?.Name ?? new NameParts(),
-        Value: value);
+        Life: null, Value: value);
 
     /// <summary>A figure, marking it approximate when the dates behind it were (see <see cref="PersonFigure"/>).</summary>
     private static string Approx(PersonFigure figure) =>
@@ -764,7 +759,7 @@ public sealed partial class StatisticsViewModel(
                     new(Texts.Statistics.Births, [.. f.BirthMonths.Select(c => births == 0 ? null : (double?)(100.0 * c / births))]),
                     new(Texts.Statistics.Deaths, [.. f.DeathMonths.Select(c => deaths == 0 ? null : (double?)(100.0 * c / deaths))]),
                 ],
-                v => Texts.Statistics.PercentValue(Decimal(v)), Percent: false);
+                v => Texts.Statistics.PercentValue(Decimal(v)));
             charts.Add(new(
                 Texts.Statistics.BirthsDeathsByMonth,
                 Texts.Statistics.BirthsDeathsByMonthHelp(Texts.Statistics.BirthCount(births), Texts.Statistics.DeathCount(deaths)),
@@ -804,7 +799,7 @@ public sealed partial class StatisticsViewModel(
                 new(first, [.. decades.Select(d => byDecade.TryGetValue(d, out var v) ? (double?)v.Average : null)]),
                 new(second, [.. decades.Select(d => byDecade.TryGetValue(d, out var v) ? (double?)v.Median : null)]),
             ],
-            Decimal, Percent: false);
+            Decimal);
     }
 
     private static List<StatPersonList> BuildRecords(FamilyStatistics f)

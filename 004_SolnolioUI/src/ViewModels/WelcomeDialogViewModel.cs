@@ -90,14 +90,14 @@ public sealed partial class WelcomeDialogViewModel : DialogViewModel
 
         // Blank parts become null instead of empty strings, and the rest are trimmed.
         NameParts name = new(
-            GivenNames: Clean(GivenNames), Surname: Clean(Surname));
+            Given: Clean(GivenNames), Surname: Clean(Surname));
         NameTypeChoice type = NameTypes.Birth;
 
         // With no sex chosen the person is recorded as "U"; IsMe gives true or nothing, never
         // false.
         return new PersonInput(SelectedSex?.Value ?? "U",
             IsMe ? (bool?)true : null,
-            new NameInput(type.Type, type.Phrase, name, NormalizedStatus: "normalized"), null, null, null
+            new NameInput(type.Type, type.Phrase, name, Form: "normalized"), null, null, null
         );
     }
 

@@ -59,9 +59,9 @@ public partial class WorkspaceViewModel : ViewModelBase
         set
         {
             if (value < 0) return; // A tool highlights no rail entry
-            // Indices above the last section are mapped to Note rather than passed through as an
-            // undefined enum value.
-            var section = (AppSection)Math.Clamp(value, 0, (int)AppSection.Note);
+            // Indices above the last rail entry are mapped to Statistics, the last section before
+            // the tools, rather than passed through as a tool or an undefined enum value.
+            var section = (AppSection)Math.Clamp(value, 0, (int)AppSection.Statistics);
             if (ActiveTab.ActivePane.Section != section)
                 ActiveTab.ActivePane.Section = section;
             // Fires even when the entry is already the right one, so the menu still closes
