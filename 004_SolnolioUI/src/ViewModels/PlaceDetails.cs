@@ -82,7 +82,7 @@ public sealed partial class PlaceDetails : ViewModelBase
     /// Only a named place can have parents: one that arrived with coordinates reads its
     /// container off the map, so there is nothing to choose there.
     /// </summary>
-    public bool CanHaveParents => !Record.IsLinked;
+    public bool CanHaveParents => Record.Pack is null;
 
     /// <summary>The offer "older map?" shows, when there is one to give.</summary>
     public PlaceSuggestion? Suggestion { get; init; }

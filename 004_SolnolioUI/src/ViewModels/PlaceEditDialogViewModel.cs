@@ -13,7 +13,7 @@ public sealed partial class PlaceEditDialogViewModel : DialogViewModel
 {
     public PlaceEditDialogViewModel(PlaceRecord place)
     {
-        CanEditName = !place.IsLinked;
+        CanEditName = place.Pack is null;
         Name = place.Name;
         PlaceType = place.Type ?? "";
         // Up to six decimals in the user's culture, trailing zeros dropped: 51.5 shows as "51.5",

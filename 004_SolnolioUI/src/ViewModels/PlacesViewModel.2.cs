@@ -62,7 +62,7 @@ public sealed partial class PlaceRow : ViewModelBase
 
     public string ToggleName => IsOpen ? Texts.Places.HidePlacesWithin(Name) : Texts.Places.ShowPlacesWithin(Name);
     public Guid Id => Record.Id;
-    public bool IsLinked => Record.IsLinked;
+    public bool IsLinked => Record.Pack is not null;
     /// <summary>
     /// Each level of nesting moves the row right by 22, so a place at depth 2 sits 44 in from the
     /// left edge.

@@ -561,7 +561,7 @@ public sealed partial class PlacesViewModel : ViewModelBase, IDisposable, IPageP
     /// </summary>
     private bool CanBeLinked(PlaceRecord place)
     {
-        if (place.IsLinked) return false;
+        if (place.Pack is not null) return false;
         if (place.ParentId == null && _gazetteer.CountriesNamed(place.Name).Count > 0) return true;
         if (CountryOf(place) is not { } country) return false;
         var around = Chain(place).Skip(1).Select(p => p.Pack).FirstOrDefault(p => p != null);
@@ -641,7 +641,7 @@ public sealed partial class PlacesViewModel : ViewModelBase, IDisposable, IPageP
             // over the gazetteer's point.
             _locator = new PlaceLocator(_all.Select(p =>
             {
-                GeoPoint? point = p.HasCoordinates
+                GeoPoint? point = p is { Latitude: not null, Longitude: not null }
                     ? new GeoPoint(p.Latitude!.Value, p.Longitude!.Value)
                     : p.Pack is { } reference ? _gazetteer.PointOf(reference) : null;
                 return new PlaceEntry(p.Id, p.ParentId, ShownName(p), [], point?.Latitude, point?.Longitude);
@@ -679,7 +679,7 @@ public sealed partial class PlacesViewModel : ViewModelBase, IDisposable, IPageP
     /// </summary>
     private PlaceLineChoice LineChoice(PlaceRecord place)
     {
-        if (place.IsLinked || place.ParentId is not { } parentId
+        if (place.Pack is not null || place.ParentId is not { } parentId
             || !_byId.TryGetValue(parentId, out var parent) || parent.Pack is not { } reference
             || reference.Division == null
             || _gazetteer.Division(reference) is not { } division) return null;
@@ -696,7 +696,7 @@ public sealed partial class PlacesViewModel : ViewModelBase, IDisposable, IPageP
         if (place.DatedParents.Any(p => p.DateMax >= untilKey - 1 && (p.DateMin ?? 0) < untilKey)) return null;
         // With coordinates, the divisions containing the point when the parent began give a
         // suggested answer.
-        var (gap, lay) = place.HasCoordinates
+        var (gap, lay) = place is { Latitude: not null, Longitude: not null }
             ? _gazetteer.Containing(reference.Country, new GeoPoint(place.Latitude!.Value, place.Longitude!.Value), start)
             : (null, Array.Empty<PackDivision>());
         var suggested = candidates.FirstOrDefault(d => d.Country == reference.Country
@@ -714,7 +714,7 @@ public sealed partial class PlacesViewModel : ViewModelBase, IDisposable, IPageP
     }
     private PlaceSuggestion WhereItLies(PlaceRecord place)
     {
-        if (place.IsLinked || !place.HasCoordinates) return null;
+        if (place is not { Pack: null, Latitude: not null, Longitude: not null }) return null;
         var point = new GeoPoint(place.Latitude!.Value, place.Longitude!.Value);
         // Only the country the place is already in, or every country
         // with a pack when it is in none.
@@ -848,7 +848,7 @@ public sealed partial class PlacesViewModel : ViewModelBase, IDisposable, IPageP
         foreach (var name in names) joined = joined == null ? name : pair(joined, name);
         return joined ?? "";
     }
-    private static string Coordinates(PlaceRecord place) => place.HasCoordinates
+    private static string Coordinates(PlaceRecord place) => place is { Latitude: not null, Longitude: not null }
         ? $"{place.Latitude:0.#####}, {place.Longitude:0.#####}" : null;
     private string Linked(PlaceRecord place)
     {
@@ -954,7 +954,7 @@ public sealed partial class PlacesViewModel : ViewModelBase, IDisposable, IPageP
     }
     private bool CanChange => _showDialog != null && IsDatabaseOpen;
     private bool CanChangeSelected() => CanChange && SelectedPlace != null;
-    private bool CanUnlink() => CanChangeSelected() && SelectedPlace.Record.IsLinked;
+    private bool CanUnlink() => CanChangeSelected() && SelectedPlace.Record.Pack is not null;
     [RelayCommand(CanExecute = nameof(CanChangeSelected))]
     private async Task Link()
     {
