@@ -55,6 +55,50 @@ public sealed partial class PlacesViewModel : ViewModelBase, IDisposable, IPageP
     private AvaloniaList<PlaceRow> _rows;
 
     private readonly bool _remembers;
+
+    public PlacesViewModel(PaneViewModel pane, IDatabaseService database, PlacePageSettings settings,
+        Action<Action> onUiThread, Func<DialogViewModel, Task<bool>> showDialog, PlacePreferences places,
+        PeopleDirectory people, DatePreferences dates, MapTiles mapTiles,
+        Func<DialogViewModel, Task<bool>> showNestedDialog)
+    {
+        _pane = pane;
+        _database = database;
+        _settings = settings;
+        _onUiThread = onUiThread;
+        _showDialog = showDialog;
+        _showNestedDialog = showNestedDialog;
+        _places = places;
+        _people = people;
+        _dates = dates;
+        // Nothing is listed until the first load, and the list reads these before then.
+        _all = [];
+        _rows = [];
+        Map = new EventMapViewModel(database, mapTiles, onUiThread, items: MapItems.Places, places: places);
+        PlaceLists = Solnolio.Core.Places.PlaceLists.All;
+        Filters =
+        [
+            new(PlaceListFilter.All, Texts.Common.All),
+            new(PlaceListFilter.ToLink, Texts.Places.FilterToLink),
+            new(PlaceListFilter.SameName, Texts.Places.FilterSameName),
+            new(PlaceListFilter.Unused, Texts.Places.FilterUnused),
+        ];
+        // The selection and the filters the pane kept come back; an unknown filter id shows all.
+        _selectedId = ListIds.SelectedIn(pane, "places");
+        var saved = pane.PlaceFilters;
+        // Nothing is loaded to filter yet, so the restored values do not filter.
+        _applying = true;
+        SelectedFilter = Filters.FirstOrDefault(f => FilterId(f.Value) == saved?.Filter) ?? Filters[0];
+        SearchText = saved?.Search ?? "";
+        _applying = false;
+        // The pane's own open or closed panels win; the stored settings are the fallback.
+        ShowFilters = pane.PanelOpen(PagePanel.Left, settings.ShowFilters);
+        ShowDetails = pane.PanelOpen(PagePanel.Right, settings.ShowDetails);
+        DetailsWidth = ClampDetailsWidth(settings.DetailsWidth);
+        _stale = true;
+        // Set last, so the values read at start-up are not written back as changes.
+        _remembers = true;
+    }
+
     private void RememberSelection()
     {
         if (_remembers) ListIds.RememberSelected(_pane, "places", _selectedId);
