@@ -29,14 +29,13 @@ public partial class PersonViewModel : ViewModelBase, IDisposable, IPagePanels
                 var details = await _database.ReadTreeDetailsAsync(
                     new TreeDetailsRequest([id, .. family.Persons], family.Couples), cancellationToken);
                 family = family.Ordered(details);
-                var vitals = family.Persons.Count == 0
-                    ? []
-                    : await _database.ReadVitalEventsAsync(family.Persons, cancellationToken);
+                // The person's own birth and death bound which of the relatives' events show.
+                var vitals = await _database.ReadVitalEventsAsync([id, .. family.Persons], cancellationToken);
                 var coverage = await _database.ReadSourceCoverageAsync(cancellationToken);
                 var own = (await _database.ReadHistoricalEventsAsync(cancellationToken))
                     .Select(e => e.AsEvent()).OfType<HistoricalEvent>().ToList();
                 var images = await _database.ReadEventImagesAsync(
-                    [.. record.Events.Select(e => e.Id), .. vitals.Select(v => v.EventId)], cancellationToken);
+                    [.. record.Events.Select(e => e.Id).Concat(vitals.Select(v => v.EventId)).Distinct()], cancellationToken);
                 page = Build(record, family, details, vitals, coverage, images, own);
             }
         }
