@@ -22,8 +22,8 @@ public sealed partial class NameDialogViewModel: DialogViewModel
         var format = dates ?? new Solnolio.Core.Dates.DateFormatter();
         Period = new DateFieldViewModel(existing?.DateValue, existing?.DatePhrase, parser, format, normalizeDates)
         {
-            Label = Localization.Texts.Names.PeriodLabel,
-            Placeholder = Localization.Texts.Names.PeriodPlaceholder,
+            Label = Texts.Names.PeriodLabel,
+            Placeholder = Texts.Names.PeriodPlaceholder,
             Confirm = () => { if (ConfirmCommand.CanExecute(null)) ConfirmCommand.Execute(null); }
         };
         Existing = existing;
@@ -73,7 +73,7 @@ public sealed partial class NameDialogViewModel: DialogViewModel
             if (value is not null && Existing is { } edited)
             {
                 var id = edited.Id;
-                Fields.GivenResearchTask = value.For(ResearchField.Given, id, () => null,
+                Fields.GivenResearchTask = value.For(ResearchField.GivenName, id, () => null,
                     () => (ResearchGaps.NamePartIsMissing(Fields.Given), Fields.Given));
                 Fields.SurnameResearchTask = value.For(ResearchField.Surname, id, () => null,
                     () => (ResearchGaps.NamePartIsMissing(Fields.Surname), Fields.Surname));
@@ -107,8 +107,8 @@ public sealed partial class NameDialogViewModel: DialogViewModel
     /// </summary>
     public bool CanChangePreferred => !WasPreferred;
     public string PreferredHelp => WasPreferred
-        ? Localization.Texts.Names.PreferredHelpWas
-        : Localization.Texts.Names.PreferredHelp;
+        ? Texts.Names.PreferredHelpWas
+        : Texts.Names.PreferredHelp;
     public bool IsOnlyName { get; }
 
     /// <summary>

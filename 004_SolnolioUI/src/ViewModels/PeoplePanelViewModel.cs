@@ -310,8 +310,8 @@ public sealed partial class PeoplePanelViewModel : ViewModelBase
         _tagsListed = tags;
         var pool = TagRules.Find(tags, TagSearch);
         // The list is kept short: every applied tag, plus at most 30 unapplied ones.
-        var listed = pool.Where(t => Filter.StateOf(t.Id) != PeopleFilterState.Neutral)
-            .Concat(pool.Where(t => Filter.StateOf(t.Id) == PeopleFilterState.Neutral).Take(30))
+        var listed = pool.Where(t => Filter.StateOf(t.Id) != PeopleFilterState.Off)
+            .Concat(pool.Where(t => Filter.StateOf(t.Id) == PeopleFilterState.Off).Take(30))
             .ToList();
         List<PeopleFilterChoice> choices = [];
         choices.AddRange(listed.Select(tag => new PeopleFilterChoice(
@@ -336,8 +336,25 @@ public sealed partial class PeoplePanelViewModel : ViewModelBase
         }
     }
 
+    /// <summary>One chip for each condition the filter holds, each taking that one condition out:
+    /// the sexes, the labels, the tags in the directory's order, and the no-tags condition.</summary>
+    private IReadOnlyList<PeopleFilterChip> MakeChips()
+    {
+        var chips = new List<PeopleFilterChip>();
+        chips.AddRange(PeopleFilter.SexValues.Where(Filter.Sexes.Contains)
+            .Select(sex => new PeopleFilterChip(SexName(sex), null, Filter.WithSex(sex, false))));
+        chips.AddRange(Enum.GetValues<PeopleLabel>().Where(label => Filter.StateOf(label) != PeopleFilterState.Off)
+            .Select(label => new PeopleFilterChip(Chip(LabelName(label), Filter.StateOf(label)), null,
+                Filter.WithLabel(label, PeopleFilterState.Off))));
+        chips.AddRange(_directory.Tags.Where(tag => Filter.StateOf(tag.Id) != PeopleFilterState.Off)
+            .Select(tag => new PeopleFilterChip(Chip(tag.Name, Filter.StateOf(tag.Id)), TagSwatches.Brush(tag.Color),
+                Filter.WithTag(tag.Id, PeopleFilterState.Off))));
+        if (Filter.NoTags) chips.Add(new PeopleFilterChip(Texts.Tags.NoTags, null, Filter.WithNoTags(false)));
+        return chips;
+    }
+
     private static string Chip(string name, PeopleFilterState state) =>
-        state == PeopleFilterState.Negative ? Texts.People.NotChip(name) : name;
+        state == PeopleFilterState.HasNot ? Texts.People.NotChip(name) : name;
 
     public void Attach()
     {

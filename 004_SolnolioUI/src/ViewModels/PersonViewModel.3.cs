@@ -1,5 +1,4 @@
 using System;
-using Solnolio.Core.Data;
 using Solnolio.Core.Localization;
 using Solnolio.UI.Services;
 using Solnolio.UI.ViewModels;
@@ -11,15 +10,6 @@ namespace Solnolio.UI.ViewModels;
 
 public partial class PersonViewModel : ViewModelBase, IDisposable, IPagePanels
 {
-    /// <summary>
-    /// Plain property that raises no change notification. Setting it alone does not make bindings
-    /// re-read PeopleExpanded; only changes to IsPeopleNarrow or IsPeopleOverlayOpen do.
-    /// </summary>
-    public bool ShowPeople { get; set; }
-
-    public IAsyncRelayCommand MarkPictureCommand { get; }
-    public IAsyncRelayCommand RemovePictureCommand { get; }
-
     [ObservableProperty]
     [NotifyPropertyChangedFor(nameof(PeopleExpanded))]
     public partial bool IsPeopleNarrow { get; set; }

@@ -1,12 +1,7 @@
-using Solnolio.Core.Loading.Ancestors;
-using Solnolio.Core.Loading.Descendants;
 using Solnolio.Core.Localization;
 using Solnolio.Core.Names;
 using Solnolio.Core.Records;
-using Solnolio.Graph.Graph;
-using Solnolio.Graph.Ids;
 using Solnolio.Graph.Layout;
-using Solnolio.Graph.Visible;
 using Solnolio.UI.Services;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
@@ -32,94 +27,6 @@ public partial class PersonViewModel: ViewModelBase, IDisposable, IPagePanels {
 
 	[ObservableProperty]
 	public partial string EventsEmptyText { get; private set; } = string.Empty;
-
-	private async Task<EventParticipants> ParticipantsAsync(
-		Guid personId,
-		IReadOnlyList<PartnerChoice> partners,
-		PersonEventRecord? existing)
-	{
-		var roles = await RolesAsync();
-
-		//	Role and partner persons for every participant: this member's
-		//	own choices, plus the other participants of a shared event.
-		var participants = existing is null
-			? []
-			: await _database.ReadEventParticipantsAsync(existing.Id);
-		var partnerIds = partners
-			.Select(p => p.Partner?.Id)
-			.OfType<Guid>()
-			.ToHashSet();
-		var others = participants
-			.Where(r => r.PersonId != personId)
-			.ToList();
-
-		var details = await _database.ReadTreeDetailsAsync(
-			new TreeDetailsRequest([personId, ..others.Select(r => r.PersonId!.Value)], []));
-
-		var graph   = _database.Graph;
-		var self    = Participant(personId);
-		var roleOfs = roles;
-		IReadOnlyList<OtherParticipant> others_ = [.. others.Select(OtherParticipant)];
-		return new(
-			self, roleOfs, others_,
-			choose => new PersonSearchViewModel(
-				_database, choose, _people.GuessesSexFromName),
-			_people.GuessesSexFromName && graph is not null
-				? GivenNameSexAsync
-				: null);
-
-		ParticipantPerson Participant(Guid id)
-		{
-			var person     = details.People[id];
-			var given      = person.Details.FirstOrDefault(d => d.Fact is FactCode.GivenName)?.Value;
-			// Without a graph there are no recorded surnames, and the sort key gets an empty
-			// surname.
-			var surnames   = graph?.Kinship(id)
-								 .RecordedNames.Surnames ?? [];
-			var surname    = string.Join('/', surnames);
-			//	Married members carry their surname as a current fact, so
-			//	show that one where it exists.
-			var current    = person.Details
-								 .FirstOrDefault(d => d.Fact is FactCode.Surname &&
-													  d.ChangeType is FactChangeType.Married);
-			// Display prefers the married surname fact; sorting always uses the recorded surnames
-			// joined with '/', so a married name never changes where a person sorts.
-			var display    = (name: given, surname: current?.Value ?? surname);
-			var sort       = (surname, given);
-			var getSex = graph?.SexOf(Tags.SexOf(_database.Tags, person));
-			return new(id, ToGedcom(person.Sex), getSex,
-				display, sort);
-		}
-
-		Task<GivenNameSexes> GivenNameSexAsync()
-			=> graph!.GuessSexAsync(
-				   details.People[personId].Details
-					   .FirstOrDefault(d => d.Fact is FactCode.GivenName)?.Value);
-
-		OtherParticipant OtherParticipant(EventParticipantRecord r)
-		{
-			var person = Participant(r.PersonId!.Value);
-
-			//	Updates the family link the role belongs to
-			//	(r.RelationId), on its child or spouse end.
-			Task SetRole(Guid? v, string? c, string? p)
-			{
-				// A role the row declares itself takes precedence; otherwise the relation's type
-				// counts only when the new role equals the current one. Any other kind leaves the
-				// database untouched.
-				var kind = r.RelationRoleType
-						?? (v == r.RoleId ? r.RelationType : null);
-				return kind switch
-				{
-					"FAMC" => _database.SetFamilyChildRoleAsync(r.RelationId, v, c, p),
-					"FAMS" => _database.SetFamilySpouseRoleAsync(r.RelationId, v, c, p),
-					_      => Task.CompletedTask
-				};
-			}
-
-			return new(person, r, SetRole);
-		}
-	}
 
 	private async Task<IReadOnlyList<RoleTypeRecord>> RolesAsync()
 	{
@@ -148,7 +55,7 @@ public partial class PersonViewModel: ViewModelBase, IDisposable, IPagePanels {
 						: [];
 		// Without a nested dialog the viewer is read-only.
 		return _showNestedDialog is not {} showNested
-			   ? new(citations)
+			   ? new(citations, null)
 			   : new(citations, await CitationEditingAsync(showNested));
 	}
 

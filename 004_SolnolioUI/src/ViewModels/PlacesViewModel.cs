@@ -55,6 +55,50 @@ public sealed partial class PlacesViewModel : ViewModelBase, IDisposable, IPageP
     private AvaloniaList<PlaceRow> _rows;
 
     private readonly bool _remembers;
+
+    public PlacesViewModel(PaneViewModel pane, IDatabaseService database, PlacePageSettings settings,
+        Action<Action> onUiThread, Func<DialogViewModel, Task<bool>> showDialog, PlacePreferences places,
+        PeopleDirectory people, DatePreferences dates, MapTiles mapTiles,
+        Func<DialogViewModel, Task<bool>> showNestedDialog)
+    {
+        _pane = pane;
+        _database = database;
+        _settings = settings;
+        _onUiThread = onUiThread;
+        _showDialog = showDialog;
+        _showNestedDialog = showNestedDialog;
+        _places = places;
+        _people = people;
+        _dates = dates;
+        // Nothing is listed until the first load, and the list reads these before then.
+        _all = [];
+        _rows = [];
+        Map = new EventMapViewModel(database, mapTiles, onUiThread, items: MapItems.Places, places: places);
+        PlaceLists = Solnolio.Core.Places.PlaceLists.All;
+        Filters =
+        [
+            new(PlaceListFilter.All, Texts.Common.All),
+            new(PlaceListFilter.ToLink, Texts.Places.FilterToLink),
+            new(PlaceListFilter.SameName, Texts.Places.FilterSameName),
+            new(PlaceListFilter.Unused, Texts.Places.FilterUnused),
+        ];
+        // The selection and the filters the pane kept come back; an unknown filter id shows all.
+        _selectedId = ListIds.SelectedIn(pane, "places");
+        var saved = pane.PlaceFilters;
+        // Nothing is loaded to filter yet, so the restored values do not filter.
+        _applying = true;
+        SelectedFilter = Filters.FirstOrDefault(f => FilterId(f.Value) == saved?.Filter) ?? Filters[0];
+        SearchText = saved?.Search ?? "";
+        _applying = false;
+        // The pane's own open or closed panels win; the stored settings are the fallback.
+        ShowFilters = pane.PanelOpen(PagePanel.Left, settings.ShowFilters);
+        ShowDetails = pane.PanelOpen(PagePanel.Right, settings.ShowDetails);
+        DetailsWidth = ClampDetailsWidth(settings.DetailsWidth);
+        _stale = true;
+        // Set last, so the values read at start-up are not written back as changes.
+        _remembers = true;
+    }
+
     private void RememberSelection()
     {
         if (_remembers) ListIds.RememberSelected(_pane, "places", _selectedId);
@@ -282,8 +326,8 @@ public sealed partial class PlacesViewModel : ViewModelBase, IDisposable, IPageP
         try
         {
             var places = await _database.ReadPlacesAsync(cancellationToken).ConfigureAwait(false);
-            var gazetteer = await _places.ForDatabaseAsync(cancellationToken).ConfigureAwait(false);
-            var formatter = await _places.DisplayAsync(cancellationToken).ConfigureAwait(false);
+            var gazetteer = await PlacePreferences.PlacesAsync().ConfigureAwait(false);
+            var formatter = await _places.FormatterAsync().ConfigureAwait(false);
             _onUiThread(() =>
             {
                 // The reads ran off the UI thread; a newer reload or a detach may have started
@@ -561,7 +605,7 @@ public sealed partial class PlacesViewModel : ViewModelBase, IDisposable, IPageP
     /// </summary>
     private bool CanBeLinked(PlaceRecord place)
     {
-        if (place.IsLinked) return false;
+        if (place.Pack is not null) return false;
         if (place.ParentId == null && _gazetteer.CountriesNamed(place.Name).Count > 0) return true;
         if (CountryOf(place) is not { } country) return false;
         var around = Chain(place).Skip(1).Select(p => p.Pack).FirstOrDefault(p => p != null);
@@ -641,7 +685,7 @@ public sealed partial class PlacesViewModel : ViewModelBase, IDisposable, IPageP
             // over the gazetteer's point.
             _locator = new PlaceLocator(_all.Select(p =>
             {
-                GeoPoint? point = p.HasCoordinates
+                GeoPoint? point = p is { Latitude: not null, Longitude: not null }
                     ? new GeoPoint(p.Latitude!.Value, p.Longitude!.Value)
                     : p.Pack is { } reference ? _gazetteer.PointOf(reference) : null;
                 return new PlaceEntry(p.Id, p.ParentId, ShownName(p), [], point?.Latitude, point?.Longitude);
@@ -679,7 +723,7 @@ public sealed partial class PlacesViewModel : ViewModelBase, IDisposable, IPageP
     /// </summary>
     private PlaceLineChoice LineChoice(PlaceRecord place)
     {
-        if (place.IsLinked || place.ParentId is not { } parentId
+        if (place.Pack is not null || place.ParentId is not { } parentId
             || !_byId.TryGetValue(parentId, out var parent) || parent.Pack is not { } reference
             || reference.Division == null
             || _gazetteer.Division(reference) is not { } division) return null;
@@ -696,7 +740,7 @@ public sealed partial class PlacesViewModel : ViewModelBase, IDisposable, IPageP
         if (place.DatedParents.Any(p => p.DateMax >= untilKey - 1 && (p.DateMin ?? 0) < untilKey)) return null;
         // With coordinates, the divisions containing the point when the parent began give a
         // suggested answer.
-        var (gap, lay) = place.HasCoordinates
+        var (gap, lay) = place is { Latitude: not null, Longitude: not null }
             ? _gazetteer.Containing(reference.Country, new GeoPoint(place.Latitude!.Value, place.Longitude!.Value), start)
             : (null, Array.Empty<PackDivision>());
         var suggested = candidates.FirstOrDefault(d => d.Country == reference.Country
@@ -714,7 +758,7 @@ public sealed partial class PlacesViewModel : ViewModelBase, IDisposable, IPageP
     }
     private PlaceSuggestion WhereItLies(PlaceRecord place)
     {
-        if (place.IsLinked || !place.HasCoordinates) return null;
+        if (place is not { Pack: null, Latitude: not null, Longitude: not null }) return null;
         var point = new GeoPoint(place.Latitude!.Value, place.Longitude!.Value);
         // Only the country the place is already in, or every country
         // with a pack when it is in none.
@@ -757,9 +801,9 @@ public sealed partial class PlacesViewModel : ViewModelBase, IDisposable, IPageP
                 : "");
         return historical.Gap?.Kind switch
         {
-            HistoricalGapKind.Unknown when historical.Gap.KnownFrom is { } knownFrom => Texts.Places.ThenNotKnownFrom(historical.Gap.Place, knownFrom / 10000),
+            HistoricalGapKind.NotKnown when historical.Gap.KnownFrom is { } knownFrom => Texts.Places.ThenNotKnownFrom(historical.Gap.Place, knownFrom / 10000),
             HistoricalGapKind.Ambiguous => Texts.Places.ThenAmbiguous(Or(historical.Gap.Choices.Select(c => c.Latest.Name))),
-            HistoricalGapKind.Change => Texts.Places.ThenSpansChange,
+            HistoricalGapKind.SpansChange => Texts.Places.ThenSpansChange,
             _ => Texts.Places.ThenNotKnown,
         };
     }
@@ -815,7 +859,7 @@ public sealed partial class PlacesViewModel : ViewModelBase, IDisposable, IPageP
             Title = Texts.Places.ParentTitle(details.Record.Name),
             Help = Texts.Places.ParentHelp,
             ConfirmText = Texts.Common.Add,
-            Period = new DateFieldViewModel(formatter: _dates.Formatter, normalize: _dates.NormalizesTypedDates)
+            Period = new DateFieldViewModel(null, null, null, _dates.Formatter, _dates.NormalizesTypedDates)
             { Label = Texts.Places.When, Placeholder = Texts.Places.ParentPlaceholder },
         };
         // Cancelling, choosing nothing, or leaving the period unreadable adds nothing.
@@ -848,7 +892,7 @@ public sealed partial class PlacesViewModel : ViewModelBase, IDisposable, IPageP
         foreach (var name in names) joined = joined == null ? name : pair(joined, name);
         return joined ?? "";
     }
-    private static string Coordinates(PlaceRecord place) => place.HasCoordinates
+    private static string Coordinates(PlaceRecord place) => place is { Latitude: not null, Longitude: not null }
         ? $"{place.Latitude:0.#####}, {place.Longitude:0.#####}" : null;
     private string Linked(PlaceRecord place)
     {
@@ -920,7 +964,7 @@ public sealed partial class PlacesViewModel : ViewModelBase, IDisposable, IPageP
     {
         try
         {
-            var events = await _database.ReadPlaceEventsAsync(places, 100, cancellationToken).ConfigureAwait(false);
+            var events = await _database.ReadPlaceEventsAsync(places, cancellationToken).ConfigureAwait(false);
             _onUiThread(() =>
             {
                 // A newer selection or a reloaded details pane makes this result stale.
@@ -954,7 +998,7 @@ public sealed partial class PlacesViewModel : ViewModelBase, IDisposable, IPageP
     }
     private bool CanChange => _showDialog != null && IsDatabaseOpen;
     private bool CanChangeSelected() => CanChange && SelectedPlace != null;
-    private bool CanUnlink() => CanChangeSelected() && SelectedPlace.Record.IsLinked;
+    private bool CanUnlink() => CanChangeSelected() && SelectedPlace.Record.Pack is not null;
     [RelayCommand(CanExecute = nameof(CanChangeSelected))]
     private async Task Link()
     {
@@ -987,7 +1031,7 @@ public sealed partial class PlacesViewModel : ViewModelBase, IDisposable, IPageP
             // folded text, at most 10 in all.
             rows.AddRange(_gazetteer.CountriesNamed(text).Concat(Countries.All.Where(c => c.AllNames.Any(
                     name => PlaceNames.Fold(name).StartsWith(PlaceNames.Fold(text), StringComparison.Ordinal)))).Distinct().Take(10).Select(c =>
-                new PlaceChooserRow(new PackRef(c.Code), c.Name(_formatter.Language), Texts.Places.KindCountry)));
+                new PlaceChooserRow(new PackRef(c.Code, null), c.Name(_formatter.Language), Texts.Places.KindCountry)));
         }
         foreach (var (pack, division) in _gazetteer.Search(text, country, 50))
         {

@@ -92,8 +92,8 @@ public partial class SettingsViewModel : ViewModelBase
     /// <summary>How the photos on the person page read: in their own colours or as sepia or black and white.</summary>
     public IReadOnlyList<ToneOption> PictureLooks { get; } = new[]
     {
-        new ToneOption(Solnolio.Core.Media.PictureTone.Colour, Solnolio.Core.Localization.Texts.SettingsMedia.AsTheyAre),
-        new ToneOption(Solnolio.Core.Media.PictureTone.Grey, Solnolio.Core.Localization.Texts.SettingsMedia.BlackAndWhite),
+        new ToneOption(Solnolio.Core.Media.PictureTone.None, Solnolio.Core.Localization.Texts.SettingsMedia.AsTheyAre),
+        new ToneOption(Solnolio.Core.Media.PictureTone.Gray, Solnolio.Core.Localization.Texts.SettingsMedia.BlackAndWhite),
         new ToneOption(Solnolio.Core.Media.PictureTone.Sepia, Solnolio.Core.Localization.Texts.SettingsMedia.Sepia),
     };
 
@@ -183,11 +183,11 @@ public partial class SettingsViewModel : ViewModelBase
     [RelayCommand]
     private async Task SaveTranslationFile()
     {
-        var path = await (FileDialogs?.Invoke().PickTranslationSaveAsync(
-            Language.SavePrefix(), Solnolio.Core.Localization.Language.Extension(Language.Chosen)) ?? Task.FromResult<string?>(null));
+        var path = await (FileDialogs?.Invoke().SaveTranslationAsync(Language.SuggestedFileName) ?? Task.FromResult<string?>(null));
         if (path is not null)
         {
-            LanguageMessage = Language.SaveTranslationFile(path);
+            Language.SaveTranslationFile(path);
+            LanguageMessage = Texts.Language.Saved(System.IO.Path.GetFileName(path));
         }
     }
 
