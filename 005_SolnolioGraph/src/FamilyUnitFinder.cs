@@ -1,7 +1,5 @@
 namespace Solnolio.Graph;
 
-using Solnolio.Core.Models;
-
 /// <summary>
 /// Derives the family units a <see cref="FamilyGraph"/> implies but does not store.
 /// </summary>

@@ -15,7 +15,7 @@ public readonly record struct HomeMark(Kinship Kinship, byte Lines, bool IsUncer
     public static HomeMark None => default;
 
     /// <summary>True for the direct line — not the collateral kin.</summary>
-    public bool IsDirectLine => Kinship is Kinship.Self or Kinship.Ancestor or Kinship.Descendant;
+    public bool IsDirectLine => Kinship is Kinship.Home or Kinship.Ancestor or Kinship.Descendant;
 
     /// <summary>True for kin in the blood of the home (direct line or collateral blood kin).</summary>
     public bool IsBlood => IsDirectLine || Kinship is Kinship.Blood;

@@ -134,13 +134,13 @@ internal static class HomeLinesFinder
 
             // With a lineCount of 4, the home gets 0b1111, which is every line.
             if (i == home)
-                result[i] = (Kinship.Self, (byte)((1 << lineCount) - 1));
+                result[i] = (Kinship.Home, (byte)((1 << lineCount) - 1));
             else if (blood[i])
-                result[i] = (Kinship.LineageBlood, lines[i]);
+                result[i] = (Kinship.Ancestor, lines[i]);
             else if (unionKin[i])
-                result[i] = (Kinship.LineageUnion, spread[i]);
+                result[i] = (Kinship.Descendant, spread[i]);
             else if (spread[i] != 0)
-                result[i] = (Kinship.NeitherLine, spread[i]);
+                result[i] = (Kinship.Blood, spread[i]);
         }
 
         // Partners of anyone marked who aren't marked themselves are steps,
@@ -163,7 +163,7 @@ internal static class HomeLinesFinder
         // throw, and it would also let steps pull in their own partners.
         foreach (var (node, bits) in near)
         {
-            result[node] = (Kinship.Step, bits);
+            result[node] = (Kinship.Partner, bits);
         }
 
         return result;

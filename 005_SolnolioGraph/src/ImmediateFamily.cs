@@ -171,7 +171,7 @@ internal static class ImmediateFamilyFinder
             // Two shared definite parents make a full sibling; otherwise a virtual group's kind
             // wins, else partial. Sharing only a virtual parent plus one real one still counts as
             // partial unless the group set a kind.
-            var kind = shared.Parents.Count >= 2 ? SiblingKind.Full : shared.Group ?? SiblingKind.Partial;
+            var kind = shared.Parents.Count >= 2 ? SiblingKind.Full : shared.Group ?? SiblingKind.Half;
             siblings.Add(new FamilySibling(graph.NodeIds[sibling], kind, shared.Adoptive, shared.Uncertain));
         }
 

@@ -1,8 +1,5 @@
 namespace Solnolio.Graph;
 
-using System.Collections;
-using Solnolio.Core.Models;
-
 /// <summary>Identifies a family: either a recorded couple, or the one or two parents a child shares.</summary>
 /// <remarks>
 /// When both parents are known they are ordered by id, making <see cref="OfParents(Guid, Guid?)"/>
@@ -20,6 +17,9 @@ public readonly partial record struct FamilyKey
 	public Guid? CoupleId { get; }
 	public Guid? Parent1Id { get; }
 	public Guid? Parent2Id { get; }
+
+	/// <summary>Whether the key names a recorded couple rather than a child's parents.</summary>
+	public bool IsCouple => CoupleId is not null;
 
 	public static FamilyKey OfCouple(Guid coupleId) => new(coupleId, null, null);
 

@@ -20,10 +20,10 @@ public sealed record TreeConnector(
     /// </summary>
     public IReadOnlyList<TreeSegment> Segments { get; init; } = Segments;
 
-    /// <summary>a <see cref="TreeConnectorKind.Couple"/> bar's couple key.</summary>
+    /// <summary>a <see cref="TreeConnectorKind.Partner"/> bar's couple key.</summary>
     public Guid? CoupleId { get; } = CoupleId;
 
-    /// <summary>The mark a <see cref="TreeConnectorKind.Couple"/> bar draws;
+    /// <summary>The mark a <see cref="TreeConnectorKind.Partner"/> bar draws;
     /// <see cref="TreeCoupleMark.None"/> by default.</summary>
     public TreeCoupleMark Mark { get; init; } = Mark;
 }

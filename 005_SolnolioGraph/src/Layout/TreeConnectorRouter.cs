@@ -111,7 +111,7 @@ internal sealed class TreeConnectorRouter
             double max = beyondRight ? union.B.X - _halfW : between[0] - _halfW;
             _unionOrigins[union] = new((min + max) / 2, barY, min + 3, max - 3);
         }
-        return new TreeConnector(TreeConnectorKind.Union, [union.A.Id, union.B.Id], 2, segments, union.CoupleId);
+        return new TreeConnector(TreeConnectorKind.Partner, [union.A.Id, union.B.Id], 2, segments, union.CoupleId);
     }
 
     private Plan PlanFamily(FamilyRec family)
@@ -367,6 +367,6 @@ internal sealed class TreeConnectorRouter
         var barY = Top(row) - 14;
         var segments = new List<TreeSegment> { new(sorted[0].X, barY, sorted[^1].X, barY, TreeLineStyle.Dashed, false) };
         segments.AddRange(sorted.Select(m => new TreeSegment(m.X, barY, m.X, Top(row), TreeLineStyle.Dashed, false)));
-        return new TreeConnector(TreeConnectorKind.SiblingBar, sorted.Select(m => m.Id).ToList(), 0, segments);
+        return new TreeConnector(TreeConnectorKind.SiblingGroup, sorted.Select(m => m.Id).ToList(), 0, segments);
     }
 }

@@ -6,13 +6,6 @@ using Solnolio.Core.Records;
 
 namespace Solnolio.Graph.Layout;
 
-/// <summary>
-/// A decimal approximate year plus a free-form date phrase, as it appears in a box date line:
-/// "1795", "ABT 1795", "BET 1795 AND 1800". Carrying the phrase lets the box show the actual
-/// wording rather than normalising it.
-/// </summary>
-public sealed record TreeDate(decimal? Value, string Phrase);
-
 /// <summary>Details for a tree node — just what the box renders directly.</summary>
 /// <param name="BirthSort">A single birth sort key, where one is known. Distinct from
 /// <see cref="BirthMin"/> and <see cref="BirthMax"/>, which carry the bounds of a birth
@@ -127,12 +120,12 @@ public sealed class TreeDetails
         // A child with no parent couple has a null id and shows no mark.
         if (coupleId is not Guid id)
             return TreeCoupleMark.None;
-        // Annulment shares the divorce mark and a plural status shares the separation mark, so the
+        // Annulment shares the divorce mark and a filed divorce shares the separation mark, so the
         // box has only these two marks besides none.
         return CoupleState(id).Status switch
         {
             CoupleStatus.Divorced or CoupleStatus.Annulled => TreeCoupleMark.Divorced,
-            CoupleStatus.Separated or CoupleStatus.Plural => TreeCoupleMark.Separated,
+            CoupleStatus.Separated or CoupleStatus.DivorceFiled => TreeCoupleMark.Separated,
             _ => TreeCoupleMark.None,
         };
     }

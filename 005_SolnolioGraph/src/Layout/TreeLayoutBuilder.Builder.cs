@@ -85,7 +85,7 @@ public static partial class TreeLayoutBuilder
             MarkDirectLine(root);
             var router = new TreeConnectorRouter(_m, _all, _unions, _families, _siblingBars);
             var connectors = router.Route()
-                .Select(c => c.Kind == TreeConnectorKind.Couple && _d.CoupleMark(c.CoupleId) is var mark && mark != TreeCoupleMark.None
+                .Select(c => c.Kind == TreeConnectorKind.Partner && _d.CoupleMark(c.CoupleId) is var mark && mark != TreeCoupleMark.None
                     ? c with { Mark = mark }
                     : c)
                 .ToList();
@@ -321,8 +321,8 @@ public static partial class TreeLayoutBuilder
             double outer = inner + 88;
             bool wraps = FanSegment.AlongTextWidth(inner, outer, sweep, 52) < 118;
             return wraps
-                ? (inner, inner + 160, FanTextDirection.Horizontal)
-                : (inner, outer, FanTextDirection.Wrapped);
+                ? (inner, inner + 160, FanTextDirection.Across)
+                : (inner, outer, FanTextDirection.Along);
         }
 
         private FanSegment FanSegmentOf(Occ occ, int generation, long number, double span,
@@ -383,7 +383,7 @@ public static partial class TreeLayoutBuilder
                 {
                     int start = rows.Count;
                     EmitDescendants(rows, sibling.Child, depth, null, false, sibling.Pedigree, sibling.Uncertain,
-                        OutlineRowKind.Description);
+                        OutlineRowKind.AncestorSibling);
                     // Tied to the ancestor it is a sibling of.
                     rows[start] = rows[start] with { RelatedPersonId = parent.Person };
                 }
@@ -693,7 +693,7 @@ public static partial class TreeLayoutBuilder
                 {
                     FamilyUnit unit = ordered[i];
                     // Inferred, separated and divorced couples are drawn dashed.
-                    TreeLineStyle style = unit.Inferred || unit.Kind is CoupleKind.Separated or CoupleKind.Divorced
+                    TreeLineStyle style = unit.Inferred || _d.CoupleMark(unit.CoupleId) != TreeCoupleMark.None
                         ? TreeLineStyle.Dashed
                         : TreeLineStyle.Solid;
                     unit.Union = new UnionRec(root, partners[unit.Partner], unit.CoupleId, style, i, ordered.Count);
@@ -881,7 +881,7 @@ public static partial class TreeLayoutBuilder
         {
             if (!_sortNames.TryGetValue(person, out string? name))
             {
-                _sortNames[person] = name = NameTruncator.Render(_d.Person(person).Name);
+                _sortNames[person] = name = NameTruncator.Render(_d.Person(person).Name, NameTruncationLevel.Full);
             }
             return name;
         }
@@ -1009,7 +1009,7 @@ public static partial class TreeLayoutBuilder
             var lines = relationships.Select(l => l.Pedigree).Distinct().OrderBy(LineRank).ToList();
             if (lines.Count == 0)
             {
-                return occ.Parents = ParentChoice.None;
+                return (ParentChoice)(occ.Parents = ParentChoice.None);
             }
             // A line chosen by the user wins only if it is one of the person's lines. Otherwise
             // the default line is used.
@@ -1048,12 +1048,12 @@ public static partial class TreeLayoutBuilder
             // Lines are listed only when there is more than one to choose from.
             occ.Lines = lines.Count > 1 ? lines : new List<Pedigree>();
             occ.ShownLine = shown;
-            return occ.Parents = new ParentChoice(
+            return (ParentChoice)(occ.Parents = new ParentChoice(
                 parentNodes,
                 shown,
                 parentLinks.Any(l => l.Status == LinkStatus.Challenged),
                 coupleId,
-                kind);
+                kind));
         }
         /// <summary>
         /// Collapsed always wins. Otherwise the branch is open while depth remains, or when
@@ -1109,7 +1109,7 @@ public static partial class TreeLayoutBuilder
                 // couples.
                 TreeLineStyle style = (choice.CoupleId is null
                     ? TreeLineStyle.Dashed
-                    : choice.Kind is CoupleKind.Separated or CoupleKind.Divorced
+                    : _d.CoupleMark(choice.CoupleId) != TreeCoupleMark.None
                         ? TreeLineStyle.Dashed
                         : TreeLineStyle.Solid);
                 union = new UnionRec(parent1, parent2, choice.CoupleId, style, 0, 1);
@@ -1194,12 +1194,9 @@ public static partial class TreeLayoutBuilder
                         break;
                     }
                     Occ partnerOccurrence = Allocate(node1, parent.Row, TreeCardRole.Partner);
-                    CoupleKind kind = coupleId is { } id && _d.Couples.GetValueOrDefault(id) is { } info
-                        ? info.Kind
-                        : CoupleKind.Unknown;
                     TreeLineStyle style = coupleId is null
                         ? TreeLineStyle.Dashed
-                        : kind is CoupleKind.Separated or CoupleKind.Divorced
+                        : _d.CoupleMark(coupleId) != TreeCoupleMark.None
                             ? TreeLineStyle.Dashed
                             : TreeLineStyle.Solid;
                     var unionRec = new UnionRec(parent, partnerOccurrence, coupleId, style, 0, 1);

@@ -120,14 +120,15 @@ public sealed class TreeTransition
                 // Points hold two pins per segment: the start at 2i and the end at 2i+1.
                 var start = plan.Points[2 * i];
                 var end = plan.Points[2 * i + 1];
-                var segment = plan.Segments[i];
                 // X and y are read from possibly different cards, so an elbow between two cards
                 // follows one card horizontally and the other vertically.
-                segment.X1 = cards[start.MoverX].X + start.Dx;
-                segment.Y1 = cards[start.MoverY].Y + start.Dy;
-                segment.X2 = cards[end.MoverX].X + end.Dx;
-                segment.Y2 = cards[end.MoverY].Y + end.Dy;
-                segments[i] = segment;
+                segments[i] = plan.Segments[i] with
+                {
+                    X1 = cards[start.MoverX].X + start.Dx,
+                    Y1 = cards[start.MoverY].Y + start.Dy,
+                    X2 = cards[end.MoverX].X + end.Dx,
+                    Y2 = cards[end.MoverY].Y + end.Dy,
+                };
             }
 
             connectors.Add(new FrameConnector(plan.Connector, segments, opacity, plan.Cards));
