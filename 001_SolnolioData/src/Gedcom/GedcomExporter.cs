@@ -56,9 +56,9 @@ public sealed partial class GedcomExporter {
   private GedcomExporter(GedcomExportData data, TreeDetails details, IReadOnlyList<FamilyUnit> units,
       GedcomExportOptions options, DateTimeOffset now, IProgress<double>? progress, CancellationToken cancellation) {
     _data = data; _details = details; _units = units; _options = options; _version = options.Version;
-    _seven = _version == GedcomVersion.V700;
+    _seven = _version == GedcomVersion.Gedcom7;
     _now = now; _progress = progress; _cancellation = cancellation;
-    _placeStyle = new PlaceStyle(options.PlaceForm, PlaceDisplay.Style.Language, PlaceForm.Standard);
+    _placeStyle = new PlaceStyle(options.PlaceForm, PlaceDisplay.Style.Language, PlaceForm.Modern);
     _ownEvents = new(ReadOwnEvents);
     _coupleEvents = new(ReadCoupleEvents);
   }
@@ -131,6 +131,45 @@ public sealed partial class GedcomExporter {
   }
 
   // ===== planning: xrefs, families, extras ==========================================
+
+  /// <summary>Settles before writing who is protected, what is left out and every record's xref,
+  /// so a pointer and the record it points at never disagree.</summary>
+  private void Plan() {
+    if (_options.ProtectLiving) {
+      var rule = _data.LivingRule;
+      var today = _now.Year * 10000 + _now.Month * 100 + _now.Day;
+      foreach (var person in _data.Persons) {
+        // A recorded living flag wins; otherwise the rule decides from the death and the birth.
+        var info = _details.Person(person.Id);
+        var living = person.Living ?? rule.Derive(info.IsDeceased, info.BirthSort, today);
+        if (rule.ProtectsAsLiving(living)) {
+          _protected.Add(person.Id);
+          if (living is null) {
+            _treatedAsLiving++;
+          }
+        } else if (person.Private) {
+          _protected.Add(person.Id);
+          _privateLeftOut++;
+        }
+      }
+    }
+    foreach (var source in _data.Sources.Where(s => Hidden(s.Private))) {
+      _hiddenSources.Add(source.Id);
+    }
+    Number(_data.Persons.Select(p => p.Id), "I", _personX);
+    Number(_data.Sources.Where(s => !_hiddenSources.Contains(s.Id)).Select(s => s.Id), "S", _sourceX);
+    Number(_data.Repositories.Select(r => r.Id), "R", _repositoryX);
+    Number(_data.MediaItems.Where(m => !Hidden(m.Private)).Select(m => m.Id), "M", _mediaX);
+    // A note pointed at more than once is written once, as a shared record; citations count
+    // double, since a citation's notes are written wherever it is cited.
+    Number(_data.Notes.Keys.Where(n => _data.NoteUses.GetValueOrDefault(n) > 1).Order(), "N", _noteX);
+    Number(_data.Tags.Select(t => t.Id), "G", _tagX);
+    Number(_data.Tasks.Select(t => t.Id), "T", _taskX);
+    Number(_data.Submitters.Select(s => s.Id), "U", _submitterX);
+    PlanFamilies();
+    PlanMediaPaths();
+    _recordsTotal = Math.Max(1, _data.Persons.Count + _families.Count + _sourceX.Count + _mediaX.Count);
+  }
 
   private Dictionary<Guid, List<GedcomExportData.Event>> PrincipalEvents() {
     var result = new Dictionary<Guid, List<GedcomExportData.Event>>();
@@ -316,6 +355,31 @@ public sealed partial class GedcomExporter {
     return new GedcomExportResult(path, _data.Persons.Count, _families.Count(f => f.SiblingGroupId is null), _events,
         _sourceX.Count, _repositoryX.Count, _usedNotes.Count, _usedMedia.Count, _mediaFiles, _mediaMissing,
         _protected.Count, _treatedAsLiving, _privateLeftOut, _leftOut, duration);
+  }
+
+  /// <summary>Hands every file of the written media to <paramref name="write"/> under the name its
+  /// FILE line gives it; a file the store no longer has is counted as missing.</summary>
+  private void CopyMedia(MediaStore media, Action<string, Stream> write) {
+    foreach (var item in _data.MediaItems.Where(m => _usedMedia.Contains(m.Id))) {
+      var files = _data.MediaFiles.GetValueOrDefault(item.Id) ?? [];
+      for (var i = 0; i < files.Count; i++) {
+        _cancellation.ThrowIfCancellationRequested();
+        using var stream = media.OpenRead(files[i].Hash, files[i].FileName);
+        if (stream is null) {
+          _mediaMissing++;
+          continue;
+        }
+        var name = _mediaPaths.GetValueOrDefault((item.Id, i)) ?? SafeFileName(files[i].FileName);
+        write(_options.IsArchive ? "media/" + name : name, stream);
+        _mediaFiles++;
+      }
+    }
+  }
+
+  /// <summary>One record written: the progress moves on, and a cancellation stops the export here.</summary>
+  private void Done() {
+    _cancellation.ThrowIfCancellationRequested();
+    _progress?.Report(Math.Min(1, (double)++_recordsDone / _recordsTotal));
   }
 
   // ===== writing ======================================================================
@@ -518,6 +582,71 @@ public sealed partial class GedcomExporter {
       _w.Line(1, "_LIVING", living ? "Y" : "N");
     }
     RecordEnd(person.Id, "person", person.Created, person.Updated);
+  }
+
+  private void FamilyRecord(Family family) {
+    _w.Line(0, "FAM", null, family.Xref);
+    var couple = family.CoupleId is { } coupleId ? _data.Couples.GetValueOrDefault(coupleId) : null;
+    // A couple's own details go out only when the couple is not private and neither partner is
+    // protected, so a protected person's marriage does not show through the family.
+    var details = couple is not null && !Hidden(couple.Private) && !family.Partners().Any(_protected.Contains);
+    if (couple is not null && Hidden(couple.Private)) {
+      _privateLeftOut++;
+    }
+    if (details) {
+      Restriction(1, couple!.Private, couple.Locked);
+    }
+    if (family.SiblingGroupId is not null) {
+      Optional(1, "_SIBK", family.SiblingKind);
+    } else if (couple is null) {
+      // Parents who share children but are no couple.
+      _w.Line(1, "_PARENTS", "Y");
+    } else if (details) {
+      if (couple.Type != "unknown") {
+        _w.Line(1, "_CTYPE", couple.Type);
+      }
+      Optional(1, "_CSTAT", couple.Status);
+    }
+    // HUSB is the man and WIFE the woman where the sexes say so the other way round; otherwise
+    // the partners keep their order.
+    var swapped = IsSex(family.Partner1, "F") && !IsSex(family.Partner2, "F")
+        || IsSex(family.Partner2, "M") && !IsSex(family.Partner1, "M");
+    if ((swapped ? family.Partner2 : family.Partner1) is { } husband) {
+      _w.Pointer(1, "HUSB", _personX[husband]);
+    }
+    if ((swapped ? family.Partner1 : family.Partner2) is { } wife) {
+      _w.Pointer(1, "WIFE", _personX[wife]);
+    }
+    foreach (var child in family.Children) {
+      _w.Pointer(1, "CHIL", _personX[child.PersonId]);
+      ChildLink("_FREL", "_FSTAT", swapped ? child.FromPartner2 : child.FromPartner1);
+      ChildLink("_MREL", "_MSTAT", swapped ? child.FromPartner1 : child.FromPartner2);
+    }
+    if (!details) {
+      return;
+    }
+    foreach (var (e, participant) in CoupleEvents(couple!.Id)) {
+      Event(1, e, participant, null);
+    }
+    Citations(1, "couple", couple.Id);
+    Notes(1, "couple", couple.Id);
+    MediaLinks(1, "couple", couple.Id);
+    WebLinks(1, "couple", couple.Id);
+    Identifiers(1, "couple", couple.Id);
+    TagsAndTasks(1, "couple", couple.Id);
+    RecordEnd(couple.Id, "couple", couple.Created, couple.Updated);
+
+    // Each parent's own link with the child under its CHIL line: the status in both versions, and
+    // in 5.5.1, whose FAMC carries a single PEDI, a relation other than birth as its word.
+    void ChildLink(string relationTag, string statusTag, GedcomExportData.ParentChild? link) {
+      if (link is null) {
+        return;
+      }
+      if (!_seven && link.Pedigree != "BIRTH") {
+        _w.Line(2, relationTag, RelationWord(link));
+      }
+      Optional(2, statusTag, link.Status);
+    }
   }
 
   private IEnumerable<(GedcomExportData.Event Event, GedcomExportData.Participant Principal)> OwnEvents(Guid personId) =>
@@ -802,6 +931,17 @@ public sealed partial class GedcomExporter {
     }
   }
 
+  /// <summary>An age as the GEDCOM grammar reads it; in GEDCOM 7 other wording goes in its
+  /// PHRASE.</summary>
+  private void Age(int level, string age) {
+    if (!_seven || AgePattern().IsMatch(age)) {
+      _w.Line(level, "AGE", age);
+    } else {
+      _w.Line(level, "AGE");
+      _w.Line(level + 1, "PHRASE", age);
+    }
+  }
+
   private static readonly HashSet<string> GedcomRoles = new(StringComparer.Ordinal)
   {
     "CHIL", "CLERGY", "FATH", "FRIEND", "GODP", "HUSB", "MOTH", "MULTIPLE", "NGHBR", "OFFICIATOR", "PARENT",
@@ -1072,7 +1212,7 @@ public sealed partial class GedcomExporter {
     var webInFiles = web.Where(l => l.Type == "image").ToList();
     if (files.Count == 0) {
       foreach (var link in webInFiles.ToList()) {
-        var location = link.Location;
+        var location = link.Url;
         _w.Line(1, "FILE", location);
         _w.Line(2, "FORM", MimeType(location) ?? "application/octet-stream");
         Optional(2, "TITL", item.Title);
@@ -1084,7 +1224,7 @@ public sealed partial class GedcomExporter {
     Citations(1, "media", item.Id);
     Notes(1, "media", item.Id);
     foreach (var link in web.Where(l => l.Type != "image" || files.Count > 0)) {
-      _w.Line(1, "WWW", link.Location);
+      _w.Line(1, "WWW", link.Url);
     }
     Identifiers(1, "media", item.Id);
     TagsAndTasks(1, "media", item.Id);
@@ -1244,7 +1384,7 @@ public sealed partial class GedcomExporter {
 
   private void WebLinks(int level, string entityType, Guid id) {
     foreach (var link in _data.WebLinks.GetValueOrDefault((entityType, id), [])) {
-      _w.Line(level, "WWW", link.Location);
+      _w.Line(level, "WWW", link.Url);
     }
   }
 

@@ -2,7 +2,7 @@ using System.IO.Compression;
 using Solnolio.Core;
 using Solnolio.Core.Gedcom;
 using Solnolio.Data.Media;
-using Solnolio.Data.Records.MediaEditor;
+using static Solnolio.Data.Records.MediaEditor;
 
 namespace Solnolio.Data.Gedcom;
 

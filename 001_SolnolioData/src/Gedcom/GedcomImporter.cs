@@ -596,6 +596,24 @@ public sealed partial class GedcomImporter
         KeepRest("research_task", null, r, "TITL", "_DESC", "_STAT", "_PRIO", "_RESOLUTION", "NOTE");
     }
 
+    private void Tag(GedcomNode r)
+    {
+        var name = TagRules.Clean(r.ValueOf("NAME")) ?? Texts.Gedcom.UnnamedTag;
+        var color = r.ValueOf("_COLOR")?.Trim();
+        // Tag names are unique among live tags, ignoring case, so a name the tree already has is
+        // that tag, with its own colour.
+        var id = _b.FindLiveWhereNull("tag", "deleted_at")
+            .Where(row => TagRules.Same((string)row["name"]!, name))
+            .Select(row => (Guid?)Solnolio.Core.Ids.FromBytes((byte[])row["id"]!))
+            .FirstOrDefault()
+            ?? _b.Insert("tag", new Dictionary<string, object?>
+            {
+                ["name"] = name, ["color"] = TagRules.IsColor(color) ? color : null,
+            });
+        if (r.Xref is not null) _tags[r.Xref] = id;
+        KeepRest("tag", null, r, "NAME", "_COLOR");
+    }
+
     private void OwnHistory(GedcomNode r)
     {
         var date = r.Child("DATE");
@@ -1720,6 +1738,13 @@ public sealed partial class GedcomImporter
         return trimmed is not null && allowed.Contains(trimmed) ? trimmed : null;
     }
     private static string? NullIfBlank(string? value) => string.IsNullOrWhiteSpace(value) ? null : value.Trim();
+
+    /// <summary>One record imported: the progress moves on, and a cancellation stops the import here.</summary>
+    private void Done()
+    {
+        _cancellation.ThrowIfCancellationRequested();
+        _progress?.Report(Math.Min(1, (double)++_recordsDone / _recordsTotal));
+    }
 
     /// <summary>
     /// Counts are keyed by path, so the report shows how often each unhandled line occurred.

@@ -113,12 +113,12 @@ internal static class GraphRows
     private static Guid? OptionalId(object? value) => value is byte[] bytes ? Ids.FromBytes(bytes) : null;
 
     /// <summary>
-    /// Matching is case-sensitive, and any unrecognised or missing code maps to Unknown rather than
-    /// failing. ParseStatus falls back to Hypothesized instead.
+    /// Matching is case-sensitive, and any unrecognised or missing code maps to Unknown (a pedigree
+    /// to Other) rather than failing. ParseStatus falls back to NotAssessed instead.
     /// </summary>
     internal static Sex ParseSex(string value) => value switch { "M" => Sex.Male, "F" => Sex.Female, "X" => Sex.Other, _ => Sex.Unknown };
     internal static Pedigree ParsePedigree(string value)
-        => value switch { "BIRTH" => Pedigree.Birth, "ADOPTED" => Pedigree.Adopted, "FOSTER" => Pedigree.Foster, "SEALING" => Pedigree.Sealing, "_STEP" => Pedigree.Step, "_GUARDIAN" => Pedigree.Guardian, _ => Pedigree.Unknown };
-    internal static LinkStatus ParseStatus(string value) => value switch { "PROVEN" => LinkStatus.Proven, "CHALLENGED" => LinkStatus.Challenged, "DISPROVEN" => LinkStatus.Disproven, _ => LinkStatus.Hypothesized };
+        => value switch { "BIRTH" => Pedigree.Birth, "ADOPTED" => Pedigree.Adopted, "FOSTER" => Pedigree.Foster, "SEALING" => Pedigree.Sealing, "_STEP" => Pedigree.Step, "_GUARDIAN" => Pedigree.Guardian, _ => Pedigree.Other };
+    internal static LinkStatus ParseStatus(string value) => value switch { "PROVEN" => LinkStatus.Proven, "CHALLENGED" => LinkStatus.Challenged, "DISPROVEN" => LinkStatus.Disproven, _ => LinkStatus.NotAssessed };
     internal static SiblingKind ParseSiblingKind(string value) => value switch { "full" => SiblingKind.Full, "half" => SiblingKind.Half, _ => SiblingKind.Unknown };
 }

@@ -171,7 +171,7 @@ public static class TreeDetailsReader
             var death = VitalEvents.PickDeath(records, e => e.Candidate);
             var deceased = VitalEvents.IsDeceased(records, e => e.Candidate);
             // The birth range is passed along with whether the picked birth is certain.
-            var dates = LifeDates.From(birth?.Item1.Min, birth?.Item1.Max, birth?.Item2 == true);
+            var dates = LifeDates.From(birth?.Item1.Min, birth?.Item1.Max, birth?.Item2 == true, death?.Item1.Max);
             details.Persons[id] = new TreePersonInfo(
                 name, birth?.Item1.Sort, Date(birth), Date(death), deceased,
                 dates.BirthMin, dates.BirthMax, death?.Item1.Sort);

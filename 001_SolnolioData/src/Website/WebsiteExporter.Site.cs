@@ -275,8 +275,8 @@ public sealed partial class WebsiteExporter
             int father = -1, mother = -1;
             foreach (var parent in plan._graph.FamilyOf(id).Parents)
             {
-                // Only birth parents with a link that is not marked bad are drawn on the chart.
-                if (parent.Pedigree != Pedigree.Birth || parent.Status == LinkStatus.Bad) continue;
+                // Only birth parents with a link that is not disproven are drawn on the chart.
+                if (parent.Pedigree != Pedigree.Birth || parent.Status == LinkStatus.Disproven) continue;
                 if (!plan._index.TryGetValue(parent.PersonId, out var index)) continue;
                 if (ParentLink(parent.PersonId, id) is { } link && !plan.Shown(link.Id, link.Private)) continue;
                 // The first woman becomes the mother; anyone else fills father first and then
@@ -517,7 +517,7 @@ public sealed partial class WebsiteExporter
                 // Every citation of the link is numbered even though only their count goes into
                 // the label.
                 foreach (var citation in proof) cite!(citation);
-                Row(json, at, cite is null ? null : plan._words.LinkLabel(parent.Pedigree, parent.Status, proof.Count, child: true));
+                Row(json, at, cite is null ? null : plan._words.LinkLabel(parent.Pedigree, parent.Status, proof.Count, parent: true));
             }
             json.WriteEndArray();
 
@@ -549,7 +549,7 @@ public sealed partial class WebsiteExporter
                     var state = plan._details.CoupleState(couple);
                     // Whether the partnership has ended is told only when the couple is shown, so
                     // hidden couples never reveal it.
-                    json.WriteString("r", plan._words.PartnerLabel(union.PartnerId is { } partner ? plan._graph.SexOf(partner) : Sex.Unknown, sex, facts?.Kind == CoupleKind.Marriage, shown && state.IsFormer));
+                    json.WriteString("r", plan._words.PartnerLabel(union.PartnerId is { } partner ? plan._graph.SexOf(partner) : Sex.Unknown, sex, facts?.Kind == CoupleKind.Married, shown && state.IsFormer));
                     if (shown)
                     {
                         OptionalString(json, "o", plan._words.CoupleNote(facts, state, id, sex));
@@ -563,7 +563,7 @@ public sealed partial class WebsiteExporter
                     // Children's links add only to the count in the label; their citations are not
                     // listed among the sources.
                     var proof = link is null || cite is null ? 0 : CitationsOf("parent_child", link.Id).Count();
-                    Row(json, plan._index[child.PersonId], cite is null ? null : plan._words.LinkLabel(child.Pedigree, child.Status, proof, child: false));
+                    Row(json, plan._index[child.PersonId], cite is null ? null : plan._words.LinkLabel(child.Pedigree, child.Status, proof, parent: false));
                 }
                 json.WriteEndArray();
                 json.WriteEndObject();
@@ -732,7 +732,7 @@ public sealed partial class WebsiteExporter
 
             // The person the site is limited to, else the home person, else the first one shown;
             // -1 when nobody is shown.
-            var start = options.Scope is not WebsiteScope.Everyone &&
+            var start = options.Scope is not WebsiteScope.WholeTree &&
                         options.Person is { } limited && plan._index.TryGetValue(limited, out var at)
                 ? at
                 : options.Home is { } home && plan._index.TryGetValue(home, out var fallback)

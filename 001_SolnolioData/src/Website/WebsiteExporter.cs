@@ -362,7 +362,7 @@ public sealed partial class WebsiteExporter
         var known = (_data.Names.GetValueOrDefault(id) ?? []).FirstOrDefault(n => !n.Private);
         var name = LivingNames.Shown(_options.LivingNames, known is null ? null : PartsOf(known));
         if (name is null) return Texts.Website.LivingPerson;
-        return _options.LivingNames == LivingNameForm.SurnameOnly
+        return _options.LivingNames == LivingNameForm.Surname
             ? Texts.Privacy.LivingSurname(_words.Name(name))
             : _words.Name(name);
     }
