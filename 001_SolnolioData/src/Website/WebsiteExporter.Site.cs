@@ -94,6 +94,54 @@ public sealed partial class WebsiteExporter
         // ---------------------------------------------------------- the pictures ------
 
         /// <summary>
+        /// Numbers the media the site shows, those of the people shown in full, in the order of the
+        /// person list, and notes whom each is shown with.
+        /// </summary>
+        private void PlanMedia()
+        {
+            foreach (var id in plan._persons.Where(plan._records.ContainsKey))
+            {
+                foreach (var media in PersonMedia(id))
+                {
+                    if (!_mediaIndex.ContainsKey(media))
+                    {
+                        _mediaIndex[media] = _media.Count;
+                        _media.Add(media);
+                        _mediaPersons[media] = [];
+                    }
+                    _mediaPersons[media].Add(plan._index[id]);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Writes the files of every media item listed, then each shown person's portrait, several
+        /// at a time.
+        /// </summary>
+        private void WriteMedia()
+        {
+            Directory.CreateDirectory(Path.Combine(folder, "media"));
+            var options = new ParallelOptions { CancellationToken = cancellation };
+            var written = new SiteFile?[_media.Count][];
+            Parallel.For(0, _media.Count, options, i =>
+            {
+                var files = _data.MediaFiles.GetValueOrDefault(_media[i]) ?? [];
+                written[i] = [.. files.Select((file, index) => WriteFile(i, index, file))];
+            });
+            for (var i = 0; i < written.Length; i++) _mediaFiles[i] = written[i]!;
+            // A portrait is the person's own picture cut to its region, drawn only when the site
+            // lists that picture.
+            Parallel.ForEach(plan._persons.Where(plan._records.ContainsKey), options, id =>
+            {
+                if (plan._details.Picture(id) is not { } picture
+                    || !_mediaById.TryGetValue(picture.MediaId, out var item) || IsNotListed(item)) return;
+                var path = Draw(picture.File, picture.Display, 200,
+                    $"media/p{plan._index[id].ToString(CultureInfo.InvariantCulture)}", count: false);
+                if (path is not null) _portraits[id] = path;
+            });
+        }
+
+        /// <summary>
         /// The media of a person, of their events and of the couples the site shows them in.
         /// </summary>
         private List<Guid> PersonMedia(Guid id)
@@ -693,6 +741,44 @@ public sealed partial class WebsiteExporter
                 json.WriteEndArray();
             });
         }
+
+        /// <summary>
+        /// Every surname the people shown in full bear, in any of their names, with the people who
+        /// bear it, in the order of the reader's language.
+        /// </summary>
+        private void WriteSurnames()
+        {
+            var compare = CultureInfo.CurrentCulture.CompareInfo;
+            var surnames = new Dictionary<string, SortedSet<int>>(StringComparer.CurrentCultureIgnoreCase);
+            foreach (var id in plan._persons)
+            {
+                if (!plan._records.TryGetValue(id, out var record)) continue;
+                foreach (var name in record.Names)
+                {
+                    var surname = PersonListOrder.Lead(name.Parts);
+                    if (surname.Length == 0) continue;
+                    if (!surnames.TryGetValue(surname, out var persons)) surnames[surname] = persons = [];
+                    persons.Add(plan._index[id]);
+                }
+            }
+            WriteData("data/surnames.js", "surnames", json =>
+            {
+                json.WriteStartArray();
+                foreach (var (name, persons) in surnames.OrderBy(s => s.Key, Comparer<string>.Create((a, b) =>
+                             compare.Compare(a, b, CompareOptions.IgnoreCase))))
+                {
+                    json.WriteStartObject();
+                    json.WriteString("n", name);
+                    Numbers(json, "x", persons);
+                    json.WriteEndObject();
+                }
+                json.WriteEndArray();
+            });
+        }
+
+        /// <summary>The shorter forms of a name, widest first, for where the whole of it does not fit.</summary>
+        private static IEnumerable<string> ShorterNames(NameParts name) =>
+            NameTruncator.AllVariants(name).Select(v => v.Text).Where(t => t.Length > 0).Distinct().Skip(1);
 
         private void WriteMediaList()
         {
