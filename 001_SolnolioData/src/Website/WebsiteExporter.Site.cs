@@ -94,6 +94,54 @@ public sealed partial class WebsiteExporter
         // ---------------------------------------------------------- the pictures ------
 
         /// <summary>
+        /// Numbers the media the site shows, those of the people shown in full, in the order of the
+        /// person list, and notes whom each is shown with.
+        /// </summary>
+        private void PlanMedia()
+        {
+            foreach (var id in plan._persons.Where(plan._records.ContainsKey))
+            {
+                foreach (var media in PersonMedia(id))
+                {
+                    if (!_mediaIndex.ContainsKey(media))
+                    {
+                        _mediaIndex[media] = _media.Count;
+                        _media.Add(media);
+                        _mediaPersons[media] = [];
+                    }
+                    _mediaPersons[media].Add(plan._index[id]);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Writes the files of every media item listed, then each shown person's portrait, several
+        /// at a time.
+        /// </summary>
+        private void WriteMedia()
+        {
+            Directory.CreateDirectory(Path.Combine(folder, "media"));
+            var options = new ParallelOptions { CancellationToken = cancellation };
+            var written = new SiteFile?[_media.Count][];
+            Parallel.For(0, _media.Count, options, i =>
+            {
+                var files = _data.MediaFiles.GetValueOrDefault(_media[i]) ?? [];
+                written[i] = [.. files.Select((file, index) => WriteFile(i, index, file))];
+            });
+            for (var i = 0; i < written.Length; i++) _mediaFiles[i] = written[i]!;
+            // A portrait is the person's own picture cut to its region, drawn only when the site
+            // lists that picture.
+            Parallel.ForEach(plan._persons.Where(plan._records.ContainsKey), options, id =>
+            {
+                if (plan._details.Picture(id) is not { } picture
+                    || !_mediaById.TryGetValue(picture.MediaId, out var item) || IsNotListed(item)) return;
+                var path = Draw(picture.File, picture.Display, 200,
+                    $"media/p{plan._index[id].ToString(CultureInfo.InvariantCulture)}", count: false);
+                if (path is not null) _portraits[id] = path;
+            });
+        }
+
+        /// <summary>
         /// The media of a person, of their events and of the couples the site shows them in.
         /// </summary>
         private List<Guid> PersonMedia(Guid id)
@@ -275,8 +323,8 @@ public sealed partial class WebsiteExporter
             int father = -1, mother = -1;
             foreach (var parent in plan._graph.FamilyOf(id).Parents)
             {
-                // Only birth parents with a link that is not marked bad are drawn on the chart.
-                if (parent.Pedigree != Pedigree.Birth || parent.Status == LinkStatus.Bad) continue;
+                // Only birth parents with a link that is not disproven are drawn on the chart.
+                if (parent.Pedigree != Pedigree.Birth || parent.Status == LinkStatus.Disproven) continue;
                 if (!plan._index.TryGetValue(parent.PersonId, out var index)) continue;
                 if (ParentLink(parent.PersonId, id) is { } link && !plan.Shown(link.Id, link.Private)) continue;
                 // The first woman becomes the mother; anyone else fills father first and then
@@ -517,7 +565,7 @@ public sealed partial class WebsiteExporter
                 // Every citation of the link is numbered even though only their count goes into
                 // the label.
                 foreach (var citation in proof) cite!(citation);
-                Row(json, at, cite is null ? null : plan._words.LinkLabel(parent.Pedigree, parent.Status, proof.Count, child: true));
+                Row(json, at, cite is null ? null : plan._words.LinkLabel(parent.Pedigree, parent.Status, proof.Count, parent: true));
             }
             json.WriteEndArray();
 
@@ -549,7 +597,7 @@ public sealed partial class WebsiteExporter
                     var state = plan._details.CoupleState(couple);
                     // Whether the partnership has ended is told only when the couple is shown, so
                     // hidden couples never reveal it.
-                    json.WriteString("r", plan._words.PartnerLabel(union.PartnerId is { } partner ? plan._graph.SexOf(partner) : Sex.Unknown, sex, facts?.Kind == CoupleKind.Marriage, shown && state.IsFormer));
+                    json.WriteString("r", plan._words.PartnerLabel(union.PartnerId is { } partner ? plan._graph.SexOf(partner) : Sex.Unknown, sex, facts?.Kind == CoupleKind.Married, shown && state.IsFormer));
                     if (shown)
                     {
                         OptionalString(json, "o", plan._words.CoupleNote(facts, state, id, sex));
@@ -563,7 +611,7 @@ public sealed partial class WebsiteExporter
                     // Children's links add only to the count in the label; their citations are not
                     // listed among the sources.
                     var proof = link is null || cite is null ? 0 : CitationsOf("parent_child", link.Id).Count();
-                    Row(json, plan._index[child.PersonId], cite is null ? null : plan._words.LinkLabel(child.Pedigree, child.Status, proof, child: false));
+                    Row(json, plan._index[child.PersonId], cite is null ? null : plan._words.LinkLabel(child.Pedigree, child.Status, proof, parent: false));
                 }
                 json.WriteEndArray();
                 json.WriteEndObject();
@@ -694,6 +742,44 @@ public sealed partial class WebsiteExporter
             });
         }
 
+        /// <summary>
+        /// Every surname the people shown in full bear, in any of their names, with the people who
+        /// bear it, in the order of the reader's language.
+        /// </summary>
+        private void WriteSurnames()
+        {
+            var compare = CultureInfo.CurrentCulture.CompareInfo;
+            var surnames = new Dictionary<string, SortedSet<int>>(StringComparer.CurrentCultureIgnoreCase);
+            foreach (var id in plan._persons)
+            {
+                if (!plan._records.TryGetValue(id, out var record)) continue;
+                foreach (var name in record.Names)
+                {
+                    var surname = PersonListOrder.Lead(name.Parts);
+                    if (surname.Length == 0) continue;
+                    if (!surnames.TryGetValue(surname, out var persons)) surnames[surname] = persons = [];
+                    persons.Add(plan._index[id]);
+                }
+            }
+            WriteData("data/surnames.js", "surnames", json =>
+            {
+                json.WriteStartArray();
+                foreach (var (name, persons) in surnames.OrderBy(s => s.Key, Comparer<string>.Create((a, b) =>
+                             compare.Compare(a, b, CompareOptions.IgnoreCase))))
+                {
+                    json.WriteStartObject();
+                    json.WriteString("n", name);
+                    Numbers(json, "x", persons);
+                    json.WriteEndObject();
+                }
+                json.WriteEndArray();
+            });
+        }
+
+        /// <summary>The shorter forms of a name, widest first, for where the whole of it does not fit.</summary>
+        private static IEnumerable<string> ShorterNames(NameParts name) =>
+            NameTruncator.AllVariants(name).Select(v => v.Text).Where(t => t.Length > 0).Distinct().Skip(1);
+
         private void WriteMediaList()
         {
             WriteData("data/media.js", "media", json =>
@@ -732,7 +818,7 @@ public sealed partial class WebsiteExporter
 
             // The person the site is limited to, else the home person, else the first one shown;
             // -1 when nobody is shown.
-            var start = options.Scope is not WebsiteScope.Everyone &&
+            var start = options.Scope is not WebsiteScope.WholeTree &&
                         options.Person is { } limited && plan._index.TryGetValue(limited, out var at)
                 ? at
                 : options.Home is { } home && plan._index.TryGetValue(home, out var fallback)
