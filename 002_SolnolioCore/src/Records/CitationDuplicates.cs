@@ -111,7 +111,7 @@ public static partial class CitationDuplicates
     private static string? Clean(string? text) => string.IsNullOrWhiteSpace(text) ? null : text.Trim();
 
     /// <summary>Where in the source a page points, as a loose key: "p. 4" and "P 4" meet.</summary>
-    private static string PlaceKey(string? page) => SourceDuplicates.Key(page);
+    public static string PlaceKey(string? page) => SourceDuplicates.Key(page);
 
     private static string Join(char separator, params string?[] parts) =>
         string.Join(separator, parts.Select(p => (p ?? "\u001C")));

@@ -156,6 +156,13 @@ public sealed partial class PeopleFilter
         : new PeopleFilter(saved.Sexes, LabelsOf(saved.Labels), LabelsOf(saved.NotLabels), saved.Tags,
             saved.NotTags, saved.AnyTag, saved.NoTags);
 
+    /// <summary>The filter as <see cref="From"/> reads it back; null when it keeps everyone.</summary>
+    public SavedPeopleFilter? Save() => IsEmpty && !AnyTag ? null : new SavedPeopleFilter
+    {
+        Sexes = [.. Sexes], Labels = [.. Labels.Select(l => LabelIds[l])], NotLabels = [.. NotLabels.Select(l => LabelIds[l])],
+        Tags = [.. Tags], NotTags = [.. NotTags], AnyTag = AnyTag, NoTags = NoTags,
+    };
+
     /// <summary>
     /// Turns saved label ids back into labels by ordinal match against the known ids. An unknown
     /// id, or one whose case differs, is dropped without error, and a duplicate id yields its label

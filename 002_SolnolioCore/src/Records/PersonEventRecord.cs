@@ -51,6 +51,9 @@ public sealed record PersonEventRecord(
 
     public bool IsPrincipal => Role == "_PRIN";
 
+    /// <summary>An event recorded as not having happened stays off printed sheets.</summary>
+    public bool VisibleInSheets => Occurred;
+
     public bool HasDate => DateValue is not null || DatePhrase is not null;
 
     public VitalCandidate Vital => new(Type, HasDate, IsPreferred, DateSort);

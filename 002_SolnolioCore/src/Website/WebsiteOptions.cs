@@ -16,6 +16,10 @@ public sealed record WebsiteOptions(
     Guid? Home = null,
     LivingNameForm LivingNames = LivingNameForm.Hidden)
 {
+    public string? Subtitle { get; init; }
+    public string? Welcome { get; init; }
+    public string? Rights { get; init; }
+
     /// <summary>A folder name made from the title that the file system accepts.</summary>
     public string FolderName
     {

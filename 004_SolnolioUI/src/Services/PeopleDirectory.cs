@@ -388,6 +388,9 @@ public sealed class PeopleDirectory
     // The home person of the open tree, or the user's own person when none is set.
     public Guid? Home => List() is { } list ? list.Home ?? list.Me : null;
 
+    // Whether the home person was chosen, rather than standing in for the user's own person.
+    public bool HomeIsChosen => List()?.Home is not null;
+
     public void SetHome(Guid? id)
     {
         if (List() is not { } list || list.Home == id) return;

@@ -193,6 +193,9 @@ public sealed class PersonLayout {
         return Move(section, above, SectionDrop.Right);
     }
 
+    /// <summary>Whether <paramref name="section"/> shares its row and so can trade sides.</summary>
+    public bool CanSwapSides(PersonSection section) => Partner(section) is not null;
+
     /// <summary>
     /// Trades sides with the section sharing the row. Returns
     /// whether the layout changed.

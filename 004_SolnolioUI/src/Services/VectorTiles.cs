@@ -259,7 +259,7 @@ public sealed partial class VectorTiles
 
     /// <summary>A decoded tile sorted into the paints and labels the map draws at this zoom.</summary>
     private VectorTilePaints Sorted(byte[] data, int zoom, int maxZoom)
-        => VectorMapStyle.Sort(VectorTileReader.Read(data), zoom, maxZoom, _nameKey);
+        => VectorMapStyle.Sorted(data, zoom, maxZoom, _nameKey);
 
     /// <summary>The tile at no more than the given scale that holds this one.</summary>
     private static TileKey Within(TileKey tile, int maxZoom)

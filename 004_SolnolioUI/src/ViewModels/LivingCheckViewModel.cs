@@ -321,7 +321,7 @@ public sealed partial class LivingCheckViewModel : ViewModelBase, IDisposable
             : Texts.LivingCheck.NothingDated,
     };
 
-    private static bool FromChild(LivingFinding f) => f.Evidence is LivingEvidence.Child;
+    private static bool FromChild(LivingFinding f) => f.Evidence is LivingEvidence.ChildBirth;
 
     /// <summary>
     /// An undecided person has no fix, shown as an empty fix text; the row's HasFix is expected to
@@ -330,7 +330,7 @@ public sealed partial class LivingCheckViewModel : ViewModelBase, IDisposable
     private static string FixText(LivingFinding f) => f.Suggested switch
     {
         false => Texts.LivingCheck.MarkDeceased,
-        _ when f.Issue is LivingIssue.MayBeLiving => "",
+        _ when f.Issue is LivingIssue.Undecided => "",
         _ => Texts.LivingCheck.SetAutomatic,
     };
 
@@ -350,7 +350,7 @@ public sealed partial class LivingCheckViewModel : ViewModelBase, IDisposable
         HasRead = read;
         // Counted over all rows, not the filtered ones, so the "show undecided" label keeps its
         // number while they are hidden.
-        UndecidedCount = rows.Count(r => r.Finding.Issue is LivingIssue.MayBeLiving);
+        UndecidedCount = rows.Count(r => r.Finding.Issue is LivingIssue.Undecided);
         Filter();
         IsLoading = false;
     }
@@ -361,7 +361,7 @@ public sealed partial class LivingCheckViewModel : ViewModelBase, IDisposable
     private void Filter()
     {
         // A new list is built each time, so setting Rows always raises a change.
-        Rows = ShowUndecided ? _all : _all.Where(r => r.Finding.Issue is not LivingIssue.MayBeLiving).ToList();
+        Rows = ShowUndecided ? _all : _all.Where(r => r.Finding.Issue is not LivingIssue.Undecided).ToList();
         // Counted on the visible rows, matching what FixAll writes.
         FixableCount = Rows.Count(r => r.HasFix);
 

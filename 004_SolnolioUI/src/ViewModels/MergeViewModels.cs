@@ -88,7 +88,7 @@ public sealed partial class MergeEventRowViewModel : ObservableObject
     public string Left { get; }
     public string Right { get; }
     public string MatchText { get; }
-    public bool Differs => Row.Match == MergeEventMatch.Differ;
+    public bool Differs => Row.Match == MergeEventMatch.Differs;
     public string Note { get; }
     public bool IsPair => Row.IsPair;
     public bool IsSingle => !Row.IsPair;
