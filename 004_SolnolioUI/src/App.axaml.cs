@@ -8,7 +8,6 @@ using Solnolio.Core.Diagnostics;
 using Solnolio.Core.Localization;
 using Solnolio.UI.Services;
 using Solnolio.UI.ViewModels;
-using Solnolio.UI.ViewModels.Settings;
 using Solnolio.UI.Views;
 
 namespace Solnolio.UI;

@@ -130,9 +130,10 @@ public static class AppearanceCatalog
     static T Find<T>(IReadOnlyList<T> options, string id) where T : AppearanceOption =>
         options.FirstOrDefault(o => o.Id == id) ?? options[0];
 
-    /// <summary>One of the faces bundled into <c>Solnolio.UI</c>, so it survives the trip.</summary>
+    /// <summary>One of the faces bundled into <c>Solnolio.UI</c>, so it survives the trip; the
+    /// default face stands in for one whose files aren't there.</summary>
     static FontFamily Bundled(string folder, string family) =>
-        new($"avares://Solnolio.UI/Assets/Fonts/{folder}#{family}");
+        new($"avares://Solnolio.UI/Assets/Fonts/{folder}#{family}, $Default");
 
     /// <summary>The swatches of one shade of a palette.</summary>
     static IBrush[] Swatches(params string[] colors) =>

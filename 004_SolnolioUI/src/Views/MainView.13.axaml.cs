@@ -3,15 +3,11 @@ using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
 using Avalonia.Data;
 using Solnolio.UI.ViewModels;
-using Solnolio.UI.Views.Windows;
 
 namespace Solnolio.UI.Views
 {
     public partial class MainView : UserControl
     {
-        public MainView()
-            => InitializeComponent();
-
         // Item template: a single text line bound to the item's text property.
         private static Control BuildItemText(System.IServiceProvider? serviceProvider)
         {

@@ -8,5 +8,8 @@ public partial class MainView : UserControl
     {
         // Loads the markup; bindings expect a MainViewModel DataContext.
         InitializeComponent();
+        RegisterDialogs();
+        CharacterInput.SetHost(this, CharacterPanel);
+        AddHandler(KeyDownEvent, OnShortcutKeyDown);
     }
 }

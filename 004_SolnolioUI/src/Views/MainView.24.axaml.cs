@@ -1,15 +1,10 @@
 using System.Security.Cryptography;
 using Solnolio.Core;
 using Solnolio.Core.Dates;
-using Solnolio.Core.Formats;
-using Solnolio.Core.Graph;
 using Solnolio.Core.Localization;
-using Solnolio.Core.Maths;
 using Solnolio.Core.Names;
 using Solnolio.Core.Records;
-using Solnolio.Core.Serializer;
 using Solnolio.Core.Settings;
-using Solnolio.Core.Utilities;
 using Solnolio.Graph;
 using Solnolio.UI.Controls;
 using Solnolio.UI.ViewModels;

@@ -6,11 +6,6 @@ namespace Solnolio.UI.Views;
 
 public partial class MainView : UserControl
 {
-    public MainView()
-    {
-        InitializeComponent();
-    }
-
     /// <summary>
     /// Builds a label whose text follows the entry's Name and updates when it changes.
     /// </summary>

@@ -7,9 +7,7 @@ using Avalonia.Layout;
 using Avalonia.Media;
 using CommunityToolkit.Mvvm.ComponentModel;
 using Solnolio.Core;
-using Solnolio.Core.Models;
 using Solnolio.Graph;
-using Solnolio.Graph.Models;
 
 namespace Solnolio.UI.Views;
 

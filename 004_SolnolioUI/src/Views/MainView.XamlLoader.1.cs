@@ -76,15 +76,6 @@ namespace Solnolio.UI.Views
                 return panel;
             }
 
-            public static object Build_9(IServiceProvider serviceProvider)
-            {
-                var viewer = new MediaViewerView();
-                // The viewer takes the MediaViewer object as its own data context; its inner
-                // bindings resolve against that, not against the main view model.
-                viewer.Bind(StyledElement.DataContextProperty, new Binding("MediaViewer"));
-                return viewer;
-            }
-
             public static object Build_10(IServiceProvider serviceProvider)
             {
                 var dialog = new StackPanel();
@@ -100,7 +91,7 @@ namespace Solnolio.UI.Views
 
                 var message = new TextBlock();
                 dialog.Children.Add(message);
-                message.Bind(TextBlock.TextProperty, new Binding("Message"));
+                message.Bind(TextBlock.TextProperty, new Binding("Text"));
                 message.TextWrapping = TextWrapping.Wrap;
 
                 var buttons = new StackPanel();
@@ -119,12 +110,12 @@ namespace Solnolio.UI.Views
                 var okButton = new Button();
                 buttons.Children.Add(okButton);
                 okButton.Classes.Add("primary");
-                // The "danger" class is present only while IsDanger is true and is removed when it
+                // The "danger" class is present only while IsDestructive is true and is removed when it
                 // turns false, so danger styling can sit on top of "primary" without a second
                 // button.
-                okButton.BindClass("danger", new Binding("IsDanger"), null);
-                okButton.Bind(ContentControl.ContentProperty, new Binding("OkText"));
-                okButton.Bind(Button.CommandProperty, new Binding("OkCommand"));
+                okButton.BindClass("danger", new Binding("IsDestructive"), null);
+                okButton.Bind(ContentControl.ContentProperty, new Binding("ConfirmText"));
+                okButton.Bind(Button.CommandProperty, new Binding("ConfirmCommand"));
                 // Focus goes to the confirm button when the dialog appears, so Enter confirms
                 // immediately, including a dangerous action.
                 FocusOnShow.SetIsEnabled(okButton, true);

@@ -9,19 +9,9 @@ namespace Solnolio.UI.Views
 {
     public partial class MainView : UserControl
     {
-        public MainView()
-        {
-            InitializeComponent();
-        }
-
-        private void InitializeComponent()
-        {
-            AvaloniaXamlLoader.Load(this);
-        }
-
         /// <summary>
         /// Bindings here name no source, so they resolve against the DataContext the panel
-        /// inherits, which must expose Title, Message, Progress, ProgressText, CancelText and
+        /// inherits, which must expose Title, Message, Progress, Percent, CancelText and
         /// CancelCommand.
         /// </summary>
         private static StackPanel BuildProgressDialog()
@@ -62,7 +52,7 @@ namespace Solnolio.UI.Views
             Grid.SetColumn(progressText, 1);
             progressText.Classes.Add("muted");
             progressText.Classes.Add("setting-value");
-            progressText.Bind(TextBlock.TextProperty, new Binding("ProgressText"));
+            progressText.Bind(TextBlock.TextProperty, new Binding("Percent"));
             progressRow.Children.Add(progressText);
 
             dialog.Children.Add(progressRow);

@@ -41,8 +41,8 @@ namespace Solnolio.UI.Views
         private void BuildContent()
         {
             // The whole bar, actions included, is shown or hidden from the view model's
-            // ShowWorkspaceBar flag.
-            this.Bind(IsVisibleProperty, new Binding("ShowWorkspaceBar"));
+            // ShowsBar flag.
+            this.Bind(IsVisibleProperty, new Binding("ShowsBar"));
 
             AddStyles();
 
@@ -60,7 +60,7 @@ namespace Solnolio.UI.Views
                 Classes = { "tabs" },
             };
             TabList.Bind(ItemsControl.ItemsSourceProperty, new Binding("Tabs"));
-            TabList.Bind(SelectingItemsControl.SelectedItemProperty, new Binding("SelectedTab"));
+            TabList.Bind(SelectingItemsControl.SelectedItemProperty, new Binding("ActiveTab"));
             // These attached values are set directly on the ListBox. A local value outranks a
             // style setter, so they take effect over the "tabs" style's scrollbar setting.
             ScrollViewer.SetHorizontalScrollBarVisibility(TabList, ScrollBarVisibility.Disabled);
@@ -146,10 +146,10 @@ namespace Solnolio.UI.Views
             Grid.SetColumn(Strip, 1);
 
             var templateList = new ItemsControl();
-            templateList.Bind(ItemsControl.ItemsSourceProperty, new Binding("SplitTemplates"));
+            templateList.Bind(ItemsControl.ItemsSourceProperty, new Binding("Templates"));
             AutomationProperties.SetName(templateList, Texts.Workspace.Templates);
             templateList.ItemsPanel = new FuncTemplate<Panel>(BuildTemplatesPanel);
-            templateList.ItemTemplate = new FuncDataTemplate<SplitTemplateChoice>((choice, _) => BuildTemplateRow(choice));
+            templateList.ItemTemplate = new FuncDataTemplate<SplitTemplateChoice>((_, _) => BuildTemplateRow());
 
             var saveTemplate = new Button
             {
@@ -166,7 +166,7 @@ namespace Solnolio.UI.Views
             };
             saveTemplate.Bind(Button.CommandProperty, new Binding("SaveTemplateCommand"));
             // Saving a template is enabled only while the selected tab is split.
-            saveTemplate.Bind(IsEnabledProperty, new Binding("SelectedTab.IsSplit"));
+            saveTemplate.Bind(IsEnabledProperty, new Binding("ActiveTab.IsSplit"));
 
             TemplatesMenu = new StackPanel
             {
@@ -214,10 +214,10 @@ namespace Solnolio.UI.Views
             };
             // Link and close-split are shown only for a split tab. Split-view uses the negated
             // path, so for a given split state exactly one side of this pair is visible.
-            linkPanes.Bind(IsVisibleProperty, new Binding("SelectedTab.IsSplit"));
+            linkPanes.Bind(IsVisibleProperty, new Binding("ActiveTab.IsSplit"));
             // OneWay keeps a click from writing IsChecked back into the view model. The checked
-            // state follows SelectedTab.IsLinked, and ToggleLinkCommand does the actual toggling.
-            linkPanes.Bind(ToggleButton.IsCheckedProperty, new Binding("SelectedTab.IsLinked") { Mode = BindingMode.OneWay });
+            // state follows ActiveTab.IsLinked, and ToggleLinkCommand does the actual toggling.
+            linkPanes.Bind(ToggleButton.IsCheckedProperty, new Binding("ActiveTab.IsLinked") { Mode = BindingMode.OneWay });
             linkPanes.Bind(Button.CommandProperty, new Binding("ToggleLinkCommand"));
             AutomationProperties.SetName(linkPanes, Texts.Workspace.LinkPanes);
             ToolTip.SetTip(linkPanes, Texts.Workspace.LinkPanesTip);
@@ -227,7 +227,7 @@ namespace Solnolio.UI.Views
                 Classes = { "outlined" },
                 Content = CreateNavItem("Solnolio.Icon.Close", Texts.Workspace.CloseSplit, 14),
             };
-            closeSplit.Bind(IsVisibleProperty, new Binding("SelectedTab.IsSplit"));
+            closeSplit.Bind(IsVisibleProperty, new Binding("ActiveTab.IsSplit"));
             closeSplit.Bind(Button.CommandProperty, new Binding("CloseSplitCommand"));
             AutomationProperties.SetName(closeSplit, Texts.Workspace.CloseSplit);
             ToolTip.SetTip(closeSplit, Texts.Workspace.CloseSplitTip);
@@ -238,7 +238,7 @@ namespace Solnolio.UI.Views
                 Content = CreateNavItem("Solnolio.Icon.Split", Texts.Workspace.SplitView),
             };
             // The "!" prefix negates the bound value.
-            splitView.Bind(IsVisibleProperty, new Binding("!SelectedTab.IsSplit"));
+            splitView.Bind(IsVisibleProperty, new Binding("!ActiveTab.IsSplit"));
             splitView.Bind(Button.CommandProperty, new Binding("SplitCommand"));
             AutomationProperties.SetName(splitView, Texts.Workspace.SplitView);
             ToolTip.SetTip(splitView, Texts.Workspace.SplitViewTip);
@@ -463,6 +463,21 @@ namespace Solnolio.UI.Views
                     new Setter(TextBlock.FontSizeProperty, Dynamic("Solnolio.FontSize.Small")),
                     new Setter(Layoutable.VerticalAlignmentProperty, VerticalAlignment.Center),
                     new Setter(Layoutable.MarginProperty, new Thickness(4, 0, 0, 0)),
+                },
+            });
+
+            Styles.Add(new Style
+            {
+                Selector = Selectors.OfType<Button>(null).Class("tab-close"),
+                Setters =
+                {
+                    new Setter(TemplatedControl.PaddingProperty, new Thickness(0)),
+                    new Setter(TemplatedControl.BackgroundProperty, Brushes.Transparent),
+                    new Setter(TemplatedControl.BorderBrushProperty, Brushes.Transparent),
+                    new Setter(OpacityProperty, 0.4),
+                    new Setter(Layoutable.WidthProperty, Dynamic("Solnolio.Size.ControlHeight")),
+                    new Setter(Layoutable.HeightProperty, Dynamic("Solnolio.Size.ControlHeight")),
+                    new Setter(TemplatedControl.CornerRadiusProperty, Dynamic("Solnolio.Radius.Control")),
                 },
             });
 

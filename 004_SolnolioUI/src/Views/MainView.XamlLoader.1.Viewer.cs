@@ -1,0 +1,21 @@
+using System;
+using Avalonia;
+using Avalonia.Data;
+
+namespace Solnolio.UI.Views
+{
+    public partial class MainView
+    {
+        private partial class XamlClosure_33
+        {
+            public static object Build_9(IServiceProvider serviceProvider)
+            {
+                var viewer = new MediaViewerView();
+                // The viewer takes the MediaViewer object as its own data context; its inner
+                // bindings resolve against that, not against the main view model.
+                viewer.Bind(StyledElement.DataContextProperty, new Binding("MediaViewer"));
+                return viewer;
+            }
+        }
+    }
+}
