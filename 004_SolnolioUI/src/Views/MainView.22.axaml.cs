@@ -1,4 +1,6 @@
 using Avalonia.Controls;
+using Avalonia.Controls.Templates;
+using Solnolio.UI.Services;
 
 namespace Solnolio.UI.Views;
 
@@ -9,6 +11,9 @@ public partial class MainView : UserControl
         // Loads the markup; bindings expect a MainViewModel DataContext.
         InitializeComponent();
         RegisterDialogs();
+        LegendLines.ItemsPanel = new FuncTemplate<Panel?>(() => (Panel)XamlClosure_33.Build_7(null!));
+        LegendLines.ItemTemplate = new FuncDataTemplate<LegendEntry>((_, _) => (Control)XamlClosure_33.Build_6(null!));
+        LegendSymbols.ItemTemplate = new FuncDataTemplate<LegendEntry>((_, _) => (Control)XamlClosure_33.Build_8(null!));
         CharacterInput.SetHost(this, CharacterPanel);
         AddHandler(KeyDownEvent, OnShortcutKeyDown);
     }

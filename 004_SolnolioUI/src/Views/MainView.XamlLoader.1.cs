@@ -23,9 +23,9 @@ namespace Solnolio.UI.Views
                 var swatch = new KinSwatch();
                 panel.Children.Add(swatch);
                 // Both swatch bindings and the label binding resolve against the item this
-                // template is built for, which must expose Symbol, Id and DisplayName.
+                // template is built for, which must expose Symbol, ColorId and Label.
                 swatch.Bind(KinSwatch.SymbolProperty, new Binding("Symbol"));
-                swatch.Bind(KinSwatch.ColorIdProperty, new Binding("Id"));
+                swatch.Bind(KinSwatch.ColorIdProperty, new Binding("ColorId"));
                 // A 9-unit swatch matches the "small" label beside it; vertical centring keeps the
                 // two aligned when their heights differ.
                 swatch.Size = 9;
@@ -34,7 +34,7 @@ namespace Solnolio.UI.Views
                 var label = new TextBlock();
                 panel.Children.Add(label);
                 label.Classes.Add("small");
-                label.Bind(TextBlock.TextProperty, new Binding("DisplayName"));
+                label.Bind(TextBlock.TextProperty, new Binding("Label"));
                 label.VerticalAlignment = VerticalAlignment.Center;
 
                 return panel;
@@ -63,14 +63,14 @@ namespace Solnolio.UI.Views
                 var swatch = new KinSwatch();
                 panel.Children.Add(swatch);
                 swatch.Bind(KinSwatch.SymbolProperty, new Binding("Symbol"));
-                swatch.Bind(KinSwatch.ColorIdProperty, new Binding("Id"));
+                swatch.Bind(KinSwatch.ColorIdProperty, new Binding("ColorId"));
                 swatch.Size = 9;
                 swatch.VerticalAlignment = VerticalAlignment.Center;
 
                 var label = new TextBlock();
                 panel.Children.Add(label);
                 label.Classes.Add("small");
-                label.Bind(TextBlock.TextProperty, new Binding("DisplayName"));
+                label.Bind(TextBlock.TextProperty, new Binding("Label"));
                 label.VerticalAlignment = VerticalAlignment.Center;
 
                 return panel;
