@@ -15,6 +15,5 @@ public partial class MainView : UserControl
         LegendLines.ItemTemplate = new FuncDataTemplate<LegendEntry>((_, _) => (Control)XamlClosure_33.Build_6(null!));
         LegendSymbols.ItemTemplate = new FuncDataTemplate<LegendEntry>((_, _) => (Control)XamlClosure_33.Build_8(null!));
         CharacterInput.SetHost(this, CharacterPanel);
-        AddHandler(KeyDownEvent, OnShortcutKeyDown);
     }
 }

@@ -44,7 +44,7 @@ public partial class MainView
         cancel.Bind(Button.CommandProperty, new Binding("CancelCommand"));
         cancel.Bind(Visual.IsVisibleProperty, new Binding("HasCancel"));
         buttons.Children.Add(cancel);
-        var confirm = new Button();
+        var confirm = new Button { IsDefault = true };
         confirm.Classes.Add("primary");
         confirm.BindClass("danger", new Binding("IsDestructive"), null);
         confirm.Bind(ContentControl.ContentProperty, new Binding("ConfirmText"));
