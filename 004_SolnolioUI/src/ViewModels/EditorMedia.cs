@@ -174,6 +174,28 @@ public sealed partial class EditorMediaViewModel : ViewModelBase
         if (await _showNested(picker)) Change(picker.ChosenEntries);
     }
 
+    /// <summary>Copies new files into the tree and lists them here; a file the tree holds already is listed as it is.</summary>
+    [RelayCommand]
+    private async Task ImportFiles()
+    {
+        if (_fileDialogs?.Invoke() is not { } dialogs) return;
+        var paths = await dialogs.PickMediaAsync();
+        if (paths.Count == 0) return;
+        try
+        {
+            var result = await _database.ImportMediaAsync(paths, new Progress<double>(), CancellationToken.None);
+            var ids = result.Added.Concat(result.Duplicates.Select(d => d.ExistingId)).ToHashSet();
+            var catalog = await _database.ReadMediaAsync();
+            _onUiThread(() => Change(catalog.Items.Where(e => ids.Contains(e.Id))));
+            if (result.Failed.Count > 0)
+                await ShowErrorAsync(Media.FilesNotImported, string.Join(Environment.NewLine, result.Failed.Select(f => $"{Path.GetFileName(f.Path)}: {f.Reason}")));
+        }
+        catch (Exception e) when (e is IOException or InvalidOperationException)
+        {
+            await ShowErrorAsync(Media.FilesNotImported, e.Message);
+        }
+    }
+
     [RelayCommand]
     private void Remove(MediaTile? item)
     {
