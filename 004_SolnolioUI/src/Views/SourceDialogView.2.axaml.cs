@@ -28,13 +28,13 @@ public partial class SourceDialogView : UserControl
 
         var heading = new TextBlock { TextWrapping = TextWrapping.Wrap };
         heading.Classes.Add("h2");
-        heading.Bind(TextBlock.TextProperty, new Binding("Heading"));
+        heading.Bind(TextBlock.TextProperty, new Binding("Title"));
         root.Children.Add(heading);
 
         var fields = new StackPanel();
         fields.Classes.Add("fields");
 
-        var title = SavingTextBox("Title", Texts.Common.Title, Texts.SourceDialogs.TitlePlaceholder);
+        var title = SavingTextBox("SourceTitle", Texts.Common.Title, Texts.SourceDialogs.TitlePlaceholder);
         FocusOnShow.SetIsEnabled(title, true);
         fields.Children.Add(Field(Label(Texts.Common.Title), title));
 
@@ -50,15 +50,15 @@ public partial class SourceDialogView : UserControl
             MinimumPrefixLength = 0,
             PlaceholderText = Texts.SourceDialogs.TypePlaceholder
         };
-        type.Bind(AutoCompleteBox.TextProperty, new Binding("SourceType"));
-        type.Bind(AutoCompleteBox.ItemsSourceProperty, new Binding("TypeSuggestions"));
+        type.Bind(AutoCompleteBox.TextProperty, new Binding("Type"));
+        type.Bind(AutoCompleteBox.ItemsSourceProperty, new Binding("KnownTypes"));
         AutomationProperties.SetName(type, Texts.Common.Type);
 
         var classification = new ComboBox { HorizontalAlignment = HorizontalAlignment.Stretch };
-        classification.Bind(ItemsControl.ItemsSourceProperty, new Binding("ClassificationOptions"));
+        classification.Bind(ItemsControl.ItemsSourceProperty, new Binding("Classifications"));
         classification.Bind(SelectingItemsControl.SelectedItemProperty, new Binding("SelectedClassification"));
         AutomationProperties.SetName(classification, Texts.Sources.FieldClassification);
-        classification.ItemTemplate = new FuncDataTemplate<TreeOption>((_, _) => CreateTreeOptionItem());
+        classification.ItemTemplate = new FuncDataTemplate<TreeOption>((_, _) => CreateOptionText());
 
         fields.Children.Add(FieldRow(
             Field(Label(Texts.Common.Type), type),
@@ -73,14 +73,14 @@ public partial class SourceDialogView : UserControl
 
         var publisherField = Field(Label(Texts.Sources.FieldPublisher),
             SavingTextBox("Publisher", Texts.Sources.FieldPublisher, null));
-        publisherField.Bind(Visual.IsVisibleProperty, new Binding("ShowPublisher"));
+        publisherField.Bind(Visual.IsVisibleProperty, new Binding("ShowsPublisher"));
         fields.Children.Add(publisherField);
 
         var repository = new ComboBox { HorizontalAlignment = HorizontalAlignment.Stretch };
         repository.Bind(ItemsControl.ItemsSourceProperty, new Binding("Repositories"));
         repository.Bind(SelectingItemsControl.SelectedItemProperty, new Binding("SelectedRepository"));
         AutomationProperties.SetName(repository, Texts.Common.Repository);
-        repository.ItemTemplate = new FuncDataTemplate<RepositoryChoice>((_, _) => CreateRepositoryChoiceItem());
+        repository.ItemTemplate = new FuncDataTemplate<RepositoryChoice>((_, _) => CreateOptionText());
 
         var callNumber = SavingTextBox("CallNumber", Texts.SourceDialogs.CallNumber, Texts.SourceDialogs.CallNumberPlaceholder);
         callNumber.Bind(InputElement.IsEnabledProperty, new Binding("HasRepository"));
@@ -90,16 +90,16 @@ public partial class SourceDialogView : UserControl
             Field(Label(Texts.SourceDialogs.CallNumber), callNumber)));
 
         var callNumberHelp = HelpText();
-        callNumberHelp.Bind(TextBlock.TextProperty, new Binding("CallNumberHelp"));
-        callNumberHelp.Bind(Visual.IsVisibleProperty, new Binding("ShowCallNumberHelp"));
+        callNumberHelp.Bind(TextBlock.TextProperty, new Binding("OtherHoldingsText"));
+        callNumberHelp.Bind(Visual.IsVisibleProperty, new Binding("HasOtherHoldings"));
         fields.Children.Add(callNumberHelp);
 
         var coverage = new ItemsControl();
-        coverage.Bind(ItemsControl.ItemsSourceProperty, new Binding("CoverageRows"));
+        coverage.Bind(ItemsControl.ItemsSourceProperty, new Binding("Coverage"));
         AutomationProperties.SetName(coverage, Texts.SourceDialogs.WhatItRecords);
-        coverage.ItemTemplate = new FuncDataTemplate<SourceCoverageRow>((_, _) => CreateCoverageRowItem());
+        coverage.ItemTemplate = new FuncDataTemplate<SourceCoverageRow>((_, _) => (Control)XamlClosure_64.Build_3(null!));
         fields.Children.Add(Field(Label(Texts.SourceDialogs.WhatItRecords),
-            EditorRows(coverage, AddButton("AddCoverageRowCommand", Texts.SourceDialogs.AddRecordsCovered))));
+            EditorRows(coverage, AddButton("AddCoverageCommand", Texts.SourceDialogs.AddRecordsCovered))));
 
         fields.Children.Add(Field(Label(Texts.SourceDialogs.ResponsibleAgency),
             SavingTextBox("Agency", Texts.SourceDialogs.ResponsibleAgency, Texts.SourceDialogs.AgencyPlaceholder)));
@@ -107,15 +107,15 @@ public partial class SourceDialogView : UserControl
         var links = new ItemsControl();
         links.Bind(ItemsControl.ItemsSourceProperty, new Binding("Links"));
         AutomationProperties.SetName(links, Texts.Common.Links);
-        links.ItemTemplate = new FuncDataTemplate<WebLinkRow>((_, _) => CreateWebLinkRowItem());
+        links.ItemTemplate = new FuncDataTemplate<WebLinkRow>((_, _) => CreateLinkRow());
         fields.Children.Add(Field(Label(Texts.Common.Links),
             EditorRows(links, AddButton("AddLinkCommand", Texts.SourceDialogs.AddLink))));
 
         var collections = new ItemsControl();
         collections.Bind(ItemsControl.ItemsSourceProperty, new Binding("Collections"));
         AutomationProperties.SetName(collections, Texts.Common.Collections);
-        collections.ItemsPanel = new FuncTemplate<Panel?>(() => CreateCollectionsPanel());
-        collections.ItemTemplate = new FuncDataTemplate<CollectionChoice>((_, _) => CreateCollectionChip());
+        collections.ItemsPanel = ChipsPanelTemplate;
+        collections.ItemTemplate = new FuncDataTemplate<CollectionChoice>((_, _) => CreateChip());
 
         var addToCollection = new ComboBox
         {
@@ -124,13 +124,13 @@ public partial class SourceDialogView : UserControl
         };
         addToCollection.Bind(ItemsControl.ItemsSourceProperty, new Binding("AvailableCollections"));
         addToCollection.Bind(SelectingItemsControl.SelectedItemProperty, new Binding("CollectionToAdd"));
-        addToCollection.Bind(Visual.IsVisibleProperty, new Binding("HasAvailableCollections"));
+        addToCollection.Bind(Visual.IsVisibleProperty, new Binding("HasAnyCollection"));
         AutomationProperties.SetName(addToCollection, Texts.SourceDialogs.AddToCollection);
-        addToCollection.ItemTemplate = new FuncDataTemplate<CollectionChoice>((_, _) => CreateCollectionChoiceItem());
+        addToCollection.ItemTemplate = new FuncDataTemplate<CollectionChoice>((_, _) => CreateOptionText());
 
         var noCollectionsHelp = HelpText();
         noCollectionsHelp.Text = Texts.SourceDialogs.NoCollectionsHelp;
-        noCollectionsHelp.Bind(Visual.IsVisibleProperty, new Binding("!HasAvailableCollections"));
+        noCollectionsHelp.Bind(Visual.IsVisibleProperty, new Binding("!HasAnyCollection"));
 
         fields.Children.Add(Field(Label(Texts.Common.Collections), collections, addToCollection, noCollectionsHelp));
 
@@ -144,7 +144,7 @@ public partial class SourceDialogView : UserControl
         AutomationProperties.SetName(note, Texts.Common.Note);
 
         var noteField = Field(Label(Texts.Common.Note), note);
-        noteField.Bind(Visual.IsVisibleProperty, new Binding("ShowNote"));
+        noteField.Bind(Visual.IsVisibleProperty, new Binding("IsAdd"));
         fields.Children.Add(noteField);
 
         var scroller = new ScrollViewer
@@ -167,7 +167,7 @@ public partial class SourceDialogView : UserControl
         delete.Classes.Add("flat");
         delete.Classes.Add("danger");
         delete.Bind(Button.CommandProperty, new Binding("DeleteCommand"));
-        delete.Bind(Visual.IsVisibleProperty, new Binding("CanDelete"));
+        delete.Bind(Visual.IsVisibleProperty, new Binding("IsEdit"));
         footer.Children.Add(delete);
 
         var buttons = new StackPanel();
@@ -176,14 +176,14 @@ public partial class SourceDialogView : UserControl
 
         var cancel = new Button();
         cancel.Classes.Add("outlined");
-        cancel.Bind(ContentControl.ContentProperty, new Binding("CancelLabel"));
+        cancel.Bind(ContentControl.ContentProperty, new Binding("CancelText"));
         cancel.Bind(Button.CommandProperty, new Binding("CancelCommand"));
         buttons.Children.Add(cancel);
 
         var save = new Button();
         save.Classes.Add("primary");
-        save.Bind(ContentControl.ContentProperty, new Binding("SaveLabel"));
-        save.Bind(Button.CommandProperty, new Binding("SaveCommand"));
+        save.Bind(ContentControl.ContentProperty, new Binding("ConfirmText"));
+        save.Bind(Button.CommandProperty, new Binding("ConfirmCommand"));
         buttons.Children.Add(save);
 
         footer.Children.Add(buttons);
@@ -253,7 +253,7 @@ public partial class SourceDialogView : UserControl
         var binding = new KeyBinding { Gesture = KeyGesture.Parse("Enter") };
         // The source is this view, so the command is read from the current DataContext even when
         // the binding sits on a key binding outside the visual tree.
-        binding.Bind(KeyBinding.CommandProperty, new Binding("DataContext.SaveCommand") { Source = this });
+        binding.Bind(KeyBinding.CommandProperty, new Binding("DataContext.ConfirmCommand") { Source = this });
         return binding;
     }
 

@@ -70,11 +70,11 @@ namespace Solnolio.UI.Views {
                 typeScroller.HorizontalScrollBarVisibility = ScrollBarVisibility.Disabled;
                 ItemsControl typeList = new ItemsControl();
                 typeScroller.Content = typeList;
-                typeList.Bind(ItemsControl.ItemsSourceProperty, new Binding("TypeOptions"));
+                typeList.Bind(ItemsControl.ItemsSourceProperty, new Binding("EventTypes"));
                 // Each option is built by Build_4 with the same service provider; the template
                 // ignores its arguments, and the option becomes the item's DataContext through the
                 // ItemsControl.
-                typeList.ItemTemplate = new FuncDataTemplate<EventTypeOption>((_, _) => (Control)Build_4(serviceProvider));
+                typeList.ItemTemplate = new FuncDataTemplate<EventTypeOption>((_, _) => CreateOptionCheckBox());
                 typePicker.Flyout = typeFlyout;
                 
                 Grid pickerContent = new Grid();
@@ -85,7 +85,7 @@ namespace Solnolio.UI.Views {
                 pickerContent.Children.Add(selectedTypes);
                 // The button face shows the chosen types as one text, trimmed with an ellipsis so
                 // a long selection cannot push the chevron out of its Auto column.
-                selectedTypes.Bind(TextBlock.TextProperty, new Binding("SelectedTypesText"));
+                selectedTypes.Bind(TextBlock.TextProperty, new Binding("EventTypesText"));
                 selectedTypes.TextTrimming = TextTrimming.CharacterEllipsis;
                 Icon chevron = CreateIcon("Solnolio.Icon.ChevronDown");
                 pickerContent.Children.Add(chevron);
@@ -107,7 +107,7 @@ namespace Solnolio.UI.Views {
                 periodField.Children.Add(period);
                 // The date field takes the row's Period object as its whole DataContext, so its
                 // inner bindings resolve against that object rather than against the row.
-                period.Bind(StyledElement.DataContextProperty, new Binding("Period"));
+                period.Bind(StyledElement.DataContextProperty, new Binding("Date"));
                 
                 StackPanel placeField = new StackPanel();
                 fieldRow.Children.Add(placeField);

@@ -31,7 +31,7 @@ namespace Solnolio.UI.Views
         private static Control CreateOptionCheckBox()
         {
             var checkBox = new CheckBox();
-            checkBox.Bind(CheckBox.IsCheckedProperty, new Binding("IsSelected"));
+            checkBox.Bind(CheckBox.IsCheckedProperty, new Binding("IsChecked"));
             checkBox.Bind(ContentControl.ContentProperty, new Binding("Name"));
             return checkBox;
         }
@@ -61,7 +61,7 @@ namespace Solnolio.UI.Views
                 ItemTemplate = new FuncDataTemplate<TreeOption>((_, _) => CreateOptionText())
             };
             kind.Bind(ComboBox.ItemsSourceProperty, new Binding("Kinds"));
-            kind.Bind(ComboBox.SelectedItemProperty, new Binding("Kind"));
+            kind.Bind(ComboBox.SelectedItemProperty, new Binding("SelectedType"));
             AutomationProperties.SetName(kind, Texts.Common.KindOfLink);
             grid.Children.Add(kind);
 
@@ -128,7 +128,7 @@ namespace Solnolio.UI.Views
             // Binds through the nearest ancestor UserControl's DataContext, so the command lives
             // on the dialog's view model rather than on the chip item. The parameter binding below
             // passes the chip's own item, which tells the command which collection to take out.
-            remove.Bind(Button.CommandProperty, new Binding("DataContext.RemoveFromCollectionCommand")
+            remove.Bind(Button.CommandProperty, new Binding("DataContext.RemoveCollectionCommand")
             {
                 RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor)
                 {
@@ -139,7 +139,7 @@ namespace Solnolio.UI.Views
             ToolTip.SetTip(remove, Texts.SourceDialogs.TakeOutOfCollection);
             // The accessible name is bound per item instead of set to fixed text. Each remove
             // button can then name its own collection, while the tooltip stays generic.
-            remove.Bind(AutomationProperties.NameProperty, new Binding("RemoveLabel"));
+            remove.Bind(AutomationProperties.NameProperty, new Binding("RemoveName"));
             remove.Content = CreateCloseIcon(11);
             panel.Children.Add(remove);
 
