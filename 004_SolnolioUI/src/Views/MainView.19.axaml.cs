@@ -1,4 +1,3 @@
-using Solnolio.Core.Domain;
 using Solnolio.Core.Localization;
 using Solnolio.UI.Controls;
 using Solnolio.UI.ViewModels;
@@ -19,42 +18,8 @@ namespace Solnolio.UI.Views;
 /// </summary>
 public partial class MainView : UserControl
 {
-    public MainView ()
-    {
-        InitializeComponent ();
-        // The person editor is a modal with its OWN view (EditorModal), stacked above the
-        // always-matched main modal by the generic dialog grid — register how to render it and
-        // reach the main view for the fields it presents.
-        DialogRenderer.Register<PersonEditorViewModel> (new EditorModal<PersonEditorViewModel> (this));
-        // The event editor is a persistent modal stacked above the person editor, reusing the
-        // same generic host. Registered only in the SINGLE-window profile: in the show-all
-        // (all-windows) profile `EventEditorHost` hosts the view THERE instead — registering
-        // both would stack two editors over the main window in the default layout. The
-        // renderer's `IsOpen` flips when the VM opens.
-        if (!App.ShowAllWindows)
-            DialogRenderer.Register<EventEditorViewModel> (new EventEditorModal (this));
-
-        // Universal link-picker hook for any editor stacked ABOVE the person editor: a picker
-        // replaces the top modal and just hands back a person, so once this MainView (beneath
-        // the front modal) sees a <see cref="PersonLinkPicker.PersonPickedRequestedEvent"/>,
-        // apply the pick itself — the person editor below is the relations owner.
-        AddHandler (
-            PersonLinkPicker.PersonPickedRequestedEvent,
-            (_, e) =>
-            {
-                // Only a picker whose DataContext is the person editor is answered here; picks
-                // from other pickers, or events with no pick, fall through untouched.
-                if (e.Source is PersonLinkPicker
-                {
-                    DataContext : PersonEditorViewModel editor
-                } && e.Pick is { } pick)
-                    editor.HandlePersonPicked (pick.PersonId, pick.Phase);
-            }
-        );
-    }
-
     /// <summary>The event editor dialog: heading, the scrolling field list and the button bar.</summary>
-    internal static Control BuildEventEditorDialog ()
+    internal Control BuildEventEditorDialog ()
     {
         // Rows: heading sized to content, fields take all remaining height and scroll, buttons
         // sized to content and pinned at the bottom.
@@ -74,9 +39,9 @@ public partial class MainView : UserControl
         {
             Classes = { "event-types" },
             [!ItemsControl.ItemsSourceProperty] = new Binding ("TypeMenu.Items"),
-            [!SelectingItemsControl.SelectedItemProperty] = new Binding ("TypeMenu.SelectedItem"),
+            [!SelectingItemsControl.SelectedItemProperty] = new Binding ("TypeMenu.Selected"),
             HorizontalAlignment = HorizontalAlignment.Stretch,
-            ItemTemplate = new FuncDataTemplate<EventTypeMenuItem> ((_, _) => BuildEventTypeItem ()),
+            ItemTemplate = new FuncDataTemplate<EventTypeMenuItem> ((_, _) => BuildHeadingText ()),
         };
         // Type is the only field given initial focus, so the dialog opens ready to choose the
         // event type.
@@ -86,13 +51,13 @@ public partial class MainView : UserControl
 
         // Value, with its research-task button
         fields.Children.Add (ShownField (
-            "ShowValue",
+            "ShowsValue",
             BoundSettingName ("ValueLabel"),
             SaveOnEnter (new TextBox
             {
                 [!TextBox.TextProperty] = new Binding ("Value"),
                 [!AutomationProperties.NameProperty] = new Binding ("ValueLabel"),
-                InnerRightContent = new FieldTaskButton { [!StyledElement.DataContextProperty] = new Binding ("ValueTask") },
+                InnerRightContent = new FieldTaskButton { [!StyledElement.DataContextProperty] = new Binding ("ValueResearchTask") },
             })));
 
         // Descriptor
@@ -102,7 +67,7 @@ public partial class MainView : UserControl
             [!AutomationProperties.NameProperty] = new Binding ("DescriptorLabel"),
         });
         ToolTip.SetTip (descriptor, Texts.Events.DescriptorTip);
-        fields.Children.Add (ShownField ("ShowDescriptor", BoundSettingName ("DescriptorLabel"), descriptor));
+        fields.Children.Add (ShownField ("ShowsDescriptor", BoundSettingName ("DescriptorLabel"), descriptor));
 
         // Date and place
         var datePlace = new Grid { Classes = { "field-row" }, ColumnDefinitions = new ColumnDefinitions ("2*,3*") };
@@ -132,8 +97,8 @@ public partial class MainView : UserControl
             Classes = { "outlined", "square" },
             HorizontalAlignment = HorizontalAlignment.Left,
             VerticalAlignment = VerticalAlignment.Bottom,
-            [!Button.CommandProperty] = new Binding ("LookupCoordinatesCommand"),
-            [!Visual.IsVisibleProperty] = new Binding ("CanLookupCoordinates"),
+            [!Button.CommandProperty] = new Binding ("LookUpCoordinatesCommand"),
+            [!Visual.IsVisibleProperty] = new Binding ("OffersLookup"),
             Content = Glyph ("Solnolio.Icon.Globe"),
         };
         Grid.SetColumn (lookup, 2);
@@ -150,7 +115,7 @@ public partial class MainView : UserControl
             new TextBlock
             {
                 Classes = { "small-help", "muted" },
-                [!TextBlock.TextProperty] = new Binding ("CoordinatesHint"),
+                [!TextBlock.TextProperty] = new Binding ("CoordinatesHelp"),
             }));
 
         // Description
@@ -175,7 +140,7 @@ public partial class MainView : UserControl
         {
             Classes = { "chip" },
             Margin = new Thickness (0),
-            Child = new TextBlock { [!TextBlock.TextProperty] = new Binding ("ParticipantCount") },
+            Child = new TextBlock { [!TextBlock.TextProperty] = new Binding ("ParticipationText") },
         });
         participants.Children.Add (participantsHeader);
 
@@ -189,41 +154,41 @@ public partial class MainView : UserControl
 
         var partner = new ComboBox
         {
-            [!ItemsControl.ItemsSourceProperty] = new Binding ("PartnerChoices"),
+            [!ItemsControl.ItemsSourceProperty] = new Binding ("Partners"),
             [!SelectingItemsControl.SelectedItemProperty] = new Binding ("SelectedPartner"),
             HorizontalAlignment = HorizontalAlignment.Stretch,
-            [!Visual.IsVisibleProperty] = new Binding ("ShowPartnerChoices"),
+            [!Visual.IsVisibleProperty] = new Binding ("ShowsPartnerChoice"),
             PlaceholderText = Texts.Events.ChooseRecordedPartner,
-            ItemTemplate = new FuncDataTemplate<PartnerChoice> ((_, _) => BuildPartnerChoice ()),
+            ItemTemplate = new FuncDataTemplate<PartnerChoice> ((_, _) => new TextBlock { [!TextBlock.TextProperty] = new Binding ("Name") }),
         };
         AutomationProperties.SetName (partner, Texts.Events.Partner);
         participants.Children.Add (partner);
 
-        var pickerHost = new Panel { [!Visual.IsVisibleProperty] = new Binding ("ShowParticipantPicker") };
-        pickerHost.Children.Add (new PersonPicker { [!StyledElement.DataContextProperty] = new Binding ("ParticipantPicker") });
+        var pickerHost = new Panel { [!Visual.IsVisibleProperty] = new Binding ("CanAddParticipants") };
+        pickerHost.Children.Add (new PersonPicker { [!StyledElement.DataContextProperty] = new Binding ("ParticipantSearch") });
         participants.Children.Add (pickerHost);
 
         var participantHint = new TextBlock
         {
             Classes = { "small-help", "date-preview" },
-            [!TextBlock.TextProperty] = new Binding ("ParticipantHint"),
-            [!Visual.IsVisibleProperty] = new Binding ("HasParticipantHint"),
+            [!TextBlock.TextProperty] = new Binding ("ParticipationHelp"),
+            [!Visual.IsVisibleProperty] = new Binding ("HasParticipationHelp"),
         };
         // The hint switches to the warning style only while ParticipantHintIsWarning is true;
         // otherwise it keeps the plain help look.
-        participantHint.BindClass ("warning", new Binding ("ParticipantHintIsWarning"), null!);
+        participantHint.BindClass ("warning", new Binding ("ParticipationHelpIsWarning"), null!);
         participants.Children.Add (participantHint);
 
         fields.Children.Add (new Border { Classes = { "participants" }, Child = participants });
 
         // Citations
-        var citations = new Panel { [!Visual.IsVisibleProperty] = new Binding ("ShowCitations") };
+        var citations = new Panel { [!Visual.IsVisibleProperty] = new Binding ("HasCitations") };
         citations.Children.Add (new FactCitationsView { [!StyledElement.DataContextProperty] = new Binding ("Citations") });
         fields.Children.Add (citations);
 
         // Media
         fields.Children.Add (ShownField (
-            "ShowMedia",
+            "HasMedia",
             SettingName (Texts.Common.Media),
             new EditorMediaStrip { [!StyledElement.DataContextProperty] = new Binding ("Media") }));
 
@@ -234,7 +199,7 @@ public partial class MainView : UserControl
             PlaceholderText = Texts.Events.PlaceDetailPlaceholder,
         });
         AutomationProperties.SetName (placeDetail, Texts.Events.PlaceDetail);
-        fields.Children.Add (ShownField ("ShowPlaceDetail", SettingName (Texts.Events.PlaceDetail), placeDetail));
+        fields.Children.Add (ShownField ("ShowsPlaceDetail", SettingName (Texts.Events.PlaceDetail), placeDetail));
 
         // Age
         var age = SaveOnEnter (new TextBox
@@ -243,19 +208,19 @@ public partial class MainView : UserControl
             PlaceholderText = Texts.Events.AgePlaceholder,
         });
         AutomationProperties.SetName (age, Texts.Events.Age);
-        fields.Children.Add (ShownField ("ShowAge", SettingName (Texts.Events.Age), age));
+        fields.Children.Add (ShownField ("ShowsAge", SettingName (Texts.Events.Age), age));
 
         // Cause
         var cause = SaveOnEnter (new TextBox { [!TextBox.TextProperty] = new Binding ("Cause") });
         AutomationProperties.SetName (cause, Texts.Events.Cause);
-        fields.Children.Add (ShownField ("ShowCause", SettingName (Texts.Events.Cause), cause));
+        fields.Children.Add (ShownField ("ShowsCause", SettingName (Texts.Events.Cause), cause));
 
         // Did not happen
         var didNotHappen = new CheckBox
         {
             [!ToggleButton.IsCheckedProperty] = new Binding ("DidNotHappen"),
             Content = Texts.Events.DidNotHappen,
-            [!Visual.IsVisibleProperty] = new Binding ("ShowDidNotHappen"),
+            [!Visual.IsVisibleProperty] = new Binding ("ShowsNotHappened"),
         };
         ToolTip.SetTip (didNotHappen, Texts.Events.DidNotHappenTip);
         fields.Children.Add (didNotHappen);
@@ -279,7 +244,7 @@ public partial class MainView : UserControl
         {
             Classes = { "flat", "danger" },
             [!Button.CommandProperty] = new Binding ("DeleteCommand"),
-            [!Visual.IsVisibleProperty] = new Binding ("CanDelete"),
+            [!Visual.IsVisibleProperty] = new Binding ("IsEdit"),
             VerticalAlignment = VerticalAlignment.Bottom,
             Content = NavItem ("Solnolio.Icon.Trash", Texts.Common.DeleteEllipsis),
         });
@@ -287,7 +252,7 @@ public partial class MainView : UserControl
         var addTask = new Button
         {
             Classes = { "flat" },
-            [!Button.CommandProperty] = new Binding ("AddTaskCommand"),
+            [!Button.CommandProperty] = new Binding ("AddResearchTaskCommand"),
             [!Visual.IsVisibleProperty] = new Binding ("CanAddTask"),
             VerticalAlignment = VerticalAlignment.Bottom,
             Content = NavItem ("Solnolio.Icon.Research", Texts.Events.AddTask),
@@ -307,8 +272,8 @@ public partial class MainView : UserControl
         dialogButtons.Children.Add (new Button
         {
             Classes = { "primary" },
-            [!ContentControl.ContentProperty] = new Binding ("SaveText"),
-            [!Button.CommandProperty] = new Binding ("SaveCommand"),
+            [!ContentControl.ContentProperty] = new Binding ("ConfirmText"),
+            [!Button.CommandProperty] = new Binding ("ConfirmCommand"),
         });
         buttons.Children.Add (dialogButtons);
 
@@ -345,7 +310,7 @@ public partial class MainView : UserControl
             box.KeyBindings.Add (new KeyBinding
             {
                 Gesture = KeyGesture.Parse ("Enter"),
-                [!KeyBinding.CommandProperty] = new Binding ("SaveCommand"),
+                [!KeyBinding.CommandProperty] = new Binding ("ConfirmCommand"),
             });
             return box;
         }
@@ -355,7 +320,7 @@ public partial class MainView : UserControl
             var box = new TextBox
             {
                 Classes = { "readonly" },
-                [!TextBox.TextProperty] = new Binding (path, BindingMode.OneWay),
+                [!TextBox.TextProperty] = new Binding (path) { Mode = BindingMode.OneWay },
                 IsReadOnly = true,
             };
             AutomationProperties.SetName (box, name);

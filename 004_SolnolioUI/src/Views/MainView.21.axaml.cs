@@ -50,14 +50,14 @@ public partial class MainView : UserControl
         DockPanel.SetDock(lifespan, Dock.Right);
         lifespan.Classes.Add("muted");
         lifespan.Classes.Add("small");
-        lifespan.Bind(TextBlock.TextProperty, new Binding("Lifespan"));
-        lifespan.Bind(Visual.IsVisibleProperty, new Binding("HasLifespan"));
+        lifespan.Bind(TextBlock.TextProperty, new Binding("Life"));
+        lifespan.Bind(Visual.IsVisibleProperty, new Binding("HasLife"));
         nameLife.Children.Add(lifespan);
 
         // Gets both the structured name parts and the plain display name.
         var name = new NameBlock { VerticalAlignment = VerticalAlignment.Center };
-        name.Bind(NameBlock.PersonNameProperty, new Binding("NameParts"));
-        name.Bind(NameBlock.TextProperty, new Binding("DisplayName"));
+        name.Bind(NameBlock.PersonNameProperty, new Binding("Parts"));
+        name.Bind(NameBlock.TextProperty, new Binding("Name"));
         nameLife.Children.Add(name);
         grid.Children.Add(nameLife);
 
@@ -69,11 +69,11 @@ public partial class MainView : UserControl
         };
         Grid.SetColumn(position, 2);
         position.Bind(TextBox.TextProperty, new Binding("Position"));
-        position.Bind(Visual.IsVisibleProperty, new Binding("CanEditPosition"));
+        position.Bind(Visual.IsVisibleProperty, new Binding("ShowsPosition"));
         ToolTip.SetTip(position, Texts.Events.PositionTip);
         // The screen-reader label is built from DisplayName so each row's field names its own
         // person.
-        position.Bind(AutomationProperties.NameProperty, new Binding("DisplayName") { Converter = EditorLabels.PositionOf });
+        position.Bind(AutomationProperties.NameProperty, new Binding("Name") { Converter = EditorLabels.PositionOf });
         grid.Children.Add(position);
 
         // roleText and roleChoice share column 3; visibility comes from IsRoleReadOnly and
@@ -81,8 +81,8 @@ public partial class MainView : UserControl
         var roleText = new TextBlock();
         Grid.SetColumn(roleText, 3);
         roleText.Classes.Add("participant-role");
-        roleText.Bind(TextBlock.TextProperty, new Binding("RoleLabel"));
-        roleText.Bind(Visual.IsVisibleProperty, new Binding("IsRoleReadOnly"));
+        roleText.Bind(TextBlock.TextProperty, new Binding("RoleText"));
+        roleText.Bind(Visual.IsVisibleProperty, new Binding("ShowsRoleText"));
         grid.Children.Add(roleText);
 
         var roleChoice = new ComboBox
@@ -92,13 +92,12 @@ public partial class MainView : UserControl
             VerticalAlignment = VerticalAlignment.Center,
         };
         Grid.SetColumn(roleChoice, 3);
-        roleChoice.Bind(ItemsControl.ItemsSourceProperty, new Binding("RoleChoices"));
+        roleChoice.Bind(ItemsControl.ItemsSourceProperty, new Binding("Roles"));
         roleChoice.Bind(ComboBox.SelectedItemProperty, new Binding("SelectedRole"));
-        roleChoice.Bind(Visual.IsVisibleProperty, new Binding("IsRoleEditable"));
-        roleChoice.Bind(AutomationProperties.NameProperty, new Binding("DisplayName") { Converter = EditorLabels.RoleOf });
-        // Each role entry is rebuilt by BuildRoleChoiceItem; the template only applies to
-        // RoleChoice items, so RoleChoices should hold that type.
-        roleChoice.ItemTemplate = new FuncDataTemplate<RoleChoice>((_, _) => BuildRoleChoiceItem());
+        roleChoice.Bind(Visual.IsVisibleProperty, new Binding("ChoosesRole"));
+        roleChoice.Bind(AutomationProperties.NameProperty, new Binding("Name") { Converter = EditorLabels.RoleOf });
+        // Each role entry shows its name.
+        roleChoice.ItemTemplate = new FuncDataTemplate<RoleChoice>((_, _) => new TextBlock { [!TextBlock.TextProperty] = new Binding("Name") });
         grid.Children.Add(roleChoice);
 
         var remove = new Button
@@ -112,7 +111,7 @@ public partial class MainView : UserControl
         remove.Bind(Button.CommandProperty, new Binding("RemoveCommand"));
         remove.Bind(Visual.IsVisibleProperty, new Binding("CanRemove"));
         ToolTip.SetTip(remove, Texts.Events.RemoveFromEvent);
-        remove.Bind(AutomationProperties.NameProperty, new Binding("DisplayName") { Converter = EditorLabels.Remove });
+        remove.Bind(AutomationProperties.NameProperty, new Binding("Name") { Converter = EditorLabels.Remove });
         var closeIcon = new Icon { Size = 14 };
         closeIcon.SetValue(Icon.DataProperty, this.FindResource("Solnolio.Icon.Close"));
         remove.Content = closeIcon;
@@ -129,7 +128,7 @@ public partial class MainView : UserControl
         Grid.SetColumn(lockIcon, 4);
         lockIcon.Classes.Add("muted");
         lockIcon.SetValue(Icon.DataProperty, this.FindResource("Solnolio.Icon.Lock"));
-        lockIcon.Bind(Visual.IsVisibleProperty, new Binding("IsFixedParticipant"));
+        lockIcon.Bind(Visual.IsVisibleProperty, new Binding("IsLocked"));
         ToolTip.SetTip(lockIcon, Texts.Events.AlwaysTakesPart);
         grid.Children.Add(lockIcon);
 

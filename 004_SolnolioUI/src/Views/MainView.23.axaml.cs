@@ -2,12 +2,14 @@ using Avalonia;
 using Avalonia.Automation;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
+using Avalonia.Controls.Templates;
 using Avalonia.Data;
 using Avalonia.Data.Converters;
 using Avalonia.Layout;
 using Avalonia.Media;
 using Solnolio.Core.Localization;
 using Solnolio.UI.Controls;
+using Solnolio.UI.ViewModels;
 
 namespace Solnolio.UI.Views;
 
@@ -47,17 +49,17 @@ public partial class MainView : UserControl
 
         var nameFields = new NameFields();
         // Rebinds the DataContext so NameFields binds relative to the Name object, and
-        // "Name.Warning" below reads the same object from the dialog's context.
+        // "Name.Preview" below reads the same object from the dialog's context.
         nameFields.Bind(StyledElement.DataContextProperty, new Binding("Name"));
         fields.Children.Add(nameFields);
 
         var nameHint = new TextBlock();
         nameHint.Classes.Add("small-help");
         nameHint.Classes.Add("muted");
-        nameHint.Bind(TextBlock.TextProperty, new Binding("Name.Warning"));
-        // Hidden while Name.Warning is null; an empty string still counts as not null and shows an
+        nameHint.Bind(TextBlock.TextProperty, new Binding("Name.Preview"));
+        // Hidden while Name.Preview is null; an empty string still counts as not null and shows an
         // empty line.
-        nameHint.Bind(Visual.IsVisibleProperty, new Binding("Name.Warning") { Converter = ObjectConverters.IsNotNull });
+        nameHint.Bind(Visual.IsVisibleProperty, new Binding("Name.Preview") { Converter = ObjectConverters.IsNotNull });
         fields.Children.Add(nameHint);
 
         var duplicatesHeading = new TextBlock();
@@ -65,7 +67,7 @@ public partial class MainView : UserControl
         duplicatesHeading.Classes.Add("small-help");
         duplicatesHeading.Bind(TextBlock.TextProperty, new Binding("DuplicatesHeading"));
 
-        var duplicateList = new ItemsControl { ItemTemplate = CreateDuplicateTemplate() };
+        var duplicateList = new ItemsControl { ItemTemplate = new FuncDataTemplate<DuplicateCandidate>((_, _) => BuildDuplicateRow()) };
         duplicateList.Bind(ItemsControl.ItemsSourceProperty, new Binding("Duplicates"));
         AutomationProperties.SetName(duplicateList, Texts.Edit.PossibleDuplicates);
 
@@ -87,12 +89,12 @@ public partial class MainView : UserControl
         var sexChoice = new ListBox
         {
             HorizontalAlignment = HorizontalAlignment.Left,
-            ItemsPanel = CreateSexItemsPanel(),
-            ItemTemplate = CreateSexOptionTemplate(),
+            ItemsPanel = CreateSegmentedItemsPanel(),
+            ItemTemplate = CreateTreeOptionTemplate(),
         };
         sexChoice.Classes.Add("segmented");
-        sexChoice.Bind(ItemsControl.ItemsSourceProperty, new Binding("SexOptions"));
-        // SelectedSex must be one of the SexOptions instances; a value that no item equals leaves
+        sexChoice.Bind(ItemsControl.ItemsSourceProperty, new Binding("SexChoices"));
+        // SelectedSex must be one of the SexChoices instances; a value that no item equals leaves
         // no segment selected.
         sexChoice.Bind(SelectingItemsControl.SelectedItemProperty, new Binding("SelectedSex"));
         AutomationProperties.SetName(sexChoice, Texts.Common.Sex);
@@ -105,7 +107,7 @@ public partial class MainView : UserControl
         };
         sexGuessed.Classes.Add("small-help");
         sexGuessed.Classes.Add("muted");
-        sexGuessed.Bind(Visual.IsVisibleProperty, new Binding("IsSexGuessed"));
+        sexGuessed.Bind(Visual.IsVisibleProperty, new Binding("SexIsGuessed"));
         sexField.Children.Add(sexGuessed);
         fields.Children.Add(sexField);
 
@@ -116,12 +118,12 @@ public partial class MainView : UserControl
         var livingChoice = new ListBox
         {
             HorizontalAlignment = HorizontalAlignment.Left,
-            ItemsPanel = CreateLivingItemsPanel(),
-            ItemTemplate = CreateLivingOptionTemplate(),
+            ItemsPanel = CreateSegmentedItemsPanel(),
+            ItemTemplate = CreateTreeOptionTemplate(),
         };
         livingChoice.Classes.Add("segmented");
-        livingChoice.Bind(ItemsControl.ItemsSourceProperty, new Binding("LivingOptions"));
-        // The same rule as for sex applies: SelectedLiving must match an item from LivingOptions.
+        livingChoice.Bind(ItemsControl.ItemsSourceProperty, new Binding("LivingChoices"));
+        // The same rule as for sex applies: SelectedLiving must match an item from LivingChoices.
         livingChoice.Bind(SelectingItemsControl.SelectedItemProperty, new Binding("SelectedLiving"));
         AutomationProperties.SetName(livingChoice, Texts.Common.Living);
         livingField.Children.Add(livingChoice);
@@ -129,9 +131,9 @@ public partial class MainView : UserControl
         var livingHint = new TextBlock();
         livingHint.Classes.Add("small-help");
         livingHint.Classes.Add("muted");
-        livingHint.Bind(TextBlock.TextProperty, new Binding("LivingHint"));
-        // Same rule as the name hint: visible for any non-null LivingHint, including an empty one.
-        livingHint.Bind(Visual.IsVisibleProperty, new Binding("LivingHint") { Converter = ObjectConverters.IsNotNull });
+        livingHint.Bind(TextBlock.TextProperty, new Binding("LivingHelp"));
+        // Same rule as the name hint: visible for any non-null LivingHelp, including an empty one.
+        livingHint.Bind(Visual.IsVisibleProperty, new Binding("LivingHelp") { Converter = ObjectConverters.IsNotNull });
         livingField.Children.Add(livingHint);
         fields.Children.Add(livingField);
 
@@ -164,8 +166,8 @@ public partial class MainView : UserControl
         eventHeader.Children.Add(placeLabel);
         newEvents.Children.Add(eventHeader);
 
-        var eventRows = new ItemsControl { ItemTemplate = CreateNewEventRowTemplate() };
-        eventRows.Bind(ItemsControl.ItemsSourceProperty, new Binding("NewEvents"));
+        var eventRows = new ItemsControl { ItemTemplate = new FuncDataTemplate<NewEventRow>((_, _) => BuildNewEventEditor()) };
+        eventRows.Bind(ItemsControl.ItemsSourceProperty, new Binding("Events"));
         AutomationProperties.SetName(eventRows, Texts.Common.Events);
         newEvents.Children.Add(eventRows);
 
@@ -196,16 +198,13 @@ public partial class MainView : UserControl
         fields.Children.Add(newEvents);
 
         var relationshipsHeading = Label(Texts.Edit.RelationshipsHeading, "field-group");
-        // The heading and the content each bind HasRelationships, so both must keep the same path
+        // The heading and the content each bind ShowsRelations, so both must keep the same path
         // to appear and disappear together.
-        relationshipsHeading.Bind(Visual.IsVisibleProperty, new Binding("HasRelationships"));
+        relationshipsHeading.Bind(Visual.IsVisibleProperty, new Binding("ShowsRelations"));
         fields.Children.Add(relationshipsHeading);
 
-        var relationships = new ContentControl();
-        // The content is whatever object Relationships holds, displayed through a data template
-        // found for its type.
-        relationships.Bind(ContentControl.ContentProperty, new Binding("Relationships"));
-        relationships.Bind(Visual.IsVisibleProperty, new Binding("HasRelationships"));
+        var relationships = RelationTemplates.BuildNewRelationsPanel(new Binding("Relationships"));
+        relationships.Bind(Visual.IsVisibleProperty, new Binding("ShowsRelations"));
         fields.Children.Add(relationships);
 
         var noteField = new StackPanel();
@@ -270,5 +269,48 @@ public partial class MainView : UserControl
         var label = new TextBlock { Text = text };
         label.Classes.Add(cssClass);
         return label;
+    }
+
+    /// <summary>
+    /// One person already in the tree who may be the one entered, with the ways to take them
+    /// instead; the commands sit on the dialog, so they are reached through the dialog's context.
+    /// </summary>
+    private static Control BuildDuplicateRow()
+    {
+        var grid = new Grid { ColumnDefinitions = new ColumnDefinitions("*,Auto,Auto"), ColumnSpacing = 6 };
+        var name = new DockPanel { VerticalAlignment = VerticalAlignment.Center };
+        var life = new TextBlock { Margin = new Thickness(8, 0, 0, 0), [!TextBlock.TextProperty] = new Binding("Life") };
+        life.Classes.Add("muted");
+        life.Classes.Add("small");
+        DockPanel.SetDock(life, Dock.Right);
+        name.Children.Add(life);
+        name.Children.Add(new NameBlock { [!NameBlock.PersonNameProperty] = new Binding("Parts"), [!NameBlock.TextProperty] = new Binding("Name") });
+        grid.Children.Add(name);
+        grid.Children.Add(DialogCommand(1, Texts.Edit.Open, Texts.Edit.OpenInsteadTip, "OpenExistingCommand", EditorLabels.OpenInstead, null));
+        grid.Children.Add(DialogCommand(2, Texts.Edit.UseThisPerson, Texts.Edit.UseInsteadTip, "UseExistingCommand", EditorLabels.UseInstead, "CanUseExisting"));
+        return grid;
+
+        static Button DialogCommand(int column, string text, string tip, string command, IValueConverter label, string? shownWhen)
+        {
+            var button = new Button
+            {
+                Content = text,
+                [!Button.CommandProperty] = new Binding("DataContext." + command)
+                {
+                    RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(ItemsControl), AncestorLevel = 1 },
+                },
+                [!Button.CommandParameterProperty] = new Binding(),
+                [!AutomationProperties.NameProperty] = new Binding("Name") { Converter = label },
+            };
+            button.Classes.Add("flat");
+            ToolTip.SetTip(button, tip);
+            if (shownWhen is not null)
+                button.Bind(Visual.IsVisibleProperty, new Binding("DataContext." + shownWhen)
+                {
+                    RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(ItemsControl), AncestorLevel = 1 },
+                });
+            Grid.SetColumn(button, column);
+            return button;
+        }
     }
 }

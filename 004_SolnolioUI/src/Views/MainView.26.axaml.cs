@@ -1,5 +1,4 @@
 using Solnolio.Core.Localization;
-using Solnolio.Core.Sql;
 using Solnolio.UI.Controls;
 using Solnolio.UI.ViewModels;
 using Avalonia;
@@ -19,7 +18,7 @@ public partial class MainView : UserControl
 {
     /// <summary>
     /// Builds the add-event row; every binding is relative to the DataContext inherited from the
-    /// host, which must expose EventType, Date, Place, RemoveCommand, Label and the
+    /// host, which must expose TypeMenu, Date, Place, RemoveCommand, Name and the
     /// value/descriptor members.
     /// </summary>
     private Control BuildNewEventEditor()
@@ -40,15 +39,15 @@ public partial class MainView : UserControl
 
         var eventTypes = new ComboBox();
         eventTypes.Classes.Add("event-types");
-        eventTypes.Bind(ItemsControl.ItemsSourceProperty, new Binding("EventType.Options"));
-        eventTypes.Bind(SelectingItemsControl.SelectedItemProperty, new Binding("EventType.Selected"));
+        eventTypes.Bind(ItemsControl.ItemsSourceProperty, new Binding("TypeMenu.Items"));
+        eventTypes.Bind(SelectingItemsControl.SelectedItemProperty, new Binding("TypeMenu.Selected"));
         eventTypes.HorizontalAlignment = HorizontalAlignment.Stretch;
         eventTypes.VerticalAlignment = VerticalAlignment.Top;
         eventTypes.PlaceholderText = Texts.Common.Choose;
-        // The screen-reader name comes from Label passed through EditorLabels.EventType, not from
+        // The screen-reader name comes from Name passed through EditorLabels.EventType, not from
         // the placeholder, which disappears once an item is chosen.
-        eventTypes.Bind(AutomationProperties.NameProperty, new Binding("Label") { Converter = EditorLabels.EventType });
-        eventTypes.ItemTemplate = new FuncDataTemplate<EventTypeMenuItem>((_, _) => BuildEventTypeMenuItem());
+        eventTypes.Bind(AutomationProperties.NameProperty, new Binding("Name") { Converter = EditorLabels.EventType });
+        eventTypes.ItemTemplate = new FuncDataTemplate<EventTypeMenuItem>((_, _) => BuildHeadingText());
         mainRow.Children.Add(eventTypes);
 
         var date = new DateField();
@@ -71,7 +70,7 @@ public partial class MainView : UserControl
         remove.Bind(Button.CommandProperty, new Binding("RemoveCommand"));
         remove.VerticalAlignment = VerticalAlignment.Top;
         ToolTip.SetTip(remove, Texts.Edit.RemoveEvent);
-        remove.Bind(AutomationProperties.NameProperty, new Binding("Label") { Converter = EditorLabels.Remove });
+        remove.Bind(AutomationProperties.NameProperty, new Binding("Name") { Converter = EditorLabels.Remove });
         var closeIcon = new Icon();
         closeIcon.SetValue(Icon.DataProperty, this.FindResource("Solnolio.Icon.Close"));
         closeIcon.Size = 14;
@@ -80,7 +79,7 @@ public partial class MainView : UserControl
 
         var detailsRow = new Grid();
         detailsRow.Classes.Add("new-event-row");
-        detailsRow.Bind(Visual.IsVisibleProperty, new Binding("HasDetails"));
+        detailsRow.Bind(Visual.IsVisibleProperty, new Binding("ShowsDetails"));
         detailsRow.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(2, GridUnitType.Star) });
         // 2* + 5* matches the 2* + 2* + 3* span of the main row, so labels sit under the type
         // picker and inputs under date and place.
@@ -92,7 +91,7 @@ public partial class MainView : UserControl
         valueLabel.Classes.Add("muted");
         valueLabel.Classes.Add("small");
         valueLabel.Bind(TextBlock.TextProperty, new Binding("ValueLabel"));
-        valueLabel.Bind(Visual.IsVisibleProperty, new Binding("HasValue"));
+        valueLabel.Bind(Visual.IsVisibleProperty, new Binding("ShowsValue"));
         valueLabel.VerticalAlignment = VerticalAlignment.Center;
         // The value and descriptor pairs share columns 0 and 1 and no row index, so they overlap;
         // this relies on HasValue and HasDescriptor not being true together.
@@ -101,7 +100,7 @@ public partial class MainView : UserControl
         var value = new TextBox();
         Grid.SetColumn(value, 1);
         value.Bind(TextBox.TextProperty, new Binding("Value"));
-        value.Bind(Visual.IsVisibleProperty, new Binding("HasValue"));
+        value.Bind(Visual.IsVisibleProperty, new Binding("ShowsValue"));
         // ValueLabel serves as visible label, placeholder and accessible name, so a single
         // localized string covers all three.
         value.Bind(TextBox.PlaceholderTextProperty, new Binding("ValueLabel"));
@@ -112,14 +111,14 @@ public partial class MainView : UserControl
         descriptorLabel.Classes.Add("muted");
         descriptorLabel.Classes.Add("small");
         descriptorLabel.Bind(TextBlock.TextProperty, new Binding("DescriptorLabel"));
-        descriptorLabel.Bind(Visual.IsVisibleProperty, new Binding("HasDescriptor"));
+        descriptorLabel.Bind(Visual.IsVisibleProperty, new Binding("ShowsDescriptor"));
         descriptorLabel.VerticalAlignment = VerticalAlignment.Center;
         detailsRow.Children.Add(descriptorLabel);
 
         var descriptor = new TextBox();
         Grid.SetColumn(descriptor, 1);
         descriptor.Bind(TextBox.TextProperty, new Binding("Descriptor"));
-        descriptor.Bind(Visual.IsVisibleProperty, new Binding("HasDescriptor"));
+        descriptor.Bind(Visual.IsVisibleProperty, new Binding("ShowsDescriptor"));
         descriptor.PlaceholderText = Texts.Edit.DescriptorPlaceholder;
         descriptor.Bind(AutomationProperties.NameProperty, new Binding("DescriptorLabel"));
         detailsRow.Children.Add(descriptor);

@@ -6,12 +6,10 @@ using Avalonia.Media;
 using Avalonia.Threading;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;
-using Solnolio.Core.Events;
 
 using System.Net.Http;
 using System.Runtime.CompilerServices;
 using System.Timers;
-using static Solnolio.UI.Utility;
 
 namespace Solnolio.UI.Views;
 

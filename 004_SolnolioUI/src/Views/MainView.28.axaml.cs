@@ -45,8 +45,8 @@ public partial class MainView : UserControl
                         new TextBlock
                         {
                             Classes = { "muted" },
-                            [!TextBlock.TextProperty] = new Binding("Subtitle"),
-                            [!Visual.IsVisibleProperty] = new Binding("HasSubtitle"),
+                            [!TextBlock.TextProperty] = new Binding("Intro"),
+                            [!Visual.IsVisibleProperty] = new Binding("HasIntro"),
                             TextWrapping = TextWrapping.Wrap
                         }
                     }
@@ -63,11 +63,11 @@ public partial class MainView : UserControl
                         {
                             new StackPanel
                             {
-                                // This whole block is hidden when ShowsOtherParent is false. That
+                                // This whole block is hidden when ChoosesPerson is false. That
                                 // includes the relation message and the partner chooser, so
                                 // neither can appear on its own outside this section.
                                 Classes = { "field" },
-                                [!Visual.IsVisibleProperty] = new Binding("ShowsOtherParent"),
+                                [!Visual.IsVisibleProperty] = new Binding("ChoosesPerson"),
                                 Children =
                                 {
                                     new TextBlock
@@ -78,7 +78,7 @@ public partial class MainView : UserControl
                                     new Border
                                     {
                                         Classes = { "participant-row" },
-                                        [!Visual.IsVisibleProperty] = new Binding("HasSelectedPartner"),
+                                        [!Visual.IsVisibleProperty] = new Binding("HasPerson"),
                                         Child = new Grid
                                         {
                                             ColumnDefinitions = new ColumnDefinitions("Auto,*,Auto"),
@@ -116,9 +116,9 @@ public partial class MainView : UserControl
                                                             // are swapped, the name is pushed into a fixed slot.
                                                             [DockPanel.DockProperty] = Dock.Right,
                                                             Classes = { "muted", "small" },
-                                                            [!TextBlock.TextProperty] = new Binding("SelectedPartner.LifeSpan") { FallbackValue = null },
+                                                            [!TextBlock.TextProperty] = new Binding("Person.Life") { FallbackValue = null },
                                                             VerticalAlignment = VerticalAlignment.Center,
-                                                            [!Visual.IsVisibleProperty] = new Binding("SelectedPartner.LifeSpan")
+                                                            [!Visual.IsVisibleProperty] = new Binding("Person.Life")
                                                             {
                                                                 Converter = ObjectConverters.IsNotNull,
                                                                 FallbackValue = false
@@ -126,8 +126,8 @@ public partial class MainView : UserControl
                                                         },
                                                         new NameBlock
                                                         {
-                                                            [!NameBlock.PersonNameProperty] = new Binding("SelectedPartner.Name") { FallbackValue = null },
-                                                            [!NameBlock.TextProperty] = new Binding("SelectedPartner.DisplayName") { FallbackValue = null },
+                                                            [!NameBlock.PersonNameProperty] = new Binding("Person.Parts") { FallbackValue = null },
+                                                            [!NameBlock.TextProperty] = new Binding("Person.Name") { FallbackValue = null },
                                                             VerticalAlignment = VerticalAlignment.Center
                                                         }
                                                     }
@@ -137,7 +137,7 @@ public partial class MainView : UserControl
                                                     [Grid.ColumnProperty] = 2,
                                                     Classes = { "outlined" },
                                                     Content = Texts.Common.Change,
-                                                    [!Button.CommandProperty] = new Binding("ChangePartnerCommand"),
+                                                    [!Button.CommandProperty] = new Binding("ChangePersonCommand"),
                                                     VerticalAlignment = VerticalAlignment.Center,
                                                     [ToolTip.TipProperty] = Texts.Links.ChooseSomeoneElse,
                                                     [AutomationProperties.NameProperty] = Texts.Links.ChooseAnotherPerson
@@ -148,24 +148,24 @@ public partial class MainView : UserControl
                                     new TextBlock
                                     {
                                         Classes = { "small-help", "relation-message", "error" },
-                                        [!TextBlock.TextProperty] = new Binding("RelationMessage"),
-                                        [!Visual.IsVisibleProperty] = new Binding("HasRelationMessage"),
+                                        [!TextBlock.TextProperty] = new Binding("PersonNotice"),
+                                        [!Visual.IsVisibleProperty] = new Binding("HasPersonNotice"),
                                         TextWrapping = TextWrapping.Wrap
                                     },
                                     new StackPanel
                                     {
                                         Spacing = 6,
-                                        [!Visual.IsVisibleProperty] = new Binding("IsChoosingPartner"),
+                                        [!Visual.IsVisibleProperty] = new Binding("ShowsPersonSearch"),
                                         Children =
                                         {
                                             new Border
                                             {
                                                 // The partner list reuses the "duplicates" styling.
-                                                // The list only shows when HasPartners is true, so
+                                                // The list only shows when HasSuggestions is true, so
                                                 // an empty partner set leaves no heading standing
                                                 // alone. The search picker below can still be shown.
                                                 Classes = { "duplicates" },
-                                                [!Visual.IsVisibleProperty] = new Binding("HasPartners"),
+                                                [!Visual.IsVisibleProperty] = new Binding("HasSuggestions"),
                                                 Child = new StackPanel
                                                 {
                                                     Spacing = 6,
@@ -178,26 +178,26 @@ public partial class MainView : UserControl
                                                         },
                                                         new ItemsControl
                                                         {
-                                                            [!ItemsControl.ItemsSourceProperty] = new Binding("OtherParticipants"),
+                                                            [!ItemsControl.ItemsSourceProperty] = new Binding("Suggestions"),
                                                             [AutomationProperties.NameProperty] = Texts.Links.PartnersToChoose,
-                                                            ItemTemplate = new FuncDataTemplate<PersonOption>((option, _) => BuildPartnerOption(option))
+                                                            ItemTemplate = new FuncDataTemplate<PersonOption>((_, _) => BuildOtherParentChoice())
                                                         }
                                                     }
                                                 }
                                             },
                                             new Panel
                                             {
-                                                [!Visual.IsVisibleProperty] = new Binding("PartnerPicker") { Converter = ObjectConverters.IsNotNull },
+                                                [!Visual.IsVisibleProperty] = new Binding("PersonSearch") { Converter = ObjectConverters.IsNotNull },
                                                 Children =
                                                 {
                                                     new PersonPicker
                                                     {
                                                         // The picker's DataContext is bound to
-                                                        // PartnerPicker, which resolves against the dialog's
-                                                        // own data context. When PartnerPicker is null, the
+                                                        // PersonSearch, which resolves against the dialog's
+                                                        // own data context. When PersonSearch is null, the
                                                         // surrounding Panel is hidden, so the picker is
                                                         // never shown without a model behind it.
-                                                        [!StyledElement.DataContextProperty] = new Binding("PartnerPicker")
+                                                        [!StyledElement.DataContextProperty] = new Binding("PersonSearch")
                                                     }
                                                 }
                                             }
@@ -208,12 +208,9 @@ public partial class MainView : UserControl
                             new TextBlock
                             {
                                 Classes = { "field-group" },
-                                [!TextBlock.TextProperty] = new Binding("DetailsHeading")
+                                [!TextBlock.TextProperty] = new Binding("TableHeading")
                             },
-                            new ContentControl
-                            {
-                                [!ContentControl.ContentProperty] = new Binding("Details")
-                            }
+                            RelationTemplates.BuildNewRelationsPanel(new Binding("Table"))
                         }
                     }
                 },
@@ -225,13 +222,13 @@ public partial class MainView : UserControl
                     {
                         new Button
                         {
-                            // The first footer column is Auto. When CanCreatePerson is false this
+                            // The first footer column is Auto. When OffersNewPerson is false this
                             // button is hidden and the column collapses. The cancel and confirm
                             // buttons then keep their place in the star column.
                             Classes = { "outlined" },
                             Content = Texts.Links.NewPerson,
-                            [!Button.CommandProperty] = new Binding("NewPersonCommand"),
-                            [!Visual.IsVisibleProperty] = new Binding("CanCreatePerson"),
+                            [!Button.CommandProperty] = new Binding("AddNewCommand"),
+                            [!Visual.IsVisibleProperty] = new Binding("OffersNewPerson"),
                             VerticalAlignment = VerticalAlignment.Bottom,
                             [ToolTip.TipProperty] = Texts.Links.NewPersonTip
                         },

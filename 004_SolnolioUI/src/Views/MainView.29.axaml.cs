@@ -1,3 +1,4 @@
+using Avalonia;
 using Avalonia.Automation;
 using Avalonia.Controls;
 using Avalonia.Data;
@@ -22,7 +23,7 @@ namespace Solnolio.UI.Views
             button.Classes.Add("duplicate");
             // The button's DataContext is one candidate, so the command is looked up on the
             // enclosing ItemsControl's DataContext instead.
-            button.Bind(Button.CommandProperty, new Binding("DataContext.ChooseOtherParentCommand")
+            button.Bind(Button.CommandProperty, new Binding("DataContext.ChooseCommand")
             {
                 RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor)
                 {
@@ -35,7 +36,7 @@ namespace Solnolio.UI.Views
             ToolTip.SetTip(button, Texts.Links.ChooseAsOtherParent);
             // Gives screen readers the name with the choose wording, since the visible content is
             // a grid of parts.
-            button.Bind(AutomationProperties.NameProperty, new Binding("DisplayName")
+            button.Bind(AutomationProperties.NameProperty, new Binding("Name")
             {
                 Converter = EditorLabels.Choose
             });
@@ -69,17 +70,17 @@ namespace Solnolio.UI.Views
             DockPanel.SetDock(lifeSpan, Dock.Right);
             lifeSpan.Classes.Add("muted");
             lifeSpan.Classes.Add("small");
-            lifeSpan.Bind(TextBlock.TextProperty, new Binding("LifeSpan"));
-            // Hidden when LifeSpan is null so unknown dates leave no empty gap.
-            lifeSpan.Bind(Visual.IsVisibleProperty, new Binding("LifeSpan")
+            lifeSpan.Bind(TextBlock.TextProperty, new Binding("Life"));
+            // Hidden when Life is null so unknown dates leave no empty gap.
+            lifeSpan.Bind(Visual.IsVisibleProperty, new Binding("Life")
             {
                 Converter = ObjectConverters.IsNotNull
             });
             nameLife.Children.Add(lifeSpan);
 
             var nameBlock = new NameBlock();
-            nameBlock.Bind(NameBlock.PersonNameProperty, new Binding("Name"));
-            nameBlock.Bind(NameBlock.TextProperty, new Binding("DisplayName"));
+            nameBlock.Bind(NameBlock.PersonNameProperty, new Binding("Parts"));
+            nameBlock.Bind(NameBlock.TextProperty, new Binding("Name"));
             nameLife.Children.Add(nameBlock);
 
             var chooseHint = new TextBlock

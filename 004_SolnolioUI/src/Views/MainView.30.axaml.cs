@@ -1,9 +1,9 @@
 using Solnolio.Core.Localization.Texts;
-using Solnolio.Reconstruction.Akins;
 using Avalonia;
 using Avalonia.Automation;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
+using Avalonia.Controls.Templates;
 using Avalonia.Data;
 using Avalonia.Data.Converters;
 using Avalonia.Input;
@@ -13,13 +13,9 @@ using Avalonia.Platform.Storage;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
 using Solnolio.Core;
-using Solnolio.Core.Models;
 using Solnolio.UI.Controls;
 using Solnolio.UI.ViewModels;
-using Solnolio.UI.Views.Panes;
-using Solnolio.UI.Views.SidePanels.ProcessingPanes;
 using Solnolio.UI.Services;
-using Solnolio.UI.Utilities;
 using System;
 
 namespace Solnolio.UI.Views;
@@ -29,9 +25,9 @@ public partial class MainView : UserControl
     /// <summary>
     /// Builds the person editor as a three-row grid: header, fields and footer. Every binding names
     /// a path on the inherited DataContext, so this only works when that context exposes Title,
-    /// SexOptions, LivingOptions, LivingHint, the labels and the three commands.
+    /// SexChoices, LivingChoices, LivingHelp, the button texts and the three commands.
     /// </summary>
-    private Grid BuildPersonDialog()
+    private Grid BuildEditPersonDialog()
     {
         // The middle row is star-sized so the fields take the leftover height and the footer stays
         // pinned to the bottom.
@@ -63,8 +59,8 @@ public partial class MainView : UserControl
 
         var sexList = new ListBox { HorizontalAlignment = HorizontalAlignment.Left };
         sexList.Classes.Add("segmented");
-        sexList.Bind(ItemsControl.ItemsSourceProperty, new Binding("SexOptions"));
-        // SelectedItem is matched against the items in SexOptions, so the bound value must be one
+        sexList.Bind(ItemsControl.ItemsSourceProperty, new Binding("SexChoices"));
+        // SelectedItem is matched against the items in SexChoices, so the bound value must be one
         // of those instances or nothing shows as selected.
         sexList.Bind(SelectingItemsControl.SelectedItemProperty, new Binding("SelectedSex"));
         // Only the sex list gets initial focus; giving it to the living list too would leave two
@@ -87,7 +83,7 @@ public partial class MainView : UserControl
 
         var livingList = new ListBox { HorizontalAlignment = HorizontalAlignment.Left };
         livingList.Classes.Add("segmented");
-        livingList.Bind(ItemsControl.ItemsSourceProperty, new Binding("LivingOptions"));
+        livingList.Bind(ItemsControl.ItemsSourceProperty, new Binding("LivingChoices"));
         livingList.Bind(SelectingItemsControl.SelectedItemProperty, new Binding("SelectedLiving"));
         AutomationProperties.SetName(livingList, Common.Living);
         livingList.ItemsPanel = CreateSegmentedItemsPanel();
@@ -97,10 +93,10 @@ public partial class MainView : UserControl
         var livingHint = new TextBlock();
         livingHint.Classes.Add("small-help");
         livingHint.Classes.Add("muted");
-        livingHint.Bind(TextBlock.TextProperty, new Binding("LivingHint"));
-        // The hint is shown only when LivingHint is non-null; an empty string still counts as
+        livingHint.Bind(TextBlock.TextProperty, new Binding("LivingHelp"));
+        // The hint is shown only when LivingHelp is non-null; an empty string still counts as
         // present and leaves a visible blank line.
-        livingHint.Bind(Visual.IsVisibleProperty, new Binding("LivingHint") { Converter = ObjectConverters.IsNotNull });
+        livingHint.Bind(Visual.IsVisibleProperty, new Binding("LivingHelp") { Converter = ObjectConverters.IsNotNull });
         livingField.Children.Add(livingHint);
 
         // Footer
@@ -142,16 +138,28 @@ public partial class MainView : UserControl
 
         var cancelButton = new Button();
         cancelButton.Classes.Add("outlined");
-        cancelButton.Bind(ContentControl.ContentProperty, new Binding("CancelLabel"));
+        cancelButton.Bind(ContentControl.ContentProperty, new Binding("CancelText"));
         cancelButton.Bind(Button.CommandProperty, new Binding("CancelCommand"));
         buttons.Children.Add(cancelButton);
 
         var confirmButton = new Button();
         confirmButton.Classes.Add("primary");
-        confirmButton.Bind(ContentControl.ContentProperty, new Binding("ConfirmLabel"));
-        confirmButton.Bind(Button.CommandProperty, new Binding("SaveCommand"));
+        confirmButton.Bind(ContentControl.ContentProperty, new Binding("ConfirmText"));
+        confirmButton.Bind(Button.CommandProperty, new Binding("ConfirmCommand"));
         buttons.Children.Add(confirmButton);
 
         return dialog;
     }
+
+    /// <summary>The row of segments a choice list lays its options in.</summary>
+    private static ITemplate<Panel?> CreateSegmentedItemsPanel() =>
+        new FuncTemplate<Panel?>(() => new StackPanel { Orientation = Orientation.Horizontal });
+
+    /// <summary>An option shown by its name, with its tip when it has one.</summary>
+    private static IDataTemplate CreateTreeOptionTemplate() =>
+        new FuncDataTemplate<TreeOption>((_, _) => new TextBlock
+        {
+            [!TextBlock.TextProperty] = new Binding("Name"),
+            [!ToolTip.TipProperty] = new Binding("Tip"),
+        });
 }

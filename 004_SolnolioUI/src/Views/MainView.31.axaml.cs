@@ -2,6 +2,7 @@ using System;
 using Solnolio.Core.Localization;
 using Solnolio.UI.Controls;
 using Solnolio.UI.ViewModels;
+using Avalonia;
 using Avalonia.Automation;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
@@ -46,19 +47,19 @@ public partial class MainView : UserControl
         var typeList = new ListBox
         {
             HorizontalAlignment = HorizontalAlignment.Left,
-            ItemsPanel = new FuncTemplate<Panel?>(BuildNoteTypeItemsPanel),
-            ItemTemplate = new FuncDataTemplate<TreeOption>((option, _) => BuildNoteTypeItem(option)),
+            ItemsPanel = CreateSegmentedItemsPanel(),
+            ItemTemplate = CreateTreeOptionTemplate(),
         };
         typeList.Classes.Add("segmented");
-        typeList.Bind(ItemsControl.ItemsSourceProperty, new Binding("NoteTypes"));
-        typeList.Bind(SelectingItemsControl.SelectedItemProperty, new Binding("SelectedNoteType"));
+        typeList.Bind(ItemsControl.ItemsSourceProperty, new Binding("Types"));
+        typeList.Bind(SelectingItemsControl.SelectedItemProperty, new Binding("SelectedType"));
         AutomationProperties.SetName(typeList, Texts.Notes.NoteType);
         typeField.Children.Add(typeList);
 
         var typeHelp = new TextBlock();
         typeHelp.Classes.Add("small-help");
         typeHelp.Classes.Add("muted");
-        typeHelp.Bind(TextBlock.TextProperty, new Binding("NoteTypeHelp"));
+        typeHelp.Bind(TextBlock.TextProperty, new Binding("TypeHelp"));
         typeField.Children.Add(typeHelp);
 
         // Label and warning rows size to content, leaving the star row for the text box so a long
@@ -91,14 +92,14 @@ public partial class MainView : UserControl
         textWarning.Classes.Add("small-help");
         textWarning.Classes.Add("date-preview");
         textWarning.Classes.Add("warning");
-        textWarning.Bind(TextBlock.TextProperty, new Binding("TextWarning"));
-        textWarning.Bind(IsVisibleProperty, new Binding("HasTextWarning"));
+        textWarning.Bind(TextBlock.TextProperty, new Binding("SharedText"));
+        textWarning.Bind(IsVisibleProperty, new Binding("IsShared"));
         textField.Children.Add(textWarning);
 
         var tasksField = new StackPanel();
         Grid.SetRow(tasksField, 3);
         tasksField.Classes.Add("field");
-        tasksField.Bind(IsVisibleProperty, new Binding("ShowResearchTasks"));
+        tasksField.Bind(IsVisibleProperty, new Binding("HasTasks"));
         dialog.Children.Add(tasksField);
 
         var tasksLabel = new TextBlock { Text = Texts.Notes.ResearchTasks };
@@ -109,15 +110,15 @@ public partial class MainView : UserControl
         taskSummary.Classes.Add("small-help");
         taskSummary.Classes.Add("date-preview");
         // The warning class is only toggled here, so the summary keeps its base style whenever
-        // IsTaskSummaryWarning is false.
-        taskSummary.BindClass("warning", new Binding("IsTaskSummaryWarning"), null);
-        taskSummary.Bind(TextBlock.TextProperty, new Binding("TaskSummary"));
+        // LosesTasks is false.
+        taskSummary.BindClass("warning", new Binding("LosesTasks"), null);
+        taskSummary.Bind(TextBlock.TextProperty, new Binding("TasksHelp"));
         // The tooltip repeats the summary because the ellipsis trimming can cut a long summary
         // short.
-        taskSummary.Bind(ToolTip.TipProperty, new Binding("TaskSummary"));
-        // Hidden while TaskSummary is null; an empty string still counts as not null and keeps the
+        taskSummary.Bind(ToolTip.TipProperty, new Binding("TasksHelp"));
+        // Hidden while TasksHelp is null; an empty string still counts as not null and keeps the
         // line visible.
-        taskSummary.Bind(IsVisibleProperty, new Binding("TaskSummary") { Converter = ObjectConverters.IsNotNull });
+        taskSummary.Bind(IsVisibleProperty, new Binding("TasksHelp") { Converter = ObjectConverters.IsNotNull });
         tasksField.Children.Add(taskSummary);
 
         // Caps the task list at 132 pixels so a long list scrolls instead of growing the dialog;
@@ -131,12 +132,12 @@ public partial class MainView : UserControl
 
         var taskList = new ItemsControl
         {
-            ItemTemplate = new FuncDataTemplate<NoteTaskChoice>((choice, _) => BuildResearchTaskItem(choice)),
+            ItemTemplate = CreateTaskChoiceTemplate(),
         };
-        taskList.Bind(ItemsControl.ItemsSourceProperty, new Binding("ResearchTasks"));
+        taskList.Bind(ItemsControl.ItemsSourceProperty, new Binding("Tasks"));
         // Disabling the items control disables every task item under it, so the list stays
-        // readable while CanEditResearchTasks is false.
-        taskList.Bind(IsEnabledProperty, new Binding("CanEditResearchTasks"));
+        // readable while ShowsTasks is false.
+        taskList.Bind(IsEnabledProperty, new Binding("ShowsTasks"));
         tasksScroller.Content = taskList;
 
         // The Auto column keeps the delete button at the left; the star column takes the rest of
@@ -150,7 +151,7 @@ public partial class MainView : UserControl
         deleteButton.Classes.Add("danger");
         deleteButton.Bind(Button.CommandProperty, new Binding("DeleteCommand"));
         // Hiding the delete button collapses its Auto column to zero width.
-        deleteButton.Bind(IsVisibleProperty, new Binding("CanDelete"));
+        deleteButton.Bind(IsVisibleProperty, new Binding("IsEdit"));
         footer.Children.Add(deleteButton);
 
         var deleteContent = new StackPanel();

@@ -5,6 +5,7 @@ using Avalonia;
 using Avalonia.Automation;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
+using Avalonia.Controls.Templates;
 using Avalonia.Data;
 using Avalonia.Input;
 using Avalonia.Interactivity;
@@ -38,7 +39,7 @@ public partial class MainView : UserControl
 
         var subtitle = new TextBlock { TextWrapping = TextWrapping.Wrap };
         subtitle.Classes.Add("muted");
-        subtitle.Bind(TextBlock.TextProperty, new Binding("Subtitle"));
+        subtitle.Bind(TextBlock.TextProperty, new Binding("Summary"));
         header.Children.Add(subtitle);
 
         // Horizontal scrolling is disabled so wrapped text and the multiline reason box are held
@@ -61,10 +62,10 @@ public partial class MainView : UserControl
         {
             HorizontalAlignment = HorizontalAlignment.Left,
             ItemsPanel = CreateSegmentedItemsPanel(),
-            ItemTemplate = CreateStatusOptionTemplate(),
+            ItemTemplate = CreateTreeOptionTemplate(),
         };
         statusList.Classes.Add("segmented");
-        statusList.Bind(ItemsControl.ItemsSourceProperty, new Binding("StatusOptions"));
+        statusList.Bind(ItemsControl.ItemsSourceProperty, new Binding("Statuses"));
         statusList.Bind(SelectingItemsControl.SelectedItemProperty, new Binding("SelectedStatus"));
         // This list is the control marked for focus when the dialog appears, so keyboard input
         // starts on the status choice.
@@ -86,9 +87,9 @@ public partial class MainView : UserControl
         var kindBox = new ComboBox
         {
             MinWidth = 160,
-            ItemTemplate = CreateKindOptionTemplate(),
+            ItemTemplate = CreateTreeOptionTemplate(),
         };
-        kindBox.Bind(ItemsControl.ItemsSourceProperty, new Binding("KindOptions"));
+        kindBox.Bind(ItemsControl.ItemsSourceProperty, new Binding("Kinds"));
         kindBox.Bind(SelectingItemsControl.SelectedItemProperty, new Binding("SelectedKind"));
         AutomationProperties.SetName(kindBox, Texts.Common.KindOfLink);
         kindField.Children.Add(kindBox);
@@ -161,20 +162,20 @@ public partial class MainView : UserControl
         tasksField.Children.Add(tasksScroll);
 
         var tasksList = new ItemsControl { ItemTemplate = CreateTaskChoiceTemplate() };
-        tasksList.Bind(ItemsControl.ItemsSourceProperty, new Binding("TaskChoices"));
+        tasksList.Bind(ItemsControl.ItemsSourceProperty, new Binding("Tasks"));
         AutomationProperties.SetName(tasksList, Texts.Notes.ResearchTasks);
         tasksScroll.Content = tasksList;
 
         // Earlier notes
         var notesField = CreateField();
-        // The whole earlier-notes field, label included, is hidden when HasParentNotes is false,
+        // The whole earlier-notes field, label included, is hidden when HasNotes is false,
         // so no empty heading is shown.
-        notesField.Bind(IsVisibleProperty, new Binding("HasParentNotes"));
+        notesField.Bind(IsVisibleProperty, new Binding("HasNotes"));
         fields.Children.Add(notesField);
         notesField.Children.Add(CreateSettingName(Texts.Links.EarlierNotes));
 
         var notesList = new ItemsControl { ItemTemplate = CreateParentNoteTemplate() };
-        notesList.Bind(ItemsControl.ItemsSourceProperty, new Binding("ParentNotes"));
+        notesList.Bind(ItemsControl.ItemsSourceProperty, new Binding("Notes"));
         AutomationProperties.SetName(notesList, Texts.Links.EarlierNotesName);
         notesField.Children.Add(notesList);
 
@@ -212,11 +213,34 @@ public partial class MainView : UserControl
         var saveButton = new Button();
         saveButton.Classes.Add("primary");
         saveButton.Bind(ContentControl.ContentProperty, new Binding("ConfirmText"));
-        saveButton.Bind(Button.CommandProperty, new Binding("SaveCommand"));
+        saveButton.Bind(Button.CommandProperty, new Binding("ConfirmCommand"));
         buttons.Children.Add(saveButton);
 
         return root;
     }
+
+    /// <summary>A research task to tick, by its title, with its status as the tip.</summary>
+    private static IDataTemplate CreateTaskChoiceTemplate() =>
+        new FuncDataTemplate<NoteTaskChoice>((_, _) => new CheckBox
+        {
+            [!ToggleButton.IsCheckedProperty] = new Binding("IsChecked") { Mode = BindingMode.TwoWay },
+            [!ContentControl.ContentProperty] = new Binding("Title"),
+            [!ToolTip.TipProperty] = new Binding("Status"),
+        });
+
+    /// <summary>An earlier note on the link: its kind above its text.</summary>
+    private static IDataTemplate CreateParentNoteTemplate() =>
+        new FuncDataTemplate<ParentLinkNoteRow>((_, _) =>
+        {
+            var kind = new TextBlock { [!TextBlock.TextProperty] = new Binding("Kind") };
+            kind.Classes.Add("muted");
+            kind.Classes.Add("small");
+            return new StackPanel
+            {
+                Spacing = 1,
+                Children = { kind, new TextBlock { TextWrapping = TextWrapping.Wrap, [!TextBlock.TextProperty] = new Binding("Text") } },
+            };
+        });
 
     private static StackPanel CreateField()
     {

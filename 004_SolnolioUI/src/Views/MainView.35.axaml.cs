@@ -10,7 +10,6 @@ using Avalonia.Layout;
 using Avalonia.Media;
 using Avalonia.Styling;
 using Solnolio.Core;
-using Solnolio.Core.DataModel;
 using Solnolio.Core.Localization;
 using Solnolio.UI.Controls;
 using Solnolio.UI.ViewModels;
@@ -21,7 +20,7 @@ public partial class MainView : UserControl
 {
     /// <summary>
     /// Builds the couple dialog purely from code; every binding path is resolved against the
-    /// DataContext the dialog inherits, so names like "Title", "Statuses" and "SaveCommand" must
+    /// DataContext the dialog inherits, so names like "Title", "Statuses" and "ConfirmCommand" must
     /// match that view model's properties or the binding fails silently and the control shows
     /// empty.
     /// </summary>
@@ -68,7 +67,7 @@ public partial class MainView : UserControl
         header.Children.Add(new TextBlock
         {
             Classes = { "muted" },
-            [!TextBlock.TextProperty] = new Binding("Subtitle"),
+            [!TextBlock.TextProperty] = new Binding("Summary"),
             TextWrapping = TextWrapping.Wrap,
         });
         return header;
@@ -83,10 +82,10 @@ public partial class MainView : UserControl
         unionField.Children.Add(new TextBlock { Classes = { "setting-name" }, Text = Texts.Couples.KindOfUnion });
         var unionCombo = new ComboBox
         {
-            [!ItemsControl.ItemsSourceProperty] = new Binding("UnionKinds"),
-            [!SelectingItemsControl.SelectedItemProperty] = new Binding("SelectedUnionKind"),
+            [!ItemsControl.ItemsSourceProperty] = new Binding("Kinds"),
+            [!SelectingItemsControl.SelectedItemProperty] = new Binding("SelectedKind"),
             MinWidth = 200,
-            ItemTemplate = new FuncDataTemplate<TreeOption>((_, _) => BuildUnionKindItem()),
+            ItemTemplate = CreateTreeOptionTemplate(),
         };
         // Marks the union kind picker as the control to focus when the dialog opens, so keyboard
         // users land on the first choice.
@@ -96,8 +95,8 @@ public partial class MainView : UserControl
         unionField.Children.Add(new TextBlock
         {
             Classes = { "small-help", "muted" },
-            [!TextBlock.TextProperty] = new Binding("UnionKindHelp"),
-            [!Visual.IsVisibleProperty] = new Binding("HasUnionKindHelp"),
+            [!TextBlock.TextProperty] = new Binding("KindHelp"),
+            [!Visual.IsVisibleProperty] = new Binding("HasKindHelp"),
             TextWrapping = TextWrapping.Wrap,
         });
         fields.Children.Add(unionField);
@@ -113,8 +112,8 @@ public partial class MainView : UserControl
             [!ItemsControl.ItemsSourceProperty] = new Binding("Statuses"),
             [!SelectingItemsControl.SelectedItemProperty] = new Binding("SelectedStatus"),
             HorizontalAlignment = HorizontalAlignment.Left,
-            ItemsPanel = new FuncTemplate<Panel>(BuildStatusItemsPanel),
-            ItemTemplate = new FuncDataTemplate<TreeOption>((_, _) => BuildStatusItem()),
+            ItemsPanel = CreateSegmentedItemsPanel(),
+            ItemTemplate = CreateTreeOptionTemplate(),
         };
         AutomationProperties.SetName(statusList, Texts.Couples.StatusOfCouple);
         statusField.Children.Add(statusList);
@@ -148,7 +147,15 @@ public partial class MainView : UserControl
         {
             [!ItemsControl.ItemsSourceProperty] = new Binding("Events"),
             [!Visual.IsVisibleProperty] = new Binding("HasEvents"),
-            ItemTemplate = new FuncDataTemplate<CoupleEventRow>((_, _) => BuildCoupleEventItem()),
+            ItemTemplate = new FuncDataTemplate<CoupleEventRow>((_, _) =>
+            {
+                var date = new TextBlock { [!TextBlock.TextProperty] = new Binding("Date"), [!Visual.IsVisibleProperty] = new Binding("HasDate") };
+                date.Classes.Add("muted");
+                DockPanel.SetDock(date, Dock.Right);
+                var row = new DockPanel { Children = { date, new TextBlock { [!TextBlock.TextProperty] = new Binding("Type") } } };
+                row.BindClass("muted", new Binding("NotHappened"), null!);
+                return row;
+            }),
         };
         AutomationProperties.SetName(eventsList, Texts.Couples.Events);
         eventsField.Children.Add(eventsList);
@@ -211,8 +218,8 @@ public partial class MainView : UserControl
         // empty-state line and the list swap as a pair on HasTasks.
         var tasksList = new ItemsControl
         {
-            [!ItemsControl.ItemsSourceProperty] = new Binding("TaskChoices"),
-            ItemTemplate = new FuncDataTemplate<NoteTaskChoice>((_, _) => BuildTaskChoiceItem()),
+            [!ItemsControl.ItemsSourceProperty] = new Binding("Tasks"),
+            ItemTemplate = CreateTaskChoiceTemplate(),
         };
         AutomationProperties.SetName(tasksList, Texts.Notes.ResearchTasks);
         // MaxHeight of 132 caps the task list so many tasks scroll within it instead of pushing
@@ -230,13 +237,13 @@ public partial class MainView : UserControl
         var notesField = new StackPanel
         {
             Classes = { "field" },
-            [!Visual.IsVisibleProperty] = new Binding("HasEarlierNotes"),
+            [!Visual.IsVisibleProperty] = new Binding("HasNotes"),
         };
         notesField.Children.Add(new TextBlock { Classes = { "setting-name" }, Text = Texts.Links.EarlierNotes });
         var notesList = new ItemsControl
         {
-            [!ItemsControl.ItemsSourceProperty] = new Binding("EarlierNotes"),
-            ItemTemplate = new FuncDataTemplate<ParentLinkNoteRow>((_, _) => BuildEarlierNoteItem()),
+            [!ItemsControl.ItemsSourceProperty] = new Binding("Notes"),
+            ItemTemplate = CreateParentNoteTemplate(),
         };
         AutomationProperties.SetName(notesList, Texts.Couples.EarlierNotesName);
         notesField.Children.Add(notesList);
@@ -275,8 +282,8 @@ public partial class MainView : UserControl
         buttons.Children.Add(new Button
         {
             Classes = { "primary" },
-            [!ContentControl.ContentProperty] = new Binding("SaveText"),
-            [!Button.CommandProperty] = new Binding("SaveCommand"),
+            [!ContentControl.ContentProperty] = new Binding("ConfirmText"),
+            [!Button.CommandProperty] = new Binding("ConfirmCommand"),
         });
         footer.Children.Add(buttons);
 

@@ -27,15 +27,15 @@ public partial class MainView : UserControl
         title.Bind(TextBlock.TextProperty, new Binding("Title"));
 
         var message = new TextBlock { TextWrapping = TextWrapping.Wrap };
-        message.Bind(TextBlock.TextProperty, new Binding("Message"));
+        message.Bind(TextBlock.TextProperty, new Binding("Text"));
 
         var choices = new ItemsControl
         {
             ItemTemplate = new FuncDataTemplate<LooseCoupleChoice>((_, _) => BuildLooseCoupleChoice())
         };
-        choices.Bind(ItemsControl.ItemsSourceProperty, new Binding("Choices"));
+        choices.Bind(ItemsControl.ItemsSourceProperty, new Binding("Couples"));
         // With no choices, the list is hidden instead of leaving an empty gap.
-        choices.Bind(Visual.IsVisibleProperty, new Binding("HasChoices"));
+        choices.Bind(Visual.IsVisibleProperty, new Binding("HasCouples"));
         AutomationProperties.SetName(choices, Texts.Links.CouplesToRemove);
 
         var cancel = new Button();
@@ -69,13 +69,13 @@ public partial class MainView : UserControl
     private static Control BuildLooseCoupleChoice()
     {
         var label = new TextBlock { TextWrapping = TextWrapping.Wrap };
-        label.Bind(TextBlock.TextProperty, new Binding("Label"));
+        label.Bind(TextBlock.TextProperty, new Binding("Text"));
 
         // A wrapping TextBlock as content lets long labels wrap instead of widening the dialog.
         var checkBox = new CheckBox { Content = label };
-        // IsChecked binds two-way by default, so ticking a box writes IsSelected back onto its
+        // IsChecked binds two-way by default, so ticking a box writes IsChecked back onto its
         // choice.
-        checkBox.Bind(CheckBox.IsCheckedProperty, new Binding("IsSelected"));
+        checkBox.Bind(CheckBox.IsCheckedProperty, new Binding("IsChecked"));
         return checkBox;
     }
 

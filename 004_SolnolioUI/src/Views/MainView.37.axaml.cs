@@ -15,7 +15,7 @@ public partial class MainView : UserControl
 {
     /// <summary>
     /// Builds the copy-note dialog's visual tree. Every binding is relative, so the result only
-    /// works once its DataContext exposes Title, SearchText, Tasks, SelectedTask, EmptyText,
+    /// works once its DataContext exposes Title, SearchText, Tasks, Selected, EmptyText,
     /// IsEmpty and the cancel and confirm texts and commands.
     /// </summary>
     private Control BuildCopyNoteDialog()
@@ -82,11 +82,25 @@ public partial class MainView : UserControl
         var tasks = new ListBox();
         tasks.Classes.Add("people-list");
         tasks.Bind(ItemsControl.ItemsSourceProperty, new Binding("Tasks"));
-        tasks.Bind(ListBox.SelectedItemProperty, new Binding("SelectedTask"));
+        tasks.Bind(ListBox.SelectedItemProperty, new Binding("Selected"));
         AutomationProperties.SetName(tasks, Texts.Research.CopyNoteTasks);
         // The template ignores the item argument; each row gets its values through bindings
         // against the CopyNoteTaskChoice it is given as DataContext.
-        tasks.ItemTemplate = new FuncDataTemplate<CopyNoteTaskChoice>((_, _) => BuildCopyNoteTaskItem());
+        tasks.ItemTemplate = new FuncDataTemplate<CopyNoteTaskChoice>((_, _) =>
+        {
+            var status = new TextBlock { [!TextBlock.TextProperty] = new Binding("Status") };
+            status.Classes.Add("muted");
+            status.Classes.Add("small");
+            DockPanel.SetDock(status, Dock.Right);
+            var about = new TextBlock { TextTrimming = TextTrimming.CharacterEllipsis, [!TextBlock.TextProperty] = new Binding("About"), [!Visual.IsVisibleProperty] = new Binding("HasAbout") };
+            about.Classes.Add("muted");
+            about.Classes.Add("small");
+            return new StackPanel
+            {
+                Spacing = 1,
+                Children = { new DockPanel { Children = { status, new TextBlock { TextTrimming = TextTrimming.CharacterEllipsis, [!TextBlock.TextProperty] = new Binding("Title") } } }, about },
+            };
+        });
         listArea.Children.Add(tasks);
 
         var emptyMessage = new TextBlock
