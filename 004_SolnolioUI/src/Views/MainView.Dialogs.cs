@@ -21,6 +21,21 @@ public partial class MainView
         dialogs.Add(new FuncDataTemplate<MessageDialogViewModel>((_, _) => (Control)XamlClosure_33.Build_10(null!)));
         dialogs.Add(new FuncDataTemplate<ProgressDialogViewModel>((_, _) => BuildProgressDialog()));
         dialogs.Add(new FuncDataTemplate<TextDialogViewModel>((_, _) => BuildTextDialog()));
+        dialogs.Add(new FuncDataTemplate<EventDialogViewModel>((_, _) => BuildEventEditorDialog()));
+        dialogs.Add(new FuncDataTemplate<AddPersonDialogViewModel>((_, _) => BuildPersonDialog()));
+        dialogs.Add(new FuncDataTemplate<NewPersonDialogViewModel>((_, _) => new NewPersonDialogView()));
+        dialogs.Add(new FuncDataTemplate<EditPersonDialogViewModel>((_, _) => BuildEditPersonDialog()));
+        dialogs.Add(new FuncDataTemplate<NameDialogViewModel>((_, _) => BuildNameDialog()));
+        dialogs.Add(new FuncDataTemplate<NoteDialogViewModel>((_, _) => BuildNoteEditorDialog()));
+        dialogs.Add(new FuncDataTemplate<ParentLinkDialogViewModel>((_, _) => BuildLinkEditorDialog()));
+        dialogs.Add(new FuncDataTemplate<CoupleDialogViewModel>((_, _) => BuildCoupleEditor()));
+        dialogs.Add(new FuncDataTemplate<LinkRelativesDialogViewModel>((_, _) => BuildOtherParentDialog()));
+        dialogs.Add(new FuncDataTemplate<RemoveParentLinkDialogViewModel>((_, _) => BuildLooseCouplesDialog()));
+        dialogs.Add(new FuncDataTemplate<CitationDialogViewModel>((_, _) => BuildCitationDialog()));
+        dialogs.Add(new FuncDataTemplate<SourceDialogViewModel>((_, _) => BuildSourceDialog()));
+        dialogs.Add(new FuncDataTemplate<RepositoryDialogViewModel>((_, _) => BuildRepositoryDialog()));
+        dialogs.Add(new FuncDataTemplate<CopyNoteDialogViewModel>((_, _) => BuildCopyNoteDialog()));
+        dialogs.Add(new FuncDataTemplate<PersonPictureDialogViewModel>((_, _) => BuildPersonPictureDialog()));
         dialogs.Add(new FuncDataTemplate<DialogViewModel>((_, _) => BuildDialogFrame()));
     }
 
