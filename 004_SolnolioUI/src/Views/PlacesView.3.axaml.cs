@@ -13,11 +13,6 @@ public partial class PlacesView : UserControl
 	public static readonly StyledProperty<ICommand?> AddDateRequestedCommandProperty =
 		Avalonia.AvaloniaProperty.Register<PlacesView, ICommand?>(nameof(AddDateRequestedCommand));
 
-	public PlacesView()
-	{
-		InitializeComponent();
-	}
-
 	/// <summary>
 	/// Wraps the styled property; the value may be null when no command has been bound.
 	/// </summary>

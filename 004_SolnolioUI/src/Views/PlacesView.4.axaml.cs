@@ -13,7 +13,7 @@ public partial class PlacesView : UserControl
 {
 
     /* -------- ROW FACTORIES -------- */
-    private Control CreateEditableRow(PlaceViewModel vm)
+    private Control CreateEditableRow(PlaceNameRow vm)
     {
         // The star column takes whatever width the auto columns leave, so a long name wraps
         // instead of pushing the life range and buttons out of view.
@@ -35,7 +35,7 @@ public partial class PlacesView : UserControl
         grid.Children.Add(new TextBlock
         {
             [Grid.ColumnProperty] = 0,
-            [!TextBlock.TextProperty] = new global::Avalonia.Data.Binding(nameof(PlaceViewModel.Name)),
+            [!TextBlock.TextProperty] = new global::Avalonia.Data.Binding(nameof(PlaceNameRow.Name)),
             TextWrapping = Avalonia.Media.TextWrapping.Wrap,
             VerticalAlignment = Avalonia.Layout.VerticalAlignment.Center
         });
@@ -45,14 +45,14 @@ public partial class PlacesView : UserControl
         {
             [Grid.ColumnProperty] = 1,
             Classes = { "people-life" },
-            [!TextBlock.TextProperty] = new global::Avalonia.Data.Binding(nameof(PlaceViewModel.LifeDisplay)),
+            [!TextBlock.TextProperty] = new global::Avalonia.Data.Binding(nameof(PlaceNameRow.KindText)),
             VerticalAlignment = Avalonia.Layout.VerticalAlignment.Center
         });
 
         // Change-name button
         grid.Children.Add(CreateIconButton("Solnolio.Icon.Edit", tip: Texts.Places.ChangeNameTip,
-            nameBinding: new global::Avalonia.Data.Binding(nameof(PlaceViewModel.SelectParentCommand), source: vm),
-            command:     new global::Avalonia.Data.Binding($"DataContext.{nameof(PlacesViewModel.SelectParentCommand)}")
+            nameBinding: new global::Avalonia.Data.Binding(nameof(PlaceNameRow.ChangeName)) { Source = vm },
+            command:     new global::Avalonia.Data.Binding($"DataContext.{nameof(PlacesViewModel.ChangeNameCommand)}")
             {
                 // The row's DataContext is the place itself, but the command lives on the view's
                 // model, so the binding climbs to the enclosing UserControl and reads its
@@ -65,8 +65,8 @@ public partial class PlacesView : UserControl
 
         // Take-away button
         grid.Children.Add(CreateIconButton("Solnolio.Icon.Close", tip: Texts.Places.TakeAwayNameTip,
-            nameBinding: new global::Avalonia.Data.Binding(nameof(PlaceViewModel.TakeAwayCommand), source: vm),
-            command:     new global::Avalonia.Data.Binding($"DataContext.{nameof(PlacesViewModel.TakeAwayCommand)}")
+            nameBinding: new global::Avalonia.Data.Binding(nameof(PlaceNameRow.TakeAwayName)) { Source = vm },
+            command:     new global::Avalonia.Data.Binding($"DataContext.{nameof(PlacesViewModel.DeleteNameCommand)}")
             {
                 // Same climb as the change-name button. The command is shared by all rows and told
                 // apart only by its parameter.
@@ -82,7 +82,7 @@ public partial class PlacesView : UserControl
     /// Builds a row of the parent chain. Unlike the editable row it has no life range or rename
     /// button, only the index label, the name and a take-away button.
     /// </summary>
-    private Control CreateFixedRow(PlaceViewModel vm)
+    private Control CreateFixedRow(PlaceParentRow vm)
     {
         // The index label below sets no column and so falls into column 0 by default.
         var grid = new Grid
@@ -102,7 +102,7 @@ public partial class PlacesView : UserControl
         grid.Children.Add(new TextBlock
         {
             Classes = { "people-life" },
-            [!TextBlock.TextProperty] = new global::Avalonia.Data.Binding(nameof(PlaceViewModel.IndexDisplay)),
+            [!TextBlock.TextProperty] = new global::Avalonia.Data.Binding(nameof(PlaceParentRow.Period)),
             VerticalAlignment = Avalonia.Layout.VerticalAlignment.Center
         });
 
@@ -110,15 +110,15 @@ public partial class PlacesView : UserControl
         grid.Children.Add(new TextBlock
         {
             [Grid.ColumnProperty] = 1,
-            [!TextBlock.TextProperty] = new global::Avalonia.Data.Binding(nameof(PlaceViewModel.Name)),
+            [!TextBlock.TextProperty] = new global::Avalonia.Data.Binding(nameof(PlaceParentRow.Parent)),
             TextWrapping          = Avalonia.Media.TextWrapping.Wrap,
             VerticalAlignment     = Avalonia.Layout.VerticalAlignment.Center
         });
 
         // Take-away-parent button
         grid.Children.Add(CreateIconButton("Solnolio.Icon.Close", tip: Texts.Places.TakeAwayParentTip,
-            nameBinding: new global::Avalonia.Data.Binding(nameof(PlaceViewModel.TakeAwayParentCommand), source: vm),
-            command:     new global::Avalonia.Data.Binding($"DataContext.{nameof(PlacesViewModel.TakeAwayParentCommand)}")
+            nameBinding: new global::Avalonia.Data.Binding(nameof(PlaceParentRow.TakeAwayName)) { Source = vm },
+            command:     new global::Avalonia.Data.Binding($"DataContext.{nameof(PlacesViewModel.DeleteParentCommand)}")
             {
                 // Resolved against the enclosing UserControl like the editable row's buttons, so
                 // this row must sit inside that view to get a working command.

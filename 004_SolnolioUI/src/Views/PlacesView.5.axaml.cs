@@ -2,6 +2,7 @@ using Avalonia;
 using Avalonia.Automation;
 using Avalonia.Controls;
 using Avalonia.Data;
+using Avalonia.Data.Converters;
 using Avalonia.Layout;
 using Avalonia.Markup.Xaml;
 using Avalonia.Media;
@@ -14,8 +15,8 @@ namespace Solnolio.UI.Views
     public partial class PlacesView : UserControl {
         /// <summary>
         /// Builds one row of the places list in code; every binding is relative to the row's data
-        /// item, so the item must expose DateText, Label, HasPerson, PersonId, PersonName,
-        /// PersonAutomationName, Details and HasDetails.
+        /// item, so the item must expose Date, Type, PersonId, Persons, OpenName, AtText and
+        /// HasAt.
         /// </summary>
         private static Control BuildPlaceEntry()
         {
@@ -34,7 +35,7 @@ namespace Solnolio.UI.Views
 
             var dateText = new TextBlock { TextWrapping = TextWrapping.Wrap };
             dateText.Classes.Add("people-life");
-            dateText.Bind(TextBlock.TextProperty, new Binding("DateText"));
+            dateText.Bind(TextBlock.TextProperty, new Binding("Date"));
             grid.Children.Add(dateText);
 
             var details = new StackPanel { Spacing = 1 };
@@ -49,12 +50,12 @@ namespace Solnolio.UI.Views
             details.Children.Add(headerLine);
 
             var labelText = new TextBlock();
-            labelText.Bind(TextBlock.TextProperty, new Binding("Label"));
+            labelText.Bind(TextBlock.TextProperty, new Binding("Type"));
             headerLine.Children.Add(labelText);
 
             var personLink = new Button();
             personLink.Classes.Add("link");
-            personLink.Bind(Visual.IsVisibleProperty, new Binding("HasPerson"));
+            personLink.Bind(Visual.IsVisibleProperty, new Binding("PersonId") { Converter = ObjectConverters.IsNotNull });
             // The row's DataContext is the item, not the view model, so the command is found
             // through the nearest ancestor UserControl's DataContext; wrapping the row in another
             // UserControl would break this lookup.
@@ -71,17 +72,17 @@ namespace Solnolio.UI.Views
             personLink.Bind(OpenInNewTab.PersonProperty, new Binding("PersonId"));
             // The link's visible content is a TextBlock, not a string, so the screen-reader name
             // is bound explicitly.
-            personLink.Bind(AutomationProperties.NameProperty, new Binding("PersonAutomationName"));
+            personLink.Bind(AutomationProperties.NameProperty, new Binding("OpenName"));
 
             var personName = new TextBlock { TextTrimming = TextTrimming.CharacterEllipsis };
-            personName.Bind(TextBlock.TextProperty, new Binding("PersonName"));
+            personName.Bind(TextBlock.TextProperty, new Binding("Persons"));
             personLink.Content = personName;
             headerLine.Children.Add(personLink);
 
             var detailText = new TextBlock { TextWrapping = TextWrapping.Wrap };
             detailText.Classes.Add("people-life");
-            detailText.Bind(TextBlock.TextProperty, new Binding("Details"));
-            detailText.Bind(Visual.IsVisibleProperty, new Binding("HasDetails"));
+            detailText.Bind(TextBlock.TextProperty, new Binding("AtText"));
+            detailText.Bind(Visual.IsVisibleProperty, new Binding("HasAt"));
             details.Children.Add(detailText);
 
             return grid;
