@@ -2,6 +2,7 @@ using Avalonia;
 using Avalonia.Automation;
 using Avalonia.Controls;
 using Avalonia.Data;
+using Avalonia.Data.Converters;
 using Avalonia.Input;
 using Avalonia.Interactivity;
 using Avalonia.Layout;
@@ -10,8 +11,6 @@ using Solnolio.Core.Localization;
 using Solnolio.Core.Media;
 using Solnolio.Core.Records;
 using Solnolio.UI.Controls;
-using Solnolio.UI.Graph;
-using Solnolio.UI.Graph.FamilyTree;
 using Solnolio.UI.ViewModels;
 using CommunityToolkit.Mvvm.Messaging;
 
@@ -29,10 +28,10 @@ public partial class FamilyView : UserControl
         card.Classes.Add("card");
         card.Classes.Add("person-card");
         card.Classes.Add("partner-card");
-        card.BindClass("unknown", new Binding("!IsKnown"), null!);
+        card.BindClass("unknown", new Binding("PersonId") { Converter = ObjectConverters.IsNull }, null!);
         // FallbackValue true means a card with no person or no photo flag is styled as initials,
         // matching the initials text below.
-        card.BindClass("initials", new Binding("!Person.HasPhoto") { FallbackValue = true }, null!);
+        card.BindClass("initials", new Binding("!Avatar.HasPicture") { FallbackValue = true }, null!);
 
         var content = new LeadingSquarePanel();
         content.Classes.Add("partner-card-content");
@@ -43,9 +42,9 @@ public partial class FamilyView : UserControl
         avatar.Classes.Add("partner-avatar");
         // Each sex class falls back to false, so a missing person leaves the avatar with none of
         // the three colour classes.
-        avatar.BindClass("male", new Binding("Person.IsMale") { FallbackValue = false }, null!);
-        avatar.BindClass("female", new Binding("Person.IsFemale") { FallbackValue = false }, null!);
-        avatar.BindClass("sex-unknown", new Binding("Person.IsSexUnknown") { FallbackValue = false }, null!);
+        avatar.BindClass("male", new Binding("Avatar.IsMale") { FallbackValue = false }, null!);
+        avatar.BindClass("female", new Binding("Avatar.IsFemale") { FallbackValue = false }, null!);
+        avatar.BindClass("sex-unknown", new Binding("Avatar.IsSexUnknown") { FallbackValue = false }, null!);
         content.Children.Add(avatar);
 
         var avatarPanel = new Panel();
@@ -55,15 +54,15 @@ public partial class FamilyView : UserControl
         initials.Bind(TextBlock.TextProperty, new Binding("Initials"));
         // Initials and picture bind to opposite values of Person.HasPhoto with opposite fallbacks,
         // so exactly one of them shows, even when Person is null.
-        initials.Bind(Visual.IsVisibleProperty, new Binding("!Person.HasPhoto") { FallbackValue = true });
+        initials.Bind(Visual.IsVisibleProperty, new Binding("!Avatar.HasPicture") { FallbackValue = true });
         avatarPanel.Children.Add(initials);
 
         var picture = new MediaImage();
-        picture.Bind(MediaImage.SourceProperty, new Binding("Person.Photo"));
-        picture.Bind(MediaImage.FileProperty, new Binding("Person.PhotoFile"));
-        picture.Bind(MediaImage.DisplayProperty, new Binding("Person.PhotoDisplay"));
+        picture.Bind(MediaImage.SourceProperty, new Binding("Avatar.Bitmap"));
+        picture.Bind(MediaImage.FileProperty, new Binding("Avatar.File"));
+        picture.Bind(MediaImage.DisplayProperty, new Binding("Avatar.Display"));
         picture.IsPersonPicture = true;
-        picture.Bind(Visual.IsVisibleProperty, new Binding("Person.HasPhoto") { FallbackValue = false });
+        picture.Bind(Visual.IsVisibleProperty, new Binding("Avatar.HasPicture") { FallbackValue = false });
         avatarPanel.Children.Add(picture);
 
         var text = new StackPanel
@@ -76,12 +75,12 @@ public partial class FamilyView : UserControl
 
         var label = new TextBlock();
         label.Classes.Add("eyebrow");
-        label.Bind(TextBlock.TextProperty, new Binding("Label"));
+        label.Bind(TextBlock.TextProperty, new Binding("Role"));
         text.Children.Add(label);
 
         var openButton = new Button();
         openButton.Classes.Add("title-link");
-        openButton.Bind(Visual.IsVisibleProperty, new Binding("IsKnown"));
+        openButton.Bind(Visual.IsVisibleProperty, new Binding("PersonId") { Converter = ObjectConverters.IsNotNull });
         // The command lives on the enclosing view's view model, not on the partner item, so it is
         // found through the nearest ancestor UserControl's DataContext.
         openButton.Bind(Button.CommandProperty, new Binding("DataContext.OpenPersonCommand")
@@ -93,12 +92,12 @@ public partial class FamilyView : UserControl
         // both routes open the same person.
         openButton.Bind(OpenInNewTab.PersonProperty, new Binding("PersonId"));
         ToolTip.SetTip(openButton, Texts.Family.OpenThisPerson);
-        openButton.Bind(AutomationProperties.NameProperty, new Binding("OpenPersonAutomationName"));
+        openButton.Bind(AutomationProperties.NameProperty, new Binding("OpenName"));
         text.Children.Add(openButton);
 
         var name = new TextBlock();
         name.Classes.Add("partner-name");
-        name.Bind(TextBlock.TextProperty, new Binding("DisplayName"));
+        name.Bind(TextBlock.TextProperty, new Binding("Name"));
         name.TextWrapping = TextWrapping.Wrap;
         openButton.Content = name;
 
@@ -108,14 +107,14 @@ public partial class FamilyView : UserControl
         notRecorded.Text = Texts.Family.NotRecorded;
         // Bound to the negation of the button's visibility, so either the name link or the "not
         // recorded" note shows, never both.
-        notRecorded.Bind(Visual.IsVisibleProperty, new Binding("!IsKnown"));
+        notRecorded.Bind(Visual.IsVisibleProperty, new Binding("PersonId") { Converter = ObjectConverters.IsNull });
         text.Children.Add(notRecorded);
 
         var dates = new TextBlock();
         dates.Classes.Add("muted");
         dates.Classes.Add("small");
-        dates.Bind(TextBlock.TextProperty, new Binding("Dates"));
-        dates.Bind(Visual.IsVisibleProperty, new Binding("HasDates"));
+        dates.Bind(TextBlock.TextProperty, new Binding("Life"));
+        dates.Bind(Visual.IsVisibleProperty, new Binding("HasLife"));
         text.Children.Add(dates);
 
         return card;

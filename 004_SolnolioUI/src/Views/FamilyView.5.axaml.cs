@@ -7,7 +7,6 @@ using Avalonia;
 using Avalonia.Layout;
 using Avalonia.Media;
 using Solnolio.Core.Localization;
-using Solnolio.Core.Models;
 using Solnolio.UI.Controls;
 using Solnolio.UI.ViewModels;
 
@@ -23,8 +22,8 @@ public partial class FamilyView : UserControl
         var row = new Border();
         row.Classes.Add("person-row");
         // The "other" class is set when the event is not the person's own, via the negating "!"
-        // binding path; IsOwnEvent itself is not bound anywhere in the row.
-        row.BindClass("other", new Binding("!IsOwnEvent"), null);
+        // binding path; IsOwn itself is not bound anywhere in the row.
+        row.BindClass("other", new Binding("!IsOwn"), null);
         row.BindClass("national", new Binding("IsNational"), null);
         row.BindClass("global", new Binding("IsGlobal"), null);
         // Tags the row with its event id so map highlighting can find it; rows without an EventId
@@ -74,10 +73,10 @@ public partial class FamilyView : UserControl
 
         var imageMark = new StackPanel { Margin = new Thickness(8, 0, 0, 0) };
         imageMark.Classes.Add("event-image-mark");
-        // The binding reaches through Event, so if Event is null the fallback hides the image mark
+        // The binding reaches through Images, so if Images is null the fallback hides the image mark
         // instead of leaving it shown.
-        imageMark.Bind(Visual.IsVisibleProperty, new Binding("Event.HasImages") { FallbackValue = false });
-        imageMark.Bind(ToolTip.TipProperty, new Binding("Event.ImagesToolTip"));
+        imageMark.Bind(Visual.IsVisibleProperty, new Binding("Images.ShowsMark") { FallbackValue = false });
+        imageMark.Bind(ToolTip.TipProperty, new Binding("Images.MoreTip"));
         titleLine.Children.Add(imageMark);
 
         var mediaIcon = new Icon { Size = 13 };
@@ -87,7 +86,7 @@ public partial class FamilyView : UserControl
         var imageCount = new TextBlock();
         imageCount.Classes.Add("muted");
         imageCount.Classes.Add("small");
-        imageCount.Bind(TextBlock.TextProperty, new Binding("Event.ImageCountText"));
+        imageCount.Bind(TextBlock.TextProperty, new Binding("Images.CountText"));
         imageMark.Children.Add(imageCount);
 
         var didNotHappen = new TextBlock { Text = Texts.Family.DidNotHappen };
@@ -102,7 +101,7 @@ public partial class FamilyView : UserControl
         table.Children.Add(dateColumn);
 
         var date = new TextBlock();
-        date.Bind(TextBlock.TextProperty, new Binding("DateText"));
+        date.Bind(TextBlock.TextProperty, new Binding("Date"));
         date.Bind(Visual.IsVisibleProperty, new Binding("HasDate"));
         dateColumn.Children.Add(date);
 
@@ -122,7 +121,7 @@ public partial class FamilyView : UserControl
         detailColumn.Children.Add(detailHost);
 
         var history = new StackPanel { Spacing = 1 };
-        history.Bind(Visual.IsVisibleProperty, new Binding("IsHistory"));
+        history.Bind(Visual.IsVisibleProperty, new Binding("IsHistorical"));
         detailHost.Children.Add(history);
 
         var scopeChip = new Border { HorizontalAlignment = HorizontalAlignment.Left };
@@ -133,14 +132,14 @@ public partial class FamilyView : UserControl
         history.Children.Add(scopeChip);
 
         var scopeLabel = new TextBlock();
-        scopeLabel.Bind(TextBlock.TextProperty, new Binding("ScopeLabel"));
+        scopeLabel.Bind(TextBlock.TextProperty, new Binding("ScopeText"));
         scopeChip.Child = scopeLabel;
 
         var historyNote = new TextBlock { TextWrapping = TextWrapping.Wrap };
         historyNote.Classes.Add("muted");
         historyNote.Classes.Add("small");
-        historyNote.Bind(TextBlock.TextProperty, new Binding("HistoryNote"));
-        historyNote.Bind(Visual.IsVisibleProperty, new Binding("HasHistoryNote"));
+        historyNote.Bind(TextBlock.TextProperty, new Binding("HistoryText"));
+        historyNote.Bind(Visual.IsVisibleProperty, new Binding("HasHistoryText"));
         history.Children.Add(historyNote);
 
         var place = new StackPanel { Spacing = 1 };
@@ -167,19 +166,19 @@ public partial class FamilyView : UserControl
 
         var placeText = new TextBlock { TextWrapping = TextWrapping.Wrap };
         placeText.Classes.Add("muted");
-        placeText.Bind(TextBlock.TextProperty, new Binding("PlaceText"));
+        placeText.Bind(TextBlock.TextProperty, new Binding("Place"));
         placeLine.Children.Add(placeText);
 
         var placeDetail = new TextBlock { TextTrimming = TextTrimming.CharacterEllipsis };
         placeDetail.Classes.Add("muted");
         placeDetail.Classes.Add("small");
-        placeDetail.Bind(TextBlock.TextProperty, new Binding("PlaceDetail"));
-        placeDetail.Bind(Visual.IsVisibleProperty, new Binding("HasPlaceDetail"));
+        placeDetail.Bind(TextBlock.TextProperty, new Binding("PlaceUnion"));
+        placeDetail.Bind(Visual.IsVisibleProperty, new Binding("HasPlaceUnion"));
         TrimmedText.SetShowsFull(placeDetail, true);
         place.Children.Add(placeDetail);
 
         var secondPlace = new DockPanel();
-        secondPlace.Bind(Visual.IsVisibleProperty, new Binding("HasSecondPlace"));
+        secondPlace.Bind(Visual.IsVisibleProperty, new Binding("HasPlaceSecond"));
         place.Children.Add(secondPlace);
 
         var secondPlaceLabel = new TextBlock
@@ -192,7 +191,7 @@ public partial class FamilyView : UserControl
         DockPanel.SetDock(secondPlaceLabel, Dock.Left);
         secondPlaceLabel.Classes.Add("muted");
         secondPlaceLabel.Classes.Add("small");
-        secondPlaceLabel.Bind(TextBlock.TextProperty, new Binding("SecondPlaceLabel"));
+        secondPlaceLabel.Bind(TextBlock.TextProperty, new Binding("PlaceSecondLabel"));
         secondPlace.Children.Add(secondPlaceLabel);
 
         var secondPlaceText = new TextBlock
@@ -203,21 +202,21 @@ public partial class FamilyView : UserControl
         secondPlaceText.Classes.Add("muted");
         secondPlaceText.Classes.Add("small");
         secondPlaceText.Classes.Add("place-second");
-        secondPlaceText.Bind(TextBlock.TextProperty, new Binding("SecondPlaceText"));
+        secondPlaceText.Bind(TextBlock.TextProperty, new Binding("PlaceSecond"));
         secondPlace.Children.Add(secondPlaceText);
 
         var description = new TextBlock { TextWrapping = TextWrapping.Wrap };
         description.Classes.Add("event-description");
-        // A missing Details object yields no text and, through the next binding, a hidden
+        // A missing Description yields no text and, through the next binding, a hidden
         // description rather than an empty wrapped block.
-        description.Bind(TextBlock.TextProperty, new Binding("Details.Text") { FallbackValue = null });
-        description.Bind(Visual.IsVisibleProperty, new Binding("Details.HasText") { FallbackValue = false });
+        description.Bind(TextBlock.TextProperty, new Binding("Description.Text") { FallbackValue = null });
+        description.Bind(Visual.IsVisibleProperty, new Binding("Description.IsShown") { FallbackValue = false });
         detailColumn.Children.Add(description);
 
         var images = new EventImageStrip();
-        // The strip gets the Event as its own DataContext and sits below the table, across the
+        // The strip gets the Images as its own DataContext and sits below the table, across the
         // full row width rather than in a column.
-        images.Bind(StyledElement.DataContextProperty, new Binding("Event"));
+        images.Bind(StyledElement.DataContextProperty, new Binding("Images"));
         content.Children.Add(images);
 
         return row;
