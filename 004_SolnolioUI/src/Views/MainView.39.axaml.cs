@@ -8,7 +8,6 @@ using Avalonia.Data;
 using Avalonia.Layout;
 using Avalonia.Media;
 using Solnolio.UI.ViewModels;
-using Solnolio.Core.Image;
 using Solnolio.Core.Places;
 using Solnolio.Core.Localization;
 using Solnolio.UI.Services;
@@ -38,16 +37,15 @@ namespace Solnolio.UI.Views
             {
                 HorizontalAlignment = HorizontalAlignment.Left,
                 ItemsPanel = new FuncTemplate<Panel>(() => new WrapPanel()),
-                ItemTemplate = new FuncDataTemplate<TreeOption>((option, _) => BuildTreeOptionItem(option))
+                ItemTemplate = LabelWithTipTemplate
             };
             kinds.Classes.Add("segmented");
-            // The item template casts each entry to TreeOption, so NameKinds must hold TreeOption
-            // items.
-            kinds.Bind(ItemsControl.ItemsSourceProperty, new Binding("NameKinds"));
-            // The selection binds straight to SelectedNameKind. NameKindHelp and the ShowsDate and
-            // ShowsLanguage flags can only follow the chosen kind if the view model updates them
+            // The item template shows each entry's Name, so Kinds must hold TreeOption items.
+            kinds.Bind(ItemsControl.ItemsSourceProperty, new Binding("Kinds"));
+            // The selection binds straight to SelectedKind. KindHelp and the IsHistorical and
+            // IsTranslation flags can only follow the chosen kind if the view model updates them
             // and raises change notifications.
-            kinds.Bind(ListBox.SelectedItemProperty, new Binding("SelectedNameKind"));
+            kinds.Bind(ListBox.SelectedItemProperty, new Binding("SelectedKind"));
             // A segmented list has no visible label, so screen readers get the kind-of-name text
             // from this automation name instead.
             AutomationProperties.SetName(kinds, Texts.Places.KindOfName);
@@ -55,7 +53,7 @@ namespace Solnolio.UI.Views
             var kindHelp = new TextBlock { TextWrapping = TextWrapping.Wrap };
             kindHelp.Classes.Add("small-help");
             kindHelp.Classes.Add("muted");
-            kindHelp.Bind(TextBlock.TextProperty, new Binding("NameKindHelp"));
+            kindHelp.Bind(TextBlock.TextProperty, new Binding("KindHelp"));
             kindField.Children.Add(kindHelp);
             dialog.Children.Add(kindField);
 
@@ -75,20 +73,20 @@ namespace Solnolio.UI.Views
 
             var dateField = new StackPanel();
             dateField.Classes.Add("field");
-            dateField.Bind(IsVisibleProperty, new Binding("ShowsDate"));
+            dateField.Bind(IsVisibleProperty, new Binding("IsHistorical"));
             var dateLabel = new TextBlock { Text = Texts.Places.When };
             dateLabel.Classes.Add("setting-name");
             dateField.Children.Add(dateLabel);
             var date = new DateField();
-            // The date editor takes the Date object as its whole DataContext rather than binding a
-            // single value. Replacing Date on the view model therefore swaps the editor's source.
-            date.Bind(DataContextProperty, new Binding("Date"));
+            // The date editor takes the Period object as its whole DataContext rather than binding a
+            // single value. Replacing Period on the view model therefore swaps the editor's source.
+            date.Bind(DataContextProperty, new Binding("Period"));
             dateField.Children.Add(date);
             dialog.Children.Add(dateField);
 
             var languageField = new StackPanel();
             languageField.Classes.Add("field");
-            languageField.Bind(IsVisibleProperty, new Binding("ShowsLanguage"));
+            languageField.Bind(IsVisibleProperty, new Binding("IsTranslation"));
             var languageLabel = new TextBlock { Text = Texts.Common.Language };
             languageLabel.Classes.Add("setting-name");
             languageField.Children.Add(languageLabel);

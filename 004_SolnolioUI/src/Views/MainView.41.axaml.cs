@@ -1,3 +1,4 @@
+using Avalonia;
 using Avalonia.Automation;
 using Avalonia.Controls;
 using Avalonia.Data;
@@ -15,14 +16,6 @@ namespace Solnolio.UI.Views;
 /// </summary>
 public partial class MainView : UserControl
 {
-    /// <summary>
-    /// Initializes the main view.
-    /// </summary>
-    public MainView()
-    {
-        InitializeComponent();
-    }
-
     /// <summary>
     /// Builds the dialog for entering a place: name, type, coordinates with lookup,
     /// an error line and the dialog buttons.
@@ -43,7 +36,7 @@ public partial class MainView : UserControl
         var nameField = CreateField(Texts.Common.Name);
         var nameBox = new TextBox();
         nameBox.Bind(TextBox.TextProperty, new Binding("Name"));
-        nameBox.Bind(InputElement.IsEnabledProperty, new Binding("IsEditable"));
+        nameBox.Bind(InputElement.IsEnabledProperty, new Binding("CanEditName"));
         // The name box is the only control marked to take focus when the dialog appears.
         FocusOnShow.SetIsEnabled(nameBox, true);
         AutomationProperties.SetName(nameBox, Texts.Common.Name);
@@ -52,18 +45,18 @@ public partial class MainView : UserControl
         var readOnlyHint = new TextBlock { TextWrapping = TextWrapping.Wrap };
         readOnlyHint.Classes.Add("small-help");
         readOnlyHint.Classes.Add("muted");
-        readOnlyHint.Bind(TextBlock.TextProperty, new Binding("ReadOnlyHint"));
-        // The hint binds to the negation of IsEditable, so it shows exactly while the name and
+        readOnlyHint.Bind(TextBlock.TextProperty, new Binding("NameHelp"));
+        // The hint binds to the negation of CanEditName, so it shows exactly while the name and
         // type boxes are disabled.
-        readOnlyHint.Bind(Visual.IsVisibleProperty, new Binding("!IsEditable"));
+        readOnlyHint.Bind(Visual.IsVisibleProperty, new Binding("!CanEditName"));
         nameField.Children.Add(readOnlyHint);
         dialog.Children.Add(nameField);
 
         // Type
         var typeField = CreateField(Texts.Common.Type);
         var typeBox = new TextBox { PlaceholderText = Texts.Places.TypePlaceholder };
-        typeBox.Bind(TextBox.TextProperty, new Binding("Type"));
-        typeBox.Bind(InputElement.IsEnabledProperty, new Binding("IsEditable"));
+        typeBox.Bind(TextBox.TextProperty, new Binding("PlaceType"));
+        typeBox.Bind(InputElement.IsEnabledProperty, new Binding("CanEditName"));
         AutomationProperties.SetName(typeBox, Texts.Common.Type);
         typeField.Children.Add(typeBox);
         dialog.Children.Add(typeField);
@@ -72,7 +65,7 @@ public partial class MainView : UserControl
         var coordinates = new Grid { ColumnDefinitions = new ColumnDefinitions("*,*,Auto") };
         coordinates.Classes.Add("field-row");
 
-        // Latitude and longitude are not tied to IsEditable, so they stay editable even when name
+        // Latitude and longitude are not tied to CanEditName, so they stay editable even when name
         // and type are locked.
         var latitudeField = CreateField(Texts.Common.Latitude);
         // The placeholders only show the expected decimal format; the text is bound as entered and
@@ -97,10 +90,10 @@ public partial class MainView : UserControl
         Grid.SetColumn(lookupButton, 2);
         lookupButton.Classes.Add("outlined");
         lookupButton.Classes.Add("square");
-        lookupButton.Bind(Button.CommandProperty, new Binding("LookupCommand"));
-        // The lookup button is hidden, not disabled, when CanLookup is false, so the Auto column
+        lookupButton.Bind(Button.CommandProperty, new Binding("LookUpCommand"));
+        // The lookup button is hidden, not disabled, when CanLookUp is false, so the Auto column
         // collapses and the two coordinate fields share the full width.
-        lookupButton.Bind(Visual.IsVisibleProperty, new Binding("CanLookup"));
+        lookupButton.Bind(Visual.IsVisibleProperty, new Binding("CanLookUp"));
         ToolTip.SetTip(lookupButton, Texts.Places.LookupTip);
         // The tooltip text doubles as the accessible name because the button shows only an icon.
         AutomationProperties.SetName(lookupButton, Texts.Places.LookupTip);
@@ -119,10 +112,10 @@ public partial class MainView : UserControl
         var error = new TextBlock { TextWrapping = TextWrapping.Wrap };
         error.Classes.Add("small");
         error.Classes.Add("error-text");
-        error.Bind(TextBlock.TextProperty, new Binding("ErrorMessage"));
-        // The error line takes space only while HasError is true, so the buttons sit right under
+        error.Bind(TextBlock.TextProperty, new Binding("Problem"));
+        // The error line takes space only while HasProblem is true, so the buttons sit right under
         // the fields when there is no error.
-        error.Bind(Visual.IsVisibleProperty, new Binding("HasError"));
+        error.Bind(Visual.IsVisibleProperty, new Binding("HasProblem"));
         dialog.Children.Add(error);
 
         // Buttons

@@ -1,9 +1,7 @@
 using Avalonia.Automation;
 using Avalonia.Controls;
 using Avalonia.Threading;
-using Solnolio.Core.Util;
 using Avalonia.Interactivity;
-using Solnolio.UI.Routing;
 using Avalonia.Input;
 using Solnolio.UI.ViewModels;
 using Solnolio.UI.Controls;
@@ -22,22 +20,12 @@ namespace Solnolio.UI.Views;
 
 public partial class MainView : UserControl
 {
-	#region [Constructors]
-
-	public MainView()
-	{
-		InitializeComponent();
-	}
-
-	#endregion [Constructors]
-
 	private static partial class PlaceLookupLayout
 	{
 		/// <summary>
 		/// Builds the place lookup dialog entirely in code. Every binding path is resolved against
 		/// the DataContext the dialog inherits, so the view model must expose Title, Query,
-		/// SearchCommand, IsSearching, Results, SelectedResult and the footer and button
-		/// properties.
+		/// SearchCommand, IsSearching, Results, Chosen and the button properties.
 		/// </summary>
 		public static Control BuildPlaceLookupDialog()
 		{
@@ -82,11 +70,11 @@ public partial class MainView : UserControl
 
 			var optionBox = new CheckBox();
 			Grid.SetColumn(optionBox, 1);
-			optionBox.Bind(CheckBox.IsCheckedProperty, new Binding("OptionChecked"));
-			optionBox.Bind(ContentControl.ContentProperty, new Binding("OptionLabel"));
-			// The option checkbox stays hidden unless HasOption is true, while its column remains
+			optionBox.Bind(CheckBox.IsCheckedProperty, new Binding("OnlyInCountry"));
+			optionBox.Bind(ContentControl.ContentProperty, new Binding("OnlyInCountryText"));
+			// The option checkbox stays hidden unless HasCountry is true, while its column remains
 			// Auto-sized.
-			optionBox.Bind(Visual.IsVisibleProperty, new Binding("HasOption"));
+			optionBox.Bind(Visual.IsVisibleProperty, new Binding("HasCountry"));
 			searchRow.Children.Add(optionBox);
 
 			var searchButton = new Button();
@@ -105,16 +93,16 @@ public partial class MainView : UserControl
 
 			var status = new TextBlock();
 			status.Classes.Add("muted");
-			status.Bind(TextBlock.TextProperty, new Binding("StatusMessage"));
-			// The status line takes no space while HasStatusMessage is false.
-			status.Bind(Visual.IsVisibleProperty, new Binding("HasStatusMessage"));
+			status.Bind(TextBlock.TextProperty, new Binding("Message"));
+			// The status line takes no space while HasMessage is false.
+			status.Bind(Visual.IsVisibleProperty, new Binding("HasMessage"));
 			status.TextWrapping = TextWrapping.Wrap;
 			dialog.Children.Add(status);
 
 			var results = new ListBox();
 			results.Classes.Add("people-list");
 			results.Bind(ItemsControl.ItemsSourceProperty, new Binding("Results"));
-			results.Bind(ListBox.SelectedItemProperty, new Binding("SelectedResult"));
+			results.Bind(ListBox.SelectedItemProperty, new Binding("Chosen"));
 			// The list stays between 120 and 320 pixels tall, so an empty result keeps its space
 			// and a long result scrolls.
 			results.MinHeight = 120;
@@ -135,7 +123,7 @@ public partial class MainView : UserControl
 			var footerText = new TextBlock();
 			footerText.Classes.Add("small");
 			footerText.Classes.Add("muted");
-			footerText.Bind(TextBlock.TextProperty, new Binding("FooterText"));
+			footerText.Text = CoordinateLookupDialogViewModel.Attribution;
 			footerText.VerticalAlignment = VerticalAlignment.Center;
 			footerText.TextWrapping = TextWrapping.Wrap;
 			footer.Children.Add(footerText);
@@ -158,6 +146,26 @@ public partial class MainView : UserControl
 			buttons.Children.Add(confirmButton);
 
 			return dialog;
+		}
+
+		/// <summary>One place found: its name, where it lies, and its coordinates to tell namesakes apart.</summary>
+		private static Control BuildFoundPlaceItem()
+		{
+			var item = new StackPanel { Spacing = 1 };
+			var name = new TextBlock();
+			name.Bind(TextBlock.TextProperty, new Binding("Name"));
+			item.Children.Add(name);
+			var where = new TextBlock { TextWrapping = TextWrapping.Wrap };
+			where.Classes.Add("muted");
+			where.Classes.Add("small");
+			where.Bind(TextBlock.TextProperty, new Binding("Description"));
+			item.Children.Add(where);
+			var coordinates = new TextBlock();
+			coordinates.Classes.Add("muted");
+			coordinates.Classes.Add("small");
+			coordinates.Bind(TextBlock.TextProperty, new Binding("CoordinatesText"));
+			item.Children.Add(coordinates);
+			return item;
 		}
 	}
 }

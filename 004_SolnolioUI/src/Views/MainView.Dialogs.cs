@@ -21,6 +21,10 @@ public partial class MainView
         dialogs.Add(new FuncDataTemplate<MessageDialogViewModel>((_, _) => (Control)XamlClosure_33.Build_10(null!)));
         dialogs.Add(new FuncDataTemplate<ProgressDialogViewModel>((_, _) => BuildProgressDialog()));
         dialogs.Add(new FuncDataTemplate<TextDialogViewModel>((_, _) => BuildTextDialog()));
+        dialogs.Add(new FuncDataTemplate<PlaceEditDialogViewModel>((_, _) => BuildPlaceDialog()));
+        dialogs.Add(new FuncDataTemplate<PlaceNameDialogViewModel>((_, _) => BuildPlaceNameDialog()));
+        dialogs.Add(new FuncDataTemplate<CoordinateLookupDialogViewModel>((_, _) => PlaceLookupLayout.BuildPlaceLookupDialog()));
+        dialogs.Add(new FuncDataTemplate<PlaceChooserDialogViewModel>((_, _) => new PlaceChooserView()));
         dialogs.Add(new FuncDataTemplate<DialogViewModel>((_, _) => BuildDialogFrame()));
     }
 
