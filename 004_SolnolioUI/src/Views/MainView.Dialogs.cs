@@ -36,6 +36,10 @@ public partial class MainView
         dialogs.Add(new FuncDataTemplate<RepositoryDialogViewModel>((_, _) => BuildRepositoryDialog()));
         dialogs.Add(new FuncDataTemplate<CopyNoteDialogViewModel>((_, _) => BuildCopyNoteDialog()));
         dialogs.Add(new FuncDataTemplate<PersonPictureDialogViewModel>((_, _) => BuildPersonPictureDialog()));
+        dialogs.Add(new FuncDataTemplate<PlaceEditDialogViewModel>((_, _) => BuildPlaceDialog()));
+        dialogs.Add(new FuncDataTemplate<PlaceNameDialogViewModel>((_, _) => BuildPlaceNameDialog()));
+        dialogs.Add(new FuncDataTemplate<CoordinateLookupDialogViewModel>((_, _) => PlaceLookupLayout.BuildPlaceLookupDialog()));
+        dialogs.Add(new FuncDataTemplate<PlaceChooserDialogViewModel>((_, _) => new PlaceChooserView()));
         dialogs.Add(new FuncDataTemplate<DialogViewModel>((_, _) => BuildDialogFrame()));
     }
 
