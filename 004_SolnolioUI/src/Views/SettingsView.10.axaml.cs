@@ -13,20 +13,9 @@ namespace Solnolio.UI.Views;
 
 public partial class SettingsView : UserControl
 {
-    /// <summary>
-    /// Joins the localized prefix and the backup name, then appends an ellipsis.
-    /// </summary>
-    public static readonly IValueConverter RestoreBackupFrom = new FuncValueConverter<string, string>(
-        name => $"{Solnolio.Core.Localization.Texts.Common.RestoreBackupFrom} {name}…");
-
     // One row of the backup list: name, details, state chips and a restore button.
     public static readonly IDataTemplate BackupRowTemplate =
         new FuncDataTemplate<object>((_, _) => BuildBackupRow());
-
-    public SettingsView()
-    {
-        InitializeComponent();
-    }
 
     /// <summary>
     /// Built in code for every row the template realizes, so each row gets its own controls.
@@ -46,13 +35,13 @@ public partial class SettingsView : UserControl
 
         var name = new TextBlock { VerticalAlignment = VerticalAlignment.Center };
         name.Classes.Add("setting-name");
-        name.Bind(TextBlock.TextProperty, new Binding("Name"));
+        name.Bind(TextBlock.TextProperty, new Binding("When"));
         info.Children.Add(name);
 
         var details = new TextBlock { VerticalAlignment = VerticalAlignment.Center };
         details.Classes.Add("muted");
         details.Classes.Add("small-help");
-        details.Bind(TextBlock.TextProperty, new Binding("Details"));
+        details.Bind(TextBlock.TextProperty, new Binding("Size"));
         info.Children.Add(details);
 
         var beforeRestore = new Border
@@ -61,7 +50,7 @@ public partial class SettingsView : UserControl
         };
         beforeRestore.Classes.Add("chip");
         // Each chip is shown only when its flag on the row's item is true; both can show at once.
-        beforeRestore.Bind(Visual.IsVisibleProperty, new Binding("IsBeforeRestore"));
+        beforeRestore.Bind(Visual.IsVisibleProperty, new Binding("BeforeRestore"));
         ToolTip.SetTip(beforeRestore, Solnolio.Core.Localization.Texts.SettingsDatabases.BeforeRestoreTip);
         info.Children.Add(beforeRestore);
 
@@ -70,7 +59,7 @@ public partial class SettingsView : UserControl
             Child = new TextBlock { Text = Solnolio.Core.Localization.Texts.SettingsDatabases.InSecondPlace }
         };
         inSecondPlace.Classes.Add("chip");
-        inSecondPlace.Bind(Visual.IsVisibleProperty, new Binding("IsInSecondPlace"));
+        inSecondPlace.Bind(Visual.IsVisibleProperty, new Binding("InSecondPlace"));
         ToolTip.SetTip(inSecondPlace, Solnolio.Core.Localization.Texts.SettingsDatabases.InSecondPlaceTip);
         info.Children.Add(inSecondPlace);
 
@@ -79,11 +68,11 @@ public partial class SettingsView : UserControl
         restore.Classes.Add("outlined");
         // Screen readers hear the restore text plus the backup name, since every row's visible
         // label is the same.
-        restore.Bind(AutomationProperties.NameProperty, new Binding("Name") { Converter = RestoreBackupFrom });
+        restore.Bind(AutomationProperties.NameProperty, new Binding("When") { Converter = RestoreBackupFrom });
         // The row's DataContext is the backup item, so the command is looked up on the enclosing
         // ItemsControl's DataContext; the ItemsControl must sit where its DataContext exposes
         // Settings.RestoreBackupCommand, or the button stays unbound.
-        restore.Bind(Button.CommandProperty, new Binding("DataContext.Settings.RestoreBackupCommand")
+        restore.Bind(Button.CommandProperty, new Binding("DataContext.Databases.RestoreBackupCommand")
         {
             RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(ItemsControl) }
         });

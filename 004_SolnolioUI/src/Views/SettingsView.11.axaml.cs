@@ -13,18 +13,13 @@ namespace Solnolio.UI.Views;
 
 public partial class SettingsView : UserControl
 {
-    public SettingsView()
-    {
-        InitializeComponent();
-    }
-
     /// <summary>
     /// Resolves against the nearest ancestor ItemsControl's DataContext, so a row template can
     /// reach the Settings view model's commands while its own DataContext is the row item. Outside
     /// an ItemsControl the binding finds no source and the button stays without a command.
     /// </summary>
     private static Binding SettingsCommandBinding(string command) =>
-        new Binding($"DataContext.Settings.{command}")
+        new Binding($"DataContext.Databases.{command}")
         {
             RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor)
             {
@@ -52,7 +47,7 @@ public partial class SettingsView : UserControl
         deletedAt.Classes.Add("small-help");
         // Binds through Database rather than the row, so the item must expose a Database with
         // DeletedAt; the converter turns it into display text.
-        deletedAt.Bind(TextBlock.TextProperty, new Binding("Database.DeletedAt") { Converter = DeletedAt });
+        deletedAt.Bind(TextBlock.TextProperty, new Binding("DeletedAt") { Converter = DeletedAt });
         info.Children.Add(deletedAt);
 
         var actions = new StackPanel
@@ -69,7 +64,7 @@ public partial class SettingsView : UserControl
         // Screen readers otherwise announce only the visible text, which is identical on every
         // row; the name makes each restore button distinguishable.
         restore.Bind(AutomationProperties.NameProperty, new Binding("Name") { Converter = RestoreNamed });
-        restore.Bind(Button.CommandProperty, SettingsCommandBinding("RestoreDatabaseCommand"));
+        restore.Bind(Button.CommandProperty, SettingsCommandBinding("RestoreDeletedCommand"));
         // An empty Binding passes the row's own DataContext, so the command receives the whole
         // item rather than just its name.
         restore.Bind(Button.CommandParameterProperty, new Binding());
@@ -93,7 +88,7 @@ public partial class SettingsView : UserControl
         purge.Classes.Add("flat");
         purge.Classes.Add("danger");
         purge.Content = Texts.SettingsDatabases.DeleteForGood;
-        purge.Bind(Button.CommandProperty, SettingsCommandBinding("PurgeDatabaseCommand"));
+        purge.Bind(Button.CommandProperty, SettingsCommandBinding("DeleteForeverCommand"));
         purge.Bind(Button.CommandParameterProperty, new Binding());
         actions.Children.Add(purge);
 
@@ -133,7 +128,7 @@ public partial class SettingsView : UserControl
         credits.Bind(ItemsControl.ItemsSourceProperty, new Binding("Credits"));
         // Each credit item gets a freshly built row; the template does not reuse controls between
         // items.
-        credits.ItemTemplate = new FuncDataTemplate<CreditRow>((_, _) => BuildCreditRow());
+        credits.ItemTemplate = new FuncDataTemplate<CreditRow>((_, _) => BuildCreditEntry());
         card.Child = credits;
 
         return group;

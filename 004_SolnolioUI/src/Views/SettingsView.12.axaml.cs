@@ -16,23 +16,6 @@ namespace Solnolio.UI.Views;
 
 public partial class SettingsView : UserControl
 {
-    public SettingsView()
-    {
-        InitializeComponent();
-        DataContext = App.Services.GetRequiredService<ViewModels.SettingsViewModel>();
-    }
-
-    /// <summary>
-    /// async void because a Click handler must return void.
-    /// </summary>
-    private async void OpenLink(object? sender, Avalonia.Interactivity.RoutedEventArgs e)
-    {
-        // The URL comes from the bound Tag; when that is not a string, such as null, the click
-        // does nothing.
-        if (sender is Button { Tag: string url })
-            await App.Services.GetRequiredService<ILinkService>().OpenAsync(url);
-    }
-
     /// <summary>
     /// Builds one credit entry. The bindings name no source, so they resolve against the
     /// DataContext the entry inherits.
@@ -46,14 +29,14 @@ public partial class SettingsView : UserControl
         var description = new TextBlock { TextWrapping = TextWrapping.Wrap };
         description.Classes.Add("muted");
         description.Classes.Add("small-help");
-        description.Bind(TextBlock.TextProperty, new Binding("Description"));
+        description.Bind(TextBlock.TextProperty, new Binding("UsedFor"));
 
         var copyright = new SelectableTextBlock { TextWrapping = TextWrapping.Wrap };
         copyright.Classes.Add("small-help");
-        copyright.Bind(TextBlock.TextProperty, new Binding("Copyright"));
+        copyright.Bind(TextBlock.TextProperty, new Binding("Notice"));
 
         var licenceName = new TextBlock { TextWrapping = TextWrapping.Wrap };
-        licenceName.Bind(TextBlock.TextProperty, new Binding("LicenceName"));
+        licenceName.Bind(TextBlock.TextProperty, new Binding("Licence"));
 
         var licenceChip = new Border
         {
@@ -77,9 +60,9 @@ public partial class SettingsView : UserControl
         var licenceTexts = new ItemsControl
         {
             ItemsPanel = new FuncTemplate<Panel?>(CreateLicenceTextsPanel),
-            ItemTemplate = new FuncDataTemplate<LicenceTextRow>((row, _) => CreateLicenceTextButton(row)),
+            ItemTemplate = new FuncDataTemplate<LicenceTextRow>((_, _) => BuildLicenceToggleButton()),
         };
-        licenceTexts.Bind(ItemsControl.ItemsSourceProperty, new Binding("LicenceTexts"));
+        licenceTexts.Bind(ItemsControl.ItemsSourceProperty, new Binding("Texts"));
 
         var links = new WrapPanel
         {
@@ -87,26 +70,26 @@ public partial class SettingsView : UserControl
             LineSpacing = 6,
             Children =
             {
-                CreateLinkButton(Texts.About.Website, "WebsiteUrl", "HasWebsite", "WebsiteAutomationName"),
-                CreateLinkButton(Texts.About.LicenceOnWeb, "LicenceUrl", "HasLicenceUrl", "LicenceAutomationName"),
+                CreateLinkButton(Texts.About.Website, "Website", "HasWebsite", "WebsiteName"),
+                CreateLinkButton(Texts.About.LicenceOnWeb, "LicenceUrl", "HasLicenceUrl", "LicenceLinkName"),
                 licenceTexts,
             },
         };
 
         var lines = new ListBox
         {
-            ItemTemplate = new FuncDataTemplate<string>((line, _) => CreateLicenceLine(line)),
+            ItemTemplate = new FuncDataTemplate<string>((_, _) => BuildTextItem()),
         };
         lines.Classes.Add("licence-lines");
-        lines.Bind(ItemsControl.ItemsSourceProperty, new Binding("LicenceLines"));
+        lines.Bind(ItemsControl.ItemsSourceProperty, new Binding("Lines"));
         // FallbackValue keeps the automation name empty instead of unset when no licence text is
         // selected or the path cannot resolve.
-        lines.Bind(AutomationProperties.NameProperty, new Binding("SelectedLicenceText.Title") { FallbackValue = "" });
+        lines.Bind(AutomationProperties.NameProperty, new Binding("ShownText.Title") { FallbackValue = "" });
 
         var licenceBox = new Border { Child = lines };
         licenceBox.Classes.Add("licence-box");
         // The licence box stays hidden until the entry reports a licence text to show.
-        licenceBox.Bind(IsVisibleProperty, new Binding("IsLicenceTextVisible"));
+        licenceBox.Bind(IsVisibleProperty, new Binding("IsTextShown"));
 
         var entry = new Border
         {

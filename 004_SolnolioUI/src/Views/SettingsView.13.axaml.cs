@@ -1,4 +1,5 @@
 #pragma warning disable CS1591
+using Avalonia;
 using Avalonia.Automation;
 using Avalonia.Controls;
 using Avalonia.Data;
@@ -7,7 +8,7 @@ using Avalonia.Markup.Xaml;
 using Solnolio.UI.Controls;
 namespace Solnolio.UI.Views {
     public partial class SettingsView : UserControl {
-        private Control BuildCreditsItemsPanel()
+        private static Panel CreateLicenceTextsPanel()
         {
             var panel = new StackPanel();
             panel.BeginInit();
@@ -28,7 +29,7 @@ namespace Solnolio.UI.Views {
             button.BindClass("shown", new Binding("IsShown"), null);
             // The button's DataContext is the credit entry, so the command is taken from the
             // enclosing ItemsControl's DataContext instead.
-            button.Bind(Button.CommandProperty, new Binding("DataContext.ToggleLicenceCommand")
+            button.Bind(Button.CommandProperty, new Binding("DataContext.ToggleTextCommand")
             {
                 RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor)
                 {
@@ -38,7 +39,7 @@ namespace Solnolio.UI.Views {
             // An empty path passes the entry itself as the parameter, telling the command which
             // licence to toggle.
             button.Bind(Button.CommandParameterProperty, new Binding());
-            button.Bind(AutomationProperties.NameProperty, new Binding("AccessibleName"));
+            button.Bind(AutomationProperties.NameProperty, new Binding("ToggleName"));
 
             var content = new StackPanel();
             content.BeginInit();

@@ -1,6 +1,3 @@
-using Solnolio.Core.Application;
-using Solnolio.Core.Application.Commands;
-using Solnolio.Core.Infrastructure.Sync;
 using Solnolio.Core.Localization;
 using Solnolio.UI.ViewModels;
 using Avalonia;
@@ -62,7 +59,7 @@ public partial class SettingsView : UserControl
         remove.Bind(AutomationProperties.NameProperty, new Binding("Name"));
         // The row's DataContext is the entry, so the command is found on the enclosing
         // ItemsControl's DataContext, the main view model, through Sync.
-        remove.Bind(Button.CommandProperty, new Binding("DataContext.Sync.RemoveDeviceCommand")
+        remove.Bind(Button.CommandProperty, new Binding("DataContext.Sync.RemoveCommand")
         {
             RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor)
             {

@@ -5,7 +5,6 @@ using Avalonia.Data;
 using Avalonia.Interactivity;
 using Avalonia.Threading;
 using Solnolio.UI.Services;
-using Solnolio.UI.Stores;
 using CommunityToolkit.Mvvm.Messaging;
 
 namespace Solnolio.UI.Views;
@@ -25,12 +24,7 @@ public partial class SettingsView : UserControl
     /// Item template for the other option lists: a single label.
     /// </summary>
     public static readonly IDataTemplate LabelItemTemplate =
-        new FuncDataTemplate<object>((_, _) => BuildLabelItem("DisplayName"));
-
-    public SettingsView()
-    {
-        InitializeComponent();
-    }
+        new FuncDataTemplate<object>((_, _) => BuildLabelItem("Label"));
 
     /// <summary>
     /// Builds a fresh tree for each item, because one control cannot sit in two lists. Bindings
@@ -41,9 +35,9 @@ public partial class SettingsView : UserControl
         var panel = new StackPanel { Spacing = 1 };
 
         var name = new TextBlock { FontSize = 15 };
-        name.Bind(TextBlock.TextProperty, new Binding("DisplayName"));
+        name.Bind(TextBlock.TextProperty, new Binding("Name"));
         // Showing the name in the font it names gives the preview.
-        name.Bind(TextBlock.FontFamilyProperty, new Binding("FontFamily"));
+        name.Bind(TextBlock.FontFamilyProperty, new Binding("PreviewFamily"));
         panel.Children.Add(name);
 
         var help = new TextBlock();

@@ -10,11 +10,6 @@ namespace Solnolio.UI.Views;
 
 public partial class SettingsView : UserControl
 {
-    public SettingsView()
-    {
-        InitializeComponent();
-    }
-
     /// <summary>
     /// Builds the offline-map row with string bindings only, so it shows data only once a
     /// DataContext exposing these property and command names is inherited from an ancestor; a
@@ -39,13 +34,13 @@ public partial class SettingsView : UserControl
         var name = new TextBlock();
         text.Children.Add(name);
         name.Classes.Add("setting-name");
-        name.Bind(TextBlock.TextProperty, new Binding("MapTitle"));
+        name.Bind(TextBlock.TextProperty, new Binding("Name"));
 
         var help = new TextBlock();
         text.Children.Add(help);
         help.Classes.Add("muted");
         help.Classes.Add("setting-help");
-        help.Bind(TextBlock.TextProperty, new Binding("MapStatus"));
+        help.Bind(TextBlock.TextProperty, new Binding("Status"));
 
         var progress = new ProgressBar();
         text.Children.Add(progress);
@@ -53,10 +48,10 @@ public partial class SettingsView : UserControl
         // bar; a percentage like 25 would pin it full.
         progress.Minimum = 0d;
         progress.Maximum = 1d;
-        progress.Bind(RangeBase.ValueProperty, new Binding("MapDownloadProgress"));
+        progress.Bind(RangeBase.ValueProperty, new Binding("Progress"));
         // The bar and the Cancel button share IsMapDownloading, so they always appear and
         // disappear together.
-        progress.Bind(Visual.IsVisibleProperty, new Binding("IsMapDownloading"));
+        progress.Bind(Visual.IsVisibleProperty, new Binding("IsDownloading"));
 
         var controls = new StackPanel();
         row.Children.Add(controls);
@@ -66,8 +61,8 @@ public partial class SettingsView : UserControl
         controls.Children.Add(download);
         download.Classes.Add("outlined");
         download.Content = Texts.SettingsPlaces.MapDownload;
-        download.Bind(Button.CommandProperty, new Binding("DownloadMapCommand"));
-        download.Bind(Visual.IsVisibleProperty, new Binding("CanDownloadMap"));
+        download.Bind(Button.CommandProperty, new Binding("DownloadCommand"));
+        download.Bind(Visual.IsVisibleProperty, new Binding("CanDownload"));
 
         var update = new Button();
         controls.Children.Add(update);
@@ -75,22 +70,22 @@ public partial class SettingsView : UserControl
         update.Content = Texts.SettingsPlaces.MapUpdate;
         // Update reuses the download command; only its label and visibility flag differ from the
         // Download button.
-        update.Bind(Button.CommandProperty, new Binding("DownloadMapCommand"));
-        update.Bind(Visual.IsVisibleProperty, new Binding("CanUpdateMap"));
+        update.Bind(Button.CommandProperty, new Binding("DownloadCommand"));
+        update.Bind(Visual.IsVisibleProperty, new Binding("CanUpdate"));
 
         var cancel = new Button();
         controls.Children.Add(cancel);
         cancel.Classes.Add("outlined");
         cancel.Content = Texts.Common.Cancel;
-        cancel.Bind(Button.CommandProperty, new Binding("CancelMapDownloadCommand"));
-        cancel.Bind(Visual.IsVisibleProperty, new Binding("IsMapDownloading"));
+        cancel.Bind(Button.CommandProperty, new Binding("CancelCommand"));
+        cancel.Bind(Visual.IsVisibleProperty, new Binding("IsDownloading"));
 
         var delete = new Button();
         controls.Children.Add(delete);
         delete.Classes.Add("outlined");
         delete.Content = Texts.Common.Delete;
-        delete.Bind(Button.CommandProperty, new Binding("DeleteMapCommand"));
-        delete.Bind(Visual.IsVisibleProperty, new Binding("CanDeleteMap"));
+        delete.Bind(Button.CommandProperty, new Binding("DeleteCommand"));
+        delete.Bind(Visual.IsVisibleProperty, new Binding("CanDelete"));
 
         return panel;
     }

@@ -10,11 +10,6 @@ namespace Solnolio.UI.Views;
 
 public partial class SettingsView : UserControl
 {
-    public SettingsView()
-    {
-        InitializeComponent();
-    }
-
     /// <summary>
     /// Help lines bind by property name to the row's data context, so a misspelled path shows
     /// nothing rather than failing.
@@ -42,26 +37,26 @@ public partial class SettingsView : UserControl
 
         var name = new TextBlock();
         name.Classes.Add("setting-name");
-        name.Bind(TextBlock.TextProperty, new Binding("Name"));
+        name.Bind(TextBlock.TextProperty, new Binding("Title"));
         details.Children.Add(name);
 
-        details.Children.Add(BuildHelpText("Description"));
-        details.Children.Add(BuildHelpText("Detail"));
+        details.Children.Add(BuildHelpText("Contents"));
+        details.Children.Add(BuildHelpText("Kinds"));
         // Description, detail and default text have no visibility binding, so they stay in the
         // layout even when their text is empty.
-        details.Children.Add(BuildHelpText("DefaultText"));
+        details.Children.Add(BuildHelpText("History"));
 
-        var note = BuildHelpText("Note");
+        var note = BuildHelpText("Boundaries");
         // Note and warning are hidden by their Has flags rather than by empty text, so those flags
         // must agree with the text.
-        note.Bind(Visual.IsVisibleProperty, new Binding("HasNote"));
+        note.Bind(Visual.IsVisibleProperty, new Binding("HasBoundaries"));
         details.Children.Add(note);
 
-        var warning = BuildHelpText("Warning");
-        warning.Bind(Visual.IsVisibleProperty, new Binding("HasWarning"));
+        var warning = BuildHelpText("Attribution");
+        warning.Bind(Visual.IsVisibleProperty, new Binding("HasAttribution"));
         details.Children.Add(warning);
 
-        var value = BuildHelpText("CurrentText");
+        var value = BuildHelpText("Version");
         Grid.SetColumn(value, 1);
         // Keeps the value aligned with the name line when the help column grows taller.
         value.VerticalAlignment = VerticalAlignment.Top;
@@ -70,7 +65,7 @@ public partial class SettingsView : UserControl
         return row;
     }
 
-    private static Control BuildShortcutGroup()
+    private Control BuildShortcutGroup()
     {
         var group = new StackPanel
         {
@@ -80,7 +75,7 @@ public partial class SettingsView : UserControl
 
         var heading = new TextBlock();
         heading.Classes.Add("group-heading");
-        heading.Bind(TextBlock.TextProperty, new Binding("Title"));
+        heading.Bind(TextBlock.TextProperty, new Binding("Heading"));
         group.Children.Add(heading);
 
         var card = new Border();
@@ -90,7 +85,7 @@ public partial class SettingsView : UserControl
 
         var rows = new ItemsControl();
         rows.Classes.Add("shortcut-rows");
-        rows.Bind(ItemsControl.ItemsSourceProperty, new Binding("Shortcuts"));
+        rows.Bind(ItemsControl.ItemsSourceProperty, new Binding("Rows"));
         // Each item in Shortcuts is expected to be a ShortcutRowViewModel; the template builds a
         // fresh row for every item.
         rows.ItemTemplate = new FuncDataTemplate<ShortcutRowViewModel>((_, _) => BuildShortcutRow());

@@ -13,10 +13,6 @@ using Avalonia.Platform.Storage;
 using Avalonia.Threading;
 using Solnolio.UI.Controls;
 using Solnolio.UI.ViewModels;
-using Solnolio.Core.Models;
-using Solnolio.Core.Services;
-using Solnolio.Graph.Common;
-using Solnolio.Graph.ServicesLayer.Brain;
 using Solnolio.Core;
 using Avalonia.Styling;
 using Solnolio.Core.Localization;
@@ -47,14 +43,14 @@ public partial class SettingsView : UserControl
 
         var name = new TextBlock();
         name.Classes.Add("setting-name");
-        name.Bind(TextBlock.TextProperty, new Binding("DisplayName"));
+        name.Bind(TextBlock.TextProperty, new Binding("Name"));
         textPanel.Children.Add(name);
 
         var help = new TextBlock();
         help.Classes.Add("muted");
         help.Classes.Add("setting-help");
-        help.Bind(TextBlock.TextProperty, new Binding("Description"));
-        help.Bind(Visual.IsVisibleProperty, new Binding("HasDescription"));
+        help.Bind(TextBlock.TextProperty, new Binding("Help"));
+        help.Bind(Visual.IsVisibleProperty, new Binding("HasHelp"));
         textPanel.Children.Add(help);
 
         var controlPanel = new StackPanel();
@@ -68,8 +64,8 @@ public partial class SettingsView : UserControl
         var keys = new ItemsControl
         {
             VerticalAlignment = VerticalAlignment.Center,
-            ItemsPanel = new FuncTemplate<Panel>(BuildShortcutKeysPanel),
-            ItemTemplate = new FuncDataTemplate<ShortcutKeyViewModel>((_, _) => BuildShortcutKeyItem())
+            ItemsPanel = KeycapPanelTemplate,
+            ItemTemplate = RemovableKeycapTemplate
         };
         keys.Bind(ItemsControl.ItemsSourceProperty, new Binding("Keys"));
         controlPanel.Children.Add(keys);
@@ -96,7 +92,7 @@ public partial class SettingsView : UserControl
         // third argument is passed through as given.
         record.BindClass("recording", new Binding("IsRecording"), null);
         record.Bind(Button.CommandProperty, new Binding("RecordCommand"));
-        record.Bind(AutomationProperties.NameProperty, new Binding("RecordLabel"));
+        record.Bind(AutomationProperties.NameProperty, new Binding("RecordName"));
         controlPanel.Children.Add(record);
 
         // Both contents share one Panel and are stacked in place. The opposite IsRecording
@@ -135,9 +131,9 @@ public partial class SettingsView : UserControl
         reset.Classes.Add("flat");
         reset.Classes.Add("square");
         reset.Bind(Button.CommandProperty, new Binding("ResetCommand"));
-        reset.Bind(Visual.IsVisibleProperty, new Binding("CanReset"));
-        reset.Bind(ToolTip.TipProperty, new Binding("ResetLabel"));
-        reset.Bind(AutomationProperties.NameProperty, new Binding("ResetLabel"));
+        reset.Bind(Visual.IsVisibleProperty, new Binding("IsChanged"));
+        reset.Bind(ToolTip.TipProperty, new Binding("ResetName"));
+        reset.Bind(AutomationProperties.NameProperty, new Binding("ResetName"));
         controlPanel.Children.Add(reset);
 
         var restore = new Icon();

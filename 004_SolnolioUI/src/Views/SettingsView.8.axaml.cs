@@ -12,11 +12,6 @@ namespace Solnolio.UI.Views;
 
 public partial class SettingsView : UserControl
 {
-    public SettingsView()
-    {
-        InitializeComponent();
-    }
-
     // Horizontal panel that lays out key caps side by side.
     private static ITemplate<Panel?> KeycapPanelTemplate { get; } =
         new FuncTemplate<Panel?>(() => new StackPanel
@@ -44,9 +39,9 @@ public partial class SettingsView : UserControl
             removeButton.Classes.Add("flat");
             removeButton.Classes.Add("keycap-remove");
             removeButton.Bind(Button.CommandProperty, new Binding("RemoveCommand"));
-            removeButton.Bind(ToolTip.TipProperty, new Binding("RemoveHint"));
+            removeButton.Bind(ToolTip.TipProperty, new Binding("RemoveName"));
             // The button shows only an icon, so the hint doubles as its accessible name.
-            removeButton.Bind(AutomationProperties.NameProperty, new Binding("RemoveHint"));
+            removeButton.Bind(AutomationProperties.NameProperty, new Binding("RemoveName"));
 
             var content = new StackPanel { Orientation = Orientation.Horizontal };
             content.Children.Add(keyText);
@@ -64,13 +59,13 @@ public partial class SettingsView : UserControl
         {
             var title = new TextBlock();
             title.Classes.Add("setting-name");
-            title.Bind(TextBlock.TextProperty, new Binding("Title"));
+            title.Bind(TextBlock.TextProperty, new Binding("Name"));
 
             // FixedShortcutTemplate is declared below and is read only when this lambda runs,
             // after all static initializers have finished. Reading it outside the lambda would
             // capture null.
             var shortcuts = new ItemsControl { ItemTemplate = FixedShortcutTemplate };
-            shortcuts.Bind(ItemsControl.ItemsSourceProperty, new Binding("Shortcuts"));
+            shortcuts.Bind(ItemsControl.ItemsSourceProperty, new Binding("Keys"));
 
             var content = new StackPanel { Spacing = 8 };
             content.Children.Add(title);
@@ -103,7 +98,7 @@ public partial class SettingsView : UserControl
             };
             Grid.SetColumn(description, 1);
             description.Classes.Add("muted");
-            description.Bind(TextBlock.TextProperty, new Binding("Description"));
+            description.Bind(TextBlock.TextProperty, new Binding("Name"));
 
             // Each shortcut gets its own grid, so a fixed first column keeps descriptions aligned
             // across all rows. Long key text wraps within the 260 width.
@@ -123,7 +118,7 @@ public partial class SettingsView : UserControl
         new FuncDataTemplate<object>((_, _) =>
         {
             var text = new TextBlock();
-            text.Bind(TextBlock.TextProperty, new Binding("DisplayName"));
+            text.Bind(TextBlock.TextProperty, new Binding("Name"));
             return text;
         });
 }

@@ -7,8 +7,8 @@ using Avalonia.Data.Converters;
 using Avalonia.Layout;
 using Avalonia.Media;
 using Solnolio.Core.Localization;
-using Solnolio.Core.Models;
 using Solnolio.UI.Controls;
+using Solnolio.UI.ViewModels;
 
 namespace Solnolio.UI.Views;
 
@@ -17,24 +17,18 @@ public partial class SettingsView : UserControl
     /// <summary>
     /// A null name yields the label followed by a trailing space.
     /// </summary>
-    public static IValueConverter OpenNamed { get; } =
-        new FuncValueConverter<string?>(name => Texts.SettingsDatabases.Open + " " + name);
-
-    public static IValueConverter DeleteNamed { get; } =
-        new FuncValueConverter<string?>(name => Texts.SettingsDatabases.Delete + " " + name);
-
     public static IValueConverter RemoveNamed { get; } =
-        new FuncValueConverter<string?>(name => Texts.SettingsDatabases.RemoveFromList + " " + name);
+        new FuncValueConverter<string?, string>(name => Texts.SettingsDatabases.RemoveFromList + " " + name);
 
     public static IDataTemplate DatabaseRowTemplate { get; } =
-        new FuncDataTemplate<SettingsDatabaseEntry>((_, _) => BuildDatabaseRow());
+        new FuncDataTemplate<RecentDatabaseItem>((_, _) => BuildDatabaseRow());
 
     /// <summary>
     /// Rows get the entry as DataContext, so commands are read from the enclosing ItemsControl's
     /// DataContext, which must expose a Settings property.
     /// </summary>
     private static Binding SettingsCommand(string command) =>
-        new Binding("DataContext.Settings." + command)
+        new Binding("DataContext.Databases." + command)
         {
             RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor)
             {
@@ -82,7 +76,7 @@ public partial class SettingsView : UserControl
             Content = Texts.SettingsDatabases.Open
         };
         openButton.Bind(AutomationProperties.NameProperty, new Binding("Name") { Converter = OpenNamed });
-        openButton.Bind(Button.CommandProperty, SettingsCommand("OpenDatabaseCommand"));
+        openButton.Bind(Button.CommandProperty, SettingsCommand("OpenRecentCommand"));
         // An empty binding passes the row's own entry to the command.
         openButton.Bind(Button.CommandParameterProperty, new Binding());
         buttons.Children.Add(openButton);
@@ -93,7 +87,7 @@ public partial class SettingsView : UserControl
             Content = Texts.SettingsDatabases.RemoveFromList
         };
         ToolTip.SetTip(removeButton, Texts.SettingsDatabases.FileKept);
-        removeButton.Bind(Button.CommandProperty, SettingsCommand("RemoveDatabaseCommand"));
+        removeButton.Bind(Button.CommandProperty, SettingsCommand("ForgetRecentCommand"));
         removeButton.Bind(Button.CommandParameterProperty, new Binding());
         buttons.Children.Add(removeButton);
 

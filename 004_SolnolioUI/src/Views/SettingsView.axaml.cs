@@ -11,7 +11,7 @@ using Avalonia.VisualTree;
 using Solnolio.UI.Services;
 using Solnolio.UI.ViewModels;
 
-using static Solnolio.Core.Localization.Texts;
+using Solnolio.Core.Localization.Texts;
 
 
 namespace Solnolio.UI.Views;
@@ -23,7 +23,7 @@ public partial class SettingsView:UserControl
     public static readonly IValueConverter RestoreNamed=Text<string>(SettingsDatabases.RestoreNamed);
     public static readonly IValueConverter BackupsOf=Text<string>(SettingsDatabases.BackupsOf);
     public static readonly IValueConverter RestoreBackupFrom=Text<string>(SettingsDatabases.RestoreBackupFrom);
-    public static readonly IValueConverter DeletedAt=Text<DateTime> (when=> SettingsDatabases.DeletedAt(when));
+    public static readonly IValueConverter DeletedAt=Text<DateTimeOffset> (when=> SettingsDatabases.DeletedAt(when));
     public static readonly IValueConverter KinColorName=Text<string>(KinshipSettingsViewModel.ColorName);
     
     /// <summary>
