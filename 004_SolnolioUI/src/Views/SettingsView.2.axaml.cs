@@ -13,13 +13,13 @@ public partial class SettingsView : UserControl
     /// FuncTemplate runs its factory on each build, so these shared static templates still give
     /// every list its own new panel or control.
     /// </summary>
-    internal static readonly ITemplate<Panel?> HorizontalItemsPanelTemplate = new FuncTemplate<Panel?>(CreateHorizontalItemsPanel);
+    public static readonly ITemplate<Panel?> HorizontalItemsPanelTemplate = new FuncTemplate<Panel?>(CreateHorizontalItemsPanel);
 
-    internal static readonly IDataTemplate NameItemTemplate = new FuncDataTemplate<object>((_, _) => CreateNameText());
+    public static readonly IDataTemplate NameItemTemplate = new FuncDataTemplate<object>((_, _) => CreateNameText());
 
-    internal static readonly ITemplate<Panel?> WrapItemsPanelTemplate = new FuncTemplate<Panel?>(CreateWrapItemsPanel);
+    public static readonly ITemplate<Panel?> WrapItemsPanelTemplate = new FuncTemplate<Panel?>(CreateWrapItemsPanel);
 
-    internal static readonly IDataTemplate StyleCardItemTemplate = new FuncDataTemplate<object>((_, _) => CreateStyleCard());
+    public static readonly IDataTemplate StyleCardItemTemplate = new FuncDataTemplate<object>((_, _) => CreateStyleCard());
 
     private static Panel CreateHorizontalItemsPanel()
     {

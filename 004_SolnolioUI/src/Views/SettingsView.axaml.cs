@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Controls.Templates;
 using Avalonia.Data.Converters;
 using Avalonia.Input;
 using Avalonia.Interactivity;
@@ -37,6 +38,15 @@ public partial class SettingsView:UserControl
     public SettingsView()
     {
         InitializeComponent();
+        PackList.ItemTemplate=new FuncDataTemplate<PlacePackRow>((_,_)=>BuildSettingRow());
+        MapList.ItemTemplate=new FuncDataTemplate<MapDownloadRow>((_,_)=>BuildMapSetting());
+        ShortcutGroups.ItemTemplate=new FuncDataTemplate<ShortcutGroupViewModel>((_,_)=>BuildShortcutGroup());
+        FixedShortcutGroups.ItemTemplate=ShortcutGroupTemplate;
+        SyncDevices.ItemTemplate=SyncDeviceRowTemplate;
+        SyncConflicts.ItemTemplate=new FuncDataTemplate<SyncConflictRow>((_,_)=>BuildSyncConflictRow());
+        DeletedList.ItemTemplate=new FuncDataTemplate<DeletedDatabaseInfo>((_,_)=>BuildDeletedDatabaseRow());
+        CreditGroups.ItemsPanel=new FuncTemplate<Panel?>(BuildCreditsItemsPanel);
+        CreditGroups.ItemTemplate=new FuncDataTemplate<CreditGroupRow>((_,_)=>BuildCreditsGroup());
         
         // Both hook on Tunnel so that a recording shortcut sees the input before any child control does.
         AddHandler(KeyDownEvent,OnKeyDownToRecord,RoutingStrategies.Tunnel);
