@@ -48,54 +48,61 @@ public partial class MainView : UserControl
         inputs.Children.Add(sendChoice);
         // ItemsSource is bound before SelectedItem so the selected value can be matched to a
         // loaded item.
-        sendChoice.Bind(ItemsControl.ItemsSourceProperty, new Binding("SendChoices"));
-        sendChoice.Bind(ComboBox.SelectedItemProperty, new Binding("SelectedSendChoice"));
+        sendChoice.Bind(ItemsControl.ItemsSourceProperty, new Binding("Choices"));
+        sendChoice.Bind(ComboBox.SelectedItemProperty, new Binding("SelectedChoice"));
         // The inputs take the label as their accessible name because the TextBlock is not linked
         // to them.
         sendChoice.Bind(AutomationProperties.NameProperty, new Binding("Label"));
-        sendChoice.ItemTemplate = new FuncDataTemplate<OnlineSearchSendChoice>((_, _) => BuildSendChoiceItem());
+        sendChoice.ItemTemplate = new FuncDataTemplate<OnlineSearchSendChoice>((_, _) => BuildTreeOptionItem());
 
         var text = new TextBox();
         inputs.Children.Add(text);
         text.Bind(TextBox.TextProperty, new Binding("Text"));
-        text.Bind(Visual.IsVisibleProperty, new Binding("IsTextVisible"));
+        text.Bind(Visual.IsVisibleProperty, new Binding("IsText"));
         text.Bind(AutomationProperties.NameProperty, new Binding("Label"));
 
         // The WrapPanel moves the second check box onto its own line when the input column is too
         // narrow for both.
         var textOptions = new WrapPanel();
         inputs.Children.Add(textOptions);
-        textOptions.Bind(Visual.IsVisibleProperty, new Binding("AreTextOptionsVisible"));
+        textOptions.Bind(Visual.IsVisibleProperty, new Binding("IsNameFact"));
         textOptions.ItemSpacing = 12;
 
         var firstWord = new CheckBox();
         textOptions.Children.Add(firstWord);
-        firstWord.Bind(CheckBox.IsCheckedProperty, new Binding("FirstWordOnly"));
+        firstWord.Bind(CheckBox.IsCheckedProperty, new Binding("FirstWord"));
         firstWord.Content = Texts.OnlineSearches.OptionFirstWord;
 
         var wildcard = new CheckBox();
         textOptions.Children.Add(wildcard);
-        wildcard.Bind(CheckBox.IsCheckedProperty, new Binding("UseWildcard"));
+        wildcard.Bind(CheckBox.IsCheckedProperty, new Binding("Wildcard"));
         wildcard.Content = Texts.OnlineSearches.OptionWildcard;
 
         var treeChoice = new ComboBox();
         inputs.Children.Add(treeChoice);
-        treeChoice.Bind(ItemsControl.ItemsSourceProperty, new Binding("TreeOptions"));
-        treeChoice.Bind(ComboBox.SelectedItemProperty, new Binding("SelectedTreeOption"));
-        treeChoice.Bind(Visual.IsVisibleProperty, new Binding("IsTreeOptionVisible"));
+        treeChoice.Bind(ItemsControl.ItemsSourceProperty, new Binding("DateFormats"));
+        treeChoice.Bind(ComboBox.SelectedItemProperty, new Binding("SelectedDateFormat"));
+        treeChoice.Bind(Visual.IsVisibleProperty, new Binding("IsDateFact"));
         treeChoice.HorizontalAlignment = HorizontalAlignment.Stretch;
         treeChoice.Bind(AutomationProperties.NameProperty, new Binding("Label"));
         treeChoice.ItemTemplate = new FuncDataTemplate<TreeOption>((_, _) => BuildTreeOptionItem());
 
         var secondaryTreeChoice = new ComboBox();
         inputs.Children.Add(secondaryTreeChoice);
-        secondaryTreeChoice.Bind(ItemsControl.ItemsSourceProperty, new Binding("SecondaryTreeOptions"));
-        secondaryTreeChoice.Bind(ComboBox.SelectedItemProperty, new Binding("SelectedSecondaryTreeOption"));
-        secondaryTreeChoice.Bind(Visual.IsVisibleProperty, new Binding("IsSecondaryTreeOptionVisible"));
+        secondaryTreeChoice.Bind(ItemsControl.ItemsSourceProperty, new Binding("PlaceParts"));
+        secondaryTreeChoice.Bind(ComboBox.SelectedItemProperty, new Binding("SelectedPlacePart"));
+        secondaryTreeChoice.Bind(Visual.IsVisibleProperty, new Binding("IsPlaceFact"));
         secondaryTreeChoice.HorizontalAlignment = HorizontalAlignment.Stretch;
         secondaryTreeChoice.Bind(AutomationProperties.NameProperty, new Binding("Label"));
-        secondaryTreeChoice.ItemTemplate = new FuncDataTemplate<TreeOption>((_, _) => BuildSecondaryTreeOptionItem());
+        secondaryTreeChoice.ItemTemplate = new FuncDataTemplate<TreeOption>((_, _) => BuildTreeOptionItem());
 
         return grid;
+    }
+
+    private static Control BuildTreeOptionItem()
+    {
+        var name = new TextBlock();
+        name.Bind(TextBlock.TextProperty, new Binding("Name"));
+        return name;
     }
 }

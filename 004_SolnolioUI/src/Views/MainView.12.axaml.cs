@@ -30,7 +30,7 @@ public partial class MainView : UserControl
 
 		var heading = new TextBlock { TextWrapping = TextWrapping.Wrap };
 		heading.Classes.Add("h2");
-		heading.Bind(TextBlock.TextProperty, new Binding("HistoricalEventFormTitle"));
+		heading.Bind(TextBlock.TextProperty, new Binding("Title"));
 		dialog.Children.Add(heading);
 
 		// Horizontal scrolling is disabled so wrapping text and stretched inputs take the viewport
@@ -50,14 +50,14 @@ public partial class MainView : UserControl
 		var help = new TextBlock { TextWrapping = TextWrapping.Wrap };
 		help.Classes.Add("muted");
 		help.Classes.Add("small-help");
-		help.Bind(TextBlock.TextProperty, new Binding("HistoricalEventFormHelp"));
+		help.Bind(TextBlock.TextProperty, new Binding("Help"));
 		fields.Children.Add(help);
 
 		var titleField = new StackPanel();
 		titleField.Classes.Add("field");
 		titleField.Children.Add(CreateSettingName(Texts.Common.Title));
 		var titleBox = new TextBox();
-		titleBox.Bind(TextBox.TextProperty, new Binding("HistoricalEventTitle"));
+		titleBox.Bind(TextBox.TextProperty, new Binding("Title_"));
 		// The title box is the one marked to receive focus when the dialog appears.
 		FocusOnShow.SetIsEnabled(titleBox, true);
 		AutomationProperties.SetName(titleBox, Texts.Common.Title);
@@ -78,7 +78,7 @@ public partial class MainView : UserControl
 		var datePicker = new DateField();
 		// DateField and PlaceField take their view-model value as DataContext rather than through
 		// a value property, so their inner bindings resolve relative to that object.
-		datePicker.Bind(DataContextProperty, new Binding("HistoricalEventDate"));
+		datePicker.Bind(DataContextProperty, new Binding("Date"));
 		dateField.Children.Add(datePicker);
 		fieldRow.Children.Add(dateField);
 
@@ -87,7 +87,7 @@ public partial class MainView : UserControl
 		Grid.SetColumn(placeField, 1);
 		placeField.Children.Add(CreateSettingName(Texts.Common.Place));
 		var placePicker = new PlaceField();
-		placePicker.Bind(DataContextProperty, new Binding("HistoricalEventPlace"));
+		placePicker.Bind(DataContextProperty, new Binding("Place"));
 		placeField.Children.Add(placePicker);
 		fieldRow.Children.Add(placeField);
 
@@ -95,13 +95,13 @@ public partial class MainView : UserControl
 		regionField.Classes.Add("field");
 		regionField.Children.Add(CreateSettingName(Texts.Historical.Region));
 		var regionBox = new ComboBox { HorizontalAlignment = HorizontalAlignment.Stretch };
-		regionBox.Bind(ItemsControl.ItemsSourceProperty, new Binding("RegionOptions"));
-		regionBox.Bind(SelectingItemsControl.SelectedItemProperty, new Binding("SelectedRegionOption"));
+		regionBox.Bind(ItemsControl.ItemsSourceProperty, new Binding("Regions"));
+		regionBox.Bind(SelectingItemsControl.SelectedItemProperty, new Binding("SelectedRegion"));
 		AutomationProperties.SetName(regionBox, Texts.Historical.Region);
 		ToolTip.SetTip(regionBox, Texts.Historical.RegionTip);
-		// Each item is built by BuildRegionOptionItem; the template ignores its arguments and
+		// Each item is built by BuildTreeOptionItem; the template ignores its arguments and
 		// relies on the item becoming the DataContext.
-		regionBox.ItemTemplate = new FuncDataTemplate<RegionOption>((_, _) => BuildRegionOptionItem());
+		regionBox.ItemTemplate = new FuncDataTemplate<RegionOption>((_, _) => BuildTreeOptionItem());
 		regionField.Children.Add(regionBox);
 		fields.Children.Add(regionField);
 
@@ -116,7 +116,7 @@ public partial class MainView : UserControl
 			TextWrapping = TextWrapping.Wrap,
 			MinHeight = 80.0
 		};
-		descriptionBox.Bind(TextBox.TextProperty, new Binding("HistoricalEventDescription"));
+		descriptionBox.Bind(TextBox.TextProperty, new Binding("Description"));
 		AutomationProperties.SetName(descriptionBox, Texts.Common.Description);
 		descriptionField.Children.Add(descriptionBox);
 		fields.Children.Add(descriptionField);
@@ -128,14 +128,14 @@ public partial class MainView : UserControl
 
 		var cancelButton = new Button();
 		cancelButton.Classes.Add("outlined");
-		cancelButton.Bind(ContentControl.ContentProperty, new Binding("CancelButtonText"));
-		cancelButton.Bind(Button.CommandProperty, new Binding("CancelHistoricalEventCommand"));
+		cancelButton.Bind(ContentControl.ContentProperty, new Binding("CancelText"));
+		cancelButton.Bind(Button.CommandProperty, new Binding("CancelCommand"));
 		buttons.Children.Add(cancelButton);
 
 		var saveButton = new Button();
 		saveButton.Classes.Add("primary");
-		saveButton.Bind(ContentControl.ContentProperty, new Binding("SaveButtonText"));
-		saveButton.Bind(Button.CommandProperty, new Binding("SaveHistoricalEventCommand"));
+		saveButton.Bind(ContentControl.ContentProperty, new Binding("ConfirmText"));
+		saveButton.Bind(Button.CommandProperty, new Binding("ConfirmCommand"));
 		buttons.Children.Add(saveButton);
 
 		return dialog;

@@ -5,7 +5,6 @@ using Avalonia.Threading;
 using Solnolio.UI.ViewModels;
 using Avalonia.LogicalTree;
 using Solnolio.UI.Services;
-using Solnolio.Core.Models;
 using Avalonia.Automation;
 using Avalonia.Controls.Primitives;
 using Avalonia.Controls.Templates;
@@ -49,12 +48,12 @@ public partial class MainView : UserControl
         var intro = new TextBlock { TextWrapping = TextWrapping.Wrap };
         intro.Classes.Add("muted");
         intro.Classes.Add("small-help");
-        intro.Bind(TextBlock.TextProperty, new Binding("Description"));
+        intro.Bind(TextBlock.TextProperty, new Binding("Help"));
         fields.Children.Add(intro);
 
         // Name
         var nameBox = new TextBox();
-        nameBox.Bind(TextBox.TextProperty, new Binding("Name"));
+        nameBox.Bind(TextBox.TextProperty, new Binding("SearchName"));
         // Focus lands on the name box when the dialog opens.
         FocusOnShow.SetIsEnabled(nameBox, true);
         // The box has no visible label of its own inside CreateField, so screen readers get the
@@ -76,7 +75,7 @@ public partial class MainView : UserControl
         addressWarning.Classes.Add("warning");
         // The warning text is fixed; only its visibility follows the view model, so the address
         // box keeps its value while the warning appears and disappears.
-        addressWarning.Bind(Visual.IsVisibleProperty, new Binding("IsAddressInvalid"));
+        addressWarning.Bind(Visual.IsVisibleProperty, new Binding("ShowsAddressError"));
         fields.Children.Add(CreateField(Texts.OnlineSearches.AddressLabel, addressBox, addressWarning));
 
         // Margin and encoding side by side
@@ -84,8 +83,8 @@ public partial class MainView : UserControl
         fieldRow.Classes.Add("field-row");
 
         var marginCombo = new ComboBox { HorizontalAlignment = HorizontalAlignment.Stretch };
-        marginCombo.Bind(ItemsControl.ItemsSourceProperty, new Binding("MarginOptions"));
-        marginCombo.Bind(SelectingItemsControl.SelectedItemProperty, new Binding("SelectedMargin"));
+        marginCombo.Bind(ItemsControl.ItemsSourceProperty, new Binding("Margins"));
+        marginCombo.Bind(SelectingItemsControl.SelectedItemProperty, new Binding("YearMargin"));
         AutomationProperties.SetName(marginCombo, Texts.OnlineSearches.MarginLabel);
         ToolTip.SetTip(marginCombo, Texts.OnlineSearches.MarginHelp);
         fieldRow.Children.Add(CreateField(Texts.OnlineSearches.MarginLabel, marginCombo));
@@ -93,9 +92,9 @@ public partial class MainView : UserControl
         var encodingCombo = new ComboBox
         {
             HorizontalAlignment = HorizontalAlignment.Stretch,
-            ItemTemplate = new FuncDataTemplate<TreeOption>((_, _) => BuildEncodingOptionItem()),
+            ItemTemplate = new FuncDataTemplate<TreeOption>((_, _) => BuildTreeOptionItem()),
         };
-        encodingCombo.Bind(ItemsControl.ItemsSourceProperty, new Binding("EncodingOptions"));
+        encodingCombo.Bind(ItemsControl.ItemsSourceProperty, new Binding("Encodings"));
         encodingCombo.Bind(SelectingItemsControl.SelectedItemProperty, new Binding("SelectedEncoding"));
         AutomationProperties.SetName(encodingCombo, Texts.OnlineSearches.EncodingLabel);
 
@@ -117,11 +116,11 @@ public partial class MainView : UserControl
         fieldsEmpty.Classes.Add("muted");
         // The empty note and the list below bind to opposite flags, so only one of them shows;
         // both live in the same labelled field so the label stays put either way.
-        fieldsEmpty.Bind(Visual.IsVisibleProperty, new Binding("HasNoFields"));
+        fieldsEmpty.Bind(Visual.IsVisibleProperty, new Binding("ShowsNoFields"));
 
         var fieldList = new ItemsControl
         {
-            ItemTemplate = new FuncDataTemplate<OnlineSearchFieldRow>((_, _) => BuildOnlineSearchFieldRowItem()),
+            ItemTemplate = new FuncDataTemplate<OnlineSearchFieldRow>((_, _) => BuildOnlineSearchParameterRow()),
         };
         fieldList.Bind(ItemsControl.ItemsSourceProperty, new Binding("Fields"));
         // Hidden while there are no fields so the empty note is the only content under the label.
@@ -138,14 +137,14 @@ public partial class MainView : UserControl
 
         var cancelButton = new Button();
         cancelButton.Classes.Add("outlined");
-        cancelButton.Bind(ContentControl.ContentProperty, new Binding("CancelLabel"));
+        cancelButton.Bind(ContentControl.ContentProperty, new Binding("CancelText"));
         cancelButton.Bind(Button.CommandProperty, new Binding("CancelCommand"));
         buttons.Children.Add(cancelButton);
 
         var saveButton = new Button();
         saveButton.Classes.Add("primary");
-        saveButton.Bind(ContentControl.ContentProperty, new Binding("SaveLabel"));
-        saveButton.Bind(Button.CommandProperty, new Binding("SaveCommand"));
+        saveButton.Bind(ContentControl.ContentProperty, new Binding("ConfirmText"));
+        saveButton.Bind(Button.CommandProperty, new Binding("ConfirmCommand"));
         buttons.Children.Add(saveButton);
 
         root.Children.Add(buttons);

@@ -117,7 +117,7 @@ public partial class PersonMergeView : UserControl
         titlePanel.Children.Add(icon);
 
         var title = new TextBlock { Classes = { "h1" }, VerticalAlignment = VerticalAlignment.Center };
-        title.Bind(TextBlock.TextProperty, new Binding("Title"));
+        title.Bind(TextBlock.TextProperty, new Binding("Heading"));
         titlePanel.Children.Add(title);
 
         var keepOther = new Button
@@ -127,18 +127,18 @@ public partial class PersonMergeView : UserControl
             Content = new TextBlock { Text = Texts.Merge.KeepOther },
         };
         Grid.SetColumn(keepOther, 1);
-        keepOther.Bind(Button.CommandProperty, new Binding("KeepOtherCommand"));
+        keepOther.Bind(Button.CommandProperty, new Binding("SwapKeptCommand"));
         ToolTip.SetTip(keepOther, Texts.Merge.KeepOtherTip);
         AutomationProperties.SetName(keepOther, Texts.Merge.KeepOther);
         titleRow.Children.Add(keepOther);
 
         var subtitle = new TextBlock { Classes = { "small-help", "muted" }, TextWrapping = TextWrapping.Wrap };
-        subtitle.Bind(TextBlock.TextProperty, new Binding("Subtitle"));
+        subtitle.Bind(TextBlock.TextProperty, new Binding("Help"));
         header.Children.Add(subtitle);
 
         var warning = new TextBlock { Classes = { "small-help", "merge-warning" }, TextWrapping = TextWrapping.Wrap };
-        warning.Bind(TextBlock.TextProperty, new Binding("Warning"));
-        warning.Bind(IsVisibleProperty, new Binding("HasWarning"));
+        warning.Bind(TextBlock.TextProperty, new Binding("Notice"));
+        warning.Bind(IsVisibleProperty, new Binding("HasNotice"));
         header.Children.Add(warning);
 
         var loading = new TextBlock { Classes = { "muted" }, Text = Texts.Merge.ReadingBoth };
@@ -162,10 +162,10 @@ public partial class PersonMergeView : UserControl
         persons.Children.Add(keptColumn);
         keptColumn.Children.Add(new TextBlock { Classes = { "eyebrow" }, Text = Texts.Merge.KeptColumn });
         var keepName = new NameBlock { Text = Texts.Common.UnknownLower };
-        keepName.Bind(NameBlock.PersonNameProperty, new Binding("KeepName"));
+        keepName.Bind(NameBlock.PersonNameProperty, new Binding("KeptName"));
         keptColumn.Children.Add(keepName);
         var keepDetails = new TextBlock { Classes = { "small", "muted" } };
-        keepDetails.Bind(TextBlock.TextProperty, new Binding("KeepDetails"));
+        keepDetails.Bind(TextBlock.TextProperty, new Binding("KeptLife"));
         keptColumn.Children.Add(keepDetails);
 
         var mergedColumn = new StackPanel { Spacing = 2 };
@@ -176,65 +176,65 @@ public partial class PersonMergeView : UserControl
         otherName.Bind(NameBlock.PersonNameProperty, new Binding("OtherName"));
         mergedColumn.Children.Add(otherName);
         var otherDetails = new TextBlock { Classes = { "small", "muted" } };
-        otherDetails.Bind(TextBlock.TextProperty, new Binding("OtherDetails"));
+        otherDetails.Bind(TextBlock.TextProperty, new Binding("OtherLife"));
         mergedColumn.Children.Add(otherDetails);
 
         // Person card.
         var personRows = new StackPanel { Classes = { "merge-rows" } };
         personRows.Children.Add(new TextBlock { Classes = { "h2" }, Text = Texts.Common.Person });
-        var identityRows = new ItemsControl { ItemTemplate = new FuncDataTemplate<MergeChoiceRow>((_, _) => BuildIdentityRow()) };
-        identityRows.Bind(ItemsControl.ItemsSourceProperty, new Binding("IdentityRows"));
-        identityRows.Bind(IsVisibleProperty, new Binding("HasIdentityRows"));
+        var identityRows = new ItemsControl { ItemTemplate = new FuncDataTemplate<MergeChoiceRow>((_, _) => BuildFieldRow()) };
+        identityRows.Bind(ItemsControl.ItemsSourceProperty, new Binding("FieldRows"));
+        identityRows.Bind(IsVisibleProperty, new Binding("HasFieldRows"));
         personRows.Children.Add(identityRows);
         personRows.Children.Add(new TextBlock { Classes = { "small-help", "muted" }, TextWrapping = TextWrapping.Wrap, Text = Texts.Merge.NamesHelp });
         var nameRows = new ItemsControl { ItemTemplate = new FuncDataTemplate<MergeNameRow>((_, _) => BuildNameRow()) };
-        nameRows.Bind(ItemsControl.ItemsSourceProperty, new Binding("NameRows"));
+        nameRows.Bind(ItemsControl.ItemsSourceProperty, new Binding("Names"));
         personRows.Children.Add(nameRows);
         body.Children.Add(new Border { Classes = { "card", "merge-card" }, Child = personRows });
 
         // Events card.
         var eventsCard = new Border { Classes = { "card", "merge-card" } };
-        eventsCard.Bind(IsVisibleProperty, new Binding("HasEventRows"));
+        eventsCard.Bind(IsVisibleProperty, new Binding("HasEvents"));
         var eventPanel = new StackPanel { Classes = { "merge-rows" } };
         eventPanel.Children.Add(new TextBlock { Classes = { "h2" }, Text = Texts.Common.Events });
         var eventRows = new ItemsControl { ItemTemplate = new FuncDataTemplate<MergeEventRowViewModel>((_, _) => BuildEventRow()) };
-        eventRows.Bind(ItemsControl.ItemsSourceProperty, new Binding("EventRows"));
+        eventRows.Bind(ItemsControl.ItemsSourceProperty, new Binding("Events"));
         eventPanel.Children.Add(eventRows);
         eventsCard.Child = eventPanel;
         body.Children.Add(eventsCard);
 
         // Family card.
         var familyCard = new Border { Classes = { "card", "merge-card" } };
-        familyCard.Bind(IsVisibleProperty, new Binding("HasFamilyRows"));
+        familyCard.Bind(IsVisibleProperty, new Binding("HasFamily"));
         var familyPanel = new StackPanel { Classes = { "merge-rows" } };
         familyPanel.Children.Add(new TextBlock { Classes = { "h2" }, Text = Texts.Common.Family });
-        var parentConflicts = new ItemsControl { ItemTemplate = new FuncDataTemplate<MergeParentConflictRow>((_, _) => BuildParentConflictRow()) };
+        var parentConflicts = new ItemsControl { ItemTemplate = new FuncDataTemplate<MergeParentConflictRow>((_, _) => BuildMergeRow()) };
         parentConflicts.Bind(ItemsControl.ItemsSourceProperty, new Binding("ParentConflicts"));
         familyPanel.Children.Add(parentConflicts);
-        var familyRows = new ItemsControl { ItemTemplate = new FuncDataTemplate<MergeChoiceRow>((_, _) => BuildFamilyChoiceRow()) };
-        familyRows.Bind(ItemsControl.ItemsSourceProperty, new Binding("FamilyRows"));
+        var familyRows = new ItemsControl { ItemTemplate = new FuncDataTemplate<MergeChoiceRow>((_, _) => BuildFieldRow()) };
+        familyRows.Bind(ItemsControl.ItemsSourceProperty, new Binding("LinkRows"));
         familyPanel.Children.Add(familyRows);
-        var familyNotes = new ItemsControl { ItemTemplate = new FuncDataTemplate<string>((_, _) => BuildFamilyNote()) };
-        familyNotes.Bind(ItemsControl.ItemsSourceProperty, new Binding("FamilyNotes"));
+        var familyNotes = new ItemsControl { ItemTemplate = new FuncDataTemplate<string>((_, _) => BuildNoteLine()) };
+        familyNotes.Bind(ItemsControl.ItemsSourceProperty, new Binding("FamilyLines"));
         familyPanel.Children.Add(familyNotes);
         familyCard.Child = familyPanel;
         body.Children.Add(familyCard);
 
         // Relatives card.
         var relativesCard = new Border { Classes = { "card", "merge-card" } };
-        relativesCard.Bind(IsVisibleProperty, new Binding("HasRelativeRows"));
+        relativesCard.Bind(IsVisibleProperty, new Binding("HasRelatives"));
         var relativesPanel = new StackPanel { Classes = { "merge-rows" } };
         relativesPanel.Children.Add(new TextBlock { Classes = { "h2" }, Text = Texts.Merge.RelativesHeading });
         relativesPanel.Children.Add(new TextBlock { Classes = { "small-help", "muted" }, TextWrapping = TextWrapping.Wrap, Text = Texts.Merge.RelativesHelp });
         var relativeRows = new ItemsControl { ItemTemplate = new FuncDataTemplate<MergeRelativeRow>((_, _) => BuildRelativeRow()) };
-        relativeRows.Bind(ItemsControl.ItemsSourceProperty, new Binding("RelativeRows"));
+        relativeRows.Bind(ItemsControl.ItemsSourceProperty, new Binding("Relatives"));
         relativesPanel.Children.Add(relativeRows);
         relativesCard.Child = relativesPanel;
         body.Children.Add(relativesCard);
 
         var summary = new TextBlock { Classes = { "small-help", "muted" }, TextWrapping = TextWrapping.Wrap };
-        summary.Bind(TextBlock.TextProperty, new Binding("Summary"));
-        summary.Bind(IsVisibleProperty, new Binding("HasSummary"));
+        summary.Bind(TextBlock.TextProperty, new Binding("MovesText"));
+        summary.Bind(IsVisibleProperty, new Binding("HasMoves"));
         body.Children.Add(summary);
 
         // Footer actions.
@@ -252,7 +252,7 @@ public partial class PersonMergeView : UserControl
 
         var skip = new Button { Classes = { "outlined" }, Content = new TextBlock { Text = Texts.Common.Skip } };
         skip.Bind(Button.CommandProperty, new Binding("SkipCommand"));
-        skip.Bind(IsVisibleProperty, new Binding("CanSkip"));
+        skip.Bind(IsVisibleProperty, new Binding("HasMoreWaiting"));
         ToolTip.SetTip(skip, Texts.Merge.SkipTip);
         AutomationProperties.SetName(skip, Texts.Common.Skip);
         actions.Children.Add(skip);

@@ -12,11 +12,6 @@ namespace Solnolio.UI.Views;
 
 public partial class PersonMergeView : UserControl
 {
-    public PersonMergeView()
-    {
-        AvaloniaXamlLoader.Load(this);
-    }
-
     private static Control BuildMergeRow()
     {
         // Column 0 is a fixed 140-pixel label, and the two candidates share the rest equally. Row
@@ -40,12 +35,12 @@ public partial class PersonMergeView : UserControl
 
         var firstChoice = new RadioButton
         {
-            [!RadioButton.GroupNameProperty] = new Binding("GroupName"),
-            [!ToggleButton.IsCheckedProperty] = new Binding("KeepFirst"),
+            [!RadioButton.GroupNameProperty] = new Binding("Group"),
+            [!ToggleButton.IsCheckedProperty] = new Binding("UseLeft"),
             Content = new TextBlock
             {
                 TextWrapping = TextWrapping.Wrap,
-                [!TextBlock.TextProperty] = new Binding("FirstValue"),
+                [!TextBlock.TextProperty] = new Binding("Left"),
             },
         };
         Grid.SetColumn(firstChoice, 1);
@@ -53,12 +48,12 @@ public partial class PersonMergeView : UserControl
 
         var secondChoice = new RadioButton
         {
-            [!RadioButton.GroupNameProperty] = new Binding("GroupName"),
-            [!ToggleButton.IsCheckedProperty] = new Binding("KeepSecond"),
+            [!RadioButton.GroupNameProperty] = new Binding("Group"),
+            [!ToggleButton.IsCheckedProperty] = new Binding("UseRight"),
             Content = new TextBlock
             {
                 TextWrapping = TextWrapping.Wrap,
-                [!TextBlock.TextProperty] = new Binding("SecondValue"),
+                [!TextBlock.TextProperty] = new Binding("Right"),
             },
         };
         Grid.SetColumn(secondChoice, 2);
@@ -84,7 +79,7 @@ public partial class PersonMergeView : UserControl
         {
             Orientation = Orientation.Horizontal,
             Spacing = 8,
-            [!Visual.IsVisibleProperty] = new Binding("IsLookAlike"),
+            [!Visual.IsVisibleProperty] = new Binding("LookAlike"),
         };
         details.Children.Add(lookAlike);
 
