@@ -40,6 +40,9 @@ public partial class MainView
         dialogs.Add(new FuncDataTemplate<PlaceNameDialogViewModel>((_, _) => BuildPlaceNameDialog()));
         dialogs.Add(new FuncDataTemplate<CoordinateLookupDialogViewModel>((_, _) => PlaceLookupLayout.BuildPlaceLookupDialog()));
         dialogs.Add(new FuncDataTemplate<PlaceChooserDialogViewModel>((_, _) => new PlaceChooserView()));
+        dialogs.Add(new FuncDataTemplate<ProblemFixDialogViewModel>((_, _) => BuildFixListDialog()));
+        dialogs.Add(new FuncDataTemplate<OnlineSearchDialogViewModel>((_, _) => BuildOnlineSearchEditor()));
+        dialogs.Add(new FuncDataTemplate<HistoricalEventDialogViewModel>((_, _) => BuildHistoricalEventDialog()));
         dialogs.Add(new FuncDataTemplate<DialogViewModel>((_, _) => BuildDialogFrame()));
     }
 
