@@ -16,19 +16,8 @@ namespace Solnolio.UI.Views;
 
 public partial class ResearchView : UserControl
 {
-    /// <summary>
-    /// Name for the per-person edit/view button: "Edit Note" when the person
-    /// already has a note, "Add Note" when they don't.
-    /// </summary>
-    public static readonly IValueConverter EditNoteName = new FuncValueConverter<object?, string>(value
-        => value is string s && !string.IsNullOrWhiteSpace(s) ? Texts.Research.EditNote : Texts.Research.AddNote);
-
-    /// <summary>"Copy Note" when there's something to copy; "No note" otherwise.</summary>
-    public static readonly IValueConverter CopyNoteName = new FuncValueConverter<object?, string>(value
-        => value is string s && !string.IsNullOrWhiteSpace(s) ? Texts.Research.CopyNote : Texts.Research.NoNote);
-
-    /// <summary>Builds one person row of the research list.</summary>
-    private Control BuildPersonRow()
+    /// <summary>Builds one note row of the task details.</summary>
+    private Control BuildNoteRow()
     {
         var row = new Border();
         row.Classes.Add("person-row");
@@ -52,13 +41,12 @@ public partial class ResearchView : UserControl
             VerticalAlignment = VerticalAlignment.Center,
         };
         editButton.Classes.Add("title-link");
-        editButton.Bind(Button.CommandProperty, AncestorViewModelBinding(nameof(ResearchViewModel.EditCommand)));
-        // An empty Binding passes the row's DataContext, the person item itself, so the command
+        editButton.Bind(Button.CommandProperty, AncestorViewModelBinding(nameof(ResearchViewModel.EditNoteCommand)));
+        // An empty Binding passes the row's DataContext, the note row itself, so the command
         // knows which row was clicked.
         editButton.Bind(Button.CommandParameterProperty, new Binding());
         ToolTip.SetTip(editButton, Texts.Common.Edit);
-        // The name converter gets the row's Title, not its note, so the "Edit Note"/"Add Note"
-        // choice follows whether Title is non-blank rather than whether a note exists.
+        // The name converter gets the row's Title, so the spoken name names the note.
         editButton.Bind(AutomationProperties.NameProperty, new Binding("Title") { Converter = EditNoteName });
 
         var title = new TextBlock();
@@ -73,12 +61,11 @@ public partial class ResearchView : UserControl
         copyButton.Classes.Add("square");
         // Hidden rows take no column width, so the Auto column collapses and the title spans the
         // full header.
-        copyButton.Bind(Visual.IsVisibleProperty, new Binding("HasNote"));
+        copyButton.Bind(Visual.IsVisibleProperty, new Binding("CanCopy"));
         copyButton.Bind(Button.CommandProperty, AncestorViewModelBinding(nameof(ResearchViewModel.CopyNoteCommand)));
         copyButton.Bind(Button.CommandParameterProperty, new Binding());
         ToolTip.SetTip(copyButton, Texts.Research.CopyNoteTip);
-        // Same as the edit button: the converter sees Title, so the name reads "Copy Note" for any
-        // row with a non-blank title, even though visibility follows HasNote.
+        // Same as the edit button: the converter sees Title; visibility follows CanCopy.
         copyButton.Bind(AutomationProperties.NameProperty, new Binding("Title") { Converter = CopyNoteName });
 
         var copyIcon = new Icon { Size = 14 };
@@ -95,9 +82,9 @@ public partial class ResearchView : UserControl
         var detail = new TextBlock { TextWrapping = TextWrapping.Wrap };
         detail.Classes.Add("muted");
         detail.Classes.Add("small");
-        detail.Bind(TextBlock.TextProperty, new Binding("Source"));
+        detail.Bind(TextBlock.TextProperty, new Binding("Shared"));
         // Only null hides the line; an empty string leaves a blank visible line.
-        detail.Bind(Visual.IsVisibleProperty, new Binding("Source") { Converter = ObjectConverters.IsNotNull });
+        detail.Bind(Visual.IsVisibleProperty, new Binding("Shared") { Converter = ObjectConverters.IsNotNull });
         content.Children.Add(detail);
 
         return row;
@@ -105,7 +92,7 @@ public partial class ResearchView : UserControl
 
     /// <summary>
     /// Walks up to the nearest UserControl and reads the command from its DataContext, because each
-    /// row's own DataContext is the person item, which has no commands.
+    /// row's own DataContext is the note row, which has no commands.
     /// </summary>
     private static Binding AncestorViewModelBinding(string commandName)
         => new Binding("DataContext." + commandName)

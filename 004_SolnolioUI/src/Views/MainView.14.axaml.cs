@@ -31,7 +31,7 @@ public partial class MainView : UserControl
         Grid.SetRow(description, 1);
         description.Classes.Add("muted");
         description.Classes.Add("small-help");
-        description.Bind(TextBlock.TextProperty, new Binding("Description"));
+        description.Bind(TextBlock.TextProperty, new Binding("Message"));
         grid.Children.Add(description);
 
         // Disabling horizontal scrolling caps content at the viewport width, which lets the
@@ -45,15 +45,15 @@ public partial class MainView : UserControl
         scrollViewer.Content = fields;
 
         var headers = new Grid { ColumnDefinitions = new ColumnDefinitions("*,*"), ColumnSpacing = 16 };
-        headers.Children.Add(CreateSourceHeader("LeftTitle", "LeftSubtitle", 0));
-        headers.Children.Add(CreateSourceHeader("RightTitle", "RightSubtitle", 1));
+        headers.Children.Add(CreateSourceHeader("FirstHeading", "FirstNote", 0));
+        headers.Children.Add(CreateSourceHeader("SecondHeading", "SecondNote", 1));
         fields.Children.Add(headers);
 
         // Both template arguments are ignored: each row is built fresh and reaches its
         // MergeFieldChoice through the item's DataContext.
         var choices = new ItemsControl
         {
-            ItemTemplate = new FuncDataTemplate<MergeFieldChoice>((_, _) => BuildMergeFieldChoice())
+            ItemTemplate = new FuncDataTemplate<MergeFieldChoice>((_, _) => BuildChoicePair())
         };
         choices.Bind(ItemsControl.ItemsSourceProperty, new Binding("Fields"));
         fields.Children.Add(choices);
@@ -81,8 +81,8 @@ public partial class MainView : UserControl
 
         var confirm = new Button();
         confirm.Classes.Add("primary");
-        confirm.Bind(ContentControl.ContentProperty, new Binding("MergeText"));
-        confirm.Bind(Button.CommandProperty, new Binding("MergeCommand"));
+        confirm.Bind(ContentControl.ContentProperty, new Binding("ConfirmText"));
+        confirm.Bind(Button.CommandProperty, new Binding("ConfirmCommand"));
         FocusOnShow.SetIsEnabled(confirm, true);
         buttons.Children.Add(confirm);
 

@@ -11,8 +11,6 @@ namespace Solnolio.UI.Views;
 
 public partial class MainView : UserControl
 {
-    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
-
     private static Control BuildChoicePair()
     {
         var panel = new StackPanel
@@ -24,9 +22,9 @@ public partial class MainView : UserControl
         var caption = new TextBlock();
         caption.Classes.Add("small");
         caption.Classes.Add("muted");
-        // Paths resolve against the inherited data context, which must supply Title, both texts
+        // Paths resolve against the inherited data context, which must supply Label, both texts
         // and both selection flags.
-        caption.Bind(TextBlock.TextProperty, new Binding("Title"));
+        caption.Bind(TextBlock.TextProperty, new Binding("Label"));
         panel.Children.Add(caption);
 
         var grid = new Grid
@@ -34,8 +32,8 @@ public partial class MainView : UserControl
             ColumnDefinitions = new ColumnDefinitions("*,*"),
             ColumnSpacing = 16
         };
-        grid.Children.Add(CreateChoice("IsFirstSelected", "FirstText", 0));
-        grid.Children.Add(CreateChoice("IsSecondSelected", "SecondText", 1));
+        grid.Children.Add(CreateChoice("TakesFirst", "First", 0));
+        grid.Children.Add(CreateChoice("TakesSecond", "Second", 1));
         panel.Children.Add(grid);
 
         return panel;
@@ -51,8 +49,8 @@ public partial class MainView : UserControl
         Grid.SetColumn(choice, column);
         choice.Bind(RadioButton.IsCheckedProperty, new Binding(checkedPath));
         // Grouping by caption keeps both choices mutually exclusive; another pair with the same
-        // Title on this screen would join this group.
-        choice.Bind(RadioButton.GroupNameProperty, new Binding("Title"));
+        // Label on this screen would join this group.
+        choice.Bind(RadioButton.GroupNameProperty, new Binding("Label"));
 
         var text = new TextBlock
         {

@@ -18,107 +18,6 @@ namespace Solnolio.UI.Views;
 
 public partial class MainView : UserControl
 {
-    /// <summary>
-    /// Holds the view model whose PropertyChanged handler is attached, so a DataContext change can
-    /// detach from the old one before attaching to the new one.
-    /// </summary>
-    private MainViewModel? _subscribedViewModel;
-
-    protected override void OnDataContextChanged(System.EventArgs e)
-    {
-        base.OnDataContextChanged(e);
-        SubscribeToViewModel();
-    }
-
-    protected override void OnAttachedToVisualTree(VisualTreeAttachedToVisualTreeEventArgs e)
-    {
-        base.OnAttachedToVisualTree(e);
-        SubscribeToViewModel();
-    }
-
-    /// <summary>
-    /// Async void is the only form an override of this handler can take. Handled is set before the
-    /// first await, because routing continues once the method yields.
-    /// </summary>
-    protected override async void OnKeyDown(KeyEventArgs e)
-    {
-        // While any dialog is open, shortcuts pass to the base handler so they cannot run a
-        // command behind the dialog.
-        if (DataContext is not MainViewModel vm || vm.HasOpenDialog)
-        {
-            base.OnKeyDown(e);
-            return;
-        }
-
-        // Only Control alone matches. Ctrl+Shift+S or Ctrl+Alt+E falls through to null and reaches
-        // the base handler.
-        IAsyncRelayCommand? command = e.KeyModifiers switch
-        {
-            KeyModifiers.Control when e.Key == Key.E => vm.ExportGraphCommand,
-            KeyModifiers.Control when e.Key == Key.I => vm.ImportGraphCommand,
-            KeyModifiers.Control when e.Key == Key.R => vm.ReloadCommand,
-            KeyModifiers.Control when e.Key == Key.S => vm.SaveProgressCommand,
-            KeyModifiers.Control when e.Key == Key.L => vm.LoadProgressCommand,
-            _ => null,
-        };
-
-        if (command is not null)
-        {
-            // Marking the event handled before awaiting stops the key from also reaching the graph
-            // or other handlers while the command runs.
-            e.Handled = true;
-            await command.ExecuteAsync(null);
-            return;
-        }
-
-        base.OnKeyDown(e);
-    }
-
-    protected override void OnLoaded(RoutedEventArgs e)
-    {
-        base.OnLoaded(e);
-        // Focus starts on the graph so keyboard input reaches it without a click.
-        GraphView.Focus();
-    }
-
-    private void SubscribeToViewModel()
-    {
-        // Both the DataContext change and attachment to the visual tree call this, so an unchanged
-        // DataContext returns early and the handler is never added twice.
-        if (ReferenceEquals(_subscribedViewModel, DataContext))
-            return;
-
-        if (_subscribedViewModel is not null)
-            _subscribedViewModel.PropertyChanged -= ViewModel_PropertyChanged;
-
-        // A DataContext that is not a MainViewModel leaves this null, and no handler stays
-        // attached.
-        _subscribedViewModel = DataContext as MainViewModel;
-        if (_subscribedViewModel is not null)
-            _subscribedViewModel.PropertyChanged += ViewModel_PropertyChanged;
-    }
-
-    private void ViewModel_PropertyChanged(object? sender, System.ComponentModel.PropertyChangedEventArgs e)
-    {
-        // Only a change of ActiveDialogKind moves focus. Every other property change is ignored
-        // here.
-        if (e.PropertyName != nameof(MainViewModel.ActiveDialogKind) || sender is not MainViewModel vm)
-            return;
-
-        if (vm.ActiveDialogKind == DialogKind.Search)
-        {
-            SearchDialogHost.FocusQueryBox();
-        }
-        else if (vm.ActiveDialogKind == DialogKind.Settings)
-        {
-            SettingsView.FocusFirstFocusableControl();
-        }
-        else if (vm.ActiveDialogKind == DialogKind.Info && vm.Info is not null)
-        {
-            InfoPanel.SnapToCurrent();
-        }
-    }
-
     private Grid BuildResearchScoreDialog()
     {
         // The meter is created before the grid because the big score text further down binds its
@@ -127,14 +26,14 @@ public partial class MainView : UserControl
         {
             Name = "DialogScoreMeter",
             Classes = { "score-meter" },
-            [!ScoreMeter.ValueProperty] = new Binding("ResearchScore.Value"),
+            [!ScoreMeter.ValueProperty] = new Binding("Score.Percent"),
         };
 
         var breakdown = new ItemsControl
         {
-            [!ItemsControl.ItemsSourceProperty] = new Binding("ResearchScoreGroups"),
+            [!ItemsControl.ItemsSourceProperty] = new Binding("Groups"),
             Margin = new Thickness(0, 0, 16, 0),
-            ItemTemplate = new FuncDataTemplate<ResearchScoreGroupRow>((row, _) => BuildResearchScoreGroupRow(row)),
+            ItemTemplate = new FuncDataTemplate<ResearchScoreGroupRow>((_, _) => BuildResearchScoreGroup()),
         };
         // The breakdown list carries an accessible name, since it has no visible heading of its
         // own.
@@ -143,8 +42,8 @@ public partial class MainView : UserControl
         var closeButton = new Button
         {
             Classes = { "primary" },
-            [!ContentControl.ContentProperty] = new Binding("CloseText"),
-            [!Button.CommandProperty] = new Binding("CloseDialogCommand"),
+            [!ContentControl.ContentProperty] = new Binding("ConfirmText"),
+            [!Button.CommandProperty] = new Binding("ConfirmCommand"),
         };
         // Focus goes to the close button when the dialog opens, so Enter or Space closes it
         // straight away.
@@ -166,12 +65,12 @@ public partial class MainView : UserControl
                         new TextBlock
                         {
                             Classes = { "h2" },
-                            [!TextBlock.TextProperty] = new Binding("ResearchScoreTitle"),
+                            [!TextBlock.TextProperty] = new Binding("Title"),
                         },
                         new TextBlock
                         {
                             Classes = { "muted" },
-                            [!TextBlock.TextProperty] = new Binding("ResearchScore.Summary"),
+                            [!TextBlock.TextProperty] = new Binding("Score.ToolTip"),
                             TextWrapping = TextWrapping.Wrap,
                         },
                     },
@@ -191,7 +90,7 @@ public partial class MainView : UserControl
                                 new TextBlock
                                 {
                                     Classes = { "score-big" },
-                                    [!TextBlock.TextProperty] = new Binding("ResearchScore.ScoreText"),
+                                    [!TextBlock.TextProperty] = new Binding("Score.PercentText"),
                                     [!TextBlock.ForegroundProperty] = scoreMeter[!ScoreMeter.BrushProperty],
                                 },
                                 new StackPanel
@@ -210,13 +109,13 @@ public partial class MainView : UserControl
                                                 new TextBlock
                                                 {
                                                     Classes = { "score-level" },
-                                                    [!TextBlock.TextProperty] = new Binding("ResearchScore.LevelText"),
+                                                    [!TextBlock.TextProperty] = new Binding("Score.Level"),
                                                 },
                                                 new TextBlock
                                                 {
                                                     [Grid.ColumnProperty] = 1,
                                                     Classes = { "muted", "small" },
-                                                    [!TextBlock.TextProperty] = new Binding("ResearchScoreRangeText"),
+                                                    [!TextBlock.TextProperty] = new Binding("PointsText"),
                                                     VerticalAlignment = VerticalAlignment.Center,
                                                 },
                                             },
@@ -229,7 +128,7 @@ public partial class MainView : UserControl
                         new TextBlock
                         {
                             Classes = { "muted", "small-help" },
-                            [!TextBlock.TextProperty] = new Binding("ResearchScoreHelpText"),
+                            [!TextBlock.TextProperty] = new Binding("About"),
                             TextWrapping = TextWrapping.Wrap,
                         },
                     },

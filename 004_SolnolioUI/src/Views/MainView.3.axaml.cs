@@ -1,12 +1,6 @@
 using Avalonia.Controls;
 using Avalonia.Controls.Templates;
 using Avalonia.Data;
-using Solnolio.Core.Dissemination;
-using Solnolio.Core.Platform;
-using Solnolio.Core.Platform.Adapters;
-using Solnolio.Core.Players;
-using Solnolio.UI.Settings;
-using Solnolio.UI.Socials;
 using Solnolio.UI.ViewModels;
 
 namespace Solnolio.UI.Views;
@@ -14,11 +8,11 @@ namespace Solnolio.UI.Views;
 public partial class MainView : UserControl
 {
     /// <summary>
-    /// Builds the visual tree for one score group in code. Every binding is by path name ("Title",
-    /// "Summary", "Items"), so renaming those properties on the group's data object silently breaks
+    /// Builds the visual tree for one score group in code. Every binding is by path name ("Heading",
+    /// "PointsText", "Items"), so renaming those properties on the group's data object silently breaks
     /// the display.
     /// </summary>
-    private static Control BuildResearchScoreGroup()
+    private Control BuildResearchScoreGroup()
     {
         var group = new StackPanel();
         group.Classes.Add("score-group");
@@ -32,7 +26,7 @@ public partial class MainView : UserControl
 
         var title = new TextBlock();
         title.Classes.Add("eyebrow");
-        title.Bind(TextBlock.TextProperty, new Binding("Title"));
+        title.Bind(TextBlock.TextProperty, new Binding("Heading"));
         header.Children.Add(title);
 
         var summary = new TextBlock();
@@ -41,14 +35,14 @@ public partial class MainView : UserControl
         Grid.SetColumn(summary, 1);
         summary.Classes.Add("muted");
         summary.Classes.Add("small");
-        summary.Bind(TextBlock.TextProperty, new Binding("Summary"));
+        summary.Bind(TextBlock.TextProperty, new Binding("PointsText"));
         header.Children.Add(summary);
 
         var items = new ItemsControl();
         items.Bind(ItemsControl.ItemsSourceProperty, new Binding("Items"));
         // The template ignores its data argument; each item row gets its values through bindings
         // against the inherited data context.
-        items.ItemTemplate = new FuncDataTemplate<ResearchScoreItemRow>((_, _) => BuildResearchScoreItem());
+        items.ItemTemplate = new FuncDataTemplate<ResearchScoreItemRow>((_, _) => BuildScoreRow());
         group.Children.Add(items);
 
         return group;

@@ -1,8 +1,6 @@
 using Solnolio.UI.Controls;
 using Solnolio.UI.Services;
 using Solnolio.UI.ViewModels;
-using Solnolio.UI.Windows.Dialogs;
-using Solnolio.Core.Graph;
 using Avalonia;
 using Avalonia.Automation;
 using Avalonia.Controls;
@@ -37,7 +35,7 @@ public partial class MainView : UserControl
         state.BindClass("partial", new Binding("IsPartial"), null);
         state.BindClass("missing", new Binding("IsMissing"), null);
         state.BindClass("skipped", new Binding("IsSkipped"), null);
-        state.Bind(ToolTip.TipProperty, new Binding("StateDescription"));
+        state.Bind(ToolTip.TipProperty, new Binding("State"));
 
         var checkIcon = new Icon();
         checkIcon.SetValue(Icon.DataProperty, this.FindResource("Solnolio.Icon.Check"));

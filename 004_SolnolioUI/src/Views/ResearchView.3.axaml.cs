@@ -3,6 +3,7 @@ using Avalonia.Automation;
 using Avalonia.Controls;
 using Avalonia.Controls.Templates;
 using Avalonia.Data;
+using Avalonia.Data.Converters;
 using Avalonia.Interactivity;
 using Avalonia.Layout;
 using Avalonia.Markup.Xaml;
@@ -14,11 +15,6 @@ namespace Solnolio.UI.Views;
 
 public partial class ResearchView : UserControl
 {
-    public ResearchView()
-    {
-        AvaloniaXamlLoader.Load(this);
-    }
-
     /// <summary>
     /// Builds one research row: column 0 holds the life span, column 1 holds either the person
     /// button or the details panel. Both sit in column 1 and are toggled by HasPerson and
@@ -35,13 +31,13 @@ public partial class ResearchView : UserControl
 
         var life = new TextBlock { VerticalAlignment = VerticalAlignment.Center };
         life.Classes.Add("people-life");
-        life.Bind(TextBlock.TextProperty, new Binding("LifeSpan"));
+        life.Bind(TextBlock.TextProperty, new Binding("Kind"));
         grid.Children.Add(life);
 
         var personButton = new Button { HorizontalAlignment = HorizontalAlignment.Left };
         Grid.SetColumn(personButton, 1);
         personButton.Classes.Add("link");
-        personButton.Bind(Visual.IsVisibleProperty, new Binding("HasPerson"));
+        personButton.Bind(Visual.IsVisibleProperty, new Binding("PersonId") { Converter = ObjectConverters.IsNotNull });
         // The row's DataContext is the row item, so the command is looked up on the nearest
         // UserControl's DataContext. The row must be hosted inside a UserControl whose view model
         // exposes OpenPersonCommand.
@@ -53,30 +49,30 @@ public partial class ResearchView : UserControl
         // The same PersonId feeds both the click command and the open-in-new-tab attached
         // behaviour, so both paths open the same person.
         personButton.Bind(OpenInNewTab.PersonProperty, new Binding("PersonId"));
-        personButton.Bind(AutomationProperties.NameProperty, new Binding("AccessibleName"));
+        personButton.Bind(AutomationProperties.NameProperty, new Binding("OpenName"));
 
         var name = new NameBlock();
-        name.Bind(NameBlock.PersonNameProperty, new Binding("PersonName"));
-        name.Bind(NameBlock.TextProperty, new Binding("DisplayName"));
+        name.Bind(NameBlock.PersonNameProperty, new Binding("Parts"));
+        name.Bind(NameBlock.TextProperty, new Binding("Text"));
         personButton.Content = name;
         grid.Children.Add(personButton);
 
         var details = new StackPanel { Spacing = 2 };
         Grid.SetColumn(details, 1);
-        details.Bind(Visual.IsVisibleProperty, new Binding("!HasPerson"));
+        details.Bind(Visual.IsVisibleProperty, new Binding("PersonId") { Converter = ObjectConverters.IsNull });
 
         var text = new TextBlock { TextWrapping = TextWrapping.Wrap };
-        text.Bind(TextBlock.TextProperty, new Binding("DisplayName"));
+        text.Bind(TextBlock.TextProperty, new Binding("Text"));
         details.Children.Add(text);
 
         var links = new ItemsControl
         {
             ItemTemplate = new FuncDataTemplate<DetailLink>((_, _) => BuildWebLink())
         };
-        links.Bind(ItemsControl.ItemsSourceProperty, new Binding("Links"));
+        links.Bind(ItemsControl.ItemsSourceProperty, new Binding("WebLinks"));
         // Hides the link list when HasLinks is false, so an empty list leaves no gap under the
         // text.
-        links.Bind(Visual.IsVisibleProperty, new Binding("HasLinks"));
+        links.Bind(Visual.IsVisibleProperty, new Binding("HasWebLinks"));
         details.Children.Add(links);
 
         grid.Children.Add(details);
@@ -93,7 +89,7 @@ public partial class ResearchView : UserControl
         button.Classes.Add("link");
         button.Click += OnOpenWebLink;
         button.Bind(ToolTip.TipProperty, new Binding("Url"));
-        button.Bind(AutomationProperties.NameProperty, new Binding("AccessibleName"));
+        button.Bind(AutomationProperties.NameProperty, new Binding("OpenName"));
 
         var dock = new DockPanel();
 
@@ -110,7 +106,7 @@ public partial class ResearchView : UserControl
         dock.Children.Add(icon);
 
         var label = new TextBlock { TextTrimming = TextTrimming.CharacterEllipsis };
-        label.Bind(TextBlock.TextProperty, new Binding("Label"));
+        label.Bind(TextBlock.TextProperty, new Binding("Text"));
         dock.Children.Add(label);
 
         button.Content = dock;

@@ -16,12 +16,12 @@ namespace Solnolio.UI.Views
             return new FuncDataTemplate<ResearchFilter>((_, _) =>
             {
                 var checkBox = new CheckBox();
-                // IsChecked binds two-way by default, so ticking the box writes IsSelected back to
+                // IsChecked binds two-way by default, so ticking the box writes IsChecked back to
                 // the filter.
-                checkBox.Bind(CheckBox.IsCheckedProperty, new Binding("IsSelected"));
+                checkBox.Bind(CheckBox.IsCheckedProperty, new Binding("IsChecked"));
                 // The content is a panel, not plain text, so screen readers get their name from
                 // this binding.
-                checkBox.Bind(AutomationProperties.NameProperty, new Binding("Label"));
+                checkBox.Bind(AutomationProperties.NameProperty, new Binding("Name"));
 
                 var panel = new StackPanel
                 {
@@ -32,12 +32,12 @@ namespace Solnolio.UI.Views
 
                 var label = new TextBlock();
                 panel.Children.Add(label);
-                label.Bind(TextBlock.TextProperty, new Binding("Label"));
+                label.Bind(TextBlock.TextProperty, new Binding("Name"));
 
                 var life = new TextBlock();
                 panel.Children.Add(life);
                 life.Classes.Add("people-life");
-                life.Bind(TextBlock.TextProperty, new Binding("LifeSpan"));
+                life.Bind(TextBlock.TextProperty, new Binding("Count"));
 
                 return checkBox;
             });

@@ -7,6 +7,7 @@ using Solnolio.UI.ViewModels;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
+using Avalonia.Controls.Templates;
 using Avalonia.Data.Converters;
 using Avalonia.Input;
 using Avalonia.Interactivity;
@@ -37,6 +38,10 @@ public partial class ResearchView : UserControl
 
   public ResearchView()
   {
+    Resources["Solnolio.Template.ResearchRow"] = new FuncDataTemplate<ResearchTaskRow>((_, _) => BuildResearchItemRow());
+    Resources["Solnolio.Template.ResearchFilter"] = CreateFilterTemplate();
+    Resources["Solnolio.Template.TaskLink"] = new FuncDataTemplate<TaskLinkRow>((_, _) => BuildPersonRow());
+    Resources["Solnolio.Template.TaskNote"] = new FuncDataTemplate<PersonNoteRow>((_, _) => BuildNoteRow());
     InitializeComponent();
     TaskList.DoubleTapped += OnListDoubleTapped;
     TaskList.KeyDown += OnListKeyDown;

@@ -8,17 +8,11 @@ using Avalonia.Media;
 using Solnolio.UI.Controls;
 using Solnolio.Core.Localization;
 using Solnolio.UI.ViewModels;
-using Solnolio.UI.Windows;
 
 namespace Solnolio.UI.Views;
 
 public partial class ResearchView : UserControl
 {
-    public ResearchView()
-    {
-        InitializeComponent();
-    }
-
     /// <summary>
     /// Builds one research-list row with bindings only, so the DataContext supplied later decides
     /// what is shown. The five TableColumn entries match the five children added below, in the same
@@ -53,10 +47,10 @@ public partial class ResearchView : UserControl
 
         var details = new TextBlock { TextTrimming = TextTrimming.CharacterEllipsis };
         details.Classes.Add("people-life");
-        details.Bind(TextBlock.TextProperty, new Binding("Details"));
+        details.Bind(TextBlock.TextProperty, new Binding("Subline"));
         // Hidden rather than left empty, so a task without details keeps the title alone and
         // vertically centred.
-        details.Bind(Visual.IsVisibleProperty, new Binding("HasDetails"));
+        details.Bind(Visual.IsVisibleProperty, new Binding("HasSubline"));
         titlePanel.Children.Add(details);
 
         // Person name and life dates
@@ -68,29 +62,29 @@ public partial class ResearchView : UserControl
         };
         // The tooltip sits on the grid, not the name, so hovering over the life dates shows it
         // too.
-        personGrid.Bind(ToolTip.TipProperty, new Binding("PersonTooltip"));
+        personGrid.Bind(ToolTip.TipProperty, new Binding("AboutAll"));
         row.Children.Add(personGrid);
 
         var personName = new NameBlock();
         personName.Classes.Add("small");
         // PersonName and PersonDisplayName are bound separately: the display text can differ from
         // the name the control is given.
-        personName.Bind(NameBlock.PersonNameProperty, new Binding("PersonName"));
-        personName.Bind(NameBlock.TextProperty, new Binding("PersonDisplayName"));
+        personName.Bind(NameBlock.PersonNameProperty, new Binding("AboutParts"));
+        personName.Bind(NameBlock.TextProperty, new Binding("About"));
         personGrid.Children.Add(personName);
 
         var personLife = new TextBlock();
         Grid.SetColumn(personLife, 1);
         personLife.Classes.Add("people-life");
-        personLife.Bind(TextBlock.TextProperty, new Binding("PersonLife"));
-        personLife.Bind(Visual.IsVisibleProperty, new Binding("HasPersonLife"));
+        personLife.Bind(TextBlock.TextProperty, new Binding("AboutMore"));
+        personLife.Bind(Visual.IsVisibleProperty, new Binding("HasMore"));
         personGrid.Children.Add(personLife);
 
         // Priority
         var priority = new TextBlock { VerticalAlignment = VerticalAlignment.Center };
         priority.Classes.Add("small");
         priority.BindClass("priority-high", new Binding("IsHighPriority"), null);
-        priority.Bind(TextBlock.TextProperty, new Binding("PriorityText"));
+        priority.Bind(TextBlock.TextProperty, new Binding("Priority"));
         row.Children.Add(priority);
 
         // Status
@@ -106,7 +100,7 @@ public partial class ResearchView : UserControl
         statusChip.Classes.Add("badge");
         statusChip.BindClass("open", new Binding("IsOpen"), null);
         var statusText = new TextBlock();
-        statusText.Bind(TextBlock.TextProperty, new Binding("StatusText"));
+        statusText.Bind(TextBlock.TextProperty, new Binding("Status"));
         statusChip.Child = statusText;
         statusPanel.Children.Add(statusChip);
 
@@ -122,7 +116,7 @@ public partial class ResearchView : UserControl
         // Last column
         var info = new TextBlock { VerticalAlignment = VerticalAlignment.Center };
         info.Classes.Add("small");
-        info.Bind(TextBlock.TextProperty, new Binding("InfoText"));
+        info.Bind(TextBlock.TextProperty, new Binding("Updated"));
         row.Children.Add(info);
 
         return row;

@@ -11,8 +11,6 @@ namespace Solnolio.UI.Views;
 
 public partial class SourcesView : UserControl
 {
-    protected void InitializeComponent() => AvaloniaXamlLoader.Load(this);
-
     /// <summary>
     /// Builds one source row in code: a two-column grid with title and optional detail stacked on
     /// the left, and a badge on the right.
@@ -39,10 +37,10 @@ public partial class SourcesView : UserControl
             var detail = new TextBlock();
             textPanel.Children.Add(detail);
             detail.Classes.Add("people-life");
-            detail.Bind(TextBlock.TextProperty, new Binding("Detail"));
+            detail.Bind(TextBlock.TextProperty, new Binding("Subline"));
             // The detail line is hidden when HasDetail is false, so rows without detail collapse
             // to one line.
-            detail.Bind(Visual.IsVisibleProperty, new Binding("HasDetail"));
+            detail.Bind(Visual.IsVisibleProperty, new Binding("HasSubline"));
             detail.TextTrimming = TextTrimming.CharacterEllipsis;
 
             var badge = new TextBlock();
@@ -50,7 +48,7 @@ public partial class SourcesView : UserControl
             // The badge is the only child placed in column 1.
             Grid.SetColumn(badge, 1);
             badge.Classes.Add("small");
-            badge.Bind(TextBlock.TextProperty, new Binding("Badge"));
+            badge.Bind(TextBlock.TextProperty, new Binding("Citations"));
             badge.VerticalAlignment = VerticalAlignment.Center;
 
             return grid;

@@ -8,6 +8,7 @@ using Avalonia.Automation;
 using Avalonia.Controls;
 using Avalonia.Controls.Templates;
 using Avalonia.Data;
+using Avalonia.Data.Converters;
 
 /// <summary>
 /// Code-behind for <see cref="SourcesView" />.
@@ -45,7 +46,7 @@ public partial class SourcesView : UserControl
         var link = new Button();
         panel.Children.Add(link);
         link.Classes.Add("link");
-        link.Bind(Visual.IsVisibleProperty, new Binding("IsPerson"));
+        link.Bind(Visual.IsVisibleProperty, new Binding("PersonId") { Converter = ObjectConverters.IsNotNull });
         // The command lives on the view's DataContext, not on the piece, so the binding climbs to
         // the enclosing UserControl to reach it.
         link.Bind(
@@ -62,7 +63,7 @@ public partial class SourcesView : UserControl
         // the plain click opens.
         link.Bind(OpenInNewTab.PersonProperty, new Binding("PersonId"));
         ToolTip.SetTip(link, Texts.Person.OpenThisPerson);
-        link.Bind(AutomationProperties.NameProperty, new Binding("AccessibleName"));
+        link.Bind(AutomationProperties.NameProperty, new Binding("OpenName"));
 
         var linkText = new TextBlock();
         link.Content = linkText;
@@ -71,7 +72,7 @@ public partial class SourcesView : UserControl
         var plainText = new TextBlock();
         panel.Children.Add(plainText);
         plainText.Bind(TextBlock.TextProperty, new Binding("Text"));
-        plainText.Bind(Visual.IsVisibleProperty, new Binding("!IsPerson"));
+        plainText.Bind(Visual.IsVisibleProperty, new Binding("PersonId") { Converter = ObjectConverters.IsNull });
 
         return panel;
     }

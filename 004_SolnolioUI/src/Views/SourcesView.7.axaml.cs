@@ -50,7 +50,7 @@ namespace Solnolio.UI.Views
             Grid.SetColumn(editButton, 1);
             editButton.Classes.Add("flat");
             editButton.Classes.Add("square");
-            editButton.Bind(Button.CommandProperty, ViewModelBinding("EditRepositoryCommand"));
+            editButton.Bind(Button.CommandProperty, ViewModelBinding("EditCommand"));
             ToolTip.SetTip(editButton, Texts.Sources.EditTheRepository);
             // Only an icon is shown, so the automation name carries the same text as the tooltip
             // for screen readers.
@@ -117,7 +117,7 @@ namespace Solnolio.UI.Views
 
             var cardTitle = new TextBlock { TextWrapping = TextWrapping.Wrap };
             cardTitle.Classes.Add("card-title");
-            cardTitle.Bind(TextBlock.TextProperty, new Binding("SummaryTitle"));
+            cardTitle.Bind(TextBlock.TextProperty, new Binding("SourcesText"));
             detailsPanel.Children.Add(cardTitle);
 
             var showButton = new Button
@@ -126,11 +126,11 @@ namespace Solnolio.UI.Views
                 Margin = new Thickness(0, 0, 0, 4),
             };
             showButton.Classes.Add("link");
-            showButton.Bind(Button.CommandProperty, ViewModelBinding("ShowInListCommand"));
+            showButton.Bind(Button.CommandProperty, ViewModelBinding("ShowRepositorySourcesCommand"));
             // The parameter binds to the selected source's DataContext, not the view model, so the
             // command receives the Id of the source shown here.
-            showButton.Bind(Button.CommandParameterProperty, new Binding("Source.Id"));
-            showButton.Bind(Visual.IsVisibleProperty, new Binding("CanShowInList"));
+            showButton.Bind(Button.CommandParameterProperty, new Binding("Record.Id"));
+            showButton.Bind(Visual.IsVisibleProperty, new Binding("HasSources"));
             // Content is wrapped in a TextBlock rather than set as a string.
             showButton.Content = new TextBlock { Text = Texts.Sources.ShowThemInList };
             detailsPanel.Children.Add(showButton);

@@ -16,12 +16,12 @@ public partial class SourcesView : UserControl
 {
     /// <summary>
     /// Builds the detail panel for one source. Plain paths such as "Title", "Fields" and
-    /// "SourcesSummary" resolve against this panel's DataContext. Paths that start with
-    /// $parent[UserControl].DataContext climb to the hosting view's DataContext, which is where the
+    /// "CitationsHeading" resolve against this panel's DataContext. ViewModelBinding paths
+    /// climb to the hosting view's DataContext, which is where the
     /// commands live. The same services instance is passed into every row template, so each
     /// citation and note row gets the same provider.
     /// </summary>
-    private static Control Build_14(global::System.IServiceProvider services)
+    private Control Build_14(global::System.IServiceProvider services)
     {
         // The sections stack in a fixed order: header, fields, links, media, citations and notes.
         // The 12 spacing puts a gap between sections, and each boxed section sets its own inner
@@ -58,7 +58,7 @@ public partial class SourcesView : UserControl
                                     Classes = { "flat", "square" },
                                     [ToolTip.TipProperty] = Texts.Sources.AddTaskSourceTip,
                                     [AutomationProperties.NameProperty] = Texts.Sources.AddTaskSource,
-                                    [!Button.CommandProperty] = new Binding("$parent[UserControl].DataContext.AddTaskSourceFromDetailsCommand"),
+                                    [!Button.CommandProperty] = ViewModelBinding("AddTaskCommand"),
                                     Content = new Icon {
                                         Size = 15,
                                         [Icon.DataProperty] = Application.Current?.FindResource("Solnolio.Icon.Research")
@@ -68,7 +68,7 @@ public partial class SourcesView : UserControl
                                     Classes = { "flat", "square" },
                                     [ToolTip.TipProperty] = Texts.Sources.CopySourceTip,
                                     [AutomationProperties.NameProperty] = Texts.Sources.CopySource,
-                                    [!Button.CommandProperty] = new Binding("$parent[UserControl].DataContext.CopySourceCommand"),
+                                    [!Button.CommandProperty] = ViewModelBinding("CopyCommand"),
                                     Content = new Icon {
                                         Size = 15,
                                         [Icon.DataProperty] = Application.Current?.FindResource("Solnolio.Icon.Copy")
@@ -78,7 +78,7 @@ public partial class SourcesView : UserControl
                                     Classes = { "flat", "square" },
                                     [ToolTip.TipProperty] = Texts.Sources.EditTheSource,
                                     [AutomationProperties.NameProperty] = Texts.Sources.EditTheSource,
-                                    [!Button.CommandProperty] = new Binding("$parent[UserControl].DataContext.OpenDetailEditCommand"),
+                                    [!Button.CommandProperty] = ViewModelBinding("EditCommand"),
                                     Content = new Icon {
                                         Size = 15,
                                         [Icon.DataProperty] = Application.Current?.FindResource("Solnolio.Icon.Edit")
@@ -90,11 +90,11 @@ public partial class SourcesView : UserControl
                 },
                 new ItemsControl {
                     [!ItemsControl.ItemsSourceProperty] = new Binding("Fields"),
-                    ItemTemplate = Application.Current?.FindResource("Solnolio.Template.DetailFields") as IDataTemplate
+                    ItemTemplate = this.FindResource("Solnolio.Template.DetailFields") as IDataTemplate
                 },
                 new ItemsControl {
                     [!ItemsControl.ItemsSourceProperty] = new Binding("Links"),
-                    ItemTemplate = Application.Current?.FindResource("Solnolio.Template.DetailLink") as IDataTemplate,
+                    ItemTemplate = this.FindResource("Solnolio.Template.DetailLink") as IDataTemplate,
                     [!IsVisibleProperty] = new Binding("HasLinks")
                 },
                 new Border {
@@ -112,20 +112,20 @@ public partial class SourcesView : UserControl
                                 Children = {
                                     new TextBlock {
                                         // The media summary and the media commands are reached
-                                        // through DetailItem on the view's DataContext, not
+                                        // through DetailsMedia on the view's DataContext, not
                                         // through this panel's own DataContext. LinkedMediaStrip
-                                        // gets the same DetailItem as its DataContext, so the
+                                        // gets the same DetailsMedia as its DataContext, so the
                                         // header and the strip always show the same item.
                                         Classes = { "card-title" },
                                         VerticalAlignment = VerticalAlignment.Center,
-                                        [!TextBlock.TextProperty] = new Binding("$parent[UserControl].DataContext.DetailItem.MediaSummary")
+                                        [!TextBlock.TextProperty] = ViewModelBinding("DetailsMedia.CountHeading")
                                     },
                                     new Button {
                                         [Grid.ColumnProperty] = 1,
                                         Classes = { "flat", "square" },
                                         [ToolTip.TipProperty] = Texts.Sources.LinkMediaTip,
                                         [AutomationProperties.NameProperty] = Texts.Sources.LinkMedia,
-                                        [!Button.CommandProperty] = new Binding("$parent[UserControl].DataContext.DetailItem.LinkMediaCommand"),
+                                        [!Button.CommandProperty] = ViewModelBinding("DetailsMedia.LinkExistingCommand"),
                                         Content = new Icon {
                                             Size = 15,
                                             [Icon.DataProperty] = Application.Current?.FindResource("Solnolio.Icon.Link")
@@ -136,7 +136,7 @@ public partial class SourcesView : UserControl
                                         Classes = { "flat", "square" },
                                         [ToolTip.TipProperty] = Texts.Sources.ImportMediaTip,
                                         [AutomationProperties.NameProperty] = Texts.Sources.ImportMedia,
-                                        [!Button.CommandProperty] = new Binding("$parent[UserControl].DataContext.DetailItem.ImportMediaCommand"),
+                                        [!Button.CommandProperty] = ViewModelBinding("DetailsMedia.ImportCommand"),
                                         Content = new Icon {
                                             Size = 15,
                                             [Icon.DataProperty] = Application.Current?.FindResource("Solnolio.Icon.Import")
@@ -144,7 +144,7 @@ public partial class SourcesView : UserControl
                                     }
                                 }
                             },
-                            new LinkedMediaStrip { [!LinkedMediaStrip.DataContextProperty] = new Binding("$parent[UserControl].DataContext.DetailItem") }
+                            new LinkedMediaStrip { [!LinkedMediaStrip.DataContextProperty] = ViewModelBinding("DetailsMedia") }
                         }
                     }
                 },
@@ -170,15 +170,15 @@ public partial class SourcesView : UserControl
                                         // time.
                                         Classes = { "card-title" },
                                         VerticalAlignment = VerticalAlignment.Center,
-                                        [!TextBlock.TextProperty] = new Binding("SourcesSummary")
+                                        [!TextBlock.TextProperty] = new Binding("CitationsHeading")
                                     },
                                     new Button {
                                         [Grid.ColumnProperty] = 1,
                                         Classes = { "link" },
                                         [ToolTip.TipProperty] = Texts.Sources.ShowSourceCitationsTip,
-                                        [!Button.CommandProperty] = new Binding("$parent[UserControl].DataContext.ToggleSourceCitationsVisibleCommand"),
-                                        [!Button.CommandParameterProperty] = new Binding("Source.Id"),
-                                        [!IsVisibleProperty] = new Binding("CanToggleSourceCitationsVisible"),
+                                        [!Button.CommandProperty] = ViewModelBinding("ShowSourceCitationsCommand"),
+                                        [!Button.CommandParameterProperty] = new Binding("Record.Id"),
+                                        [!IsVisibleProperty] = new Binding("HasCitations"),
                                         VerticalAlignment = VerticalAlignment.Center,
                                         Content = new TextBlock {
                                             Text = Texts.Sources.ShowInList
@@ -189,7 +189,7 @@ public partial class SourcesView : UserControl
                                         Classes = { "flat", "square" },
                                         [ToolTip.TipProperty] = Texts.Sources.AddCitationTip,
                                         [AutomationProperties.NameProperty] = Texts.Sources.AddACitation,
-                                        [!Button.CommandProperty] = new Binding("$parent[UserControl].DataContext.AddCitationCommand"),
+                                        [!Button.CommandProperty] = ViewModelBinding("AddCitationCommand"),
                                         Content = new Icon {
                                             Size = 15,
                                             [Icon.DataProperty] = Application.Current?.FindResource("Solnolio.Icon.Plus")
@@ -198,17 +198,17 @@ public partial class SourcesView : UserControl
                                 }
                             },
                             new ItemsControl {
-                                [!ItemsControl.ItemsSourceProperty] = new Binding("VisibleSourceCitations"),
+                                [!ItemsControl.ItemsSourceProperty] = new Binding("Citations"),
                                 ItemTemplate = new FuncDataTemplate<DetailCitation>((item, scope) => (Control)Build_15(services))
                             },
                             new TextBlock {
                                 Classes = { "muted", "small" },
                                 Text = Texts.Sources.NotCitedYetSentence,
-                                [!IsVisibleProperty] = new Binding("!CanToggleSourceCitationsVisible"),
+                                [!IsVisibleProperty] = new Binding("!HasCitations"),
                                 Margin = new Thickness(0, 6, 0, 0)
                             },
                             new DockPanel {
-                                [!IsVisibleProperty] = new Binding("CanOpenSourceContainer"),
+                                [!IsVisibleProperty] = new Binding("HasIdentical"),
                                 Margin = new Thickness(0, 6, 0, 0),
                                 Children = {
                                     new Button {
@@ -221,20 +221,20 @@ public partial class SourcesView : UserControl
                                         Content = Texts.Common.Merge,
                                         [ToolTip.TipProperty] = Texts.Sources.MergeTip,
                                         [AutomationProperties.NameProperty] = Texts.Sources.MergeIdentical,
-                                        [!Button.CommandProperty] = new Binding("$parent[UserControl].DataContext.MergeIdenticalSourceCommand"),
+                                        [!Button.CommandProperty] = ViewModelBinding("MergeIdenticalCitationsCommand"),
                                         VerticalAlignment = VerticalAlignment.Center,
                                         Margin = new Thickness(10, 0, 0, 0)
                                     },
                                     new TextBlock {
                                         Classes = { "muted", "small" },
-                                        [!TextBlock.TextProperty] = new Binding("CurrentSourceContainerTitle"),
+                                        [!TextBlock.TextProperty] = new Binding("IdenticalText"),
                                         TextWrapping = Avalonia.Media.TextWrapping.Wrap,
                                         VerticalAlignment = VerticalAlignment.Center
                                     }
                                 }
                             },
                             new DockPanel {
-                                [!IsVisibleProperty] = new Binding("CanCompareSourceContainer"),
+                                [!IsVisibleProperty] = new Binding("HasLikely"),
                                 Margin = new Thickness(0, 6, 0, 0),
                                 Children = {
                                     new Button {
@@ -245,20 +245,20 @@ public partial class SourcesView : UserControl
                                         Classes = { "link" },
                                         Content = Texts.Sources.CompareLikely,
                                         [AutomationProperties.NameProperty] = Texts.Sources.CompareSourceName,
-                                        [!Button.CommandProperty] = new Binding("$parent[UserControl].DataContext.CompareSourceCommand"),
+                                        [!Button.CommandProperty] = ViewModelBinding("CompareLikelyCitationsCommand"),
                                         VerticalAlignment = VerticalAlignment.Center,
                                         Margin = new Thickness(10, 0, 0, 0)
                                     },
                                     new TextBlock {
                                         Classes = { "muted", "small" },
-                                        [!TextBlock.TextProperty] = new Binding("ComparedSourceContainerTitle"),
+                                        [!TextBlock.TextProperty] = new Binding("LikelyText"),
                                         TextWrapping = Avalonia.Media.TextWrapping.Wrap,
                                         VerticalAlignment = VerticalAlignment.Center
                                     }
                                 }
                             },
                             new DockPanel {
-                                [!IsVisibleProperty] = new Binding("CanShowLikelySourceContainer"),
+                                [!IsVisibleProperty] = new Binding("HasLikelySource"),
                                 Margin = new Thickness(0, 6, 0, 0),
                                 Children = {
                                     new Button {
@@ -270,13 +270,13 @@ public partial class SourcesView : UserControl
                                         Classes = { "link" },
                                         Content = Texts.Sources.CompareLikely,
                                         [AutomationProperties.NameProperty] = Texts.Sources.CompareLikelyName,
-                                        [!Button.CommandProperty] = new Binding("$parent[UserControl].DataContext.CompareLikelySourceCommand"),
+                                        [!Button.CommandProperty] = ViewModelBinding("CompareLikelySourceCommand"),
                                         VerticalAlignment = VerticalAlignment.Center,
                                         Margin = new Thickness(10, 0, 0, 0)
                                     },
                                     new TextBlock {
                                         Classes = { "muted", "small" },
-                                        [!TextBlock.TextProperty] = new Binding("LikelySourceContainerTitle"),
+                                        [!TextBlock.TextProperty] = new Binding("LikelySourceText"),
                                         TextWrapping = Avalonia.Media.TextWrapping.Wrap,
                                         VerticalAlignment = VerticalAlignment.Center
                                     }
@@ -304,14 +304,14 @@ public partial class SourcesView : UserControl
                                         // it does not depend on which note row exists.
                                         Classes = { "card-title" },
                                         VerticalAlignment = VerticalAlignment.Center,
-                                        [!TextBlock.TextProperty] = new Binding("NotesSummary")
+                                        [!TextBlock.TextProperty] = new Binding("NotesHeading")
                                     },
                                     new Button {
                                         [Grid.ColumnProperty] = 1,
                                         Classes = { "flat", "square" },
                                         [ToolTip.TipProperty] = Texts.Sources.AddANote,
                                         [AutomationProperties.NameProperty] = Texts.Sources.AddANote,
-                                        [!Button.CommandProperty] = new Binding("$parent[UserControl].DataContext.AddNoteCommand"),
+                                        [!Button.CommandProperty] = ViewModelBinding("AddNoteCommand"),
                                         Content = new Icon {
                                             Size = 15,
                                             [Icon.DataProperty] = Application.Current?.FindResource("Solnolio.Icon.Plus")
@@ -339,4 +339,53 @@ public partial class SourcesView : UserControl
         // produces new controls and repeats every resource lookup.
         return root;
     }
+
+    /// <summary>One citation of the source: the passage, its date and facts, and an edit button.</summary>
+    private Control Build_15(global::System.IServiceProvider services) => new Grid {
+        ColumnDefinitions = { new(new GridLength(1, GridUnitType.Star)), new(GridLength.Auto) },
+        ColumnSpacing = 8,
+        Margin = new Thickness(0, 3, 0, 3),
+        Children = {
+            new StackPanel {
+                Children = {
+                    new TextBlock { TextWrapping = Avalonia.Media.TextWrapping.Wrap, [!TextBlock.TextProperty] = new Binding("Page") },
+                    new TextBlock { Classes = { "muted", "small" }, [!TextBlock.TextProperty] = new Binding("Date") },
+                    new TextBlock { Classes = { "muted", "small" }, [!TextBlock.TextProperty] = new Binding("Facts") }
+                }
+            },
+            new Button {
+                [Grid.ColumnProperty] = 1,
+                Classes = { "flat", "square" },
+                VerticalAlignment = VerticalAlignment.Top,
+                [!AutomationProperties.NameProperty] = new Binding("EditName"),
+                [!Button.CommandProperty] = ViewModelBinding("EditCitationCommand"),
+                [!Button.CommandParameterProperty] = new Binding(),
+                Content = new Icon { Size = 14, [Icon.DataProperty] = Application.Current?.FindResource("Solnolio.Icon.Edit") }
+            }
+        }
+    };
+
+    /// <summary>One note of the source: its kind and text, and an edit button.</summary>
+    private Control Build_16(global::System.IServiceProvider services) => new Grid {
+        ColumnDefinitions = { new(new GridLength(1, GridUnitType.Star)), new(GridLength.Auto) },
+        ColumnSpacing = 8,
+        Margin = new Thickness(0, 3, 0, 3),
+        Children = {
+            new StackPanel {
+                Children = {
+                    new TextBlock { Classes = { "muted", "small" }, [!TextBlock.TextProperty] = new Binding("Kind") },
+                    new SelectableTextBlock { TextWrapping = Avalonia.Media.TextWrapping.Wrap, [!TextBlock.TextProperty] = new Binding("Text") { Mode = BindingMode.OneWay } }
+                }
+            },
+            new Button {
+                [Grid.ColumnProperty] = 1,
+                Classes = { "flat", "square" },
+                VerticalAlignment = VerticalAlignment.Top,
+                [!AutomationProperties.NameProperty] = new Binding("EditName"),
+                [!Button.CommandProperty] = ViewModelBinding("EditNoteCommand"),
+                [!Button.CommandParameterProperty] = new Binding(),
+                Content = new Icon { Size = 14, [Icon.DataProperty] = Application.Current?.FindResource("Solnolio.Icon.Edit") }
+            }
+        }
+    };
 }

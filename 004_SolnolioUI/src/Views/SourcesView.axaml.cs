@@ -9,8 +9,6 @@ using Avalonia.Layout;
 using Avalonia.Markup.Xaml;
 using Avalonia.Media;
 using Avalonia.Media.Imaging;
-using Solnolio.UI.Converters;
-using Solnolio.UI.Models;
 using Solnolio.UI.ViewModels;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
@@ -21,11 +19,6 @@ namespace Solnolio.UI.Views;
 
 public partial class SourcesView : UserControl
 {
-    private void InitializeComponent()
-    {
-        AvaloniaXamlLoader.Load(this);
-    }
-
     private static IDataTemplate CreateDetailFieldTemplate() =>
         new FuncDataTemplate<DetailField>((_, _) => BuildDetailFieldRow());
 
@@ -89,7 +82,7 @@ public partial class SourcesView : UserControl
         button.Classes.Add("link");
         button.Click += OnOpenLink;
         button.Bind(ToolTip.TipProperty, new Binding("Url"));
-        button.Bind(AutomationProperties.NameProperty, new Binding("AccessibleName"));
+        button.Bind(AutomationProperties.NameProperty, new Binding("OpenName"));
 
         // The link text is trimmed with an ellipsis rather than wrapped, so long link text stays
         // on one line; the full URL is still available from the tooltip.
