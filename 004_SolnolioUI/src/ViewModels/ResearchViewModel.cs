@@ -474,6 +474,8 @@ public sealed partial class ResearchViewModel : ViewModelBase, IDisposable, IPag
             && Matches(words, r.Title, r.Entry.Description, r.AboutAll)))];
         BoardColumns = [.. ResearchTaskStatuses.All.Select(status => new ResearchBoardColumn(status,
             ResearchTaskStatuses.Name(status), [.. Rows.Where(r => r.Entry.Status == status)], OnBoardSelected))];
+        // The lists drop their old selection when their rows are replaced; that is no choice.
+        _applying = true;
         OnPropertyChanged(nameof(Rows));
         OnPropertyChanged(nameof(BoardColumns));
         OnPropertyChanged(nameof(Heading));
@@ -481,7 +483,6 @@ public sealed partial class ResearchViewModel : ViewModelBase, IDisposable, IPag
         OnPropertyChanged(nameof(EmptyText));
         OnPropertyChanged(nameof(IsFiltered));
         // A remembered task that the filters now hide leaves nothing selected.
-        _applying = true;
         SelectedTask = Rows.FirstOrDefault(r => r.Id == _selectedId);
         _applying = false;
         SyncBoardSelection();
