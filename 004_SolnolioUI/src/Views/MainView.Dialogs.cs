@@ -43,6 +43,9 @@ public partial class MainView
         dialogs.Add(new FuncDataTemplate<ProblemFixDialogViewModel>((_, _) => BuildFixListDialog()));
         dialogs.Add(new FuncDataTemplate<OnlineSearchDialogViewModel>((_, _) => BuildOnlineSearchEditor()));
         dialogs.Add(new FuncDataTemplate<HistoricalEventDialogViewModel>((_, _) => BuildHistoricalEventDialog()));
+        dialogs.Add(new FuncDataTemplate<ResearchTaskDialogViewModel>((_, _) => new ResearchTaskDialogView()));
+        dialogs.Add(new FuncDataTemplate<ResearchScoreDialogViewModel>((_, _) => BuildResearchScoreDialog()));
+        dialogs.Add(new FuncDataTemplate<MergeDialogViewModel>((_, _) => BuildMergeDialog()));
         dialogs.Add(new FuncDataTemplate<DialogViewModel>((_, _) => BuildDialogFrame()));
     }
 
