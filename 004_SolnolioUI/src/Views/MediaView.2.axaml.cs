@@ -25,7 +25,7 @@ public partial class MediaView : UserControl
     {
         var toggle = new CheckBox();
         // Two-way by default for IsChecked, so ticking the box writes IsSelected back to the item.
-        toggle.Bind(ToggleButton.IsCheckedProperty, new Binding("IsSelected"));
+        toggle.Bind(ToggleButton.IsCheckedProperty, new Binding("IsChecked"));
 
         var panel = new StackPanel
         {
@@ -41,7 +41,7 @@ public partial class MediaView : UserControl
         var life = new TextBlock();
         // The "people-life" class lets styles set the life span apart from the name.
         life.Classes.Add("people-life");
-        life.Bind(TextBlock.TextProperty, new Binding("LifeSpan"));
+        life.Bind(TextBlock.TextProperty, new Binding("Count"));
         panel.Children.Add(life);
 
         return toggle;
@@ -50,14 +50,14 @@ public partial class MediaView : UserControl
     private Control BuildTitleText()
     {
         var text = new TextBlock();
-        text.Bind(TextBlock.TextProperty, new Binding("Title"));
+        text.Bind(TextBlock.TextProperty, new Binding("Name"));
         return text;
     }
 
     private Control BuildSelectedTitleText()
     {
         var text = new TextBlock();
-        text.Bind(TextBlock.TextProperty, new Binding("Title"));
+        text.Bind(TextBlock.TextProperty, new Binding("Name"));
         return text;
     }
 

@@ -56,8 +56,8 @@ namespace Solnolio.UI.Views
             border.Classes.Add("media-collection");
             // The "shown" and "drop" classes follow view-model flags so styles can mark selection
             // mode and an active drop target without code here.
-            border.BindClass("shown", new Binding("IsMediaCollectionSelectionMode"), null);
-            border.BindClass("drop", new Binding("IsCollectionDropTarget"), null);
+            border.BindClass("shown", new Binding("IsShown"), null);
+            border.BindClass("drop", new Binding("IsDropTarget"), null);
             // Only enables drops; the drop handling itself is attached elsewhere.
             DragDrop.SetAllowDrop(border, true);
 
@@ -80,10 +80,10 @@ namespace Solnolio.UI.Views
             layout.Children.Add(toggleButton);
             toggleButton.Classes.Add("menu-row");
             toggleButton.Classes.Add("media-collection-button");
-            toggleButton[!Button.CommandProperty] = CreateViewModelBinding("ToggleMediaCollectionSelectionModeCommand");
-            toggleButton[!Button.CommandParameterProperty] = new Binding();
-            toggleButton[!ToolTip.TipProperty] = new Binding("MediaCollectionToggleTip");
-            toggleButton[!AutomationProperties.NameProperty] = new Binding("MediaCollectionToggleTip");
+            toggleButton[!Button.CommandProperty] = CreateViewModelBinding("ShowCollectionCommand");
+            toggleButton[!Button.CommandParameterProperty] = new Binding("Id");
+            toggleButton[!ToolTip.TipProperty] = new Binding("ShowName");
+            toggleButton[!AutomationProperties.NameProperty] = new Binding("ShowName");
 
             var toggleContent = new Grid();
             toggleButton.Content = toggleContent;
@@ -96,14 +96,14 @@ namespace Solnolio.UI.Views
 
             var toggleLabel = new TextBlock();
             toggleContent.Children.Add(toggleLabel);
-            toggleLabel[!TextBlock.TextProperty] = new Binding("MediaCollectionToggleLabel");
+            toggleLabel[!TextBlock.TextProperty] = new Binding("Name");
             toggleLabel.TextTrimming = TextTrimming.CharacterEllipsis;
 
             var statusLabel = new TextBlock();
             toggleContent.Children.Add(statusLabel);
             Grid.SetColumn(statusLabel, 1);
             statusLabel.Classes.Add("people-life");
-            statusLabel[!TextBlock.TextProperty] = new Binding("MediaCollectionStatusLabel");
+            statusLabel[!TextBlock.TextProperty] = new Binding("Count");
 
             var editButton = new Button();
             layout.Children.Add(editButton);
@@ -113,13 +113,13 @@ namespace Solnolio.UI.Views
             editButton.Classes.Add("media-collection-edit");
             // Hidden in selection mode, when the toggle button already carries the action; both
             // buttons run the same command with the same item.
-            editButton[!Visual.IsVisibleProperty] = new Binding("!IsMediaCollectionSelectionMode");
-            editButton[!Button.CommandProperty] = CreateViewModelBinding("ToggleMediaCollectionSelectionModeCommand");
+            editButton[!Visual.IsVisibleProperty] = new Binding("!IsAll");
+            editButton[!Button.CommandProperty] = CreateViewModelBinding("EditCollectionCommand");
             // The empty-path binding passes the row's item itself as the parameter, so the shared
             // command knows which collection was clicked.
             editButton[!Button.CommandParameterProperty] = new Binding();
             ToolTip.SetTip(editButton, Texts.Media.EditCollectionTip);
-            editButton[!AutomationProperties.NameProperty] = new Binding("MediaCollectionEditTip");
+            editButton[!AutomationProperties.NameProperty] = new Binding("EditName");
 
             var editIcon = new Icon();
             editButton.Content = editIcon;

@@ -40,7 +40,8 @@ public partial class MediaView : UserControl
         // Width follows the view's TileWidth so every tile resizes together, 168 until bound.
         tile.Bind(WidthProperty, ViewModelBinding(nameof(MediaViewModel.TileWidth), 168d));
         tile.Bind(ToolTip.TipProperty, new Binding("Title"));
-        tile.Bind(AutomationProperties.NameProperty, new Binding("AutomationName"));
+        tile.Bind(AutomationProperties.NameProperty, new Binding("Description"));
+        tile.PointerPressed += OnTilePressed;
 
         var content = new StackPanel { Spacing = 4d };
         tile.Child = content;
@@ -58,7 +59,7 @@ public partial class MediaView : UserControl
 
         var image = new MediaImage();
         image.Bind(MediaImage.SourceProperty, new Binding("Thumbnail"));
-        image.Bind(MediaImage.FileProperty, new Binding("Item.File"));
+        image.Bind(MediaImage.FileProperty, new Binding("Entry.File"));
         thumbPanel.Children.Add(image);
 
         var kindIcon = new Icon();
@@ -67,14 +68,14 @@ public partial class MediaView : UserControl
         kindIcon.BindClass("document", new Binding("IsDocument"), null);
         kindIcon.BindClass("audio", new Binding("IsAudio"), null);
         kindIcon.BindClass("video", new Binding("IsVideo"), null);
-        kindIcon.BindClass("missing", new Binding("IsMissing"), null);
+        kindIcon.BindClass("missing", new Binding("HasNoFile"), null);
         kindIcon.Size = 34d;
-        kindIcon.Bind(IsVisibleProperty, new Binding("ShowKindIcon"));
+        kindIcon.Bind(IsVisibleProperty, new Binding("ShowsIcon"));
         thumbPanel.Children.Add(kindIcon);
 
         var videoMark = new Border();
         videoMark.Classes.Add("media-video-mark");
-        videoMark.Bind(IsVisibleProperty, new Binding("ShowVideoMark"));
+        videoMark.Bind(IsVisibleProperty, new Binding("ShowsVideoMark"));
         thumbPanel.Children.Add(videoMark);
 
         var videoIcon = new Icon();
@@ -95,7 +96,7 @@ public partial class MediaView : UserControl
         dateText.Classes.Add("people-life");
         // A single space keeps the date line's height when DateText is unavailable, so tiles stay
         // aligned.
-        dateText.Bind(TextBlock.TextProperty, new Binding("DateText") { FallbackValue = " " });
+        dateText.Bind(TextBlock.TextProperty, new Binding("Year") { FallbackValue = " " });
         dateText.TextTrimming = TextTrimming.CharacterEllipsis;
         details.Children.Add(dateText);
 
@@ -103,7 +104,7 @@ public partial class MediaView : UserControl
         // Size sits in the Auto column, so only the date is trimmed when space is short.
         Grid.SetColumn(sizeText, 1);
         sizeText.Classes.Add("people-life");
-        sizeText.Bind(TextBlock.TextProperty, new Binding("SizeText"));
+        sizeText.Bind(TextBlock.TextProperty, new Binding("FilesText"));
         details.Children.Add(sizeText);
 
         return tile;

@@ -14,7 +14,6 @@ using Avalonia.Media;
 using Avalonia.Media.Imaging;
 using Solnolio.Core.Localization;
 using Solnolio.UI.Controls;
-using Solnolio.UI.Media;
 using Solnolio.UI.ViewModels;
 
 namespace Solnolio.UI.Views;
@@ -22,14 +21,10 @@ namespace Solnolio.UI.Views;
 /// <summary>Detail view for a single media item, with an Edit button.</summary>
 public partial class MediaView : UserControl
 {
-    public MediaView()
-    {
-        InitializeComponent();
-    }
-
     protected override void OnDataContextChanged(EventArgs e)
     {
         base.OnDataContextChanged(e);
+        _page = DataContext as MediaViewModel;
         // Runs on every DataContext change, so a new view model is handed this view each time it
         // is swapped in; a non-MediaViewModel context is ignored.
         if (DataContext is MediaViewModel vm) vm.ViewInitialized(this);
@@ -40,7 +35,7 @@ public partial class MediaView : UserControl
     {
         var image = new MediaImage();
         image.Bind(MediaImage.SourceProperty, new Binding("Preview"));
-        image.Bind(MediaImage.FileProperty, new Binding("OriginalFile"));
+        image.Bind(MediaImage.FileProperty, new Binding("File"));
 
         var kindIcon = new Icon { Size = 44 };
         kindIcon.Classes.Add("media-kind");
@@ -49,14 +44,14 @@ public partial class MediaView : UserControl
         kindIcon.BindClass("video", new Binding("IsVideo"), null!);
         // An item with no original file gets the "missing" class, which takes its style alongside
         // whichever kind class applies.
-        kindIcon.BindClass("missing", new Binding("OriginalFile") { Converter = ObjectConverters.IsNull }, null!);
-        kindIcon.Bind(IsVisibleProperty, new Binding("ShowKindIcon"));
+        kindIcon.BindClass("missing", new Binding("File") { Converter = ObjectConverters.IsNull }, null!);
+        kindIcon.Bind(IsVisibleProperty, new Binding("ShowsIcon"));
 
         var videoIcon = new Icon { Size = 14 };
         videoIcon.SetValue(Icon.DataProperty, this.FindResource("Solnolio.Icon.Video"));
         var videoMark = new Border { Child = videoIcon };
         videoMark.Classes.Add("media-video-mark");
-        videoMark.Bind(IsVisibleProperty, new Binding("ShowVideoMark"));
+        videoMark.Bind(IsVisibleProperty, new Binding("ShowsVideoMark"));
 
         var preview = new Border
         {
@@ -79,7 +74,7 @@ public partial class MediaView : UserControl
         linksTitle.Bind(TextBlock.TextProperty, new Binding("LinksHeading"));
         var linkButton = CreateToolButton("Solnolio.Icon.Link", "LinkCommand", Texts.Media.LinkTip, Texts.Media.LinkToRecord);
         var linksHeader = new Grid { ColumnDefinitions = new ColumnDefinitions("*,Auto"), Children = { linksTitle, linkButton } };
-        var links = new ItemsControl { ItemTemplate = new FuncDataTemplate<MediaLinkRow>((_, _) => BuildLinkRow()) };
+        var links = new ItemsControl { ItemTemplate = new FuncDataTemplate<MediaLinkRow>((_, _) => BuildPersonLink()) };
         links.Bind(ItemsControl.ItemsSourceProperty, new Binding("Links"));
         var notLinked = new TextBlock { Text = Texts.Media.NotLinkedYet, Margin = new Thickness(0, 6, 0, 0) };
         notLinked.Classes.Add("muted");
@@ -90,10 +85,10 @@ public partial class MediaView : UserControl
 
         var collections = new ItemsControl
         {
-            ItemsPanel = new FuncTemplate<Panel?>(BuildCollectionsPanel),
-            ItemTemplate = new FuncDataTemplate<MediaCollectionLink>((_, _) => BuildCollectionRow()),
+            ItemsPanel = new FuncTemplate<Panel?>(BuildPersonLinksPanel),
+            ItemTemplate = new FuncDataTemplate<MediaCollectionLink>((_, _) => BuildShowCollectionButton()),
         };
-        collections.Bind(ItemsControl.ItemsSourceProperty, new Binding("Collections"));
+        collections.Bind(ItemsControl.ItemsSourceProperty, new Binding("InCollections"));
         var collectionsBox = CreateDetailsBox(CreateCardTitle(Texts.Media.InCollections), collections);
         collectionsBox.Bind(IsVisibleProperty, new Binding("HasCollections"));
 
@@ -102,7 +97,7 @@ public partial class MediaView : UserControl
         var positionText = new TextBlock { TextWrapping = TextWrapping.Wrap };
         // The fallback keeps the link button empty rather than showing a binding error when
         // Position is null.
-        positionText.Bind(TextBlock.TextProperty, new Binding("Position.Display") { FallbackValue = "" });
+        positionText.Bind(TextBlock.TextProperty, new Binding("Position.Text") { FallbackValue = "" });
         var positionButton = new Button { HorizontalAlignment = HorizontalAlignment.Left, Content = positionText };
         positionButton.Classes.Add("link");
         positionButton.Click += OnOpenPosition;
@@ -185,58 +180,5 @@ public partial class MediaView : UserControl
         var box = new Border { Child = panel };
         box.Classes.Add("details-box");
         return box;
-    }
-
-    /// <summary>Enlarges the preview — to full size when the item has a file, windowed to its dimensions when it doesn't.</summary>
-    private async void OnPreviewPressed(object? sender, PointerPressedEventArgs e)
-    {
-        // The item is read when the click happens, so a press with no loaded item, or before the
-        // model is set, does nothing.
-        if (DataContext is not MediaViewModel { Item: { } item }) return;
-        var point = e.GetCurrentPoint(this);
-        // Only the left button enlarges; other buttons pressed on the preview are ignored.
-        if (!point.Properties.IsLeftButtonPressed) return;
-        // The lightbox gets the owning window, or null when the view isn't hosted in a Window.
-        var window = TopLevel.GetTopLevel(this) as Window;
-        // Only an item with an original file gets the cached full image; without one it falls
-        // through to a placeholder window sized from the item's stored width and height.
-        if (item.OriginalFile is { } file)
-        {
-            var store = AppContext.Store;
-            // Without an open store the file can't be read, so the click does nothing rather than
-            // showing an empty lightbox.
-            if (store is null) return;
-            MediaLightbox.Open(window, new MediaImage { Source = await MediaDisplayCache.GetAsync(store, file), File = file }, MediaLightboxPlacement.Centered);
-            return;
-        }
-        var placeholder = new Border().WithClass("media-placeholder").WithClass("media-full-placeholder").With(ToolTip.TipProperty, Texts.Media.NoImageFile);
-        MediaLightbox.Open(window, placeholder, MediaLightboxPlacement.WindowSized, item.Width, item.Height);
-    }
-
-    /// <summary>Opens the linked record when the link row is clicked.</summary>
-    private void OnOpenLink(object? sender, RoutedEventArgs e)
-    {
-        // The link row is passed through the button's Tag; rows without a target are not
-        // navigable.
-        if (sender is Button { Tag: MediaLinkRow { Target: { } target } } && DataContext is MediaViewModel vm)
-            NavTarget.Apply(vm, target);
-    }
-
-    /// <summary>Opens a collection when its inclusion row is clicked.</summary>
-    private void OnOpenCollection(object? sender, RoutedEventArgs e)
-    {
-        // The collection comes through the button's Tag the same way; rows without a collection
-        // are ignored.
-        if (sender is Button { Tag: MediaCollectionLink { Collection: { } collection } } && DataContext is MediaViewModel vm)
-            NavTarget.Apply(vm, collection);
-    }
-
-    /// <summary>Opens the player at this item's playback position.</summary>
-    private void OnOpenPosition(object? sender, RoutedEventArgs e)
-    {
-        // The position button always opens the player in audio mode, and does nothing when the
-        // item has no player URI or no player exists.
-        if (DataContext is MediaViewModel { Item.PlayerUri: { } uri } && App.Player is { } player)
-            _ = player.OpenAsync(uri, isVideo: false);
     }
 }

@@ -33,7 +33,7 @@ public partial class MediaView : UserControl
 
         var openButton = new Button { HorizontalAlignment = HorizontalAlignment.Left };
         openButton.Classes.Add("link");
-        openButton.Bind(Visual.IsVisibleProperty, new Binding("IsLinked"));
+        openButton.Bind(Visual.IsVisibleProperty, new Binding("CanOpen"));
         openButton.Bind(Button.CommandProperty, new Binding("DataContext.OpenPersonCommand")
         {
             RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(UserControl) }
@@ -43,23 +43,23 @@ public partial class MediaView : UserControl
         // receive the same person.
         openButton.Bind(OpenInNewTab.PersonProperty, new Binding("PersonId"));
         ToolTip.SetTip(openButton, Texts.Media.OpenPersonTip);
-        openButton.Bind(AutomationProperties.NameProperty, new Binding("OpenAccessibleName"));
+        openButton.Bind(AutomationProperties.NameProperty, new Binding("OpenName"));
 
         var linkText = new TextBlock { TextWrapping = TextWrapping.Wrap };
-        linkText.Bind(TextBlock.TextProperty, new Binding("Name"));
+        linkText.Bind(TextBlock.TextProperty, new Binding("Text"));
         openButton.Content = linkText;
         namePanel.Children.Add(openButton);
 
         var plainText = new TextBlock { TextWrapping = TextWrapping.Wrap };
-        plainText.Bind(TextBlock.TextProperty, new Binding("Name"));
+        plainText.Bind(TextBlock.TextProperty, new Binding("Text"));
         // Exactly one of the two name blocks shows, since this binding negates the one on the open
         // button; unlinked people get plain text instead of a button.
-        plainText.Bind(Visual.IsVisibleProperty, new Binding("!IsLinked"));
+        plainText.Bind(Visual.IsVisibleProperty, new Binding("!CanOpen"));
         namePanel.Children.Add(plainText);
 
         var lifeText = new TextBlock();
         lifeText.Classes.Add("people-life");
-        lifeText.Bind(TextBlock.TextProperty, new Binding("Life"));
+        lifeText.Bind(TextBlock.TextProperty, new Binding("Kind"));
         details.Children.Add(lifeText);
 
         var removeButton = new Button { VerticalAlignment = VerticalAlignment.Top };
@@ -73,7 +73,7 @@ public partial class MediaView : UserControl
         // An empty path passes the whole row item, not just its id, to the remove command.
         removeButton.Bind(Button.CommandParameterProperty, new Binding());
         ToolTip.SetTip(removeButton, Texts.Media.RemoveLinkTip);
-        removeButton.Bind(AutomationProperties.NameProperty, new Binding("RemoveAccessibleName"));
+        removeButton.Bind(AutomationProperties.NameProperty, new Binding("UnlinkName"));
 
         var closeIcon = new Icon { Size = 13 };
         // If the icon resource is missing, the button still shows, just without a glyph.

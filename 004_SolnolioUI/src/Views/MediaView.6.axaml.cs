@@ -28,12 +28,12 @@ public partial class MediaView : UserControl
             }
         });
         // Relative paths like this resolve against the collection item.
-        button.Bind(Button.CommandParameterProperty, new Binding("CollectionId"));
+        button.Bind(Button.CommandParameterProperty, new Binding("Id"));
         ToolTip.SetTip(button, Texts.Media.ShowCollectionTip);
-        button.Bind(AutomationProperties.NameProperty, new Binding("AccessibleName"));
+        button.Bind(AutomationProperties.NameProperty, new Binding("ShowName"));
 
         var text = new TextBlock();
-        text.Bind(TextBlock.TextProperty, new Binding("Title"));
+        text.Bind(TextBlock.TextProperty, new Binding("Name"));
         button.Content = text;
 
         return button;

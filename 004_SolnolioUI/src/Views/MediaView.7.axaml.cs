@@ -11,27 +11,15 @@ namespace Solnolio.UI.Views;
 
 public partial class MediaView : UserControl
 {
-    public MediaView() { InitializeComponent(); }
-
     private void OnCollectionMenu(object? sender, RoutedEventArgs e)
     {
         if (sender is not Control c) return;
         // The button's DataContext must be a MediaViewModel; with any other context the click does
         // nothing, and no menu opens.
         if (c.DataContext is not ViewModels.MediaViewModel vm) return;
-        BrowseView.BuildEditCollectionContext(vm, c)?.Open(c);
-    }
-
-    private void OnAdjustMenu(object? sender, RoutedEventArgs e)
-    {
-        if (sender is not Control c) return;
-        if (c.DataContext is not ViewModels.MediaViewModel vm) return;
-        // If no service provider is available the click is ignored rather than throwing;
-        // GetRequiredService throws when either service is not registered.
-        if (App.Services is not { } sp) return;
-        FlyoutHelpers.OpenAdjustFlyout(vm, c,
-            sp.GetRequiredService<Services.TmdbService>(),
-            sp.GetRequiredService<Services.SessionService>(), this);
+        var menu = new MenuFlyout();
+        foreach (var item in CollectionItems(vm)) menu.Items.Add(item);
+        menu.ShowAt(c);
     }
 
     /// <summary>
@@ -44,12 +32,12 @@ public partial class MediaView : UserControl
 
         var title = new TextBlock { TextWrapping = TextWrapping.Wrap };
         title.Classes.Add("h2");
-        title.Bind(TextBlock.TextProperty, new Binding("Title"));
+        title.Bind(TextBlock.TextProperty, new Binding("Heading"));
         panel.Children.Add(title);
 
         var summary = new TextBlock { TextWrapping = TextWrapping.Wrap };
         summary.Classes.Add("muted");
-        summary.Bind(TextBlock.TextProperty, new Binding("Subtitle"));
+        summary.Bind(TextBlock.TextProperty, new Binding("Detail"));
         panel.Children.Add(summary);
 
         var actions = new StackPanel { Spacing = 6 };

@@ -24,6 +24,13 @@ namespace Solnolio.UI.Views;
 
 public partial class MediaView : UserControl
 {
+    private MediaViewModel? _page;
+    private bool _resizing;
+    private SidePanelLayout PageLayout = null!;
+    private ListBox MediaGrid = null!;
+    private Border DropHint = null!;
+    private Border DetailsResizer = null!;
+
     /// <summary>
     /// Resizing is installed after the tree and its name scope exist, in case the resizer looks up
     /// named parts such as the details panel.
@@ -31,7 +38,13 @@ public partial class MediaView : UserControl
     public MediaView()
     {
         InitializeComponent();
-        PageResizer.Install(this);
+        DetailsResizer.PointerPressed += OnResizerPressed;
+        DetailsResizer.PointerMoved += OnResizerMoved;
+        DetailsResizer.PointerReleased += OnResizerReleased;
+        DetailsResizer.PointerCaptureLost += OnResizerCaptureLost;
+        DetailsResizer.DoubleTapped += OnResizerDoubleTapped;
+        MediaGrid.ContextRequested += OnGridContextRequested;
+        MediaGrid.SizeChanged += OnGridSizeChanged;
     }
 
     /// <summary>
@@ -44,7 +57,7 @@ public partial class MediaView : UserControl
         var scope = new NameScope();
 
         AddStyles();
-        ((ResourceDictionary)Resources).AddDeferred("Solnolio.Template.MediaField", _ => CreateMediaFieldTemplate());
+        ((ResourceDictionary)Resources).AddDeferred("Solnolio.Template.MediaField", _ => CreateDetailFieldTemplate());
 
         var root = new Panel();
         Content = root;
@@ -64,6 +77,7 @@ public partial class MediaView : UserControl
             [!Visual.IsVisibleProperty] = new Binding("IsDatabaseOpen"),
         };
         scope.Register("PageLayout", pageLayout);
+        PageLayout = pageLayout;
         root.Children.Add(pageLayout);
 
         // Collapsed strip for the search and filter panel
@@ -154,7 +168,7 @@ public partial class MediaView : UserControl
             Name = "CollectionList",
             Classes = { "media-collections" },
             [!ItemsControl.ItemsSourceProperty] = new Binding("Collections"),
-            ItemTemplate = new FuncDataTemplate<MediaCollectionChoice>((item, _) => BuildCollectionChoice(item)),
+            ItemTemplate = new FuncDataTemplate<MediaCollectionChoice>((_, _) => BuildMediaCollectionRow()),
         };
         scope.Register("CollectionList", collectionList);
         AutomationProperties.SetName(collectionList, Texts.Common.Collections);
@@ -176,7 +190,7 @@ public partial class MediaView : UserControl
         var typeFilters = new ItemsControl
         {
             [!ItemsControl.ItemsSourceProperty] = new Binding("TypeFilters"),
-            ItemTemplate = new FuncDataTemplate<MediaTypeFilter>((item, _) => BuildTypeFilter(item)),
+            ItemTemplate = new FuncDataTemplate<MediaTypeFilter>((_, _) => BuildPersonToggle()),
         };
         AutomationProperties.SetName(typeFilters, Texts.Media.KindsOfMedia);
         var kindField = Field(Texts.Media.FieldKind, typeFilters);
@@ -200,7 +214,7 @@ public partial class MediaView : UserControl
             [!ItemsControl.ItemsSourceProperty] = new Binding("SortOptions"),
             [!SelectingItemsControl.SelectedItemProperty] = new Binding("SelectedSort"),
             HorizontalAlignment = HorizontalAlignment.Stretch,
-            ItemTemplate = new FuncDataTemplate<MediaChoice>((item, _) => BuildSortChoice(item)),
+            ItemTemplate = new FuncDataTemplate<MediaChoice>((_, _) => BuildTitleText()),
         };
         AutomationProperties.SetName(order, Texts.Media.Order);
         sourceFilters.Children.Add(Field(Texts.Media.Order, order));
@@ -210,7 +224,7 @@ public partial class MediaView : UserControl
             [!ItemsControl.ItemsSourceProperty] = new Binding("ThumbnailSizes"),
             [!SelectingItemsControl.SelectedItemProperty] = new Binding("SelectedThumbnailSize"),
             HorizontalAlignment = HorizontalAlignment.Stretch,
-            ItemTemplate = new FuncDataTemplate<MediaChoice>((item, _) => BuildThumbnailChoice(item)),
+            ItemTemplate = new FuncDataTemplate<MediaChoice>((_, _) => BuildSelectedTitleText()),
         };
         AutomationProperties.SetName(thumbnails, Texts.Media.ThumbnailSize);
         sourceFilters.Children.Add(Field(Texts.Media.Thumbnails, thumbnails));
@@ -319,9 +333,10 @@ public partial class MediaView : UserControl
             Classes = { "media-grid" },
             [!ItemsControl.ItemsSourceProperty] = new Binding("Items"),
             Focusable = true,
-            ItemTemplate = new FuncDataTemplate<MediaRow>((item, _) => BuildMediaTile(item)),
+            ItemTemplate = new FuncDataTemplate<MediaRow>((_, _) => BuildTileList()),
         };
         scope.Register("MediaGrid", mediaGrid);
+        MediaGrid = mediaGrid;
         ListPlaceKeeper.SetList(mediaGrid, "media");
         AutomationProperties.SetName(mediaGrid, Texts.Media.MediaGrid);
         table.Children.Add(mediaGrid);
@@ -379,6 +394,7 @@ public partial class MediaView : UserControl
             Child = dropContent,
         };
         scope.Register("DropHint", dropHint);
+        DropHint = dropHint;
         dropArea.Children.Add(dropHint);
 
         // Collapsed strip for the details panel
@@ -438,8 +454,8 @@ public partial class MediaView : UserControl
         {
             [!ContentControl.ContentProperty] = new Binding("Details"),
         };
-        detailsContent.DataTemplates.Add(new FuncDataTemplate<MediaDetails>((item, _) => BuildDetails(item)));
-        detailsContent.DataTemplates.Add(new FuncDataTemplate<MediaSelectionSummary>((item, _) => BuildSelectionSummary(item)));
+        detailsContent.DataTemplates.Add(new FuncDataTemplate<MediaDetails>((_, _) => BuildDetailsPanel()));
+        detailsContent.DataTemplates.Add(new FuncDataTemplate<MediaSelectionSummary>((_, _) => BuildSelectionPanel()));
         details.Children.Add(detailsContent);
 
         var detailsResizer = new Border
@@ -448,6 +464,7 @@ public partial class MediaView : UserControl
             Classes = { "panel-resizer" },
         };
         scope.Register("DetailsResizer", detailsResizer);
+        DetailsResizer = detailsResizer;
         ToolTip.SetTip(detailsResizer, Texts.Common.ResizeColumn);
         detailsRoot.Children.Add(detailsResizer);
 

@@ -63,7 +63,7 @@ public partial class MediaViewerView : UserControl
 
         var frame = new Border();
         frame.Classes.Add("media-viewer");
-        frame.BindClass("card", new Binding("!IsOverlay"), null);
+        frame.BindClass("card", new Binding("!IsPopup"), null);
         Content = frame;
 
         var layout = new Grid { RowDefinitions = new RowDefinitions("Auto,*,Auto") };
@@ -93,9 +93,9 @@ public partial class MediaViewerView : UserControl
         bar.Classes.Add("media-viewer-bar");
 
         var titlePanel = new DockPanel();
-        // The back chevron and the close button both run CloseCommand; IsOverlay picks which one
+        // The back chevron and the close button both run CloseCommand; IsPopup picks which one
         // shows, so exactly one is visible in either mode.
-        var back = CreateIconButton("CloseCommand", "!IsOverlay", Texts.Viewer.BackTip, Texts.Viewer.Back, "Solnolio.Icon.ChevronLeft", 16);
+        var back = CreateIconButton("CloseCommand", "!IsPopup", Texts.Viewer.BackTip, Texts.Viewer.Back, "Solnolio.Icon.ChevronLeft", 16);
         DockPanel.SetDock(back, Dock.Left);
         titlePanel.Children.Add(back);
 
@@ -113,8 +113,8 @@ public partial class MediaViewerView : UserControl
         titlePanel.Children.Add(title);
         bar.Children.Add(titlePanel);
 
-        bar.Children.Add(CreateIconButton("PreviousCommand", "HasSiblings", Texts.Viewer.PreviousTip, Texts.Viewer.Previous, "Solnolio.Icon.ChevronLeft"));
-        bar.Children.Add(CreateIconButton("NextCommand", "HasSiblings", Texts.Viewer.NextTip, Texts.Viewer.Next, "Solnolio.Icon.ChevronRight"));
+        bar.Children.Add(CreateIconButton("PreviousCommand", "ShowsSteps", Texts.Viewer.PreviousTip, Texts.Viewer.Previous, "Solnolio.Icon.ChevronLeft"));
+        bar.Children.Add(CreateIconButton("NextCommand", "ShowsSteps", Texts.Viewer.NextTip, Texts.Viewer.Next, "Solnolio.Icon.ChevronRight"));
         bar.Children.Add(CreateIconButton("ZoomOutCommand", "!IsEditing", Texts.Viewer.ZoomOutTip, Texts.Common.ZoomOut, "Solnolio.Icon.ZoomOut"));
 
         var zoom = new TextBlock { VerticalAlignment = VerticalAlignment.Center };
@@ -134,11 +134,11 @@ public partial class MediaViewerView : UserControl
         original.Bind(ToggleButton.IsCheckedProperty, new Binding("ShowOriginal"));
         // The original toggle only shows when there are edits to compare against; ShowOriginal
         // also drives MediaImage.OriginalProperty on the stage image.
-        original.Bind(Visual.IsVisibleProperty, new Binding("HasEdits"));
+        original.Bind(Visual.IsVisibleProperty, new Binding("ShowsOriginalToggle"));
         ToolTip.SetTip(original, Texts.Viewer.ShowOriginalTip);
         bar.Children.Add(original);
 
-        bar.Children.Add(CreateButton("UsePictureCommand", "CanUsePicture", Texts.Viewer.UsePictureTip,
+        bar.Children.Add(CreateButton("UsePictureCommand", "ShowsUsePicture", Texts.Viewer.UsePictureTip,
             CreateNavItem("Solnolio.Icon.Person", Texts.Viewer.UsePicture, true), "flat"));
 
         // Copy is wired to a Click handler instead of a command binding, and its field is
@@ -147,16 +147,16 @@ public partial class MediaViewerView : UserControl
         CopyButton.Classes.Add("flat");
         CopyButton.Classes.Add("square");
         CopyButton.Click += OnCopy;
-        CopyButton.Bind(Visual.IsVisibleProperty, new Binding("CanCopy"));
+        CopyButton.Bind(Visual.IsVisibleProperty, new Binding("ShowsCopy"));
         AutomationProperties.SetName(CopyButton, Texts.Viewer.Copy);
         bar.Children.Add(CopyButton);
 
-        bar.Children.Add(CreateButton("EditCommand", "CanEdit", Texts.Viewer.EditTip,
+        bar.Children.Add(CreateButton("EditCommand", "ShowsEdit", Texts.Viewer.EditTip,
             CreateNavItem("Solnolio.Icon.Crop", Texts.Viewer.Edit, true), "outlined"));
-        bar.Children.Add(CreateIconButton("CloseCommand", "IsOverlay", Texts.Viewer.CloseTip, Texts.Common.Close, "Solnolio.Icon.Close"));
+        bar.Children.Add(CreateIconButton("CloseCommand", "IsPopup", Texts.Viewer.CloseTip, Texts.Common.Close, "Solnolio.Icon.Close"));
         bar.Children.Add(CreateIconButton("RotateLeftCommand", "IsEditing", Texts.Viewer.TurnLeftTip, Texts.Viewer.TurnLeft, "Solnolio.Icon.RotateLeft"));
         bar.Children.Add(CreateIconButton("RotateRightCommand", "IsEditing", Texts.Viewer.TurnRightTip, Texts.Viewer.TurnRight, "Solnolio.Icon.RotateRight"));
-        bar.Children.Add(CreateButton("ResetCommand", "IsEditing", Texts.Viewer.ResetTip,
+        bar.Children.Add(CreateButton("ResetEditCommand", "IsEditing", Texts.Viewer.ResetTip,
             new TextBlock { Text = Texts.Viewer.Reset }, "flat"));
         bar.Children.Add(CreateButton("CancelEditCommand", "IsEditing", Texts.Viewer.CancelTip,
             new TextBlock { Text = Texts.Common.Cancel }, "outlined"));
@@ -200,7 +200,7 @@ public partial class MediaViewerView : UserControl
             HorizontalAlignment = HorizontalAlignment.Center,
             VerticalAlignment = VerticalAlignment.Center,
         };
-        ViewerImage.Bind(MediaImage.SourceProperty, new Binding("Bitmap"));
+        ViewerImage.Bind(MediaImage.SourceProperty, new Binding("Picture"));
         ViewerImage.Bind(MediaImage.FileProperty, new Binding("File"));
         ViewerImage.Bind(MediaImage.ZoomProperty, new Binding("Zoom"));
         ViewerImage.Bind(MediaImage.OriginalProperty, new Binding("ShowOriginal"));
@@ -211,7 +211,7 @@ public partial class MediaViewerView : UserControl
         CropEditor = new MediaCropEditor { Name = "CropEditor", Margin = new Thickness(16) };
         // The crop editor sets MediaImage's attached or shared properties as well as its own Crop,
         // fed from the same Bitmap and File as the viewer image.
-        CropEditor.Bind(MediaImage.SourceProperty, new Binding("Bitmap"));
+        CropEditor.Bind(MediaImage.SourceProperty, new Binding("Picture"));
         CropEditor.Bind(MediaImage.FileProperty, new Binding("File"));
         CropEditor.Bind(MediaImage.DisplayProperty, new Binding("Display"));
         CropEditor.Bind(MediaCropEditor.CropProperty, new Binding("Crop"));
@@ -229,16 +229,16 @@ public partial class MediaViewerView : UserControl
         kind.Classes.Add("media-kind");
         // Each placeholder flag toggles its own style class; if more than one flag is true, all
         // matching classes apply together.
-        kind.BindClass("document", new Binding("Placeholder.IsDocument"), null);
-        kind.BindClass("audio", new Binding("Placeholder.IsAudio"), null);
-        kind.BindClass("video", new Binding("Placeholder.IsVideo"), null);
-        kind.BindClass("missing", new Binding("Placeholder.IsMissing"), null);
-        kind.Bind(Visual.IsVisibleProperty, new Binding("ShowPlaceholder"));
+        kind.BindClass("document", new Binding("Tile.IsDocument"), null);
+        kind.BindClass("audio", new Binding("Tile.IsAudio"), null);
+        kind.BindClass("video", new Binding("Tile.IsVideo"), null);
+        kind.BindClass("missing", new Binding("Tile.HasNoFile"), null);
+        kind.Bind(Visual.IsVisibleProperty, new Binding("ShowsIcon"));
         placeholder.Children.Add(kind);
 
         // The open-in-player button sits in the placeholder panel but has its own visibility, so
         // it can show or hide apart from the kind icon.
-        var open = CreateButton("OpenInPlayerCommand", "CanOpenInPlayer", null,
+        var open = CreateButton("OpenInPlayerCommand", "ShowsOpenInPlayer", null,
             CreateNavItem("Solnolio.Icon.Play", Texts.Media.OpenInPlayer, false), "primary");
         open.HorizontalAlignment = HorizontalAlignment.Center;
         placeholder.Children.Add(open);
@@ -269,8 +269,8 @@ public partial class MediaViewerView : UserControl
 
         adjustments.Children.Add(CreateSettingName(Texts.Viewer.Straighten, 0, 0, 0));
         // Straighten runs from -45 to 45 degrees in 0.1 steps, with a page step of 1 degree.
-        adjustments.Children.Add(CreateSlider("Straighten", Texts.Viewer.StraightenDegrees, 0, 1, -45, 45, 0.1, 1));
-        adjustments.Children.Add(CreateValueText("StraightenText", 0, 2));
+        adjustments.Children.Add(CreateSlider("FineRotation", Texts.Viewer.StraightenDegrees, 0, 1, -45, 45, 0.1, 1));
+        adjustments.Children.Add(CreateValueText("FineRotationText", 0, 2));
         adjustments.Children.Add(CreateSettingName(Texts.Viewer.Tone, 0, 3, 12));
 
         var tone = new ComboBox
@@ -282,7 +282,7 @@ public partial class MediaViewerView : UserControl
         };
         Grid.SetColumn(tone, 4);
         Grid.SetColumnSpan(tone, 3);
-        tone.Bind(ItemsControl.ItemsSourceProperty, new Binding("ToneOptions"));
+        tone.Bind(ItemsControl.ItemsSourceProperty, new Binding("Tones"));
         tone.Bind(SelectingItemsControl.SelectedItemProperty, new Binding("SelectedTone"));
         ToolTip.SetTip(tone, Texts.Viewer.ToneTip);
         AutomationProperties.SetName(tone, Texts.Viewer.Tone);
@@ -411,15 +411,5 @@ public partial class MediaViewerView : UserControl
         return value;
     }
 
-    protected override void OnKeyDown(KeyEventArgs e)
-    {
-        // Keys are offered to the view model first; only keys it does not handle go to the base
-        // handler, so handled keys do not bubble further.
-        if ((DataContext is MediaViewerViewModel vm) && vm.HandleKey(e.Key))
-        {
-            e.Handled = true;
-            return;
-        }
-        base.OnKeyDown(e);
-    }
+    private static Control BuildToneOptionItem() => new TextBlock { [!TextBlock.TextProperty] = new Binding("Label") };
 }

@@ -2,6 +2,7 @@ using System;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Input;
+using Avalonia.Interactivity;
 using Solnolio.Core.Localization;
 using Solnolio.UI.Controls;
 using Solnolio.UI.Services;
