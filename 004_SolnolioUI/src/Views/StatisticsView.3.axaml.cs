@@ -11,7 +11,6 @@ using Avalonia.Media.Imaging;
 using Avalonia.Platform.Storage;
 using Solnolio.Core;
 using Solnolio.Graph.Layout;
-using Solnolio.Core.Model;
 using Solnolio.UI;
 using Solnolio.UI.ViewModels;
 
@@ -19,8 +18,6 @@ namespace Solnolio.UI.Views;
 
 public partial class StatisticsView : UserControl
 {
-    public StatisticsView() => AvaloniaXamlLoader.Load(this);
-
     /// <summary>
     /// Builds one statistic card with no DataContext of its own, so every binding here resolves
     /// against the card's inherited DataContext, which must expose Title, CountText, HasCount,
@@ -54,15 +51,15 @@ public partial class StatisticsView : UserControl
         // star column wraps instead of pushing it out.
         Grid.SetColumn(count, 1);
         count.Classes.Add("card-count");
-        count.Bind(TextBlock.TextProperty, new Binding("CountText"));
+        count.Bind(TextBlock.TextProperty, new Binding("Count"));
         count.Bind(Visual.IsVisibleProperty, new Binding("HasCount"));
         header.Children.Add(count);
 
         var help = new TextBlock();
         help.Classes.Add("small-help");
         help.Classes.Add("muted");
-        help.Bind(TextBlock.TextProperty, new Binding("Description"));
-        help.Bind(Visual.IsVisibleProperty, new Binding("HasDescription"));
+        help.Bind(TextBlock.TextProperty, new Binding("Help"));
+        help.Bind(Visual.IsVisibleProperty, new Binding("HasHelp"));
         body.Children.Add(help);
 
         var people = new ItemsControl();

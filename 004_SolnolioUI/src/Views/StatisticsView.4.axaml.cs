@@ -6,96 +6,81 @@ using Avalonia;
 using Avalonia.Automation;
 using Avalonia.Controls;
 using Avalonia.Data;
-using Avalonia.Markup.Xaml.Templates;
-using Avalonia.Markup.Xaml.XamlIl.Runtime;
 
 namespace Solnolio.UI.Views;
 
 public partial class StatisticsView : UserControl
 {
-	private partial class XamlClosure_67
+	/// <summary>
+	/// Builds the content of one statistics entry; every binding path resolves against the
+	/// entry the template is applied to.
+	/// </summary>
+	private static Control BuildPersonRow()
 	{
-		/// <summary>
-		/// Builds the content of one statistics entry; every binding path resolves against the
-		/// entry the template is applied to.
-		/// </summary>
-		public static object Build_7(IServiceProvider serviceProvider)
+		var grid = new Grid
 		{
-			var grid = new Grid
-			{
-				ColumnDefinitions = new ColumnDefinitions("*,Auto"),
-				RowDefinitions = new RowDefinitions("Auto,Auto"),
-				ColumnSpacing = 12,
-			};
-			grid.Classes.Add("stats-person");
+			ColumnDefinitions = new ColumnDefinitions("*,Auto"),
+			RowDefinitions = new RowDefinitions("Auto,Auto"),
+			ColumnSpacing = 12,
+		};
+		grid.Classes.Add("stats-person");
 
-			// Row 0, column 0: the person's name link, with the value beside it in column 1.
-			grid.Children.Add(CreatePersonLink("PersonId", "PersonName"));
+		// Row 0, column 0: the person's name link, with the value beside it in column 1.
+		grid.Children.Add(CreatePersonLink("PersonId", "Name"));
 
-			var life = new TextBlock();
-			grid.Children.Add(life);
-			// Lifespan and partner share row 1; the ShowLifespan and HasPartner flags decide which
-			// one is visible.
-			Grid.SetRow(life, 1);
-			life.Classes.Add("people-life");
-			life.Bind(TextBlock.TextProperty, new Binding("Lifespan"));
-			life.Bind(Visual.IsVisibleProperty, new Binding("ShowLifespan"));
+		var life = new TextBlock();
+		grid.Children.Add(life);
+		// Lifespan and partner share row 1; the ShowLifespan and HasPartner flags decide which
+		// one is visible.
+		Grid.SetRow(life, 1);
+		life.Classes.Add("people-life");
+		life.Bind(TextBlock.TextProperty, new Binding("Life"));
+		life.Bind(Visual.IsVisibleProperty, new Binding("HasLife"));
 
-			var partner = new DockPanel();
-			grid.Children.Add(partner);
-			Grid.SetRow(partner, 1);
-			partner.Bind(Visual.IsVisibleProperty, new Binding("HasPartner"));
+		var partner = new DockPanel();
+		grid.Children.Add(partner);
+		Grid.SetRow(partner, 1);
+		partner.Bind(Visual.IsVisibleProperty, new Binding("HasSecond"));
 
-			var ampersand = new TextBlock();
-			partner.Children.Add(ampersand);
-			ampersand.Classes.Add("people-life");
-			// The trailing space keeps the partner name from touching the ampersand.
-			ampersand.Text = "& ";
-			DockPanel.SetDock(ampersand, Dock.Left);
+		var ampersand = new TextBlock();
+		partner.Children.Add(ampersand);
+		ampersand.Classes.Add("people-life");
+		// The trailing space keeps the partner name from touching the ampersand.
+		ampersand.Text = "& ";
+		DockPanel.SetDock(ampersand, Dock.Left);
 
-			partner.Children.Add(CreatePersonLink("PartnerId", "PartnerName"));
+		partner.Children.Add(CreatePersonLink("SecondId", "SecondName"));
 
-			var value = new TextBlock();
-			grid.Children.Add(value);
-			Grid.SetColumn(value, 1);
-			value.Classes.Add("stats-value");
-			value.Bind(TextBlock.TextProperty, new Binding("ValueText"));
-			value.Bind(ToolTip.TipProperty, new Binding("ValueToolTip"));
+		var value = new TextBlock();
+		grid.Children.Add(value);
+		Grid.SetColumn(value, 1);
+		value.Classes.Add("stats-value");
+		value.Bind(TextBlock.TextProperty, new Binding("Value"));
+		value.Bind(ToolTip.TipProperty, new Binding("ValueTip"));
 
-			return grid;
-		}
+		return grid;
+	}
 
-		public static unsafe object Build_8(IServiceProvider serviceProvider)
+	private static Button CreatePersonLink(string idPath, string namePath)
+	{
+		var button = new Button();
+		button.Classes.Add("link");
+		// The command is looked up on the enclosing UserControl's DataContext, because inside
+		// the template DataContext is the entry itself.
+		button.Bind(Button.CommandProperty, new Binding("DataContext.OpenPersonCommand")
 		{
-			var root = new DataTemplate();
-			root.DataType = typeof(StatChartCard);
-			// Chart cards build their content through a deferred factory instead of reusing this
-			// entry layout.
-			root.Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV3<Control>((IntPtr)(delegate*<IServiceProvider, object>)&Build_9, serviceProvider);
-			return root;
-		}
+			RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(UserControl) },
+		});
+		button.Bind(Button.CommandParameterProperty, new Binding(idPath));
+		button.Bind(OpenInNewTab.PersonProperty, new Binding(idPath));
+		AutomationProperties.SetName(button, Texts.Statistics.OpenPerson);
 
-		private static Button CreatePersonLink(string idPath, string namePath)
-		{
-			var button = new Button();
-			button.Classes.Add("link");
-			// The command is looked up on the enclosing UserControl's DataContext, because inside
-			// the template DataContext is the entry itself.
-			button.Bind(Button.CommandProperty, new Binding("DataContext.OpenPersonCommand")
-			{
-				RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(UserControl) },
-			});
-			button.Bind(Button.CommandParameterProperty, new Binding(idPath));
-			button.Bind(OpenInNewTab.PersonProperty, new Binding(idPath));
-			AutomationProperties.SetName(button, Texts.Statistics.OpenPerson);
+		var name = new NameBlock();
+		button.Content = name;
+		name.Bind(NameBlock.PersonNameProperty, new Binding(namePath));
+		// Fallback text shown until PersonName supplies a name.
+		name.Text = Texts.Common.UnknownLower;
 
-			var name = new NameBlock();
-			button.Content = name;
-			name.Bind(NameBlock.PersonNameProperty, new Binding(namePath));
-			// Fallback text shown until PersonName supplies a name.
-			name.Text = Texts.Common.UnknownLower;
-
-			return button;
-		}
+		return button;
 	}
 }

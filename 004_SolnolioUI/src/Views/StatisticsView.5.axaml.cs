@@ -5,7 +5,6 @@ using Avalonia.Input;
 using Avalonia.Interactivity;
 using Avalonia.Layout;
 using Avalonia.Media;
-using CommunityToolkit.Mvvm.Input;
 
 namespace Solnolio.UI.Views;
 
@@ -18,21 +17,6 @@ namespace Solnolio.UI.Views;
 /// </summary>
 public partial class StatisticsView : UserControl
 {
-    public StatisticsView()
-    {
-        InitializeComponent();
-    }
-
-    private void BackupButton_Click(object? sender, RoutedEventArgs e)
-    {
-        // Clicks do nothing unless the DataContext is a StatisticsViewModel whose backup command
-        // is async. The export is started without awaiting it, so the handler returns at once.
-        if (DataContext is StatisticsViewModel { BackupJsonCommand: IAsyncRelayCommand cmd })
-        {
-            cmd.ExecuteAsync(null);
-        }
-    }
-
     /// <summary>
     /// Row template for a labelled fact: muted label on the left, value on the right.
     /// </summary>
@@ -47,7 +31,7 @@ public partial class StatisticsView : UserControl
         row.Classes.Add("stats-fact");
         // Binding paths are plain strings resolved against each item, so renaming an item property
         // breaks them without a compile error.
-        row.Bind(ToolTip.TipProperty, new Binding("Tooltip"));
+        row.Bind(ToolTip.TipProperty, new Binding("Tip"));
 
         var label = new TextBlock { TextWrapping = TextWrapping.Wrap };
         label.Classes.Add("muted");
@@ -84,9 +68,9 @@ public partial class StatisticsView : UserControl
         DockPanel.SetDock(chip, Dock.Left);
         // When HasBadge is false, the hidden chip takes no space, so the description starts at the
         // left edge.
-        chip.Bind(IsVisibleProperty, new Binding("HasBadge"));
+        chip.Bind(IsVisibleProperty, new Binding("HasKind"));
         var chipText = new TextBlock();
-        chipText.Bind(TextBlock.TextProperty, new Binding("Badge"));
+        chipText.Bind(TextBlock.TextProperty, new Binding("Kind"));
         chip.Child = chipText;
         dock.Children.Add(chip);
 
@@ -104,8 +88,8 @@ public partial class StatisticsView : UserControl
         var life = new TextBlock { VerticalAlignment = VerticalAlignment.Top };
         Grid.SetColumn(life, 1);
         life.Classes.Add("people-life");
-        life.Bind(TextBlock.TextProperty, new Binding("LifeRange"));
-        life.Bind(ToolTip.TipProperty, new Binding("LifeRangeTooltip"));
+        life.Bind(TextBlock.TextProperty, new Binding("When"));
+        life.Bind(ToolTip.TipProperty, new Binding("WhenTip"));
         row.Children.Add(life);
 
         return row;
@@ -124,7 +108,7 @@ public partial class StatisticsView : UserControl
             ColumnSpacing = 12,
         };
         row.Classes.Add("stats-fact");
-        row.Bind(ToolTip.TipProperty, new Binding("Tooltip"));
+        row.Bind(ToolTip.TipProperty, new Binding("Tip"));
 
         var label = new TextBlock { TextWrapping = TextWrapping.Wrap };
         label.Classes.Add("muted");

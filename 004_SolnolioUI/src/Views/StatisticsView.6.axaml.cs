@@ -21,11 +21,6 @@ public partial class StatisticsView : UserControl
     /// </summary>
     private static readonly ITemplate<Panel?> CardGridPanelTemplate = new FuncTemplate<Panel?>(() => new CardGridPanel());
 
-    public StatisticsView()
-    {
-        InitializeComponent();
-    }
-
     private static Control BuildMeterRow()
     {
         var meter = new Grid
@@ -35,7 +30,7 @@ public partial class StatisticsView : UserControl
             ColumnSpacing = 12
         };
         meter.Classes.Add("stats-meter");
-        meter.Bind(ToolTip.TipProperty, new Binding("Description"));
+        meter.Bind(ToolTip.TipProperty, new Binding("Detail"));
 
         // Wrapping works because the star column limits the label's width, leaving the Auto column
         // the value's full width.
@@ -46,7 +41,7 @@ public partial class StatisticsView : UserControl
         var value = new TextBlock();
         Grid.SetColumn(value, 1);
         value.Classes.Add("stats-value");
-        value.Bind(TextBlock.TextProperty, new Binding("ValueText"));
+        value.Bind(TextBlock.TextProperty, new Binding("Percent"));
         meter.Children.Add(value);
 
         var bar = new ShareBar();

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using Avalonia;
 using Avalonia.Automation;
 using Avalonia.Controls;
@@ -8,6 +9,8 @@ using Avalonia.Controls.Templates;
 using Avalonia.Data;
 using Avalonia.Data.Converters;
 using Avalonia.Input;
+using Avalonia.Input.Platform;
+using Avalonia.Interactivity;
 using Avalonia.Layout;
 using Avalonia.Media;
 using Avalonia.Styling;
@@ -16,6 +19,7 @@ using Solnolio.Core.Localization;
 using Avalonia.Markup.Xaml;
 using Avalonia.Markup.Xaml.MarkupExtensions;
 using Solnolio.UI.Controls;
+using Solnolio.UI.Services;
 using Solnolio.UI.ViewModels;
 
 namespace Solnolio.UI.Views;
@@ -33,8 +37,8 @@ public partial class StatisticsView : UserControl
 
         Resources.Add("Solnolio.Template.ShareRow", CreateShareRowTemplate());
         Resources.Add("Solnolio.Template.RankedList", CreateRankedListTemplate());
-        Resources.Add("Solnolio.Template.PersonList", CreatePersonListTemplate());
-        Resources.Add("Solnolio.Template.ChartCard", CreateChartCardTemplate());
+        Resources.Add("Solnolio.Template.PersonList", new FuncDataTemplate<StatPersonList>((_, _) => BuildPeopleCard()));
+        Resources.Add("Solnolio.Template.ChartCard", ChartCardTemplate);
 
         var emptyText = new TextBlock
         {
@@ -42,10 +46,10 @@ public partial class StatisticsView : UserControl
             Text = Texts.Common.NoDatabaseOpen,
             HorizontalAlignment = HorizontalAlignment.Center,
             VerticalAlignment = VerticalAlignment.Center,
-            [!IsVisibleProperty] = new Binding("!HasDatabase"),
+            [!IsVisibleProperty] = new Binding("!IsDatabaseOpen"),
         };
 
-        var timeCharts = Section("TimeCharts", "Solnolio.Template.ChartCard", "HasPeople", CreateChartPanel);
+        var timeCharts = Section("Charts", "Solnolio.Template.ChartCard", "HasPersons", CardGridPanelTemplate);
         timeCharts.Styles.Add(new Style(x => x.OfType<ContentPresenter>())
         {
             Setters = { new Setter(CardGridPanel.SpanProperty, new Binding("Span")) },
@@ -61,31 +65,31 @@ public partial class StatisticsView : UserControl
                 {
                     Classes = { "small-help", "warning" },
                     TextWrapping = TextWrapping.Wrap,
-                    [!TextBlock.TextProperty] = new Binding("Warning"),
-                    [!IsVisibleProperty] = new Binding("HasWarning"),
+                    [!TextBlock.TextProperty] = new Binding("Notice"),
+                    [!IsVisibleProperty] = new Binding("HasNotice"),
                 },
                 new ItemsControl
                 {
-                    ItemsPanel = new FuncTemplate<Panel?>(CreateTilePanel),
+                    ItemsPanel = TileItemsPanel,
                     ItemTemplate = new FuncDataTemplate<StatTile>((_, _) => BuildStatTile()),
                     [!ItemsControl.ItemsSourceProperty] = new Binding("Tiles"),
                     [AutomationProperties.NameProperty] = Texts.Statistics.Counts,
                 },
-                Heading(Texts.Statistics.TheDatabase, "HasFile"),
+                Heading(Texts.Statistics.TheDatabase, "HasStatistics"),
                 CreateDatabaseCards(),
-                Heading(Texts.Statistics.People, "HasPeople"),
+                Heading(Texts.Statistics.People, "HasPersons"),
                 CreatePeopleCards(),
-                Section("Rankings", "Solnolio.Template.RankedList", "HasPeople", CreateRankingPanel),
-                Heading(Texts.Statistics.ThroughTime, "HasPeople"),
+                Section("Names", "Solnolio.Template.RankedList", "HasPersons", CardGridPanelTemplate),
+                Heading(Texts.Statistics.ThroughTime, "HasPersons"),
                 timeCharts,
-                Heading(Texts.Statistics.PlacesAndEvents, "HasPeople"),
-                Section("PlaceRankings", "Solnolio.Template.RankedList", "HasPeople", CreatePlacePanel),
-                Heading(Texts.Statistics.Records, "HasPeople"),
-                Section("RecordLists", "Solnolio.Template.PersonList", "HasPeople", CreateRecordPanel),
+                Heading(Texts.Statistics.PlacesAndEvents, "HasPersons"),
+                Section("PlaceLists", "Solnolio.Template.RankedList", "HasPersons", CardGridPanelTemplate),
+                Heading(Texts.Statistics.Records, "HasPersons"),
+                Section("Records", "Solnolio.Template.PersonList", "HasPersons", CardGridPanelTemplate),
                 new StackPanel
                 {
                     Spacing = 6,
-                    [!IsVisibleProperty] = new Binding("HasWorthChecking"),
+                    [!IsVisibleProperty] = new Binding("HasChecks"),
                     Children =
                     {
                         new TextBlock { Classes = { "stats-heading" }, Text = Texts.Statistics.WorthChecking },
@@ -97,7 +101,7 @@ public partial class StatisticsView : UserControl
                         },
                     },
                 },
-                Section("WorthChecking", "Solnolio.Template.PersonList", "HasWorthChecking", CreateWorthCheckingPanel),
+                Section("Checks", "Solnolio.Template.PersonList", "HasChecks", CardGridPanelTemplate),
             },
         };
 
@@ -105,7 +109,7 @@ public partial class StatisticsView : UserControl
         {
             HorizontalScrollBarVisibility = ScrollBarVisibility.Disabled,
             Content = page,
-            [!IsVisibleProperty] = new Binding("HasDatabase"),
+            [!IsVisibleProperty] = new Binding("IsDatabaseOpen"),
         };
 
         Content = new Panel { Children = { emptyText, scroll } };
@@ -127,7 +131,7 @@ public partial class StatisticsView : UserControl
                 },
             },
             [Grid.ColumnProperty] = 2,
-            [!Button.CommandProperty] = new Binding("RefreshCommand"),
+            [!Button.CommandProperty] = new Binding("ReloadCommand"),
             [ToolTip.TipProperty] = Texts.Statistics.RefreshTip,
             [AutomationProperties.NameProperty] = Texts.Common.Refresh,
         };
@@ -145,7 +149,7 @@ public partial class StatisticsView : UserControl
                     Classes = { "h1" },
                     TextWrapping = TextWrapping.Wrap,
                     VerticalAlignment = VerticalAlignment.Center,
-                    [!TextBlock.TextProperty] = new Binding("Title"),
+                    [!TextBlock.TextProperty] = new Binding("Heading"),
                 },
                 new TextBlock
                 {
@@ -187,8 +191,8 @@ public partial class StatisticsView : UserControl
                 CardTitle(Texts.Statistics.File),
                 new ItemsControl
                 {
-                    ItemTemplate = new FuncDataTemplate<StatFact>((_, _) => BuildFileFact()),
-                    [!ItemsControl.ItemsSourceProperty] = new Binding("FileFacts"),
+                    ItemTemplate = new FuncDataTemplate<StatFact>((_, _) => BuildFactRow()),
+                    [!ItemsControl.ItemsSourceProperty] = new Binding("DatabaseFacts"),
                     [AutomationProperties.NameProperty] = Texts.Statistics.TheDatabase,
                 },
                 new TextBlock
@@ -201,7 +205,7 @@ public partial class StatisticsView : UserControl
                 {
                     Classes = { "stats-path" },
                     TextWrapping = TextWrapping.Wrap,
-                    [!TextBlock.TextProperty] = new Binding("FilePath"),
+                    [!TextBlock.TextProperty] = new Binding("DatabasePath"),
                 },
                 new WrapPanel
                 {
@@ -216,8 +220,8 @@ public partial class StatisticsView : UserControl
         var changesChart = new ContentControl
         {
             ContentTemplate = StaticResource("Solnolio.Template.ChartCard") as IDataTemplate,
-            [!ContentControl.ContentProperty] = new Binding("ChangesChart"),
-            [!IsVisibleProperty] = new Binding("ChangesChart") { Converter = ObjectConverters.IsNotNull },
+            [!ContentControl.ContentProperty] = new Binding("Activity"),
+            [!IsVisibleProperty] = new Binding("Activity") { Converter = ObjectConverters.IsNotNull },
         };
 
         var changesCard = Card(new StackPanel
@@ -233,7 +237,7 @@ public partial class StatisticsView : UserControl
                 },
                 new ItemsControl
                 {
-                    ItemTemplate = new FuncDataTemplate<RecentChangeRow>((_, _) => BuildRecentChange()),
+                    ItemTemplate = new FuncDataTemplate<RecentChangeRow>((_, _) => BuildChangeRow()),
                     [!ItemsControl.ItemsSourceProperty] = new Binding("RecentChanges"),
                     [AutomationProperties.NameProperty] = Texts.Statistics.RecentChanges,
                 },
@@ -244,7 +248,7 @@ public partial class StatisticsView : UserControl
         // viewer. File details can therefore be absent while the rest of the page still shows.
         return new CardGridPanel
         {
-            [!IsVisibleProperty] = new Binding("HasFile"),
+            [!IsVisibleProperty] = new Binding("HasStatistics"),
             Children = { fileCard, changesChart, changesCard },
         };
     }
@@ -262,7 +266,7 @@ public partial class StatisticsView : UserControl
                 new ItemsControl
                 {
                     ItemTemplate = StaticResource("Solnolio.Template.ShareRow") as IDataTemplate,
-                    [!ItemsControl.ItemsSourceProperty] = new Binding("SexShares"),
+                    [!ItemsControl.ItemsSourceProperty] = new Binding("Sexes"),
                     [AutomationProperties.NameProperty] = Texts.Common.Sex,
                 },
                 new TextBlock
@@ -274,7 +278,7 @@ public partial class StatisticsView : UserControl
                 new ItemsControl
                 {
                     ItemTemplate = StaticResource("Solnolio.Template.ShareRow") as IDataTemplate,
-                    [!ItemsControl.ItemsSourceProperty] = new Binding("LivingShares"),
+                    [!ItemsControl.ItemsSourceProperty] = new Binding("Living"),
                     [AutomationProperties.NameProperty] = Texts.Common.Living,
                 },
             },
@@ -287,8 +291,8 @@ public partial class StatisticsView : UserControl
                 CardTitle(Texts.Statistics.Facts),
                 new ItemsControl
                 {
-                    ItemTemplate = new FuncDataTemplate<StatFact>((_, _) => BuildPersonFact()),
-                    [!ItemsControl.ItemsSourceProperty] = new Binding("PersonFacts"),
+                    ItemTemplate = new FuncDataTemplate<StatFact>((_, _) => BuildDerivedRow()),
+                    [!ItemsControl.ItemsSourceProperty] = new Binding("Facts"),
                     [AutomationProperties.NameProperty] = Texts.Statistics.Facts,
                 },
             },
@@ -302,7 +306,7 @@ public partial class StatisticsView : UserControl
                 new ItemsControl
                 {
                     ItemTemplate = new FuncDataTemplate<MeterRow>((_, _) => BuildMeterRow()),
-                    [!ItemsControl.ItemsSourceProperty] = new Binding("Meters"),
+                    [!ItemsControl.ItemsSourceProperty] = new Binding("Completeness"),
                     [AutomationProperties.NameProperty] = Texts.Statistics.HowMuchRecorded,
                 },
             },
@@ -310,9 +314,82 @@ public partial class StatisticsView : UserControl
 
         return new CardGridPanel
         {
-            [!IsVisibleProperty] = new Binding("HasPeople"),
+            [!IsVisibleProperty] = new Binding("HasPersons"),
             Children = { sharesCard, factsCard, metersCard },
         };
+    }
+
+    /// <summary>A share of the whole: its label, a bar and the figure, the figures lined up across a card.</summary>
+    private static IDataTemplate CreateShareRowTemplate() =>
+        new FuncDataTemplate<ShareRow>((_, _) =>
+        {
+            var bar = new ShareBar { [Grid.ColumnProperty] = 1, [!ShareBar.ValueProperty] = new Binding("Share") };
+            bar.BindClass("male", new Binding("IsMale"), null);
+            bar.BindClass("female", new Binding("IsFemale"), null);
+            bar.BindClass("sex-unknown", new Binding("IsSexUnknown"), null);
+            return new Grid
+            {
+                Classes = { "stats-share" },
+                ColumnDefinitions =
+                {
+                    new ColumnDefinition(3, GridUnitType.Star),
+                    new ColumnDefinition(2, GridUnitType.Star),
+                    new ColumnDefinition(GridLength.Auto) { SharedSizeGroup = "StatCount" },
+                },
+                [!ToolTip.TipProperty] = new Binding("ToolTip"),
+                Children =
+                {
+                    new TextBlock
+                    {
+                        TextTrimming = TextTrimming.CharacterEllipsis,
+                        VerticalAlignment = VerticalAlignment.Center,
+                        [!TextBlock.TextProperty] = new Binding("Label"),
+                    },
+                    bar,
+                    new TextBlock { Classes = { "stats-value" }, [Grid.ColumnProperty] = 2, [!TextBlock.TextProperty] = new Binding("Value") },
+                },
+            };
+        });
+
+    /// <summary>A ranked list as a card: its title, its help line, its share rows, or a note that nothing is recorded.</summary>
+    private IDataTemplate CreateRankedListTemplate() =>
+        new FuncDataTemplate<RankedList>((_, _) => Card(new StackPanel
+        {
+            [Grid.IsSharedSizeScopeProperty] = true,
+            Children =
+            {
+                new TextBlock { Classes = { "card-title" }, [!TextBlock.TextProperty] = new Binding("Title") },
+                new TextBlock
+                {
+                    Classes = { "small-help", "muted" },
+                    [!TextBlock.TextProperty] = new Binding("Help"),
+                    [!IsVisibleProperty] = new Binding("HasHelp"),
+                },
+                new ItemsControl
+                {
+                    ItemTemplate = StaticResource("Solnolio.Template.ShareRow") as IDataTemplate,
+                    [!ItemsControl.ItemsSourceProperty] = new Binding("Rows"),
+                    [!AutomationProperties.NameProperty] = new Binding("Title"),
+                },
+                new TextBlock
+                {
+                    Classes = { "muted" },
+                    Text = Texts.Statistics.NothingRecorded,
+                    [!IsVisibleProperty] = new Binding("IsEmpty"),
+                },
+            },
+        }));
+
+    private async void OnCopyPath(object? sender, RoutedEventArgs e)
+    {
+        if (DataContext is StatisticsViewModel { DatabasePath.Length: > 0 } page && TopLevel.GetTopLevel(this)?.Clipboard is { } clipboard)
+            await clipboard.SetTextAsync(page.DatabasePath);
+    }
+
+    private async void OnOpenFolder(object? sender, RoutedEventArgs e)
+    {
+        if (DataContext is StatisticsViewModel { DatabasePath.Length: > 0 } page && Path.GetDirectoryName(page.DatabasePath) is { } folder)
+            await new StorageFileDialogs(() => TopLevel.GetTopLevel(this)).OpenFolderAsync(folder);
     }
 
     /// <summary>
@@ -320,11 +397,11 @@ public partial class StatisticsView : UserControl
     /// A section can therefore be hidden even when its collection still holds items, for example
     /// "WorthChecking" is gated by HasWorthChecking.
     /// </summary>
-    private ItemsControl Section(string itemsPath, string templateKey, string visiblePath, Func<Panel> panel) =>
+    private ItemsControl Section(string itemsPath, string templateKey, string visiblePath, ITemplate<Panel?> panel) =>
         new ItemsControl
         {
             ItemTemplate = StaticResource(templateKey) as IDataTemplate,
-            ItemsPanel = new FuncTemplate<Panel?>(panel),
+            ItemsPanel = panel,
             [!ItemsControl.ItemsSourceProperty] = new Binding(itemsPath),
             [!IsVisibleProperty] = new Binding(visiblePath),
         };
