@@ -3,11 +3,8 @@ using Avalonia;
 using Avalonia.Automation;
 using Avalonia.Controls;
 using Avalonia.Data;
-using Avalonia.Data.Core;
 using Avalonia.Input;
 using Avalonia.Layout;
-using Avalonia.Markup.Xaml.MarkupExtensions;
-using Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindings;
 using Avalonia.Media;
 using Solnolio.Core.Localization;
 using Solnolio.UI.Controls;
@@ -17,16 +14,8 @@ namespace Solnolio.UI.Views;
 public partial class MainView : UserControl
 {
     /// <summary>Builds the dialog for editing a media item's title, date, place and description.</summary>
-    private static object BuildMediaDetailsDialog(IServiceProvider serviceProvider)
+    private static Control BuildMediaDetailsDialog()
     {
-        // Every binding in the dialog goes through this helper, so each one reads a single
-        // property path on whatever DataContext the dialog inherits and follows its changes
-        // through INotifyPropertyChanged.
-        CompiledBinding CreateBinding(IPropertyInfo property) =>
-            new CompiledBindingExtension(new CompiledBindingPathBuilder()
-                .Property(property, PropertyInfoAccessorFactory.CreateInpcPropertyAccessor)
-                .Build()).ProvideValue(serviceProvider);
-
         var dialog = new Grid
         {
             RowDefinitions = new RowDefinitions
@@ -44,7 +33,7 @@ public partial class MainView : UserControl
         heading.Classes.Add("h2");
         // Only the heading text is bound, while its style comes from the "h2" class, so the look
         // can change in styles without touching this code.
-        heading.Bind(TextBlock.TextProperty, CreateBinding(CompiledAvaloniaXaml.XamlIlHelpers.seg()));
+        heading.Bind(TextBlock.TextProperty, new Binding("Title"));
         dialog.Children.Add(heading);
 
         var titleField = new StackPanel();
@@ -53,15 +42,15 @@ public partial class MainView : UserControl
         titleField.Children.Add(CreateSettingName(Texts.Common.Title));
 
         var titleBox = new TextBox();
-        titleBox.Bind(TextBox.TextProperty, CreateBinding(CompiledAvaloniaXaml.XamlIlHelpers.vql()));
+        titleBox.Bind(TextBox.TextProperty, new Binding("ItemTitle"));
         FocusOnShow.SetIsEnabled(titleBox, true);
         AutomationProperties.SetName(titleBox, Texts.Common.Title);
-        titleBox.Bind(TextBox.PlaceholderTextProperty, CreateBinding(CompiledAvaloniaXaml.XamlIlHelpers.vqn()));
+        titleBox.Bind(TextBox.PlaceholderTextProperty, new Binding("TitlePlaceholder"));
         ToolTip.SetTip(titleBox, Texts.MediaDialogs.WithoutTitleTip);
         // Pressing Enter in the title box runs the same command that the Save button binds to, so
         // confirming the title and clicking Save stay one action.
         var confirmOnEnter = new KeyBinding { Gesture = KeyGesture.Parse("Enter") };
-        confirmOnEnter.Bind(KeyBinding.CommandProperty, CreateBinding(CompiledAvaloniaXaml.XamlIlHelpers.sfr()));
+        confirmOnEnter.Bind(KeyBinding.CommandProperty, new Binding("DataContext.ConfirmCommand") { Source = titleBox });
         titleBox.KeyBindings.Add(confirmOnEnter);
         titleField.Children.Add(titleBox);
         dialog.Children.Add(titleField);
@@ -86,18 +75,18 @@ public partial class MainView : UserControl
         var dateField = new DateField();
         // The date picker gets its own DataContext from a property of the dialog's context, so its
         // inner bindings resolve against that object and not against the dialog's.
-        dateField.Bind(StyledElement.DataContextProperty, CreateBinding(CompiledAvaloniaXaml.XamlIlHelpers.vqp()));
+        dateField.Bind(StyledElement.DataContextProperty, new Binding("Date"));
         dateColumn.Children.Add(dateField);
 
         var useExifDate = new Button { HorizontalAlignment = HorizontalAlignment.Left };
         useExifDate.Classes.Add("link");
-        useExifDate.Bind(Button.CommandProperty, CreateBinding(CompiledAvaloniaXaml.XamlIlHelpers.vqr()));
+        useExifDate.Bind(Button.CommandProperty, new Binding("UseExifDateCommand"));
         // Visibility is bound so the link shows only while the bound value is true, and the button
         // takes no layout space while it is hidden.
-        useExifDate.Bind(Visual.IsVisibleProperty, CreateBinding(CompiledAvaloniaXaml.XamlIlHelpers.vqt()));
+        useExifDate.Bind(Visual.IsVisibleProperty, new Binding("HasExifDate"));
         ToolTip.SetTip(useExifDate, Texts.MediaDialogs.ExifDateTip);
         var useExifDateText = new TextBlock { TextWrapping = TextWrapping.Wrap };
-        useExifDateText.Bind(TextBlock.TextProperty, CreateBinding(CompiledAvaloniaXaml.XamlIlHelpers.vqv()));
+        useExifDateText.Bind(TextBlock.TextProperty, new Binding("UseExifDateText"));
         useExifDate.Content = useExifDateText;
         dateColumn.Children.Add(useExifDate);
         dateAndPlace.Children.Add(dateColumn);
@@ -110,7 +99,7 @@ public partial class MainView : UserControl
         placeColumn.Children.Add(CreateSettingName(Texts.Common.Place));
 
         var placeField = new PlaceField();
-        placeField.Bind(StyledElement.DataContextProperty, CreateBinding(CompiledAvaloniaXaml.XamlIlHelpers.vqx()));
+        placeField.Bind(StyledElement.DataContextProperty, new Binding("Place"));
         placeColumn.Children.Add(placeField);
         dateAndPlace.Children.Add(placeColumn);
         dialog.Children.Add(dateAndPlace);
@@ -129,7 +118,7 @@ public partial class MainView : UserControl
             PlaceholderText = Texts.MediaDialogs.DescriptionPlaceholder,
         };
         descriptionBox.Classes.Add("multiline");
-        descriptionBox.Bind(TextBox.TextProperty, CreateBinding(CompiledAvaloniaXaml.XamlIlHelpers.vra()));
+        descriptionBox.Bind(TextBox.TextProperty, new Binding("Description"));
         AutomationProperties.SetName(descriptionBox, Texts.Common.Description);
         descriptionField.Children.Add(descriptionBox);
         dialog.Children.Add(descriptionField);
@@ -142,14 +131,14 @@ public partial class MainView : UserControl
 
         var cancelButton = new Button();
         cancelButton.Classes.Add("outlined");
-        cancelButton.Bind(ContentControl.ContentProperty, CreateBinding(CompiledAvaloniaXaml.XamlIlHelpers.sjq()));
-        cancelButton.Bind(Button.CommandProperty, CreateBinding(CompiledAvaloniaXaml.XamlIlHelpers.sjs()));
+        cancelButton.Bind(ContentControl.ContentProperty, new Binding("CancelText"));
+        cancelButton.Bind(Button.CommandProperty, new Binding("CancelCommand"));
         buttons.Children.Add(cancelButton);
 
         var saveButton = new Button();
         saveButton.Classes.Add("primary");
-        saveButton.Bind(ContentControl.ContentProperty, CreateBinding(CompiledAvaloniaXaml.XamlIlHelpers.sjv()));
-        saveButton.Bind(Button.CommandProperty, CreateBinding(CompiledAvaloniaXaml.XamlIlHelpers.sfr()));
+        saveButton.Bind(ContentControl.ContentProperty, new Binding("ConfirmText"));
+        saveButton.Bind(Button.CommandProperty, new Binding("ConfirmCommand"));
         buttons.Children.Add(saveButton);
         dialog.Children.Add(buttons);
 

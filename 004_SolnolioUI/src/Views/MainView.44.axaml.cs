@@ -11,15 +11,11 @@ using Avalonia.Layout;
 using Avalonia.Media;
 using Avalonia.Platform.Storage;
 using Solnolio.Core;
-using Solnolio.Core.Graph;
-using Solnolio.Core.Graph.YamlGraphSource;
 using Solnolio.Graph;
-using Solnolio.Core.Cast;
 using Solnolio.Core.Dates;
 using Solnolio.Core.Localization;
 using Solnolio.UI.ViewModels;
 using Solnolio.UI.Controls;
-using Solnolio.UI.Localization;
 
 
 
@@ -85,7 +81,7 @@ public partial class MainView : UserControl
         var chosenList = new ItemsControl();
         chosenList.Bind(ItemsControl.ItemsSourceProperty, new Binding("Chosen"));
         AutomationProperties.SetName(chosenList, Texts.MediaDialogs.RecordsToLinkTo);
-        chosenList.ItemTemplate = new FuncDataTemplate<MediaLinkChosen>((_, _) => BuildMediaLinkChosenItem());
+        chosenList.ItemTemplate = new FuncDataTemplate<MediaLinkChosen>((_, _) => MediaLinkTemplates.BuildLinkedPersonRow(null));
         chosenScroll.Content = chosenList;
         chosenRows.Children.Add(chosenScroll);
         var nothingChosen = MutedNote();
@@ -108,41 +104,41 @@ public partial class MainView : UserControl
         kindBox.Bind(SelectingItemsControlSelectedItem(), new Binding("SelectedKind"));
         kindBox.HorizontalAlignment = HorizontalAlignment.Stretch;
         AutomationProperties.SetName(kindBox, Texts.MediaDialogs.KindToAdd);
-        kindBox.ItemTemplate = new FuncDataTemplate<MediaChoice>((_, _) => BuildMediaKindItem());
+        kindBox.ItemTemplate = new FuncDataTemplate<MediaChoice>((_, _) => MediaLinkTemplates.BuildHeaderText(null));
         kindField.Children.Add(kindBox);
         grid.Children.Add(kindField);
 
-        // The person and source panes share one row. Their visibility comes from IsPersonKind and
-        // IsSourceKind, so the view model has to keep those two flags from being true at the same
+        // The person and source panes share one row. Their visibility comes from NeedsPerson and
+        // NeedsSource, so the view model has to keep those two flags from being true at the same
         // time, or both panes stack up.
         var pickers = new StackPanel { Spacing = 10 };
         Grid.SetRow(pickers, 3);
 
         var personPane = new StackPanel { Spacing = 8 };
-        personPane.Bind(IsVisibleProperty, new Binding("IsPersonKind"));
+        personPane.Bind(IsVisibleProperty, new Binding("NeedsPerson"));
 
         var presetField = new StackPanel();
         presetField.Classes.Add("field");
-        presetField.Bind(IsVisibleProperty, new Binding("HasPresetPeople"));
+        presetField.Bind(IsVisibleProperty, new Binding("ShowsLinkedPersons"));
         var presetLabel = new TextBlock();
         presetLabel.Classes.Add("setting-name");
-        presetLabel.Bind(TextBlock.TextProperty, new Binding("PresetPeopleLabel"));
+        presetLabel.Bind(TextBlock.TextProperty, new Binding("LinkedPersonsHeading"));
         presetField.Children.Add(presetLabel);
         var presetList = new ItemsControl();
-        presetList.Bind(ItemsControl.ItemsSourceProperty, new Binding("PresetPeople"));
+        presetList.Bind(ItemsControl.ItemsSourceProperty, new Binding("LinkedPersons"));
         // The accessible name follows the same bound label text that sighted users see above the
         // list.
-        presetList.Bind(AutomationProperties.NameProperty, new Binding("PresetPeopleLabel"));
-        presetList.ItemTemplate = new FuncDataTemplate<PersonOption>((_, _) => BuildPersonOptionItem());
+        presetList.Bind(AutomationProperties.NameProperty, new Binding("LinkedPersonsHeading"));
+        presetList.ItemTemplate = new FuncDataTemplate<PersonOption>((_, _) => MediaLinkTemplates.BuildPersonChoiceRow(null));
         presetField.Children.Add(presetList);
         personPane.Children.Add(presetField);
 
         var picker = new PersonPicker();
-        picker.Bind(DataContextProperty, new Binding("PersonPicker"));
-        // The picker's own DataContext is rebound to PersonPicker, so a plain path here would
+        picker.Bind(DataContextProperty, new Binding("PersonSearch"));
+        // The picker's own DataContext is rebound to PersonSearch, so a plain path here would
         // resolve against the picker's view model. Walking up to the enclosing StackPanel reaches
-        // the dialog view model, which is where IsPickingPerson lives.
-        picker.Bind(IsVisibleProperty, new Binding("DataContext.IsPickingPerson")
+        // the dialog view model, which is where ShowsPersonPicker lives.
+        picker.Bind(IsVisibleProperty, new Binding("DataContext.ShowsPersonPicker")
         {
             RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(StackPanel) },
         });
@@ -155,17 +151,17 @@ public partial class MainView : UserControl
             ColumnDefinitions = new ColumnDefinitions("*,Auto"),
             ColumnSpacing = 10,
         };
-        personRow.Bind(IsVisibleProperty, new Binding("HasPerson"));
+        personRow.Bind(IsVisibleProperty, new Binding("ShowsPerson"));
         var personText = new StackPanel { Spacing = 1 };
         var personName = new TextBlock();
         personName.Classes.Add("row-title");
-        // The fallback keeps the text empty while SelectedPerson is null, since a failed path
+        // The fallback keeps the text empty while Person is null, since a failed path
         // would otherwise show nothing useful.
-        personName.Bind(TextBlock.TextProperty, new Binding("SelectedPerson.Name") { FallbackValue = "" });
+        personName.Bind(TextBlock.TextProperty, new Binding("Person.Name") { FallbackValue = "" });
         personName.TextWrapping = TextWrapping.Wrap;
         personText.Children.Add(personName);
         var personDetails = MutedNote();
-        personDetails.Bind(TextBlock.TextProperty, new Binding("SelectedPerson.Details") { FallbackValue = "" });
+        personDetails.Bind(TextBlock.TextProperty, new Binding("Person.Life") { FallbackValue = "" });
         personText.Children.Add(personDetails);
         personRow.Children.Add(personText);
         var changePerson = new Button();
@@ -179,46 +175,46 @@ public partial class MainView : UserControl
 
         var eventsField = new StackPanel();
         eventsField.Classes.Add("field");
-        eventsField.Bind(IsVisibleProperty, new Binding("HasPerson"));
+        eventsField.Bind(IsVisibleProperty, new Binding("ShowsPerson"));
         eventsField.Children.Add(SettingName(Texts.Common.Events));
         var eventKindBox = new ComboBox();
-        eventKindBox.Bind(ItemsControl.ItemsSourceProperty, new Binding("EventKinds"));
-        eventKindBox.Bind(SelectingItemsControlSelectedItem(), new Binding("SelectedEventKind"));
+        eventKindBox.Bind(ItemsControl.ItemsSourceProperty, new Binding("EventTypes"));
+        eventKindBox.Bind(SelectingItemsControlSelectedItem(), new Binding("SelectedEventType"));
         eventKindBox.HorizontalAlignment = HorizontalAlignment.Stretch;
         // The filter combo box hides when there are no event kinds to choose from, leaving only
         // the list.
-        eventKindBox.Bind(IsVisibleProperty, new Binding("HasEventKinds"));
+        eventKindBox.Bind(IsVisibleProperty, new Binding("ShowsEventTypes"));
         AutomationProperties.SetName(eventKindBox, Texts.MediaDialogs.EventTypeFilter);
-        eventKindBox.ItemTemplate = new FuncDataTemplate<MediaChoice>((_, _) => BuildEventKindItem());
+        eventKindBox.ItemTemplate = new FuncDataTemplate<MediaChoice>((_, _) => MediaLinkTemplates.BuildChoiceHeaderText(null));
         eventsField.Children.Add(eventKindBox);
         var eventList = new ListBox();
         eventList.Classes.Add("person-results");
-        eventList.Bind(ItemsControl.ItemsSourceProperty, new Binding("PersonEvents"));
+        eventList.Bind(ItemsControl.ItemsSourceProperty, new Binding("Events"));
         AutomationProperties.SetName(eventList, Texts.Common.Events);
-        eventList.ItemTemplate = new FuncDataTemplate<MediaLinkChoice>((_, _) => BuildEventChoiceItem());
+        eventList.ItemTemplate = new FuncDataTemplate<MediaLinkChoice>((_, _) => BuildLinkChoiceItem("PickEventCommand"));
         eventsField.Children.Add(eventList);
         var eventsNote = MutedNote();
-        eventsNote.Bind(TextBlock.TextProperty, new Binding("EventsNote"));
-        // The note is hidden whenever EventsNote is null. An empty string still counts as not
+        eventsNote.Bind(TextBlock.TextProperty, new Binding("EventsNotice"));
+        // The note is hidden whenever EventsNotice is null. An empty string still counts as not
         // null, so it leaves a blank, visible line.
-        eventsNote.Bind(IsVisibleProperty, new Binding("EventsNote") { Converter = ObjectConverters.IsNotNull });
+        eventsNote.Bind(IsVisibleProperty, new Binding("EventsNotice") { Converter = ObjectConverters.IsNotNull });
         eventsField.Children.Add(eventsNote);
         personPane.Children.Add(eventsField);
 
         pickers.Children.Add(personPane);
 
         var sourcePane = new StackPanel { Spacing = 8 };
-        sourcePane.Bind(IsVisibleProperty, new Binding("IsSourceKind"));
+        sourcePane.Bind(IsVisibleProperty, new Binding("NeedsSource"));
 
         var sourceSearchPane = new StackPanel { Spacing = 6 };
-        sourceSearchPane.Bind(IsVisibleProperty, new Binding("IsPickingSource"));
+        sourceSearchPane.Bind(IsVisibleProperty, new Binding("ShowsSourcePicker"));
         // The search box gets both a Name and an entry in this grid's own name scope. That lets
         // code outside this method find it by name, because this tree is built in code rather than
         // loaded from markup.
         var sourceSearch = new TextBox { Name = "MediaLinkSourceSearch" };
         names.Register("MediaLinkSourceSearch", sourceSearch);
         sourceSearch.Classes.Add("search");
-        sourceSearch.Bind(TextBox.TextProperty, new Binding("SourceQuery"));
+        sourceSearch.Bind(TextBox.TextProperty, new Binding("SourceText"));
         sourceSearch.PlaceholderText = Texts.MediaDialogs.FindSourcePlaceholder;
         AutomationProperties.SetName(sourceSearch, Texts.MediaDialogs.FindSource);
         var searchIcon = new Icon();
@@ -229,12 +225,12 @@ public partial class MainView : UserControl
         sourceSearchPane.Children.Add(sourceSearch);
         var sourceResults = new ListBox();
         sourceResults.Classes.Add("person-results");
-        sourceResults.Bind(ItemsControl.ItemsSourceProperty, new Binding("SourceResults"));
+        sourceResults.Bind(ItemsControl.ItemsSourceProperty, new Binding("Sources"));
         AutomationProperties.SetName(sourceResults, Texts.Common.Sources);
         // After a source result is picked, focus is meant to go back to the search box. The target
         // is the TextBox instance itself, so it must be created before this line.
         sourceResults.SetValue(FocusAfterPick.TargetProperty, sourceSearch);
-        sourceResults.ItemTemplate = new FuncDataTemplate<MediaLinkChoice>((_, _) => BuildSourceChoiceItem());
+        sourceResults.ItemTemplate = new FuncDataTemplate<MediaLinkChoice>((_, _) => BuildLinkChoiceItem("PickSourceCommand"));
         sourceSearchPane.Children.Add(sourceResults);
         sourcePane.Children.Add(sourceSearchPane);
 
@@ -243,11 +239,11 @@ public partial class MainView : UserControl
             ColumnDefinitions = new ColumnDefinitions("*,Auto"),
             ColumnSpacing = 10,
         };
-        sourceRow.Bind(IsVisibleProperty, new Binding("HasSource"));
+        sourceRow.Bind(IsVisibleProperty, new Binding("ShowsSource"));
         var sourceTitle = new TextBlock();
         sourceTitle.Classes.Add("row-title");
         // Same fallback as the person row: the title stays empty while no source is selected.
-        sourceTitle.Bind(TextBlock.TextProperty, new Binding("SelectedSource.Title") { FallbackValue = "" });
+        sourceTitle.Bind(TextBlock.TextProperty, new Binding("Source.Text") { FallbackValue = "" });
         sourceTitle.TextWrapping = TextWrapping.Wrap;
         sourceRow.Children.Add(sourceTitle);
         var changeSource = new Button();
@@ -261,13 +257,13 @@ public partial class MainView : UserControl
 
         var citationsField = new StackPanel();
         citationsField.Classes.Add("field");
-        citationsField.Bind(IsVisibleProperty, new Binding("HasSource"));
+        citationsField.Bind(IsVisibleProperty, new Binding("ShowsSource"));
         citationsField.Children.Add(SettingName(Texts.Common.Citations));
         var citationList = new ListBox();
         citationList.Classes.Add("person-results");
         citationList.Bind(ItemsControl.ItemsSourceProperty, new Binding("Citations"));
         AutomationProperties.SetName(citationList, Texts.Common.Citations);
-        citationList.ItemTemplate = new FuncDataTemplate<MediaLinkChoice>((_, _) => BuildCitationChoiceItem());
+        citationList.ItemTemplate = new FuncDataTemplate<MediaLinkChoice>((_, _) => BuildLinkChoiceItem("PickCitationCommand"));
         citationsField.Children.Add(citationList);
         var noCitations = MutedNote();
         noCitations.Text = Texts.MediaDialogs.NoCitations;
@@ -280,10 +276,10 @@ public partial class MainView : UserControl
         sourcePane.Children.Add(citationsField);
 
         var citationsNote = MutedNote();
-        citationsNote.Bind(TextBlock.TextProperty, new Binding("CitationsNote"));
+        citationsNote.Bind(TextBlock.TextProperty, new Binding("SourcesNotice"));
         // The same null test as the events note applies here. This note sits outside
-        // citationsField, so it can show even when HasSource is false.
-        citationsNote.Bind(IsVisibleProperty, new Binding("CitationsNote") { Converter = ObjectConverters.IsNotNull });
+        // citationsField, so it can show even when ShowsSource is false.
+        citationsNote.Bind(IsVisibleProperty, new Binding("SourcesNotice") { Converter = ObjectConverters.IsNotNull });
         sourcePane.Children.Add(citationsNote);
 
         pickers.Children.Add(sourcePane);
@@ -294,17 +290,42 @@ public partial class MainView : UserControl
         buttons.Classes.Add("dialog-buttons");
         var cancel = new Button();
         cancel.Classes.Add("outlined");
-        cancel.Bind(ContentControl.ContentProperty, new Binding("CancelLabel"));
+        cancel.Bind(ContentControl.ContentProperty, new Binding("CancelText"));
         cancel.Bind(Button.CommandProperty, new Binding("CancelCommand"));
         buttons.Children.Add(cancel);
         var confirm = new Button();
         confirm.Classes.Add("primary");
-        confirm.Bind(ContentControl.ContentProperty, new Binding("ConfirmLabel"));
+        confirm.Bind(ContentControl.ContentProperty, new Binding("ConfirmText"));
         confirm.Bind(Button.CommandProperty, new Binding("ConfirmCommand"));
         buttons.Children.Add(confirm);
         grid.Children.Add(buttons);
 
         return grid;
+    }
+
+    /// <summary>
+    /// A person, event, source or citation to link to: a click runs the dialog's pick command with it,
+    /// and a chosen one stays marked.
+    /// </summary>
+    private static Control BuildLinkChoiceItem(string command)
+    {
+        var button = new Button { HorizontalAlignment = HorizontalAlignment.Stretch };
+        button.Classes.Add("menu-row");
+        button.BindClass("selected", new Binding("IsChosen"), null);
+        button.Bind(Button.CommandProperty, new Binding("DataContext." + command)
+        {
+            RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(ListBox) },
+        });
+        button.Bind(Button.CommandParameterProperty, new Binding());
+        var text = new TextBlock { TextWrapping = TextWrapping.Wrap };
+        text.Bind(TextBlock.TextProperty, new Binding("Text"));
+        var detail = new TextBlock();
+        detail.Classes.Add("muted");
+        detail.Classes.Add("small");
+        detail.Bind(TextBlock.TextProperty, new Binding("Detail"));
+        detail.Bind(IsVisibleProperty, new Binding("HasDetail"));
+        button.Content = new StackPanel { Spacing = 1, Children = { text, detail } };
+        return button;
     }
 
     /// <summary>

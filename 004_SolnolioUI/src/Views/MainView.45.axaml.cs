@@ -42,7 +42,7 @@ public partial class MainView : UserControl
                 VerticalAlignment = VerticalAlignment.Center,
             };
             life.Classes.Add("people-life");
-            life.Bind(TextBlock.TextProperty, new Binding("LifeSpan"));
+            life.Bind(TextBlock.TextProperty, new Binding("Kind"));
             grid.Children.Add(life);
 
             var name = new NameBlock
@@ -52,8 +52,8 @@ public partial class MainView : UserControl
             Grid.SetColumn(name, 1);
             // Both the structured name and the display text are bound; the display text alone is
             // kept for accessibility.
-            name.Bind(NameBlock.PersonNameProperty, new Binding("PersonName"));
-            name.Bind(NameBlock.TextProperty, new Binding("DisplayName"));
+            name.Bind(NameBlock.PersonNameProperty, new Binding("Parts"));
+            name.Bind(NameBlock.TextProperty, new Binding("Text"));
             grid.Children.Add(name);
 
             var remove = new Button();
@@ -64,7 +64,7 @@ public partial class MainView : UserControl
             ToolTip.SetTip(remove, Texts.MediaDialogs.TakeOutOfList);
             // The tooltip text is the same for every row, so screen readers get a per-row label
             // naming the person instead.
-            remove.Bind(AutomationProperties.NameProperty, new Binding("RemoveLabel"));
+            remove.Bind(AutomationProperties.NameProperty, new Binding("RemoveName"));
 
             var icon = new Icon
             {
@@ -85,7 +85,7 @@ public partial class MainView : UserControl
         public static Control BuildHeaderText(IServiceProvider? services)
         {
             var text = new TextBlock();
-            text.Bind(TextBlock.TextProperty, new Binding("Header"));
+            text.Bind(TextBlock.TextProperty, new Binding("Name"));
             return text;
         }
 
@@ -99,7 +99,7 @@ public partial class MainView : UserControl
             // The row's own DataContext is the person item, so the link command is taken from the
             // nearest ItemsControl's DataContext; moving this template into a list without that
             // command on its context leaves the button disabled.
-            button.Bind(Button.CommandProperty, new Binding("DataContext.LinkPersonCommand")
+            button.Bind(Button.CommandProperty, new Binding("DataContext.PickLinkedPersonCommand")
             {
                 RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor)
                 {
@@ -109,7 +109,7 @@ public partial class MainView : UserControl
             // An empty binding passes the person item itself as the command parameter, which tells
             // the shared command which person to link.
             button.Bind(Button.CommandParameterProperty, new Binding());
-            button.Bind(AutomationProperties.NameProperty, new Binding("DisplayName"));
+            button.Bind(AutomationProperties.NameProperty, new Binding("Name"));
 
             var dock = new DockPanel();
 
@@ -124,15 +124,15 @@ public partial class MainView : UserControl
             DockPanel.SetDock(life, Dock.Right);
             life.Classes.Add("muted");
             life.Classes.Add("small");
-            life.Bind(TextBlock.TextProperty, new Binding("LifeSpan"));
+            life.Bind(TextBlock.TextProperty, new Binding("Life"));
             dock.Children.Add(life);
 
             var name = new NameBlock
             {
                 VerticalAlignment = VerticalAlignment.Center,
             };
-            name.Bind(NameBlock.PersonNameProperty, new Binding("PersonName"));
-            name.Bind(NameBlock.TextProperty, new Binding("DisplayName"));
+            name.Bind(NameBlock.PersonNameProperty, new Binding("Parts"));
+            name.Bind(NameBlock.TextProperty, new Binding("Name"));
             dock.Children.Add(name);
 
             button.Content = dock;
@@ -145,7 +145,7 @@ public partial class MainView : UserControl
         public static Control BuildChoiceHeaderText(IServiceProvider? services)
         {
             var text = new TextBlock();
-            text.Bind(TextBlock.TextProperty, new Binding("Header"));
+            text.Bind(TextBlock.TextProperty, new Binding("Name"));
             return text;
         }
     }

@@ -21,7 +21,7 @@ namespace Solnolio.UI.Views
     {
         /// <summary>
         /// Builds the dialog in code. Every binding resolves against the inherited DataContext,
-        /// which must expose Title, SearchText, Rows, EmptyMessage, IsBusy, StatusText, both button
+        /// which must expose Title, SearchText, Rows, EmptyText, IsLoading, ChosenText, both button
         /// texts and both commands.
         /// </summary>
         private Control BuildMediaPickerDialog()
@@ -71,14 +71,14 @@ namespace Solnolio.UI.Views
             AutomationProperties.SetName(mediaList, Texts.MediaDialogs.MediaToChoose);
             // The row argument is unused; each item control receives its row through the
             // DataContext the ListBox assigns.
-            mediaList.ItemTemplate = new FuncDataTemplate<MediaRow>((row, _) => BuildMediaRowItem());
+            mediaList.ItemTemplate = new FuncDataTemplate<MediaRow>((row, _) => BuildMediaPicker());
 
             var emptyMessage = new TextBlock();
             listHost.Children.Add(emptyMessage);
             emptyMessage.Classes.Add("muted");
-            emptyMessage.Bind(TextBlock.TextProperty, new Binding("EmptyMessage"));
-            // Shown only while EmptyMessage is non-null, so an empty string still shows the block.
-            emptyMessage.Bind(Visual.IsVisibleProperty, new Binding("EmptyMessage") { Converter = ObjectConverters.IsNotNull });
+            emptyMessage.Bind(TextBlock.TextProperty, new Binding("EmptyText"));
+            // Shown only while EmptyText is non-null, so an empty string still shows the block.
+            emptyMessage.Bind(Visual.IsVisibleProperty, new Binding("EmptyText") { Converter = ObjectConverters.IsNotNull });
             emptyMessage.TextWrapping = TextWrapping.Wrap;
             emptyMessage.Margin = new Thickness(8, 16, 8, 16);
             emptyMessage.VerticalAlignment = VerticalAlignment.Top;
@@ -88,14 +88,14 @@ namespace Solnolio.UI.Views
             busy.Classes.Add("tree-busy");
             // Indeterminate because loading reports no progress amount.
             busy.IsIndeterminate = true;
-            busy.Bind(Visual.IsVisibleProperty, new Binding("IsBusy"));
+            busy.Bind(Visual.IsVisibleProperty, new Binding("IsLoading"));
             busy.VerticalAlignment = VerticalAlignment.Top;
 
             var status = new TextBlock();
             grid.Children.Add(status);
             Grid.SetRow(status, 3);
             status.Classes.Add("muted");
-            status.Bind(TextBlock.TextProperty, new Binding("StatusText"));
+            status.Bind(TextBlock.TextProperty, new Binding("ChosenText"));
 
             var buttons = new StackPanel();
             grid.Children.Add(buttons);
@@ -111,8 +111,8 @@ namespace Solnolio.UI.Views
             var acceptButton = new Button();
             buttons.Children.Add(acceptButton);
             acceptButton.Classes.Add("primary");
-            acceptButton.Bind(ContentControl.ContentProperty, new Binding("AcceptText"));
-            acceptButton.Bind(Button.CommandProperty, new Binding("AcceptCommand"));
+            acceptButton.Bind(ContentControl.ContentProperty, new Binding("ConfirmText"));
+            acceptButton.Bind(Button.CommandProperty, new Binding("ConfirmCommand"));
 
             return grid;
         }

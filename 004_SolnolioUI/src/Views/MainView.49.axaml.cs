@@ -26,7 +26,7 @@ public partial class MainView : UserControl
         tiles.Bind(ItemsControl.ItemsSourceProperty, new Binding("Tiles"));
         tiles.ItemsPanel = new FuncTemplate<Panel?>(BuildMediaRowPanel);
         // The tile argument is unused; each generated item gets its tile as DataContext.
-        tiles.ItemTemplate = new FuncDataTemplate<MediaTile>((tile, _) => BuildMediaTile());
+        tiles.ItemTemplate = new FuncDataTemplate<MediaTile>((tile, _) => Templates.BuildMediaPickOption());
         // Added last so it fills the space the DockPanel leaves below the heading.
         panel.Children.Add(tiles);
 

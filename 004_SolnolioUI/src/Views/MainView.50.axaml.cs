@@ -11,7 +11,7 @@ public partial class MainView
 {
     private partial class Templates
     {
-        public static object BuildMediaPickOption(IServiceProvider serviceProvider)
+        public static Control BuildMediaPickOption()
         {
             var button = new Button();
             button.Classes.Add("menu-row");
@@ -22,15 +22,15 @@ public partial class MainView
             // The row's DataContext is the option, so the command is taken from the enclosing
             // ListBox's DataContext; without the ancestor lookup the binding would resolve against
             // the option and find nothing.
-            button.Bind(Button.CommandProperty, new Binding("DataContext.SelectModeCommand")
+            button.Bind(Button.CommandProperty, new Binding("DataContext.ToggleCommand")
             {
                 RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(ListBox) }
             });
             // An empty binding passes the option itself as the command parameter, which is how the
             // dialog knows which option to select.
             button.Bind(Button.CommandParameterProperty, new Binding());
-            button.Bind(ToolTip.TipProperty, new Binding("Label"));
-            button.Bind(AutomationProperties.NameProperty, new Binding("Label"));
+            button.Bind(ToolTip.TipProperty, new Binding("Title"));
+            button.Bind(AutomationProperties.NameProperty, new Binding("Title"));
 
             var content = new StackPanel();
             button.Content = content;
@@ -46,8 +46,8 @@ public partial class MainView
 
             var image = new global::Solnolio.UI.Controls.MediaImage();
             thumbPanel.Children.Add(image);
-            image.Bind(global::Solnolio.UI.Controls.MediaImage.SourceProperty, new Binding("Source"));
-            image.Bind(global::Solnolio.UI.Controls.MediaImage.FileProperty, new Binding("Card.File"));
+            image.Bind(global::Solnolio.UI.Controls.MediaImage.SourceProperty, new Binding("Thumbnail"));
+            image.Bind(global::Solnolio.UI.Controls.MediaImage.FileProperty, new Binding("Entry.File"));
 
             var kindIcon = new global::Solnolio.UI.Controls.Icon();
             thumbPanel.Children.Add(kindIcon);
@@ -55,16 +55,16 @@ public partial class MainView
             kindIcon.BindClass("document", new Binding("IsDocument"), null);
             kindIcon.BindClass("audio", new Binding("IsAudio"), null);
             kindIcon.BindClass("video", new Binding("IsVideo"), null);
-            kindIcon.BindClass("missing", new Binding("IsMissing"), null);
+            kindIcon.BindClass("missing", new Binding("HasNoFile"), null);
             kindIcon.Size = 28D;
             // Only one of the file-type icon and the video badge is expected to show, as governed
-            // by the ShowStrip flags.
-            kindIcon.Bind(Visual.IsVisibleProperty, new Binding("ShowStripFileIcon"));
+            // by the Shows flags.
+            kindIcon.Bind(Visual.IsVisibleProperty, new Binding("ShowsIcon"));
 
             var videoMark = new Border();
             thumbPanel.Children.Add(videoMark);
             videoMark.Classes.Add("media-video-mark");
-            videoMark.Bind(Visual.IsVisibleProperty, new Binding("ShowStripVideoMark"));
+            videoMark.Bind(Visual.IsVisibleProperty, new Binding("ShowsVideoMark"));
 
             var videoIcon = new global::Solnolio.UI.Controls.Icon();
             videoMark.Child = videoIcon;
@@ -76,7 +76,7 @@ public partial class MainView
             var caption = new TextBlock();
             content.Children.Add(caption);
             caption.Classes.Add("small");
-            caption.Bind(TextBlock.TextProperty, new Binding("Label"));
+            caption.Bind(TextBlock.TextProperty, new Binding("Title"));
             // Long labels are cut with an ellipsis, and the tooltip still shows the full label.
             caption.TextTrimming = TextTrimming.CharacterEllipsis;
 

@@ -9,7 +9,7 @@ using Avalonia.Media;
 
 namespace Solnolio.UI.Views;
 
-public class MainView : UserControl
+public partial class MainView : UserControl
 {
     // --- Batch details dialog ---
 
@@ -26,7 +26,7 @@ public class MainView : UserControl
         root.Children.Add(heading);
 
         var subheading = new TextBlock { Classes = { "muted" }, TextWrapping = TextWrapping.Wrap };
-        subheading.Bind(TextBlock.TextProperty, new Binding("Subtitle"));
+        subheading.Bind(TextBlock.TextProperty, new Binding("Help"));
         Grid.SetRow(subheading, 1);
         root.Children.Add(subheading);
 
@@ -59,7 +59,7 @@ public class MainView : UserControl
         var enterBinding = new KeyBinding { Gesture = KeyGesture.Parse("Enter") };
         // Key bindings do not inherit DataContext, so the command is resolved through the place
         // box and follows whatever model the box holds.
-        enterBinding.Bind(KeyBinding.CommandProperty, new Binding("DataContext.ApplyCommand") { Source = placeBox });
+        enterBinding.Bind(KeyBinding.CommandProperty, new Binding("DataContext.ConfirmCommand") { Source = placeBox });
         placeBox.KeyBindings.Add(enterBinding);
         placeStack.Children.Add(placeBox);
         fieldRow.Children.Add(placeStack);
@@ -91,8 +91,8 @@ public class MainView : UserControl
         buttons.Children.Add(cancelBtn);
 
         var applyBtn = new Button { Classes = { "primary" } };
-        applyBtn.Bind(ContentControl.ContentProperty, new Binding("ApplyText"));
-        applyBtn.Bind(Button.CommandProperty, new Binding("ApplyCommand"));
+        applyBtn.Bind(ContentControl.ContentProperty, new Binding("ConfirmText"));
+        applyBtn.Bind(Button.CommandProperty, new Binding("ConfirmCommand"));
         buttons.Children.Add(applyBtn);
 
         root.Children.Add(buttons);

@@ -15,7 +15,7 @@ public partial class MainView : UserControl
     /// <summary>
     /// Builds the create/edit dialog in code; every binding path is relative to the data context
     /// the dialog inherits, so that object must expose Title, Name, NamePlaceholder, Description,
-    /// CanDelete, CancelText, SaveText and the Delete, Cancel and Save commands.
+    /// IsEdit, CancelText, ConfirmText and the Delete, Cancel and Confirm commands.
     /// </summary>
     private static Control BuildEditDialog()
     {
@@ -48,7 +48,7 @@ public partial class MainView : UserControl
         // The binding's Source is the text box itself, so "DataContext.SaveCommand" resolves from
         // whatever data context the box inherits when shown, the same command the save button
         // uses; Enter therefore saves from the name field.
-        enterBinding.Bind(KeyBinding.CommandProperty, new Binding("DataContext.SaveCommand") { Source = nameTextBox });
+        enterBinding.Bind(KeyBinding.CommandProperty, new Binding("DataContext.ConfirmCommand") { Source = nameTextBox });
         nameTextBox.KeyBindings.Add(enterBinding);
         nameField.Children.Add(nameTextBox);
         dialog.Children.Add(nameField);
@@ -84,9 +84,9 @@ public partial class MainView : UserControl
         deleteButton.Classes.Add("flat");
         deleteButton.Classes.Add("danger");
         deleteButton.Bind(Button.CommandProperty, new Binding("DeleteCommand"));
-        // The delete button is hidden rather than disabled when CanDelete is false, so the Auto
+        // The delete button is hidden rather than disabled when IsEdit is false, so the Auto
         // first column collapses and the cancel and save buttons keep their place.
-        deleteButton.Bind(Visual.IsVisibleProperty, new Binding("CanDelete"));
+        deleteButton.Bind(Visual.IsVisibleProperty, new Binding("IsEdit"));
 
         var deleteContent = new StackPanel();
         deleteContent.Classes.Add("navitem");
@@ -119,8 +119,8 @@ public partial class MainView : UserControl
 
         var saveButton = new Button();
         saveButton.Classes.Add("primary");
-        saveButton.Bind(ContentControl.ContentProperty, new Binding("SaveText"));
-        saveButton.Bind(Button.CommandProperty, new Binding("SaveCommand"));
+        saveButton.Bind(ContentControl.ContentProperty, new Binding("ConfirmText"));
+        saveButton.Bind(Button.CommandProperty, new Binding("ConfirmCommand"));
         dialogButtons.Children.Add(saveButton);
 
         buttonRow.Children.Add(dialogButtons);
