@@ -46,6 +46,9 @@ public partial class MainView
         dialogs.Add(new FuncDataTemplate<ResearchTaskDialogViewModel>((_, _) => new ResearchTaskDialogView()));
         dialogs.Add(new FuncDataTemplate<ResearchScoreDialogViewModel>((_, _) => BuildResearchScoreDialog()));
         dialogs.Add(new FuncDataTemplate<MergeDialogViewModel>((_, _) => BuildMergeDialog()));
+        dialogs.Add(new FuncDataTemplate<MediaViewerDialogViewModel>((_, _) => (Control)XamlClosure_33.Build_9(null!)));
+        dialogs.Add(new FuncDataTemplate<MediaPickerDialogViewModel>((_, _) => BuildMediaPickerDialog()));
+        dialogs.Add(new FuncDataTemplate<CollectionDialogViewModel>((_, _) => BuildEditDialog()));
         dialogs.Add(new FuncDataTemplate<DialogViewModel>((_, _) => BuildDialogFrame()));
     }
 

@@ -11,9 +11,9 @@ namespace Solnolio.UI.Views
             public static object Build_9(IServiceProvider serviceProvider)
             {
                 var viewer = new MediaViewerView();
-                // The viewer takes the MediaViewer object as its own data context; its inner
+                // The viewer takes the dialog's Viewer object as its own data context; its inner
                 // bindings resolve against that, not against the main view model.
-                viewer.Bind(StyledElement.DataContextProperty, new Binding("MediaViewer"));
+                viewer.Bind(StyledElement.DataContextProperty, new Binding("Viewer"));
                 return viewer;
             }
         }
