@@ -1,0 +1,201 @@
+using Solnolio.Core.Dates;
+using Solnolio.Core.Gedcom;
+using Solnolio.Core.Localization;
+using Solnolio.Core.Media;
+using Solnolio.Core.Names;
+using Solnolio.Core.Records;
+using Solnolio.Core.Website;
+using Solnolio.Data.Library;
+using Solnolio.Data.Samples;
+using Solnolio.Data.Website;
+using Solnolio.Graph;
+using Solnolio.Graph.Layout;
+using Xunit;
+
+namespace Solnolio.Tests;
+
+public sealed class DataTests : IDisposable
+{
+    private readonly string _folder = Directory.CreateTempSubdirectory("solnolio-data-").FullName;
+    private readonly Guid _device = Guid.NewGuid();
+
+    public void Dispose()
+    {
+        Microsoft.Data.Sqlite.SqliteConnection.ClearAllPools();
+        Directory.Delete(_folder, recursive: true);
+    }
+
+    private string At(string name) => Path.Combine(_folder, name);
+
+    private static Phrase Said(string text) => Phrase.Literal(text);
+
+    private static PersonInput Person(string given, string surname, params EventInput[] events) =>
+        new("F", false, new NameInput(NameTypes.Birth.Type, "", new NameParts(Given: given, Surname: surname)), events);
+
+    private static IEnumerable<string> Names(DatabaseSession session) =>
+        session.ReadAllPersons().Persons.Values.Select(p => $"{p.Name.Given} {p.Name.Surname}").Order(StringComparer.Ordinal);
+
+    private async Task<DatabaseSession> SampleAsync() =>
+        (await DatabaseSession.CreateFromGedcomAsync(At("Sample.solnolio"), "Sample", _device, SampleFamily.Document(), Said("sample"))).Session;
+
+    [Fact]
+    public async Task AddedPersonWithEventIsUndoneAndRedone()
+    {
+        using var session = await DatabaseSession.CreateAsync(At("Mine.solnolio"), "Mine", _device);
+        var id = session.AddPerson(Person("Kari", "Lunde", new EventInput("BIRT", Date: DateColumns.FromGedcom("3 MAR 1901"))), Said("add"));
+        Assert.Equal("3 MAR 1901", Assert.Single(session.ReadPerson(id)!.Events).DateValue);
+
+        Assert.True(session.Undo.Undo().Applied);
+        Assert.Null(session.ReadPerson(id));
+        Assert.True(session.Undo.Redo().Applied);
+        Assert.Equal("Kari", session.ReadPerson(id)!.Names[0].Parts.Given);
+        Assert.Equal("Mine", session.Name);
+    }
+
+    [Fact]
+    public async Task SampleFamilyOpens()
+    {
+        using (await SampleAsync()) { }
+        using var session = await DatabaseSession.OpenAsync(At("Sample.solnolio"), _device);
+        Assert.Equal(73, session.ReadStats().Persons);
+        Assert.Contains("Kari Haugen", Names(session));
+    }
+
+    [Fact]
+    public async Task GedcomImportedThenExportedKeepsThePeople()
+    {
+        File.WriteAllText(At("in.ged"), string.Join("\n", "0 HEAD", "1 GEDC", "2 VERS 5.5.1", "1 CHAR UTF-8",
+            "0 @I1@ INDI", "1 NAME Ola /Bø/", "1 SEX M", "1 BIRT", "2 DATE 1880", "1 FAMS @F1@",
+            "0 @I2@ INDI", "1 NAME Åse /Dal/", "1 SEX F", "1 FAMS @F1@",
+            "0 @I3@ INDI", "1 NAME Per /Bø/", "1 FAMC @F1@",
+            "0 @F1@ FAM", "1 HUSB @I1@", "1 WIFE @I2@", "1 CHIL @I3@", "0 TRLR", ""));
+        var (first, report) = await DatabaseSession.CreateFromGedcomAsync(At("In.solnolio"), "In", _device,
+            GedcomReader.Read(At("in.ged")), Said("import"), gedcomPath: At("in.ged"));
+        using (first)
+        {
+            Assert.Equal(3, report.Persons);
+            first.ExportGedcom(new GedcomExportOptions(ProtectLiving: false), At("out.ged"), "test");
+            var (second, _) = await DatabaseSession.CreateFromGedcomAsync(At("Out.solnolio"), "Out", _device,
+                GedcomReader.Read(At("out.ged")), Said("import"));
+            using (second)
+            {
+                Assert.Equal(["Ola Bø", "Per Bø", "Åse Dal"], Names(second));
+                var per = second.ReadAllPersons().Persons.Single(p => p.Value.Name.Given == "Per").Key;
+                Assert.Equal(2, second.Graph.Parents(per).Count);
+            }
+        }
+    }
+
+    [Fact]
+    public async Task TreePackageOpensAsTheSameTree()
+    {
+        using (var sample = await SampleAsync())
+            sample.ExportTreePackage(At("sample.solnolio-tree"), "test");
+        var (session, opened) = await DatabaseSession.CreateFromPackageAsync(At("sample.solnolio-tree"), At("Copy.solnolio"), _device, _ => true);
+        using (session)
+        {
+            Assert.True(opened.MadeOwnTree);
+            Assert.Equal("Sample", session.Name);
+            Assert.Equal(73, session.ReadStats().Persons);
+        }
+    }
+
+    [Fact]
+    public async Task WebsiteHasItsPageAndData()
+    {
+        using var session = await SampleAsync();
+        var result = session.ExportWebsite(new WebsiteOptions("Our family", ProtectLiving: false), _folder, new Words(), new NoPictures(), "test");
+
+        Assert.Equal(73, result.Persons);
+        var page = File.ReadAllText(Path.Combine(result.Folder, "index.html"));
+        Assert.Contains("<title>Our family</title>", page);
+        Assert.DoesNotContain("{{", page);
+        Assert.Contains("Haugen", File.ReadAllText(Path.Combine(result.Folder, "data", "surnames.js")));
+        Assert.True(File.Exists(Path.Combine(result.Folder, "data", "persons.js")));
+    }
+
+    [Fact]
+    public async Task BackupIsRestored()
+    {
+        var path = At("Mine.solnolio");
+        var backups = new DatabaseBackups(At("backups"));
+        DatabaseBackup backup;
+        using (var session = await DatabaseSession.CreateAsync(path, "Mine", _device))
+        {
+            var id = session.AddPerson(Person("Kari", "Lunde"), Said("add"));
+            backup = await session.BackUpAsync(backups, keep: 3);
+            Assert.Single(backups.List(session.TreeId));
+            session.UpdateName(session.ReadPerson(id)!.Names[0].Id,
+                new NameInput(NameTypes.Birth.Type, "", new NameParts(Given: "Other", Surname: "Lunde")), Said("rename"));
+        }
+        DatabaseBackups.Restore(backup, path);
+        using var restored = await DatabaseSession.OpenAsync(path, _device);
+        Assert.Equal(["Kari Lunde"], Names(restored));
+    }
+
+    [Fact]
+    public async Task CheckFindsAFaultThatRepairMends()
+    {
+        using var session = await DatabaseSession.CreateAsync(At("Mine.solnolio"), "Mine", _device);
+        session.AddPerson(Person("Kari", "Lunde"), Said("add"));
+        using (var connection = session.Database.OpenConnection())
+        using (var command = connection.CreateCommand())
+        {
+            command.CommandText = "UPDATE person_name SET sort_order = 4;";
+            command.ExecuteNonQuery();
+        }
+
+        var report = session.CheckDatabase(checkMediaContent: true);
+        Assert.Equal(1, report.Results.Single(r => r.Kind == DatabaseCheckKind.NameOrder).Count);
+        Assert.Equal(1, session.RepairDatabase(Said("repair")));
+        Assert.True(session.CheckDatabase(checkMediaContent: true).AllOk);
+    }
+
+    [Fact]
+    public async Task PersonIsFoundByName()
+    {
+        using var session = await DatabaseSession.CreateAsync(At("Mine.solnolio"), "Mine", _device);
+        var kari = session.AddPerson(Person("Kari", "Lunde"), Said("add"));
+        session.AddPerson(Person("Ola", "Bø"), Said("add"));
+
+        Assert.Equal([kari], session.FindPersons("lunde", 10));
+    }
+
+    [Fact]
+    public async Task SampleTreeChartIsLaidOut()
+    {
+        using var session = await SampleAsync();
+        var focus = session.ReadAllPersons().Persons.Single(p => p.Value.Name is { Given: "Kari", Surname: "Haugen" }).Key;
+        var options = new TreeLayoutOptions();
+        var details = session.ReadTreeDetails(TreeLayoutBuilder.Collect(session.Graph, focus, options));
+
+        var layout = TreeLayoutBuilder.Build(session.Graph, focus, options, details);
+
+        var shown = layout.Cards.Where(c => !c.IsPlaceholder).Select(c => c.PersonId).ToHashSet();
+        Assert.Contains(focus, shown);
+        Assert.Subset(shown, session.Graph.Parents(focus).Concat(session.Graph.Children(focus)).ToHashSet());
+        Assert.NotEmpty(layout.Connectors);
+    }
+
+    private sealed class NoPictures : IWebsitePictures
+    {
+        public WebPicture? Draw(Stream stream, MediaFileRecord file, MediaDisplay display, int size) => null;
+    }
+
+    private sealed class Words : IWebsiteWords
+    {
+        public string Name(NameParts name) => $"{name.Given} {name.Surname}";
+        public string NameKind(string type, string phrase) => type;
+        public string Life(TreePersonInfo person) => "";
+        public string Date(string value, string? phrase) => value;
+        public string EventTitle(PersonEventRecord e) => e.TypeName;
+        public string EventAge(PersonRecord person, PersonEventRecord e) => "";
+        public string LifeAge(PersonRecord person, DateOnly today) => "";
+        public string CoupleWord(string? eventType) => "married";
+        public string PartnerLabel(Sex sex, Sex partnerSex, bool married, bool former) => "partner";
+        public string CoupleNote(TreeCoupleInfo couple, CoupleState state, Guid viewer, Sex viewerSex) => "";
+        public string LinkLabel(Pedigree pedigree, LinkStatus status, int cited, bool parent) => "";
+        public string SiblingLabel(FamilySibling sibling) => "";
+        public string? HomeRelation(FamilyGraph graph, Guid home, Guid person, Func<Guid, string> nameOf) => null;
+    }
+}
