@@ -89,7 +89,7 @@ namespace Solnolio.UI.Views
                     {
                         Classes = { "small-help", "muted" },
                         TextWrapping = TextWrapping.Wrap,
-                        [!TextBlock.TextProperty] = new Binding("ProtectLivingHelp"),
+                        [!TextBlock.TextProperty] = new Binding("PrivacyHelp"),
                     },
                 },
             });
@@ -131,13 +131,13 @@ namespace Solnolio.UI.Views
                     new CheckBox
                     {
                         Content = Texts.Gedcom.IncludeMedia,
-                        [!ToggleButton.IsCheckedProperty] = new Binding("IncludeMedia"),
+                        [!ToggleButton.IsCheckedProperty] = new Binding("IncludeMediaFiles"),
                     },
                     new TextBlock
                     {
                         Classes = { "small-help", "muted" },
                         TextWrapping = TextWrapping.Wrap,
-                        [!TextBlock.TextProperty] = new Binding("IncludeMediaHelp"),
+                        [!TextBlock.TextProperty] = new Binding("MediaHelp"),
                     },
                 },
             });
@@ -234,7 +234,7 @@ namespace Solnolio.UI.Views
                     {
                         Classes = { "primary" },
                         [!ContentControl.ContentProperty] = new Binding("ConfirmText"),
-                        [!Button.CommandProperty] = new Binding("ExportCommand"),
+                        [!Button.CommandProperty] = new Binding("ConfirmCommand"),
                     },
                 },
             };
@@ -245,5 +245,11 @@ namespace Solnolio.UI.Views
 
             return dialog;
         }
+
+        private static Panel? BuildSegmentedItemsPanel() => new StackPanel { Orientation = Orientation.Horizontal };
+
+        private static Control BuildVersionItem() => new TextBlock { [!TextBlock.TextProperty] = new Binding("Name") };
+
+        private static Control BuildPlaceFormItem() => new TextBlock { [!TextBlock.TextProperty] = new Binding("Label") };
     }
 }
