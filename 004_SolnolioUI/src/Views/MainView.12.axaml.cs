@@ -141,10 +141,4 @@ public partial class MainView : UserControl
 		return dialog;
 	}
 
-	private static TextBlock CreateSettingName(string text)
-	{
-		var label = new TextBlock { Text = text };
-		label.Classes.Add("setting-name");
-		return label;
-	}
 }

@@ -148,10 +148,4 @@ public partial class MainView : UserControl
     /// <summary>
     /// Every field label is built here so that all of them share the "setting-name" style.
     /// </summary>
-    private static TextBlock CreateSettingName(string text)
-    {
-        var label = new TextBlock { Text = text };
-        label.Classes.Add("setting-name");
-        return label;
-    }
 }
