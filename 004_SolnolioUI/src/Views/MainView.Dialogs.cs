@@ -48,6 +48,7 @@ public partial class MainView
         dialogs.Add(new FuncDataTemplate<MergeDialogViewModel>((_, _) => BuildMergeDialog()));
         dialogs.Add(new FuncDataTemplate<MediaViewerDialogViewModel>((_, _) => (Control)XamlClosure_33.Build_9(null!)));
         dialogs.Add(new FuncDataTemplate<MediaPickerDialogViewModel>((_, _) => BuildMediaPickerDialog()));
+        dialogs.Add(new FuncDataTemplate<PrintDialogViewModel>((_, _) => BuildPrintDialog()));
         dialogs.Add(new FuncDataTemplate<CollectionDialogViewModel>((_, _) => BuildEditDialog()));
         dialogs.Add(new FuncDataTemplate<DialogViewModel>((_, _) => BuildDialogFrame()));
     }

@@ -81,7 +81,7 @@ public partial class MainView : UserControl
                 paperField.Children.Add(paperLabel);
 
                 var paper = new ComboBox { MinWidth = 220 };
-                paper.Bind(ItemsControl.ItemsSourceProperty, new Binding("PaperOptions"));
+                paper.Bind(ItemsControl.ItemsSourceProperty, new Binding("Papers"));
                 // The selection is bound two ways to SelectedPaper, so the dialog opens on the
                 // view model's current choice.
                 paper.Bind(SelectingItemsControl.SelectedItemProperty, new Binding("SelectedPaper"));
@@ -91,9 +91,9 @@ public partial class MainView : UserControl
                 // The combo box has no visible header of its own, so it is given the same paper
                 // text as the label above it as its accessible name.
                 AutomationProperties.SetName(paper, Texts.Printing.Paper);
-                // Each PaperOption is drawn by BuildPaperOptionItem; the item and the namescope
+                // Each PaperOption is drawn by BuildLabelWithTip; the item and the namescope
                 // arguments are ignored, so item content comes from bindings inside that control.
-                paper.ItemTemplate = new FuncDataTemplate<PaperOption>((_, _) => BuildPaperOptionItem());
+                paper.ItemTemplate = new FuncDataTemplate<PaperOption>((_, _) => BuildLabelWithTip());
                 paperField.Children.Add(paper);
 
                 var protectField = new StackPanel();
@@ -101,7 +101,7 @@ public partial class MainView : UserControl
                 fields.Children.Add(protectField);
 
                 var protect = new CheckBox { Content = Texts.Printing.ProtectLiving };
-                protect.Bind(ToggleButton.IsCheckedProperty, new Binding("ProtectLiving"));
+                protect.Bind(ToggleButton.IsCheckedProperty, new Binding("Protect"));
                 protectField.Children.Add(protect);
 
                 var protectHelp = new TextBlock
@@ -111,9 +111,9 @@ public partial class MainView : UserControl
                 };
                 protectHelp.Classes.Add("small-help");
                 protectHelp.Classes.Add("muted");
-                // The help text is shown only while ProtectLiving is true; unchecking the box
+                // The help text is shown only while Protect is true; unchecking the box
                 // hides it, and a null value also hides it.
-                protectHelp.Bind(IsVisibleProperty, new Binding("ProtectLiving"));
+                protectHelp.Bind(IsVisibleProperty, new Binding("Protect"));
                 protectField.Children.Add(protectHelp);
 
                 var livingWarning = new TextBlock
@@ -123,9 +123,9 @@ public partial class MainView : UserControl
                 };
                 livingWarning.Classes.Add("small-help");
                 livingWarning.Classes.Add("print-warning");
-                // The warning has its own flag, ShowLivingWarning, so the view model decides when
+                // The warning has its own flag, ShowsWarning, so the view model decides when
                 // it appears instead of it following the checkbox directly.
-                livingWarning.Bind(IsVisibleProperty, new Binding("ShowLivingWarning"));
+                livingWarning.Bind(IsVisibleProperty, new Binding("ShowsWarning"));
                 protectField.Children.Add(livingWarning);
 
                 var buttons = new StackPanel();
@@ -136,14 +136,14 @@ public partial class MainView : UserControl
                 // Cancel is added before Print, so Print is placed last in the button row.
                 var cancel = new Button();
                 cancel.Classes.Add("outlined");
-                cancel.Bind(ContentControl.ContentProperty, new Binding("CancelLabel"));
+                cancel.Bind(ContentControl.ContentProperty, new Binding("CancelText"));
                 cancel.Bind(Button.CommandProperty, new Binding("CancelCommand"));
                 buttons.Children.Add(cancel);
 
                 var print = new Button();
                 print.Classes.Add("primary");
-                print.Bind(ContentControl.ContentProperty, new Binding("ConfirmLabel"));
-                print.Bind(Button.CommandProperty, new Binding("PrintCommand"));
+                print.Bind(ContentControl.ContentProperty, new Binding("ConfirmText"));
+                print.Bind(Button.CommandProperty, new Binding("ConfirmCommand"));
                 buttons.Children.Add(print);
 
                 return grid;
