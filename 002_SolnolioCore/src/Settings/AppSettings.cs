@@ -205,6 +205,8 @@ public sealed class PlaceSettings
     public string Fallback { get; set; } = "modern";
     /// <summary>A second line: nothing, tome, own, modern or historical.</summary>
     public string SecondLine { get; set; } = "historical";
+    /// <summary>The geocoding server asked for a place's coordinates (its /search).</summary>
+    public string LookupUrl { get; set; } = "https://nominatim.openstreetmap.org";
 }
 
 /// <summary>The map page's base layer and sources.</summary>
@@ -216,6 +218,8 @@ public sealed class MapSettings
 
     /// <summary>Mapbox vector tiles, rendered here so labels follow the selected name language.</summary>
     public string VectorTileUrl { get; set; } = "";
+    /// <summary>The site whose /maps.json offers maps to keep on the device; empty means the built-in one.</summary>
+    public string DownloadUrl { get; set; } = "";
     /// <summary>On-disk tile cache size.</summary>
     public int TileCacheMegabytes { get; set; } = 500;
 }

@@ -2,6 +2,7 @@ using System.Globalization;
 using System.Net.Http.Headers;
 using System.Text.Json;
 using Solnolio.Core.Localization;
+using Solnolio.Core.Settings;
 
 namespace Solnolio.UI.Services
 {
@@ -23,6 +24,9 @@ namespace Solnolio.UI.Services
         private readonly SemaphoreSlim _gate = new(1, 1);
         private readonly Dictionary<string, IReadOnlyList<FoundPlace>> _cache = new();
         private DateTime _last = DateTime.MinValue;
+
+        /// <summary>The settings holding the server's address.</summary>
+        public PlaceSettings Places { get; set; } = new();
 
         public CoordinateLookup(HttpMessageHandler? handler = null, TimeSpan? interval = null)
         {
@@ -78,7 +82,7 @@ namespace Solnolio.UI.Services
             lock (_cache)
                 if (_cache.TryGetValue(key, out var hit)) return hit;
 
-            var url = "https://nominatim.openstreetmap.org/search?format=jsonv2"
+            var url = Places.LookupUrl.TrimEnd('/') + "/search?format=jsonv2"
                       + "&limit=10&q=" + Uri.EscapeDataString(query)
                       + "&accept-language=" + Uri.EscapeDataString(language)
                       // restricted to the country asked - matching text from

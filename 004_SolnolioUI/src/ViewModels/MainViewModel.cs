@@ -43,6 +43,7 @@ public partial class MainViewModel : ViewModelBase
         // instead.
         var uiThread = onUiThread ?? (a => Avalonia.Threading.Dispatcher.UIThread.Post(a));
         var places = new PlacePreferences(settings.Current.Places, databases, uiThread);
+        CoordinateLookup.Shared.Places = settings.Current.Places;
         var research = new ResearchPreferences(settings.Current.Person);
         var shortcuts = new ShortcutMap(settings.Current.Shortcuts);
         Shortcuts = shortcuts;
@@ -72,7 +73,8 @@ public partial class MainViewModel : ViewModelBase
             mapTileCache);
         var mapTiles = new MapTiles(maps, uiThread, mapTileCache, vector: vectorTiles);
         if (offlineMaps != null)
-            Settings.MapDownloads = new MapDownloadsViewModel(offlineMaps, vectorTiles);
+            Settings.MapDownloads = new MapDownloadsViewModel(offlineMaps, vectorTiles,
+                site: maps.DownloadUrl is { Length: > 0 } site ? site : null);
         var printing = printer == null ? null :
             new SheetPrinting(databases, printer, settings.Current.Printing, dates, ShowDialogAsync,
                 () => Databases?.FileDialogs, mediaDecoder, privacy: settings.Current.Privacy);
