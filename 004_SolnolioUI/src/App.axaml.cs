@@ -73,6 +73,7 @@ public partial class App : Application
                 mediaCopiesFolder: DatabaseServiceFactory is null ? null : paths.MediaCopiesFolder,
                 updater: Updater);
             var window = new MainWindow(settingsService) { DataContext = viewModel };
+            if (viewModel.Updates is not null) viewModel.Updates.OpenLink = url => WebLinks.OpenAsync(window, url);
             if (CanRestart)
             {
                 viewModel.Settings.Restart = () =>

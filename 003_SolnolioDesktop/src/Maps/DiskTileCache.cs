@@ -56,8 +56,9 @@ public sealed class DiskTileCache(AppPaths paths) : IMapTileCache
 
     public Task PruneAsync(long maxBytes, CancellationToken cancellationToken) => Task.Run(() =>
     {
-        // The tiles an older version kept in the data folder are not read any more.
-        Delete(paths.OldMapTilesFolder);
+        // The tiles an older version kept in the data folder are not read any more; with the cache
+        // inside the data folder (portable) that is where they are kept now.
+        if (paths.OldMapTilesFolder != _folder) Delete(paths.OldMapTilesFolder);
         foreach (var file in TileCachePruning.ToRemove(Tiles(cancellationToken), f => f.Length,
                      f => f.LastAccessTimeUtc > f.LastWriteTimeUtc ? f.LastAccessTimeUtc : f.LastWriteTimeUtc, maxBytes))
         {

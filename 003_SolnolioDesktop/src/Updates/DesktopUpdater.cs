@@ -74,7 +74,7 @@ internal sealed class DesktopUpdater : IAppUpdater
     public static InstallTarget? FindTarget()
     {
         var program = Environment.ProcessPath;
-        if (program is null || Path.GetFileNameWithoutExtension(program) != "Solnolio") return null;
+        if (program is null || Path.GetFileName(program) != (OperatingSystem.IsWindows() ? "Solnolio.exe" : "Solnolio")) return null;
         if (OperatingSystem.IsWindows()) return new InstallTarget(InstallKind.Executable, program);
         if (!OperatingSystem.IsMacOS()) return new InstallTarget(InstallKind.TarredExecutable, program);
         // The program is Solnolio.app/Contents/MacOS/Solnolio.
