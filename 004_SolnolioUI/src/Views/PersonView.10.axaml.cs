@@ -17,7 +17,7 @@ public partial class PersonView : UserControl
 {
     /// <summary>
     /// Builds the names card with no DataContext of its own; every binding resolves against the
-    /// inherited section context, which must expose IsCollapsed, Title and Person.
+    /// inherited section context, which must expose IsCollapsed, Title and Page.
     /// </summary>
     private Control BuildNamesCard()
     {
@@ -41,7 +41,7 @@ public partial class PersonView : UserControl
         var grip = new ContentControl();
         titleRow.Children.Add(grip);
         // An empty Binding passes the whole section context to the template, so the grip and the
-        // collapse toggle act on this section rather than on Person.
+        // collapse toggle act on this section rather than on the page.
         grip.Bind(ContentControl.ContentProperty, new Binding());
         grip.SetValue(ContentControl.ContentTemplateProperty, this.FindResource("Solnolio.Template.SectionGrip"));
 
@@ -54,7 +54,7 @@ public partial class PersonView : UserControl
         titleRow.Children.Add(count);
         count.Classes.Add("card-count");
         // With three names the count reads "(3)".
-        count.Bind(TextBlock.TextProperty, new Binding("Person.Names.Count") { StringFormat = "({0})" });
+        count.Bind(TextBlock.TextProperty, new Binding("Page.Names.Count") { StringFormat = "({0})" });
 
         var collapse = new ContentControl();
         titleRow.Children.Add(collapse);
@@ -64,9 +64,9 @@ public partial class PersonView : UserControl
         var addButton = new Button();
         header.Children.Add(addButton);
         addButton.Classes.Add("outlined");
-        addButton.Bind(Button.CommandProperty, new Binding("Person.AddNameCommand"));
-        // The add button shows only while Person.CanEdit is true; the command is bound regardless.
-        addButton.Bind(Visual.IsVisibleProperty, new Binding("Person.CanEdit"));
+        addButton.Bind(Button.CommandProperty, new Binding("Page.AddNameCommand"));
+        // The add button shows only while Page.CanEdit is true; the command is bound regardless.
+        addButton.Bind(Visual.IsVisibleProperty, new Binding("Page.CanEdit"));
         ToolTip.SetTip(addButton, Texts.Person.AddNameTip);
         AutomationProperties.SetName(addButton, Texts.Person.AddNameTitle);
 
@@ -93,18 +93,18 @@ public partial class PersonView : UserControl
 
         var names = new ItemsControl();
         body.Children.Add(names);
-        names.Bind(ItemsControl.ItemsSourceProperty, new Binding("Person.NameRows"));
-        // Each row is built in code through BuildNameRow; items that are not PersonNameRow do not
+        names.Bind(ItemsControl.ItemsSourceProperty, new Binding("Page.Names"));
+        // Each row is built in code through BuildPersonRow; items that are not PersonNameRow do not
         // match this template.
-        names.ItemTemplate = new FuncDataTemplate<PersonNameRow>((row, _) => BuildNameRow(row));
+        names.ItemTemplate = new FuncDataTemplate<PersonNameRow>((_, _) => BuildPersonRow());
 
         var empty = new TextBlock();
         body.Children.Add(empty);
         empty.Classes.Add("empty-text");
         empty.Text = Texts.Person.NoNames;
-        // "!" negates the count, so the note shows only when NameRows is empty; a null NameRows
+        // "!" negates the count, so the note shows only when Names is empty; a null Names
         // yields no value and leaves the note in its default visibility.
-        empty.Bind(Visual.IsVisibleProperty, new Binding("!Person.NameRows.Count"));
+        empty.Bind(Visual.IsVisibleProperty, new Binding("!Page.Names.Count"));
 
         return card;
     }

@@ -11,15 +11,10 @@ using Avalonia.Media;
 
 public partial class PersonView : UserControl
 {
-    public PersonView()
-    {
-        InitializeComponent();
-    }
-
     /// <summary>
     /// Builds one list row in code; every binding except the edit command resolves against the
-    /// row's own DataContext, so the item must expose Id, DisplayName, CanEdit, IsPreferred,
-    /// Summary and LifeSpan.
+    /// row's own DataContext, so the item must expose Id, Name, IsEditable, IsPreferred,
+    /// Description and Citations.
     /// </summary>
     private static Control BuildPersonRow()
     {
@@ -48,10 +43,10 @@ public partial class PersonView : UserControl
         var editButton = new Button();
         titleLine.Children.Add(editButton);
         editButton.Classes.Add("title-link");
-        editButton.Bind(Visual.IsVisibleProperty, new Binding("CanEdit"));
+        editButton.Bind(Visual.IsVisibleProperty, new Binding("IsEditable"));
         // The command lives on the enclosing UserControl's view model, not on the row item, so the
         // binding climbs to the nearest UserControl ancestor.
-        editButton.Bind(Button.CommandProperty, new Binding("DataContext.EditPersonCommand")
+        editButton.Bind(Button.CommandProperty, new Binding("DataContext.EditNameCommand")
         {
             RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor)
             {
@@ -59,26 +54,26 @@ public partial class PersonView : UserControl
             },
         });
         // An empty binding passes the row item itself as the parameter, so the command receives
-        // the person to edit.
+        // the name to edit.
         editButton.Bind(Button.CommandParameterProperty, new Binding());
         ToolTip.SetTip(editButton, Texts.Common.Edit);
-        editButton.Bind(AutomationProperties.NameProperty, new Binding("DisplayName")
+        editButton.Bind(AutomationProperties.NameProperty, new Binding("Name")
         {
             Converter = PersonViewTexts.EditName,
         });
 
         var editTitle = new TextBlock { TextWrapping = TextWrapping.Wrap };
         editTitle.Classes.Add("row-title");
-        editTitle.Bind(TextBlock.TextProperty, new Binding("DisplayName"));
+        editTitle.Bind(TextBlock.TextProperty, new Binding("Name"));
         editButton.Content = editTitle;
 
-        // Shown instead of the button when CanEdit is false; exactly one of the two titles is
+        // Shown instead of the button when IsEditable is false; exactly one of the two titles is
         // visible at a time because the bindings are negated.
         var readOnlyTitle = new SelectableTextBlock { TextWrapping = TextWrapping.Wrap };
         titleLine.Children.Add(readOnlyTitle);
         readOnlyTitle.Classes.Add("row-title");
-        readOnlyTitle.Bind(TextBlock.TextProperty, new Binding("DisplayName") { Mode = BindingMode.OneWay });
-        readOnlyTitle.Bind(Visual.IsVisibleProperty, new Binding("!CanEdit"));
+        readOnlyTitle.Bind(TextBlock.TextProperty, new Binding("Name") { Mode = BindingMode.OneWay });
+        readOnlyTitle.Bind(Visual.IsVisibleProperty, new Binding("!IsEditable"));
 
         var preferredBadge = new Border();
         titleLine.Children.Add(preferredBadge);
@@ -92,7 +87,7 @@ public partial class PersonView : UserControl
         details.Children.Add(summary);
         summary.Classes.Add("muted");
         summary.Classes.Add("small");
-        summary.Bind(TextBlock.TextProperty, new Binding("Summary"));
+        summary.Bind(TextBlock.TextProperty, new Binding("Description"));
 
         var lifeSpan = new TextBlock();
         grid.Children.Add(lifeSpan);
@@ -101,7 +96,7 @@ public partial class PersonView : UserControl
         Grid.SetColumn(lifeSpan, 1);
         lifeSpan.Classes.Add("muted");
         lifeSpan.Classes.Add("small");
-        lifeSpan.Bind(TextBlock.TextProperty, new Binding("LifeSpan"));
+        lifeSpan.Bind(TextBlock.TextProperty, new Binding("Citations"));
 
         return row;
     }

@@ -23,10 +23,10 @@ public partial class PersonView : UserControl
 	private Control BuildEventsCard()
 	{
 		var card = new Border { Classes = { "card", "person-card" } };
-		// The "collapsed" class follows IsEventsCollapsed; the info button, the view switch and
+		// The "collapsed" class follows IsCollapsed; the info button, the view switch and
 		// the rows also bind to it and hide while the card is collapsed.
-		card.BindClass("collapsed", new Binding("IsEventsCollapsed"), null);
-		card.Bind(MapHighlight.MapProperty, new Binding("Events.Map"));
+		card.BindClass("collapsed", new Binding("IsCollapsed"), null);
+		card.Bind(MapHighlight.MapProperty, new Binding("Page.Map"));
 
 		var body = new StackPanel();
 		card.Child = body;
@@ -35,9 +35,9 @@ public partial class PersonView : UserControl
 		body.Children.Add(header);
 
 		var titleText = new TextBlock { Classes = { "card-title" } };
-		titleText.Bind(TextBlock.TextProperty, new Binding("EventsTitle"));
+		titleText.Bind(TextBlock.TextProperty, new Binding("Title"));
 		var countText = new TextBlock { Classes = { "card-count" } };
-		countText.Bind(TextBlock.TextProperty, new Binding("Events.CountText"));
+		countText.Bind(TextBlock.TextProperty, new Binding("Page.EventCountText"));
 		header.Children.Add(new StackPanel
 		{
 			Orientation = Orientation.Horizontal,
@@ -53,8 +53,8 @@ public partial class PersonView : UserControl
 
 		// Add event
 		var add = new Button { Classes = { "outlined" } };
-		add.Bind(Button.CommandProperty, new Binding("Events.AddCommand"));
-		add.Bind(Visual.IsVisibleProperty, new Binding("Events.CanAdd"));
+		add.Bind(Button.CommandProperty, new Binding("Page.AddEventCommand"));
+		add.Bind(Visual.IsVisibleProperty, new Binding("Page.CanEdit"));
 		ToolTip.SetTip(add, Texts.Person.AddEventTip);
 		AutomationProperties.SetName(add, Texts.Person.AddEventTitle);
 		var addIcon = ResourceIcon("Solnolio.Icon.Plus");
@@ -69,10 +69,10 @@ public partial class PersonView : UserControl
 
 		// Which events to show, and what to show with each
 		var info = new Button { Classes = { "flat" } };
-		info.BindClass("engaged", new Binding("Events.IsInfoEngaged"), null);
+		info.BindClass("engaged", new Binding("Page.ShowsEventInfo"), null);
 		// Info and the view switch only affect the rows, so they hide with them; add and filter
 		// bind to their own conditions instead.
-		info.Bind(Visual.IsVisibleProperty, new Binding("!IsEventsCollapsed"));
+		info.Bind(Visual.IsVisibleProperty, new Binding("!IsCollapsed"));
 		ToolTip.SetTip(info, Texts.Person.EventInfoTip);
 		AutomationProperties.SetName(info, Texts.Person.EventInfo);
 		info.Flyout = LayoutMenuFlyout(new StackPanel
@@ -81,14 +81,14 @@ public partial class PersonView : UserControl
 			Children =
 			{
 				MenuHeading(Texts.Person.ShowAmongEventsHeading),
-				MenuCheckBox("Events.FamilyEventsLabel", "Events.ShowFamilyEvents", Texts.Person.FamilyEventsTip),
-				MenuCheckBox("Events.NationalEventsLabel", "Events.ShowNationalEvents", Texts.Person.NationalEventsTip),
-				MenuCheckBox("Events.GlobalEventsLabel", "Events.ShowGlobalEvents", Texts.Person.GlobalEventsTip),
-				MenuCheckBox("Events.OwnHistoricalEventsLabel", "Events.ShowOwnHistoricalEvents", Texts.Person.OwnHistoricalEventsTip),
+				MenuCheckBox("Page.FamilyEventsLabel", "Page.ShowFamilyEvents", Texts.Person.FamilyEventsTip),
+				MenuCheckBox("Page.NationalEventsLabel", "Page.ShowNationalEvents", Texts.Person.NationalEventsTip),
+				MenuCheckBox("Page.GlobalEventsLabel", "Page.ShowGlobalEvents", Texts.Person.GlobalEventsTip),
+				MenuCheckBox("Page.OwnHistoricalEventsLabel", "Page.ShowOwnHistoricalEvents", Texts.Person.OwnHistoricalEventsTip),
 				MenuSeparator(),
 				MenuHeading(Texts.Person.ShowWithEachEventHeading),
-				MenuCheckBox("Events.EventImagesLabel", "Events.ShowEventImages", Texts.Person.EventImagesTip),
-				MenuCheckBox("Events.EventDescriptionsLabel", "Events.ShowEventDescriptions", Texts.Person.EventDescriptionsTip),
+				MenuCheckBox("Page.EventImagesLabel", "Page.ShowEventImages", Texts.Person.EventImagesTip),
+				MenuCheckBox("Page.EventDescriptionsLabel", "Page.ShowEventDescriptions", Texts.Person.EventDescriptionsTip),
 				MenuSeparator(),
 			},
 		});
@@ -97,7 +97,7 @@ public partial class PersonView : UserControl
 
 		// Overview filter
 		var filter = new Button { Classes = { "flat" } };
-		filter.Bind(Visual.IsVisibleProperty, new Binding("CanFilterOverview"));
+		filter.Bind(Visual.IsVisibleProperty, new Binding("Page.IsOverview"));
 		ToolTip.SetTip(filter, Texts.Person.OverviewFilterTip);
 		// The tooltip text doubles as the accessible name because the visible label can collapse
 		// away when the header is short of room.
@@ -105,18 +105,18 @@ public partial class PersonView : UserControl
 
 		var choices = new ItemsControl
 		{
-			ItemTemplate = new FuncDataTemplate<OverviewEventChoice>((_, _) => BuildOverviewChoiceItem()),
+			ItemTemplate = this.FindResource("PersonHeaderTemplate") as IDataTemplate,
 		};
-		choices.Bind(ItemsControl.ItemsSourceProperty, new Binding("Events.OverviewChoices"));
+		choices.Bind(ItemsControl.ItemsSourceProperty, new Binding("Page.OverviewEventChoices"));
 
 		var othersSeparator = new Separator { Classes = { "menu" } };
 		// The separator and the checkbox below share one condition, so the separator never shows
 		// on its own.
-		othersSeparator.Bind(Visual.IsVisibleProperty, new Binding("Events.HasOthersEvents"));
+		othersSeparator.Bind(Visual.IsVisibleProperty, new Binding("Page.HasOthersEvents"));
 
 		var others = new CheckBox { Content = Texts.Person.OthersEvents };
-		others.Bind(ToggleButton.IsCheckedProperty, new Binding("Events.ShowOthersEvents"));
-		others.Bind(Visual.IsVisibleProperty, new Binding("Events.HasOthersEvents"));
+		others.Bind(ToggleButton.IsCheckedProperty, new Binding("Page.ShowOthersEventsOnOverview"));
+		others.Bind(Visual.IsVisibleProperty, new Binding("Page.HasOthersEvents"));
 		ToolTip.SetTip(others, Texts.Person.OthersEventsTip);
 
 		// The two commands at the bottom act on the whole list of choices, for example showing
@@ -137,8 +137,8 @@ public partial class PersonView : UserControl
 					TextWrapping = TextWrapping.Wrap,
 					Text = Texts.Person.OverviewFilterHelp,
 				},
-				MenuRow("Events.ShowAllTypesCommand", Texts.Person.ShowAllTypesTip, "Solnolio.Icon.Check", Texts.Person.ShowAllTypes),
-				MenuRow("Events.DefaultTypesCommand", Texts.Person.DefaultTypesTip, "Solnolio.Icon.Restore", Texts.Person.DefaultTypes),
+				MenuRow("Page.ShowAllOverviewEventsCommand", Texts.Person.ShowAllTypesTip, "Solnolio.Icon.Check", Texts.Person.ShowAllTypes),
+				MenuRow("Page.ShowDefaultOverviewEventsCommand", Texts.Person.DefaultTypesTip, "Solnolio.Icon.Restore", Texts.Person.DefaultTypes),
 			},
 		});
 		filter.Content = IconLabel("Solnolio.Icon.Filter", Texts.Person.Filter);
@@ -148,20 +148,20 @@ public partial class PersonView : UserControl
 		var viewSwitch = new ListBox
 		{
 			Classes = { "segmented" },
-			ItemsPanel = new FuncTemplate<Panel?>(() => BuildViewChoicePanel()),
-			ItemTemplate = new FuncDataTemplate<EventViewChoice>((_, _) => BuildViewChoiceItem()),
+			ItemsPanel = this.FindResource("PersonItemsPanel") as ITemplate<Panel?>,
+			ItemTemplate = this.FindResource("PersonItemTemplate") as IDataTemplate,
 		};
-		viewSwitch.Bind(ItemsControl.ItemsSourceProperty, new Binding("Events.ViewChoices"));
-		// The selection is two-way through SelectedViewChoice, and that choice is what decides
-		// Events.IsTimeline for the rows below.
-		viewSwitch.Bind(SelectingItemsControl.SelectedItemProperty, new Binding("Events.SelectedViewChoice"));
-		viewSwitch.Bind(Visual.IsVisibleProperty, new Binding("!IsEventsCollapsed"));
+		viewSwitch.Bind(ItemsControl.ItemsSourceProperty, new Binding("Page.EventViews"));
+		// The selection is two-way through EventView, and that choice is what decides
+		// Page.IsTimeline for the rows below.
+		viewSwitch.Bind(SelectingItemsControl.SelectedItemProperty, new Binding("Page.EventView"));
+		viewSwitch.Bind(Visual.IsVisibleProperty, new Binding("!IsCollapsed"));
 		AutomationProperties.SetName(viewSwitch, Texts.Person.TableOrTimeline);
 		header.Children.Add(viewSwitch);
 
 		// Event rows
 		var rows = new StackPanel();
-		rows.Bind(Visual.IsVisibleProperty, new Binding("!IsEventsCollapsed"));
+		rows.Bind(Visual.IsVisibleProperty, new Binding("!IsCollapsed"));
 		Motion.SetReveal(rows, MotionKind.Down);
 		body.Children.Add(rows);
 
@@ -169,10 +169,10 @@ public partial class PersonView : UserControl
 		{
 			ItemTemplate = new FuncDataTemplate<PersonEventRow>((_, _) => BuildEventTableRow()),
 		};
-		table.Bind(ItemsControl.ItemsSourceProperty, new Binding("Events.Rows"));
-		// The table and the timeline share Events.Rows, and exactly one of them is visible at a
-		// time, chosen by Events.IsTimeline.
-		table.Bind(Visual.IsVisibleProperty, new Binding("!Events.IsTimeline"));
+		table.Bind(ItemsControl.ItemsSourceProperty, new Binding("Page.Events"));
+		// The table and the timeline share Page.Events, and exactly one of them is visible at a
+		// time, chosen by Page.IsTimeline.
+		table.Bind(Visual.IsVisibleProperty, new Binding("!Page.IsTimeline"));
 		// Marks the table as one shared scope for TableRowPanel, so that every row built by
 		// BuildEventTableRow is laid out within the same scope.
 		TableRowPanel.SetIsSharedScope(table, true);
@@ -183,25 +183,25 @@ public partial class PersonView : UserControl
 			Classes = { "timeline" },
 			ItemTemplate = new FuncDataTemplate<PersonEventRow>((_, _) => BuildEventTimelineRow()),
 		};
-		timeline.Bind(ItemsControl.ItemsSourceProperty, new Binding("Events.Rows"));
-		timeline.Bind(Visual.IsVisibleProperty, new Binding("Events.IsTimeline"));
+		timeline.Bind(ItemsControl.ItemsSourceProperty, new Binding("Page.Events"));
+		timeline.Bind(Visual.IsVisibleProperty, new Binding("Page.IsTimeline"));
 		rows.Children.Add(timeline);
 
 		var empty = new TextBlock { Classes = { "empty-text" } };
-		empty.Bind(TextBlock.TextProperty, new Binding("Events.EmptyText"));
+		empty.Bind(TextBlock.TextProperty, new Binding("Page.EventsEmptyText"));
 		// The binding negates the row count, so 0 reads as false and shows the empty text; any
 		// other count hides it.
-		empty.Bind(Visual.IsVisibleProperty, new Binding("!Events.Rows.Count"));
+		empty.Bind(Visual.IsVisibleProperty, new Binding("!Page.Events.Count"));
 		rows.Children.Add(empty);
 
 		var more = new Button { Classes = { "link", "events-more" } };
-		more.Bind(Button.CommandProperty, new Binding("Events.OpenEventsTabCommand"));
-		// The link appears only while Events.HasMore is true, which sends the user to the events
+		more.Bind(Button.CommandProperty, new Binding("Page.ShowEventsTabCommand"));
+		// The link appears only while Page.HasHiddenEvents is true, which sends the user to the events
 		// tab for the rows not listed here.
-		more.Bind(Visual.IsVisibleProperty, new Binding("Events.HasMore"));
+		more.Bind(Visual.IsVisibleProperty, new Binding("Page.HasHiddenEvents"));
 		ToolTip.SetTip(more, Texts.Person.OpenEventsTabTip);
 		var moreText = new TextBlock { Classes = { "small" } };
-		moreText.Bind(TextBlock.TextProperty, new Binding("Events.MoreText"));
+		moreText.Bind(TextBlock.TextProperty, new Binding("Page.HiddenEventsText"));
 		more.Content = moreText;
 		rows.Children.Add(more);
 

@@ -12,18 +12,12 @@ using Avalonia.Platform.Storage;
 using Avalonia.Styling;
 using Solnolio.Core.Localization;
 using Solnolio.UI.Controls;
-using Solnolio.UI.Stats;
 using Solnolio.UI.ViewModels;
 
 namespace Solnolio.UI.Views;
 
 public partial class PersonView : UserControl
 {
-    public PersonView()
-    {
-        InitializeComponent();
-    }
-
     /// <summary>
     /// Builds one source row: its title (as edit link, expander or plain text),
     /// an optional detail line, the external link button, the cited facts and
@@ -47,7 +41,7 @@ public partial class PersonView : UserControl
         };
         // Exactly one of the three title forms is meant to show, chosen by IsCited, HasCitations
         // or IsPlain. The row's other bindings do not enforce that only one is true.
-        editCitation.Bind(Visual.IsVisibleProperty, new Binding("IsCited"));
+        editCitation.Bind(Visual.IsVisibleProperty, new Binding("IsEditable"));
         // All three title forms carry the fact keys, so highlighting works whichever form is
         // visible.
         editCitation.Bind(FactHighlight.KeysProperty, new Binding("FactKeys"));
@@ -58,7 +52,7 @@ public partial class PersonView : UserControl
         {
             RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(UserControl) },
         });
-        editCitation.Bind(Button.CommandParameterProperty, new Binding("CitationId"));
+        editCitation.Bind(Button.CommandParameterProperty, new Binding("Single"));
         ToolTip.SetTip(editCitation, Texts.Person.EditCitationTip);
         editCitation.Bind(AutomationProperties.NameProperty, new Binding("Title") { Converter = PersonViewTexts.EditCitationOf });
         editCitation.Content = RowTitle();
@@ -68,8 +62,8 @@ public partial class PersonView : UserControl
             Classes = { "title-link" },
             HorizontalAlignment = HorizontalAlignment.Left,
         };
-        toggleCitations.Bind(Visual.IsVisibleProperty, new Binding("HasCitations"));
-        toggleCitations.Bind(Button.CommandProperty, new Binding("ToggleCitationsCommand"));
+        toggleCitations.Bind(Visual.IsVisibleProperty, new Binding("HasSeveral"));
+        toggleCitations.Bind(Button.CommandProperty, new Binding("ToggleCommand"));
         toggleCitations.Bind(FactHighlight.KeysProperty, new Binding("FactKeys"));
         ToolTip.SetTip(toggleCitations, Texts.Person.ToggleCitationsTip);
         toggleCitations.Bind(AutomationProperties.NameProperty, new Binding("Title") { Converter = PersonViewTexts.ToggleCitationsOf });
@@ -92,7 +86,7 @@ public partial class PersonView : UserControl
         };
 
         var plainTitle = RowTitle();
-        plainTitle.Bind(Visual.IsVisibleProperty, new Binding("IsPlain"));
+        plainTitle.Bind(Visual.IsVisibleProperty, new Binding("HasPlainTitle"));
         plainTitle.HorizontalAlignment = HorizontalAlignment.Left;
         plainTitle.Bind(FactHighlight.KeysProperty, new Binding("FactKeys"));
 
@@ -108,9 +102,9 @@ public partial class PersonView : UserControl
             VerticalAlignment = VerticalAlignment.Center,
         };
         Grid.SetColumn(openLink, 1);
-        openLink.Bind(Visual.IsVisibleProperty, new Binding("HasCitationLink"));
-        openLink.Click += OnOpenCitationLink;
-        openLink.Bind(ToolTip.TipProperty, new Binding("CitationLink.Url"));
+        openLink.Bind(Visual.IsVisibleProperty, new Binding("HasLinks"));
+        openLink.Click += OnWebLinkClick;
+        openLink.Bind(ToolTip.TipProperty, new Binding("Linked.LinkTip"));
         openLink.Bind(AutomationProperties.NameProperty, new Binding("Title") { Converter = PersonViewTexts.OpenCitationLinkOf });
         var external = new Icon { Size = 14 };
         external.SetValue(Icon.DataProperty, this.FindResource("Solnolio.Icon.External"));
@@ -118,8 +112,8 @@ public partial class PersonView : UserControl
 
         var cited = new TextBlock { Classes = { "small", "cited" } };
         Grid.SetColumn(cited, 2);
-        cited.Bind(TextBlock.TextProperty, new Binding("CitedFacts"));
-        cited.Bind(ToolTip.TipProperty, new Binding("CitedFactsTip"));
+        cited.Bind(TextBlock.TextProperty, new Binding("Summary"));
+        cited.Bind(ToolTip.TipProperty, new Binding("SummaryTip"));
 
         var header = new Grid { ColumnSpacing = 8 };
         header.ColumnDefinitions.Add(new ColumnDefinition(1, GridUnitType.Star));
@@ -140,27 +134,12 @@ public partial class PersonView : UserControl
         citations.Bind(Visual.IsVisibleProperty, new Binding("IsExpanded"));
         // Every citation item gets a freshly built row. The template ignores both the item and its
         // parent.
-        citations.ItemTemplate = new FuncDataTemplate<PersonSourceRow>((_, _) => BuildCitationRow());
+        citations.ItemTemplate = new FuncDataTemplate<PersonSourceRow>((_, _) => BuildSourceCitation());
 
         return new Border
         {
             Classes = { "person-row" },
             Child = new StackPanel { Children = { header, citations } },
         };
-    }
-
-    /// <summary>
-    /// This is async void because it is an event handler. An exception from the awaited call is
-    /// raised on the UI thread, not returned to the caller.
-    /// </summary>
-    private async void OnOpenCitationLink(object? sender, RoutedEventArgs e)
-    {
-        // Both the row and the view model are read when the click happens, not when the row is
-        // built, since templated rows are reused for other items. A row with no citation id, or a
-        // view with no person loaded, does nothing.
-        if (sender is not Control { DataContext: PersonSourceRow { CitationId: string id } }
-            || DataContext is not PersonViewModel { Person: { } person })
-            return;
-        await StorageHandlers.OpenCitationLinkAsync(this, person.CitationLinkOf(id));
     }
 }

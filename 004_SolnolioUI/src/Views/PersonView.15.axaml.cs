@@ -9,7 +9,6 @@ using Avalonia.Media;
 using Solnolio.Core.Localization;
 using CommunityToolkit.Mvvm.DependencyInjection;
 using Solnolio.Core;
-using Solnolio.Core.Infrastructure;
 using Solnolio.UI.Controls;
 using Solnolio.UI.ViewModels;
 
@@ -17,8 +16,6 @@ namespace Solnolio.UI.Views;
 
 public partial class PersonView : UserControl
 {
-    public PersonView() => InitializeComponent();
-
     /// <summary>
     /// Builds one citation row; bindings are relative to the row's DataContext (a citation item),
     /// so the grid must be placed where that context is inherited.
@@ -67,9 +64,9 @@ public partial class PersonView : UserControl
         var detailsText = new TextBlock { TextWrapping = TextWrapping.Wrap };
         detailsText.Classes.Add("muted");
         detailsText.Classes.Add("small");
-        detailsText.Bind(TextBlock.TextProperty, new Binding("Details"));
-        // Hidden when Details is null; an empty string still leaves the block visible.
-        detailsText.Bind(IsVisibleProperty, new Binding("Details") { Converter = ObjectConverters.IsNotNull });
+        detailsText.Bind(TextBlock.TextProperty, new Binding("SupportsLine"));
+        // Hidden when SupportsLine is null; an empty string still leaves the block visible.
+        detailsText.Bind(IsVisibleProperty, new Binding("SupportsLine") { Converter = ObjectConverters.IsNotNull });
         titleStack.Children.Add(detailsText);
 
         var linkButton = new Button { VerticalAlignment = VerticalAlignment.Center };
@@ -77,11 +74,11 @@ public partial class PersonView : UserControl
         linkButton.Classes.Add("flat");
         linkButton.Classes.Add("square");
         linkButton.Classes.Add("row-edit");
-        linkButton.Bind(IsVisibleProperty, new Binding("HasLink"));
+        linkButton.Bind(IsVisibleProperty, new Binding("HasLinks"));
         // Opening the link goes through a click handler, not a command, so it needs no view-model
         // command.
-        linkButton.Click += OnOpenCitationLink;
-        linkButton.Bind(ToolTip.TipProperty, new Binding("Link"));
+        linkButton.Click += OnWebLinkClick;
+        linkButton.Bind(ToolTip.TipProperty, new Binding("LinkTip"));
         linkButton.Bind(AutomationProperties.NameProperty, new Binding("Title") { Converter = PersonViewTexts.OpenCitationLink });
         var linkIcon = new Icon { Size = 14 };
         // The icon resource is looked up once at build time; the row needs a resource scope that
@@ -94,8 +91,8 @@ public partial class PersonView : UserControl
         Grid.SetColumn(citedText, 2);
         citedText.Classes.Add("small");
         citedText.Classes.Add("cited");
-        citedText.Bind(TextBlock.TextProperty, new Binding("CitedFacts"));
-        citedText.Bind(ToolTip.TipProperty, new Binding("SupportedFacts") { Converter = PersonViewTexts.Supports });
+        citedText.Bind(TextBlock.TextProperty, new Binding("Label"));
+        citedText.Bind(ToolTip.TipProperty, new Binding("Supports") { Converter = PersonViewTexts.Supports });
         grid.Children.Add(citedText);
 
         return grid;

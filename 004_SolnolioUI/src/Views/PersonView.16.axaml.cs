@@ -51,7 +51,7 @@ public partial class PersonView : UserControl
         titleRow.Children.Add(count);
         count.Classes.Add("card-count");
         // StringFormat wraps the count in brackets, e.g. a NoteCount of 3 shows "(3)".
-        count.Bind(TextBlock.TextProperty, new Binding("Person.Summary.NoteCount") { StringFormat = "({0})" });
+        count.Bind(TextBlock.TextProperty, new Binding("Page.Counts.Notes") { StringFormat = "({0})" });
 
         var collapseToggle = new ContentControl();
         titleRow.Children.Add(collapseToggle);
@@ -63,9 +63,9 @@ public partial class PersonView : UserControl
         var addButton = new Button();
         header.Children.Add(addButton);
         addButton.Classes.Add("outlined");
-        addButton.Bind(Button.CommandProperty, new Binding("Person.AddNoteCommand"));
+        addButton.Bind(Button.CommandProperty, new Binding("Page.AddNoteCommand"));
         // Hidden rather than disabled when the person can't be edited.
-        addButton.Bind(Visual.IsVisibleProperty, new Binding("Person.CanEdit"));
+        addButton.Bind(Visual.IsVisibleProperty, new Binding("Page.CanEdit"));
         ToolTip.SetTip(addButton, Texts.Person.AddNoteTip);
         // The button's visible text can collapse away, so the automation name keeps it labelled
         // for screen readers.
@@ -93,7 +93,7 @@ public partial class PersonView : UserControl
 
         var notes = new ItemsControl();
         body.Children.Add(notes);
-        notes.Bind(ItemsControl.ItemsSourceProperty, new Binding("Person.Notes"));
+        notes.Bind(ItemsControl.ItemsSourceProperty, new Binding("Page.Notes"));
         notes.ItemTemplate = new FuncDataTemplate<PersonNoteRow>((_, _) => BuildNoteRow());
 
         var emptyText = new TextBlock();
@@ -102,7 +102,7 @@ public partial class PersonView : UserControl
         emptyText.Text = Texts.Person.NoNotes;
         // The "!" turns Count into a boolean: zero notes gives true and shows the message, any
         // other count hides it.
-        emptyText.Bind(Visual.IsVisibleProperty, new Binding("!Person.Notes.Count"));
+        emptyText.Bind(Visual.IsVisibleProperty, new Binding("!Page.Notes.Count"));
 
         return card;
     }

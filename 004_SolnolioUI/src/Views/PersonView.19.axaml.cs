@@ -12,11 +12,6 @@ namespace Solnolio.UI.Views;
 
 public partial class PersonView : UserControl
 {
-    public PersonView()
-    {
-        InitializeComponent();
-    }
-
     private static Control BuildItemText()
     {
         return new TextBlock
@@ -25,7 +20,7 @@ public partial class PersonView : UserControl
         };
     }
 
-    private static Control BuildOnlineSearchRow()
+    internal static Control BuildOnlineSearchChoiceRow()
     {
         var row = new Grid
         {
@@ -48,7 +43,7 @@ public partial class PersonView : UserControl
             VerticalAlignment = VerticalAlignment.Center,
             ItemTemplate = new FuncDataTemplate<TreeOption>((_, _) => BuildTreeOptionText()),
             [!ItemsControl.ItemsSourceProperty] = new Binding("Options"),
-            [!ComboBox.SelectedItemProperty] = new Binding("SelectedOption"),
+            [!ComboBox.SelectedItemProperty] = new Binding("Selected"),
             [!AutomationProperties.NameProperty] = new Binding("Label")
         };
         // Column 0 (28 px) is left empty as an indent; the label sits in column 1 and the

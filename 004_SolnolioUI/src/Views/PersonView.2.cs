@@ -13,7 +13,7 @@ public partial class PersonView : UserControl
     /// Builds the person card; every binding is relative, so the card takes whatever DataContext it
     /// inherits and needs Title, IsCollapsed and Sources on it.
     /// </summary>
-    private Border BuildPersonCard()
+    private Border BuildSourcesCard()
     {
         var card = new Border();
         card.Classes.Add("card");
@@ -42,7 +42,7 @@ public partial class PersonView : UserControl
         var count = new TextBlock();
         header.Children.Add(count);
         count.Classes.Add("card-count");
-        count.Bind(TextBlock.TextProperty, new Binding("Sources.Citations.Count") { StringFormat = "({0})" });
+        count.Bind(TextBlock.TextProperty, new Binding("Page.Counts.Sources") { StringFormat = "({0})" });
 
         var collapse = new ContentControl();
         header.Children.Add(collapse);
@@ -57,18 +57,18 @@ public partial class PersonView : UserControl
 
         var groups = new ItemsControl();
         sources.Children.Add(groups);
-        groups.Bind(ItemsControl.ItemsSourceProperty, new Binding("Sources.Groups"));
+        groups.Bind(ItemsControl.ItemsSourceProperty, new Binding("Page.Sources"));
         // Each group's grid columns share their widths across all groups, so rows line up from one
         // source to the next.
         Grid.SetIsSharedSizeScope(groups, true);
-        groups.ItemTemplate = new FuncDataTemplate<PersonSourceGroup>((_, _) => BuildSourceGroup());
+        groups.ItemTemplate = new FuncDataTemplate<PersonSourceGroup>((_, _) => BuildSourceRow());
 
         var empty = new TextBlock();
         sources.Children.Add(empty);
         empty.Classes.Add("empty-text");
         empty.Text = Solnolio.Core.Localization.Texts.Person.NothingCited;
         // A Count of zero negates to true, so the note shows only when there are no groups.
-        empty.Bind(Visual.IsVisibleProperty, new Binding("!Sources.Groups.Count"));
+        empty.Bind(Visual.IsVisibleProperty, new Binding("!Page.Sources.Count"));
 
         return card;
     }

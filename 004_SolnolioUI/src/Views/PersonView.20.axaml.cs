@@ -12,11 +12,6 @@ namespace Solnolio.UI.Views;
 
 public partial class PersonView : UserControl
 {
-    public PersonView()
-    {
-        InitializeComponent();
-    }
-
     // One row of the online search field list: include checkbox, label with hint, editable value.
     internal static Control BuildOnlineSearchRow()
     {
@@ -34,12 +29,12 @@ public partial class PersonView : UserControl
         {
             VerticalAlignment = VerticalAlignment.Center
         };
-        includeBox.Bind(ToggleButton.IsCheckedProperty, new Binding("IsIncluded"));
-        includeBox.Bind(InputElement.IsEnabledProperty, new Binding("CanToggle"));
+        includeBox.Bind(ToggleButton.IsCheckedProperty, new Binding("IsChecked"));
+        includeBox.Bind(InputElement.IsEnabledProperty, new Binding("CanTick"));
         // A hidden checkbox still leaves its 28px column, so labels stay aligned across rows.
-        includeBox.Bind(Visual.IsVisibleProperty, new Binding("IsToggleVisible"));
+        includeBox.Bind(Visual.IsVisibleProperty, new Binding("IsPersonFact"));
         // The checkbox has no text of its own, so it takes its accessible name from the label.
-        includeBox.Bind(AutomationProperties.NameProperty, new Binding("Label"));
+        includeBox.Bind(AutomationProperties.NameProperty, new Binding("Fact"));
         row.Children.Add(includeBox);
 
         var labelPanel = new StackPanel
@@ -53,7 +48,7 @@ public partial class PersonView : UserControl
         {
             TextWrapping = TextWrapping.Wrap
         };
-        label.Bind(TextBlock.TextProperty, new Binding("Label"));
+        label.Bind(TextBlock.TextProperty, new Binding("Fact"));
         labelPanel.Children.Add(label);
 
         var hint = new TextBlock
@@ -62,8 +57,8 @@ public partial class PersonView : UserControl
         };
         hint.Classes.Add("muted");
         hint.Classes.Add("small");
-        hint.Bind(TextBlock.TextProperty, new Binding("Hint"));
-        hint.Bind(Visual.IsVisibleProperty, new Binding("HasHint"));
+        hint.Bind(TextBlock.TextProperty, new Binding("Field"));
+        hint.Bind(Visual.IsVisibleProperty, new Binding("HasField"));
         labelPanel.Children.Add(hint);
 
         var valueBox = new TextBox
@@ -73,7 +68,7 @@ public partial class PersonView : UserControl
         Grid.SetColumn(valueBox, 2);
         valueBox.Bind(TextBox.TextProperty, new Binding("Value"));
         valueBox.Bind(InputElement.IsEnabledProperty, new Binding("HasValue"));
-        valueBox.Bind(AutomationProperties.NameProperty, new Binding("Label"));
+        valueBox.Bind(AutomationProperties.NameProperty, new Binding("Fact"));
         row.Children.Add(valueBox);
 
         return row;

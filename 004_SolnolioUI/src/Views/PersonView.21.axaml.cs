@@ -16,7 +16,7 @@ public partial class PersonView : UserControl
     /// Builds the card by code; every binding path resolves against the card's DataContext, so the
     /// view model must expose IsCollapsed, Title and a Research object.
     /// </summary>
-    private Control BuildPersonCard()
+    private Control BuildTasksCard()
     {
         var card = new Border();
         card.Classes.Add("card");
@@ -50,7 +50,7 @@ public partial class PersonView : UserControl
         count.Classes.Add("card-count");
         // The header count uses AllTasks while the list below binds Tasks, so the number can
         // differ from the rows shown.
-        count.Bind(TextBlock.TextProperty, new Binding("Research.AllTasks.Count") { StringFormat = "({0})" });
+        count.Bind(TextBlock.TextProperty, new Binding("Page.Counts.Tasks") { StringFormat = "({0})" });
 
         var collapse = new ContentControl();
         titleRow.Children.Add(collapse);
@@ -62,8 +62,8 @@ public partial class PersonView : UserControl
         var addTask = new Button();
         header.Children.Add(addTask);
         addTask.Classes.Add("outlined");
-        addTask.Bind(Button.CommandProperty, new Binding("Research.AddTaskCommand"));
-        addTask.Bind(Visual.IsVisibleProperty, new Binding("Research.CanAddTask"));
+        addTask.Bind(Button.CommandProperty, new Binding("Page.AddTaskCommand"));
+        addTask.Bind(Visual.IsVisibleProperty, new Binding("Page.CanEditTasks"));
         ToolTip.SetTip(addTask, Texts.Person.AddTaskTip);
         AutomationProperties.SetName(addTask, Texts.Person.AddResearchTask);
 
@@ -89,7 +89,7 @@ public partial class PersonView : UserControl
 
         var tasks = new ItemsControl();
         section.Children.Add(tasks);
-        tasks.Bind(ItemsControl.ItemsSourceProperty, new Binding("Research.Tasks"));
+        tasks.Bind(ItemsControl.ItemsSourceProperty, new Binding("Page.Tasks"));
         // The template ignores the item and the parent; each row gets its data through the
         // DataContext the ItemsControl assigns.
         tasks.ItemTemplate = new FuncDataTemplate<PersonTaskRow>((_, _) => BuildTaskRow());
@@ -99,13 +99,13 @@ public partial class PersonView : UserControl
         noTasks.Classes.Add("empty-text");
         noTasks.Text = Texts.Person.NoTasks;
         // The "!" negation turns a count of 0 into true, so the note shows only when
-        // Research.Tasks is empty and hides as soon as one task exists.
-        noTasks.Bind(Visual.IsVisibleProperty, new Binding("!Research.Tasks.Count"));
+        // Page.Tasks is empty and hides as soon as one task exists.
+        noTasks.Bind(Visual.IsVisibleProperty, new Binding("!Page.Tasks.Count"));
 
         var suggestions = new Border();
         section.Children.Add(suggestions);
         suggestions.Classes.Add("suggestions");
-        suggestions.Bind(Visual.IsVisibleProperty, new Binding("Research.HasSuggestions"));
+        suggestions.Bind(Visual.IsVisibleProperty, new Binding("Page.HasSuggestions"));
 
         var suggestionsBody = new StackPanel();
         suggestions.Child = suggestionsBody;
@@ -114,12 +114,12 @@ public partial class PersonView : UserControl
         suggestionsBody.Children.Add(toggle);
         toggle.Classes.Add("flat");
         toggle.Classes.Add("suggestions-toggle");
-        toggle.Bind(Button.CommandProperty, new Binding("Research.ToggleSuggestionsCommand"));
+        toggle.Bind(Button.CommandProperty, new Binding("Page.ToggleSuggestionsCommand"));
         toggle.HorizontalAlignment = HorizontalAlignment.Left;
         ToolTip.SetTip(toggle, Texts.Person.SuggestionsTip);
         // The accessible name comes from the header text passed through a converter, so screen
         // readers hear a label that follows the current suggestions header.
-        toggle.Bind(AutomationProperties.NameProperty, new Binding("Research.SuggestionsHeader")
+        toggle.Bind(AutomationProperties.NameProperty, new Binding("Page.SuggestionsText")
         {
             Converter = PersonViewTexts.ToggleSuggestions
         });
@@ -133,26 +133,26 @@ public partial class PersonView : UserControl
         toggleContent.Children.Add(expandedIcon);
         expandedIcon.SetValue(Icon.DataProperty, this.FindResource("Solnolio.Icon.ChevronDown"));
         expandedIcon.Size = 14;
-        expandedIcon.Bind(Visual.IsVisibleProperty, new Binding("Research.SuggestionsExpanded"));
+        expandedIcon.Bind(Visual.IsVisibleProperty, new Binding("Page.ShowSuggestions"));
 
         var collapsedIcon = new Icon();
         toggleContent.Children.Add(collapsedIcon);
         collapsedIcon.SetValue(Icon.DataProperty, this.FindResource("Solnolio.Icon.ChevronRight"));
         collapsedIcon.Size = 14;
-        collapsedIcon.Bind(Visual.IsVisibleProperty, new Binding("!Research.SuggestionsExpanded"));
+        collapsedIcon.Bind(Visual.IsVisibleProperty, new Binding("!Page.ShowSuggestions"));
 
         var eyebrow = new TextBlock();
         toggleContent.Children.Add(eyebrow);
         eyebrow.Classes.Add("eyebrow");
-        eyebrow.Bind(TextBlock.TextProperty, new Binding("Research.SuggestionsHeader"));
+        eyebrow.Bind(TextBlock.TextProperty, new Binding("Page.SuggestionsText"));
         eyebrow.VerticalAlignment = VerticalAlignment.Center;
 
         var suggestionList = new ItemsControl();
         suggestionsBody.Children.Add(suggestionList);
-        suggestionList.Bind(ItemsControl.ItemsSourceProperty, new Binding("Research.Suggestions"));
+        suggestionList.Bind(ItemsControl.ItemsSourceProperty, new Binding("Page.Suggestions"));
         // The list and the chevron share SuggestionsExpanded; the toggle button itself stays
         // visible whenever HasSuggestions is true.
-        suggestionList.Bind(Visual.IsVisibleProperty, new Binding("Research.SuggestionsExpanded"));
+        suggestionList.Bind(Visual.IsVisibleProperty, new Binding("Page.ShowSuggestions"));
         suggestionList.ItemTemplate = new FuncDataTemplate<ResearchSuggestionRow>((_, _) => BuildSuggestionRow());
 
         return card;

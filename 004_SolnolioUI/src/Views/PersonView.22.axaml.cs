@@ -18,7 +18,7 @@ public partial class PersonView : UserControl
         var row = new Button();
         row.Classes.Add("menu-row");
         row.Classes.Add("person-task");
-        row.Bind(Button.CommandProperty, ViewModelBinding("OpenTaskCommand"));
+        row.Bind(Button.CommandProperty, ViewModelBinding("EditTaskCommand"));
         // An empty Binding passes the row's own DataContext, the task, as the command parameter.
         row.Bind(Button.CommandParameterProperty, new Binding());
         ToolTip.SetTip(row, Texts.Person.OpenTaskTip);
@@ -50,7 +50,7 @@ public partial class PersonView : UserControl
         // stays in column 2.
         resolved.Bind(Visual.IsVisibleProperty, new Binding("LooksResolved"));
         resolved.VerticalAlignment = VerticalAlignment.Center;
-        resolved.Bind(Button.CommandProperty, ViewModelBinding("ResolveTaskCommand"));
+        resolved.Bind(Button.CommandProperty, ViewModelBinding("CloseResolvedTaskCommand"));
         resolved.Bind(Button.CommandParameterProperty, new Binding());
         ToolTip.SetTip(resolved, Texts.Person.LooksResolvedTip);
         resolved.Bind(AutomationProperties.NameProperty, new Binding("Title") { Converter = PersonViewTexts.LooksResolved });
@@ -66,7 +66,7 @@ public partial class PersonView : UserControl
         badge.BindClass("open", new Binding("!IsDone"), null);
         badge.VerticalAlignment = VerticalAlignment.Center;
         var status = new TextBlock();
-        status.Bind(TextBlock.TextProperty, new Binding("StatusText"));
+        status.Bind(TextBlock.TextProperty, new Binding("Status"));
         badge.Child = status;
         grid.Children.Add(badge);
 

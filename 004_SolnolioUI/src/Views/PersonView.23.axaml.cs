@@ -13,16 +13,16 @@ public partial class PersonView : UserControl
 {
     /// <summary>
     /// These paths resolve against each row's DataContext, the suggestion item itself, so the item
-    /// type must expose Label and Description.
+    /// type must expose Label and Title.
     /// </summary>
     private const string SuggestionTextPath = "Label";
-    private const string SuggestionDetailPath = "Description";
+    private const string SuggestionDetailPath = "Title";
     /// <summary>
     /// These two and the command paths resolve against the nearest UserControl's DataContext
     /// through ViewModelBinding, not against the suggestion.
     /// </summary>
     private const string CanEditPath = "CanEdit";
-    private const string AddSuggestionCommandPath = "AddSuggestionCommand";
+    private const string AddSuggestionCommandPath = "MakeSuggestionTaskCommand";
     private const string DismissSuggestionCommandPath = "DismissSuggestionCommand";
 
     /// <summary>Builds one suggestion row: its text, an add button and a dismiss button.</summary>
@@ -92,18 +92,4 @@ public partial class PersonView : UserControl
 
         return row;
     }
-
-    /// <summary>
-    /// Climbs to the nearest UserControl ancestor and reads its DataContext, reaching the page view
-    /// model from inside an item row. Until the row is attached under a UserControl the binding has
-    /// no source.
-    /// </summary>
-    private static Binding ViewModelBinding(string path) =>
-        new Binding("DataContext." + path)
-        {
-            RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor)
-            {
-                AncestorType = typeof(UserControl),
-            },
-        };
 }

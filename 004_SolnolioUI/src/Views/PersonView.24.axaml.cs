@@ -18,9 +18,9 @@ public partial class PersonView : UserControl
     private Border BuildLinkedCard()
     {
         var card = new Border { Classes = { "card", "person-card" } };
-        // The "collapsed" class and the media panel's visibility both follow IsManuallyCollapsed,
+        // The "collapsed" class and the media panel's visibility both follow IsCollapsed,
         // so the header styling and the hidden body stay in step.
-        card.BindClass("collapsed", new Binding("IsManuallyCollapsed"), null);
+        card.BindClass("collapsed", new Binding("IsCollapsed"), null);
 
         var titleRow = new StackPanel { Orientation = Orientation.Horizontal, Spacing = 6 };
 
@@ -34,11 +34,11 @@ public partial class PersonView : UserControl
         titleRow.Children.Add(grip);
 
         var title = new TextBlock { Classes = { "card-title" } };
-        title.Bind(TextBlock.TextProperty, new Binding("Tag"));
+        title.Bind(TextBlock.TextProperty, new Binding("Title"));
         titleRow.Children.Add(title);
 
         var count = new TextBlock { Classes = { "card-count" } };
-        count.Bind(TextBlock.TextProperty, new Binding("Entry.Media.Count") { StringFormat = "({0})" });
+        count.Bind(TextBlock.TextProperty, new Binding("Page.Media.Count") { StringFormat = "({0})" });
         titleRow.Children.Add(count);
 
         var collapse = new ContentControl
@@ -50,28 +50,28 @@ public partial class PersonView : UserControl
 
         var header = new HeaderBar { Classes = { "card-header" } };
         header.Children.Add(titleRow);
-        header.Children.Add(ActionButton("Entry.Media.LinkMediaCommand", Texts.Person.LinkMediaTip,
+        header.Children.Add(ActionButton("Page.Media.LinkExistingCommand", Texts.Person.LinkMediaTip,
             Texts.Person.LinkMedia, "Solnolio.Icon.Link", Texts.Person.LinkButton));
-        header.Children.Add(ActionButton("Entry.Media.ImportMediaCommand", Texts.Person.ImportMediaTip,
+        header.Children.Add(ActionButton("Page.Media.ImportCommand", Texts.Person.ImportMediaTip,
             Texts.Person.ImportMedia, "Solnolio.Icon.Import", Texts.Common.Import));
 
         var media = new StackPanel();
-        media.Bind(Visual.IsVisibleProperty, new Binding("!IsManuallyCollapsed"));
+        media.Bind(Visual.IsVisibleProperty, new Binding("!IsCollapsed"));
         Motion.SetReveal(media, MotionKind.Down);
 
         var strip = new Panel { Classes = { "card-media" } };
         // The strip and the empty note bind to opposite values of Entry.Media.IsEmpty, so exactly
         // one of them shows at a time.
-        strip.Bind(Visual.IsVisibleProperty, new Binding("!Entry.Media.IsEmpty"));
+        strip.Bind(Visual.IsVisibleProperty, new Binding("!Page.Media.IsEmpty"));
         var linked = new LinkedMediaStrip();
         // The strip gets Entry.Media as its own DataContext, so paths inside it resolve against
         // the media collection, not the person.
-        linked.Bind(StyledElement.DataContextProperty, new Binding("Entry.Media"));
+        linked.Bind(StyledElement.DataContextProperty, new Binding("Page.Media"));
         strip.Children.Add(linked);
         media.Children.Add(strip);
 
         var empty = new TextBlock { Classes = { "empty-text" }, Text = Texts.Media.NoMediaLinked };
-        empty.Bind(Visual.IsVisibleProperty, new Binding("Entry.Media.IsEmpty"));
+        empty.Bind(Visual.IsVisibleProperty, new Binding("Page.Media.IsEmpty"));
         media.Children.Add(empty);
 
         card.Child = new StackPanel { Children = { header, media } };
@@ -84,7 +84,7 @@ public partial class PersonView : UserControl
         button.Bind(Button.CommandProperty, new Binding(commandPath));
         // Both the link and import buttons hide together, because visibility is always taken from
         // CanLink whatever command path is passed in.
-        button.Bind(Visual.IsVisibleProperty, new Binding("Entry.Media.CanLink"));
+        button.Bind(Visual.IsVisibleProperty, new Binding("Page.Media.CanEdit"));
         ToolTip.SetTip(button, tip);
         AutomationProperties.SetName(button, name);
 

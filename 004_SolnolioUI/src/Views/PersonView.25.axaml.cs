@@ -1,4 +1,5 @@
 using Avalonia.Automation;
+using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
 using Avalonia.Controls.Templates;
@@ -48,7 +49,7 @@ public partial class PersonView : UserControl
         titleRow.Children.Add(collapse);
 
         var pathToggle = new ToggleButton { Classes = { "flat" } };
-        pathToggle.Bind(ToggleButton.IsCheckedProperty, new Binding("Person.Path.IsOpen"));
+        pathToggle.Bind(ToggleButton.IsCheckedProperty, new Binding("Page.Map.ShowPath"));
         // The toggle hides with the map when the card is collapsed, so the path can't be opened
         // while its map is hidden.
         pathToggle.Bind(Visual.IsVisibleProperty, new Binding("!IsCollapsed"));
@@ -74,14 +75,14 @@ public partial class PersonView : UserControl
         // affects styling.
         mapHost.Bind(Visual.IsVisibleProperty, new Binding("!IsCollapsed"));
         Motion.SetReveal(mapHost, MotionKind.Down);
-        // The "map-tall" class is on only while IsCompact is false.
-        mapHost.BindClass("map-tall", new Binding("!IsCompact"), null);
+        // The "map-tall" class is on only while Page.AlwaysCompact is false.
+        mapHost.BindClass("map-tall", new Binding("!Page.AlwaysCompact"), null);
         body.Children.Add(mapHost);
 
         var eventMap = new EventMapView();
         // The map gets its own DataContext of Person.Path, the same object whose IsOpen the header
         // toggle binds, so toggle and map share state.
-        eventMap.Bind(StyledElement.DataContextProperty, new Binding("Person.Path"));
+        eventMap.Bind(StyledElement.DataContextProperty, new Binding("Page.Map"));
         mapHost.Children.Add(eventMap);
 
         return card;

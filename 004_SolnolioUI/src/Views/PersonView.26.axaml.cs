@@ -26,7 +26,7 @@ public partial class PersonView : UserControl
 
         var text = new TextBlock();
         badge.Child = text;
-        text.Bind(TextBlock.TextProperty, new Binding("Label"));
+        text.Bind(TextBlock.TextProperty, new Binding("Text"));
 
         return badge;
     }

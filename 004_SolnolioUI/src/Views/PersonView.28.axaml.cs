@@ -16,16 +16,6 @@ namespace Solnolio.UI.Views;
 
 public partial class PersonView : UserControl
 {
-    /// <summary>
-    /// Row bindings resolve against the union item, so commands that live on the page's view model
-    /// are reached through the nearest UserControl ancestor's DataContext.
-    /// </summary>
-    private static Binding ViewModelBinding(string path) =>
-        new("DataContext." + path)
-        {
-            RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(UserControl) }
-        };
-
     private Icon CreateIcon(string resourceKey, double size)
     {
         var icon = new Icon { Size = size };
@@ -110,9 +100,9 @@ public partial class PersonView : UserControl
         orderHint.Classes.Add("small");
         orderHint.Classes.Add("order-hint");
         orderHint.Classes.Add("union-note");
-        // OrderHint may be null; the fallback keeps the text empty instead of raising a binding
+        // Order may be null; the fallback keeps the text empty instead of raising a binding
         // error.
-        orderHint.Bind(TextBlock.TextProperty, new Binding("OrderHint.Text") { FallbackValue = null });
+        orderHint.Bind(TextBlock.TextProperty, new Binding("Order.Hint") { FallbackValue = null });
         orderHint.Bind(Visual.IsVisibleProperty, new Binding("HasOrderHint"));
         union.Children.Add(orderHint);
 

@@ -15,12 +15,7 @@ namespace Solnolio.UI.Views;
 
 public partial class PersonView : UserControl
 {
-    public PersonView()
-    {
-        InitializeComponent();
-    }
-
-    private static Control BuildFilterRow()
+    private static Control BuildPeopleFilterRow()
     {
         // Auto columns keep the count and toggle at their natural width while the label column
         // absorbs the rest and trims.

@@ -1,6 +1,7 @@
 using Avalonia;
 using Avalonia.Automation;
 using Avalonia.Controls;
+using Avalonia.Input;
 using Avalonia.Data;
 using Avalonia.Layout;
 using Avalonia.Media;
@@ -18,9 +19,9 @@ public partial class PersonView : UserControl
     {
         var root = new Panel();
 
-        // Both buttons sit in one Panel and share its cell; the opposite HasOptions bindings keep
+        // Both buttons sit in one Panel and share its cell; the opposite HasChoices bindings keep
         // exactly one visible per entry.
-        var directButton = CreateQuickActionButton("!HasOptions");
+        var directButton = CreateQuickActionButton("!HasChoices");
         directButton.Bind(Button.CommandProperty, CreateQuickActionCommandBinding(false));
         // An empty binding passes the entry itself, so the shared command receives the item the
         // user picked.
@@ -46,13 +47,13 @@ public partial class PersonView : UserControl
         directButton.Content = directGrid;
         root.Children.Add(directButton);
 
-        var menuButton = CreateQuickActionButton("HasOptions");
+        var menuButton = CreateQuickActionButton("HasChoices");
 
         // Opens beside the row, aligned to its top, like a submenu.
         var menu = new MenuFlyout { Placement = PlacementMode.RightEdgeAlignedTop };
-        menu.Items.Add(CreateOptionItem("Options.First"));
-        menu.Items.Add(CreateOptionItem("Options.Second"));
-        menu.Items.Add(CreateOptionItem("Options.Third"));
+        menu.Items.Add(CreateOptionItem("Choices[0]"));
+        menu.Items.Add(CreateOptionItem("Choices[1]"));
+        menu.Items.Add(CreateOptionItem("Choices[2]"));
         menuButton.Flyout = menu;
 
         var menuGrid = new Grid
@@ -80,11 +81,11 @@ public partial class PersonView : UserControl
         button.Classes.Add("menu-row");
         button.Classes.Add("quick-action");
         button.Bind(InputElement.IsEnabledProperty, new Binding("IsEnabled"));
-        button.Bind(ToolTip.TipProperty, new Binding("Tooltip"));
+        button.Bind(ToolTip.TipProperty, new Binding("ToolTip"));
         // Keeps the tooltip visible on a disabled entry, where it can explain why the action is
         // unavailable.
         ToolTip.SetShowOnDisabled(button, true);
-        button.Bind(AutomationProperties.NameProperty, new Binding("Label"));
+        button.Bind(AutomationProperties.NameProperty, new Binding("Text"));
         button.Bind(Visual.IsVisibleProperty, new Binding(visibilityPath));
         return button;
     }
@@ -94,7 +95,7 @@ public partial class PersonView : UserControl
         var item = new MenuItem();
         // A null fallback leaves the item empty, with no binding error, when the entry has no such
         // option.
-        item.Bind(MenuItem.HeaderProperty, new Binding(optionPath + ".Label") { FallbackValue = null });
+        item.Bind(MenuItem.HeaderProperty, new Binding(optionPath + ".Text") { FallbackValue = null });
         item.Bind(MenuItem.CommandParameterProperty, new Binding(optionPath) { FallbackValue = null });
         item.Bind(MenuItem.CommandProperty, CreateQuickActionCommandBinding(true));
         return item;
@@ -108,7 +109,7 @@ public partial class PersonView : UserControl
     {
         // The view's UserControl ancestor is searched because each entry's own DataContext is the
         // item, not the page's view model.
-        var binding = new Binding("DataContext.RunQuickActionCommand")
+        var binding = new Binding("DataContext.QuickAddCommand")
         {
             RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor)
             {
@@ -141,7 +142,7 @@ public partial class PersonView : UserControl
     {
         var label = new TextBlock { TextWrapping = TextWrapping.Wrap };
         Grid.SetColumn(label, 1);
-        label.Bind(TextBlock.TextProperty, new Binding("Label"));
+        label.Bind(TextBlock.TextProperty, new Binding("Text"));
         return label;
     }
 }

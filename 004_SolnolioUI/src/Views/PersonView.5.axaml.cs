@@ -1,4 +1,3 @@
-using Solnolio.Core.Data;
 using Solnolio.Core.Localization;
 using Solnolio.Core.Media;
 using Solnolio.Core.Names;
@@ -19,7 +18,7 @@ namespace Solnolio.UI.Views;
 public partial class PersonView : UserControl {
     /// <summary>
     /// Builds one relative row in code; every binding is relative to the row's DataContext, so the
-    /// item must expose PersonId, FactId, DisplayName, Name, Initials, Lifespan, RelationLabel and
+    /// item must expose PersonId, FactKey, Name, Parts, Initials, Life, Label and
     /// Avatar.
     /// </summary>
     private static Button BuildRelativeRow() {
@@ -36,8 +35,8 @@ public partial class PersonView : UserControl {
         // targets on one person.
         button.Bind(OpenInNewTab.PersonProperty, new Binding("PersonId"));
         ToolTip.SetTip(button, Texts.Person.OpenThisPerson);
-        button.Bind(FactHighlight.KeyProperty, new Binding("FactId"));
-        button.Bind(AutomationProperties.NameProperty, new Binding("DisplayName"));
+        button.Bind(FactHighlight.KeyProperty, new Binding("FactKey"));
+        button.Bind(AutomationProperties.NameProperty, new Binding("Name"));
 
         var grid = new Grid {
             ColumnDefinitions = new ColumnDefinitions("Auto,*"),
@@ -96,23 +95,23 @@ public partial class PersonView : UserControl {
         var name = new NameBlock();
         nameRow.Children.Add(name);
         name.Classes.Add("relative-name");
-        name.Bind(NameBlock.PersonNameProperty, new Binding("Name"));
-        name.Bind(NameBlock.TextProperty, new Binding("DisplayName"));
+        name.Bind(NameBlock.PersonNameProperty, new Binding("Parts"));
+        name.Bind(NameBlock.TextProperty, new Binding("Name"));
 
         var lifespan = new TextBlock();
         details.Children.Add(lifespan);
         lifespan.Classes.Add("muted");
         lifespan.Classes.Add("small");
-        lifespan.Bind(TextBlock.TextProperty, new Binding("Lifespan"));
-        lifespan.Bind(Visual.IsVisibleProperty, new Binding("HasLifespan"));
+        lifespan.Bind(TextBlock.TextProperty, new Binding("Life"));
+        lifespan.Bind(Visual.IsVisibleProperty, new Binding("HasLife"));
 
         var relation = new TextBlock();
         details.Children.Add(relation);
         relation.Classes.Add("small");
         relation.Classes.Add("relation-label");
-        relation.BindClass("warning", new Binding("IsRelationWarning"), null);
-        relation.Bind(TextBlock.TextProperty, new Binding("RelationLabel"));
-        relation.Bind(Visual.IsVisibleProperty, new Binding("HasRelationLabel"));
+        relation.BindClass("warning", new Binding("IsWarning"), null);
+        relation.Bind(TextBlock.TextProperty, new Binding("Label"));
+        relation.Bind(Visual.IsVisibleProperty, new Binding("HasLabel"));
 
         return button;
     }

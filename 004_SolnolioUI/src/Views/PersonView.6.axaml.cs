@@ -24,10 +24,10 @@ namespace Solnolio.UI.Views
             button.Classes.Add("square");
             button.Classes.Add("link-edit");
             // Hidden rather than removed, so rows without a link keep the same layout.
-            button.Bind(Visual.IsVisibleProperty, new Binding(nameof(RelativeRow.HasLink)));
+            button.Bind(Visual.IsVisibleProperty, new Binding(nameof(RelativeRow.CanEditLink)));
             // The row's DataContext is the RelativeRow, so the command is looked up on the nearest
-            // UserControl's DataContext, which must expose ToggleTemplateEditorCommand.
-            button.Bind(Button.CommandProperty, new Binding("DataContext." + nameof(PersonViewModel.ToggleTemplateEditorCommand))
+            // UserControl's DataContext, which must expose EditLinkCommand.
+            button.Bind(Button.CommandProperty, new Binding("DataContext." + nameof(PersonViewModel.EditLinkCommand))
             {
                 RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor)
                 {
@@ -54,48 +54,6 @@ namespace Solnolio.UI.Views
             button.Content = icon;
 
             return button;
-        }
-
-        private IDataTemplate CreateChildRowTemplate()
-        {
-            return new FuncDataTemplate<RelativeRow>((row, scope) => CreateChildRow());
-        }
-
-        private Control CreateChildRow()
-        {
-            var grid = new Grid();
-            grid.Classes.Add("child-row");
-            // The relative takes the remaining width and the edit button only the width it needs.
-            grid.ColumnDefinitions = new ColumnDefinitions("*,Auto");
-
-            var relative = new ContentControl();
-            relative.Bind(ContentControl.ContentProperty, new Binding());
-            // A missing "Relative" resource or one that is not an IDataTemplate leaves the default
-            // content presentation.
-            if (this.TryFindResource("Relative", out var relativeTemplate))
-            {
-                relative.ContentTemplate = relativeTemplate as IDataTemplate;
-            }
-            grid.Children.Add(relative);
-
-            var linkEdit = new ContentControl();
-            Grid.SetColumn(linkEdit, 1);
-            // Both cells bind to the same RelativeRow, so the "LinkEdit" template receives the row
-            // itself.
-            linkEdit.Bind(ContentControl.ContentProperty, new Binding());
-            if (this.TryFindResource("LinkEdit", out var linkEditTemplate))
-            {
-                linkEdit.ContentTemplate = linkEditTemplate as IDataTemplate;
-            }
-            linkEdit.VerticalAlignment = VerticalAlignment.Center;
-            grid.Children.Add(linkEdit);
-
-            return grid;
-        }
-
-        private IDataTemplate CreateRelativeRowTemplate()
-        {
-            return new FuncDataTemplate<RelativeRow>((row, scope) => CreateRelativeRowContent());
         }
     }
 }

@@ -55,9 +55,9 @@ public partial class PersonView : UserControl
         grip.Bind(Visual.IsVisibleProperty, new Binding("CanReorder"));
         grip.VerticalAlignment = VerticalAlignment.Center;
         ToolTip.SetTip(grip, Texts.Person.ReorderChildTip);
-        // The screen-reader name is built from the child's DisplayName through the MoveNamed
+        // The screen-reader name is built from the child's Name through the MoveNamed
         // converter, so each grip is told apart from the others.
-        grip.Bind(AutomationProperties.NameProperty, new Binding("DisplayName")
+        grip.Bind(AutomationProperties.NameProperty, new Binding("Name")
         {
             Converter = PersonViewTexts.MoveNamed,
         });
@@ -69,27 +69,27 @@ public partial class PersonView : UserControl
 
         var moveUp = new MenuItem { Header = Texts.Person.MoveUp };
         menu.Items.Add(moveUp);
-        // The command lives on the parent section, reached through the row's Section property;
-        // FallbackValue null leaves the item without a command while Section is missing.
-        moveUp.Bind(MenuItem.CommandProperty, new Binding("Section.MoveUpCommand") { FallbackValue = null });
-        // The child itself is the parameter, so the section's command knows which entry to move.
-        moveUp.Bind(MenuItem.CommandParameterProperty, new Binding("Child"));
+        // The command lives on the children's order, reached through the row's Order property;
+        // FallbackValue null leaves the item without a command while Order is missing.
+        moveUp.Bind(MenuItem.CommandProperty, new Binding("Order.MoveUpCommand") { FallbackValue = null });
+        // The child's id is the parameter, so the order's command knows which entry to move.
+        moveUp.Bind(MenuItem.CommandParameterProperty, new Binding("PersonId"));
 
         var moveDown = new MenuItem { Header = Texts.Person.MoveDown };
         menu.Items.Add(moveDown);
-        moveDown.Bind(MenuItem.CommandProperty, new Binding("Section.MoveDownCommand") { FallbackValue = null });
-        moveDown.Bind(MenuItem.CommandParameterProperty, new Binding("Child"));
+        moveDown.Bind(MenuItem.CommandProperty, new Binding("Order.MoveDownCommand") { FallbackValue = null });
+        moveDown.Bind(MenuItem.CommandParameterProperty, new Binding("PersonId"));
 
         var separator = new Separator();
         menu.Items.Add(separator);
         // The separator follows the same flag as the sort item, so it never shows above an absent
         // entry.
-        separator.Bind(Visual.IsVisibleProperty, new Binding("Section.CanSortByBirthDate") { FallbackValue = false });
+        separator.Bind(Visual.IsVisibleProperty, new Binding("Order.IsRecorded") { FallbackValue = false });
 
         var sortByBirthDate = new MenuItem { Header = Texts.Person.SortByBirthDate };
         menu.Items.Add(sortByBirthDate);
-        sortByBirthDate.Bind(MenuItem.CommandProperty, new Binding("Section.SortByBirthDateCommand") { FallbackValue = null });
-        sortByBirthDate.Bind(Visual.IsVisibleProperty, new Binding("Section.CanSortByBirthDate") { FallbackValue = false });
+        sortByBirthDate.Bind(MenuItem.CommandProperty, new Binding("Order.SortByBirthCommand") { FallbackValue = null });
+        sortByBirthDate.Bind(Visual.IsVisibleProperty, new Binding("Order.IsRecorded") { FallbackValue = false });
 
         grip.Flyout = menu;
 
@@ -100,10 +100,4 @@ public partial class PersonView : UserControl
 
         return row;
     }
-
-    /// <summary>
-    /// Template that shows a person section view model.
-    /// </summary>
-    private IDataTemplate BuildSectionTemplate() =>
-        new FuncDataTemplate<PersonSectionViewModel>((_, _) => BuildSectionContent());
 }

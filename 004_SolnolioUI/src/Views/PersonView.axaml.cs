@@ -9,7 +9,6 @@ using Avalonia.Media;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
 using Solnolio.UI.Controls;
-using Solnolio.UI.Controls.GraphViews;
 using Solnolio.UI.Services;
 using Solnolio.UI.ViewModels;
 

@@ -10,12 +10,9 @@ using Avalonia.Input.Platform;
 using Avalonia.Interactivity;
 using Avalonia.Layout;
 using Avalonia.Markup.Xaml.Templates;
-using Solnolio.Core.Models;
 using Solnolio.Core.Localization;
 using Solnolio.UI.ViewModels;
 using Solnolio.UI.Controls;
-using Solnolio.UI.Player;
-using Solnolio.Core.Services;
 
 namespace Solnolio.UI.Views;
 
@@ -30,10 +27,10 @@ public partial class PersonView : UserControl
             Events = SectionTemplate(BuildEventsCard),
             Sources = SectionTemplate(BuildSourcesCard),
             Notes = SectionTemplate(BuildNotesCard),
-            OnlineSearch = SectionTemplate(BuildOnlineSearchCard),
+            OnlineSearch = SectionTemplate(() => new PersonOnlineSearchCard()),
             Tasks = SectionTemplate(BuildTasksCard),
-            Media = SectionTemplate(BuildMediaCard),
-            Map = SectionTemplate(BuildMapCard),
+            Media = SectionTemplate(BuildLinkedCard),
+            Map = SectionTemplate(BuildPathCard),
         };
     }
 
@@ -92,12 +89,12 @@ public partial class PersonView : UserControl
         strip.Classes.Add("life-timeline");
         // "!!" converts the entry count to a boolean, so the strip shows only when at least one
         // dated event exists; a count of zero hides it.
-        strip.Bind(Visual.IsVisibleProperty, new Binding("!!Person.LifeTimeline.Count"));
+        strip.Bind(Visual.IsVisibleProperty, new Binding("!!Page.LifeTimeline.Count"));
 
         var entries = new ItemsControl();
-        entries.Bind(ItemsControl.ItemsSourceProperty, new Binding("Person.LifeTimeline"));
+        entries.Bind(ItemsControl.ItemsSourceProperty, new Binding("Page.LifeTimeline"));
         AutomationProperties.SetName(entries, Texts.Person.SectionTimeline);
-        entries.ItemsPanel = new FuncTemplate<Panel?>(() => new EvenStripPanel());
+        entries.ItemsPanel = new FuncTemplate<Panel?>(() => new UniformGrid { Rows = 1 });
         entries.ItemTemplate = new FuncDataTemplate<LifeTimelineEntry>((_, _) => BuildTimelineEntry());
         strip.Content = entries;
         body.Children.Add(strip);
@@ -107,7 +104,7 @@ public partial class PersonView : UserControl
         empty.Text = Texts.Person.NoDatedEvents;
         // The single "!" is the exact inverse of the strip's binding, so exactly one of the strip
         // and this hint is visible at any time.
-        empty.Bind(Visual.IsVisibleProperty, new Binding("!Person.LifeTimeline.Count"));
+        empty.Bind(Visual.IsVisibleProperty, new Binding("!Page.LifeTimeline.Count"));
         body.Children.Add(empty);
 
         layout.Children.Add(body);

@@ -38,7 +38,7 @@ namespace Solnolio.UI.Views
                 var root = new Button();
                 root.Classes.Add("tag-chip");
                 ToolTip.SetTip(root, Texts.Tags.TagTip);
-                root.Bind(AutomationProperties.NameProperty, new Binding("Label"));
+                root.Bind(AutomationProperties.NameProperty, new Binding("Name"));
 
                 var flyout = new Flyout { Placement = PlacementMode.BottomEdgeAlignedLeft };
                 flyout.FlyoutPresenterClasses.Add("layout-menu");
@@ -55,7 +55,7 @@ namespace Solnolio.UI.Views
                 var showButton = new Button();
                 menu.Children.Add(showButton);
                 showButton.Classes.Add("menu-row");
-                showButton.Bind(Button.CommandProperty, ViewModelBinding("FilterByTagCommand"));
+                showButton.Bind(Button.CommandProperty, ViewModelBinding("ShowEveryoneWithTagCommand"));
                 // An empty Binding passes the chip's own DataContext, the tag, as the command
                 // parameter; the rename and remove rows do the same.
                 showButton.Bind(Button.CommandParameterProperty, new Binding());
@@ -75,8 +75,8 @@ namespace Solnolio.UI.Views
                 var connectedOptions = new StackPanel();
                 menu.Children.Add(connectedOptions);
                 // Colour, shared hint, rename and remove all sit in this one panel, so hiding it
-                // when HasConnections is false leaves only the show-everyone row.
-                connectedOptions.Bind(Visual.IsVisibleProperty, ViewModelBinding("HasConnections"));
+                // when CanEdit is false leaves only the show-everyone row.
+                connectedOptions.Bind(Visual.IsVisibleProperty, ViewModelBinding("CanEdit"));
 
                 var colorSeparator = new Separator();
                 colorSeparator.Classes.Add("menu");
@@ -88,7 +88,7 @@ namespace Solnolio.UI.Views
 
                 var colorChoices = new ItemsControl();
                 connectedOptions.Children.Add(colorChoices);
-                colorChoices.Bind(ItemsControl.ItemsSourceProperty, new Binding("ColorChoices"));
+                colorChoices.Bind(ItemsControl.ItemsSourceProperty, new Binding("Colors"));
                 colorChoices.Margin = new Thickness(6, 0, 6, 4);
                 // Panel and item template come from sibling builders that share this
                 // serviceProvider; the template ignores the TagColorChoice argument and relies on
@@ -123,9 +123,9 @@ namespace Solnolio.UI.Views
                 removeButton.Bind(Button.CommandParameterProperty, new Binding());
                 var removeText = new TextBlock();
                 removeButton.Content = removeText;
-                // Shows the view model's Label, not the tag's own Label, because this binding goes
+                // Shows the view model's RemoveTagText, not the tag's own Name, because this binding goes
                 // through ViewModelBinding.
-                removeText.Bind(TextBlock.TextProperty, ViewModelBinding("Label"));
+                removeText.Bind(TextBlock.TextProperty, ViewModelBinding("RemoveTagText"));
                 removeText.TextTrimming = TextTrimming.CharacterEllipsis;
 
                 root.Flyout = flyout;
@@ -138,16 +138,40 @@ namespace Solnolio.UI.Views
                 var dot = new Ellipse();
                 chipContent.Children.Add(dot);
                 dot.Classes.Add("tag-dot");
-                dot.Bind(Shape.FillProperty, new Binding("ColorBrush"));
-                // The dot collapses when HasColor is false, so an uncoloured tag shows only its
+                dot.Bind(Shape.FillProperty, new Binding("Dot"));
+                // The dot collapses when HasDot is false, so an uncoloured tag shows only its
                 // label and no spacing gap.
-                dot.Bind(Visual.IsVisibleProperty, new Binding("HasColor"));
+                dot.Bind(Visual.IsVisibleProperty, new Binding("HasDot"));
 
                 var label = new TextBlock();
                 chipContent.Children.Add(label);
-                label.Bind(TextBlock.TextProperty, new Binding("Label"));
+                label.Bind(TextBlock.TextProperty, new Binding("Name"));
 
                 return root;
+            }
+
+            /// <summary>The colours offered in the tag menu, side by side.</summary>
+            public static object Build_54(IServiceProvider serviceProvider) => new WrapPanel();
+
+            /// <summary>One colour to give the tag: a swatch, ringed when it is the tag's colour now.</summary>
+            public static object Build_55(IServiceProvider serviceProvider)
+            {
+                var swatch = new Button { Padding = new Thickness(2), Margin = new Thickness(2) };
+                swatch.Classes.Add("flat");
+                swatch.Classes.Add("tag-swatch");
+                swatch.BindClass("current", new Binding("IsCurrent"), null!);
+                swatch.Bind(Button.CommandProperty, new Binding("DataContext.SetTagColorCommand")
+                {
+                    RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(UserControl) }
+                });
+                swatch.Bind(Button.CommandParameterProperty, new Binding());
+                swatch.Bind(ToolTip.TipProperty, new Binding("Swatch.Name"));
+                swatch.Bind(AutomationProperties.NameProperty, new Binding("Swatch.Name"));
+                var dot = new Ellipse { Width = 14, Height = 14 };
+                dot.Classes.Add("tag-dot");
+                dot.Bind(Shape.FillProperty, new Binding("Swatch.Brush"));
+                swatch.Content = dot;
+                return swatch;
             }
         }
     }
