@@ -303,14 +303,14 @@ public partial class MainView : UserControl
         static TextBlock BoundSettingName (string path) =>
             new () { Classes = { "setting-name" }, [!TextBlock.TextProperty] = new Binding (path) };
 
-        // Enter runs the same SaveCommand as the Save button, so single-line fields can be saved
+        // Enter runs the same ConfirmCommand as the Save button, so single-line fields can be saved
         // without moving to the button bar.
         static TextBox SaveOnEnter (TextBox box)
         {
             box.KeyBindings.Add (new KeyBinding
             {
                 Gesture = KeyGesture.Parse ("Enter"),
-                [!KeyBinding.CommandProperty] = new Binding ("ConfirmCommand"),
+                [!KeyBinding.CommandProperty] = new Binding ("DataContext.ConfirmCommand") { Source = box },
             });
             return box;
         }

@@ -67,7 +67,7 @@ public partial class MainView : UserControl
         {
             Gesture = KeyGesture.Parse("Enter")
         };
-        confirmOnEnter.Bind(KeyBinding.CommandProperty, new Binding("ConfirmCommand"));
+        confirmOnEnter.Bind(KeyBinding.CommandProperty, new Binding("DataContext.ConfirmCommand") { Source = search });
         search.KeyBindings.Add(confirmOnEnter);
         grid.Children.Add(search);
 

@@ -54,7 +54,7 @@ public partial class PersonView : UserControl
         titleRow.Children.Add(count);
         count.Classes.Add("card-count");
         // With three names the count reads "(3)".
-        count.Bind(TextBlock.TextProperty, new Binding("Page.Names.Count") { StringFormat = "({0})" });
+        count.Bind(TextBlock.TextProperty, new Binding("Page.Counts.Names") { StringFormat = "({0})" });
 
         var collapse = new ContentControl();
         titleRow.Children.Add(collapse);
@@ -104,7 +104,7 @@ public partial class PersonView : UserControl
         empty.Text = Texts.Person.NoNames;
         // "!" negates the count, so the note shows only when Names is empty; a null Names
         // yields no value and leaves the note in its default visibility.
-        empty.Bind(Visual.IsVisibleProperty, new Binding("!Page.Names.Count"));
+        empty.Bind(Visual.IsVisibleProperty, new Binding("!ItemCount") { Source = names });
 
         return card;
     }

@@ -191,7 +191,7 @@ public partial class PersonView : UserControl
 		empty.Bind(TextBlock.TextProperty, new Binding("Page.EventsEmptyText"));
 		// The binding negates the row count, so 0 reads as false and shows the empty text; any
 		// other count hides it.
-		empty.Bind(Visual.IsVisibleProperty, new Binding("!Page.Events.Count"));
+		empty.Bind(Visual.IsVisibleProperty, new Binding("!ItemCount") { Source = table });
 		rows.Children.Add(empty);
 
 		var more = new Button { Classes = { "link", "events-more" } };

@@ -102,7 +102,7 @@ public partial class PersonView : UserControl
         emptyText.Text = Texts.Person.NoNotes;
         // The "!" turns Count into a boolean: zero notes gives true and shows the message, any
         // other count hides it.
-        emptyText.Bind(Visual.IsVisibleProperty, new Binding("!Page.Notes.Count"));
+        emptyText.Bind(Visual.IsVisibleProperty, new Binding("!ItemCount") { Source = notes });
 
         return card;
     }

@@ -68,7 +68,7 @@ public partial class PersonView : UserControl
         empty.Classes.Add("empty-text");
         empty.Text = Solnolio.Core.Localization.Texts.Person.NothingCited;
         // A Count of zero negates to true, so the note shows only when there are no groups.
-        empty.Bind(Visual.IsVisibleProperty, new Binding("!Page.Sources.Count"));
+        empty.Bind(Visual.IsVisibleProperty, new Binding("!ItemCount") { Source = groups });
 
         return card;
     }

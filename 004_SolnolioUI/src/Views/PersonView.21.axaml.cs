@@ -100,7 +100,7 @@ public partial class PersonView : UserControl
         noTasks.Text = Texts.Person.NoTasks;
         // The "!" negation turns a count of 0 into true, so the note shows only when
         // Page.Tasks is empty and hides as soon as one task exists.
-        noTasks.Bind(Visual.IsVisibleProperty, new Binding("!Page.Tasks.Count"));
+        noTasks.Bind(Visual.IsVisibleProperty, new Binding("!ItemCount") { Source = tasks });
 
         var suggestions = new Border();
         section.Children.Add(suggestions);

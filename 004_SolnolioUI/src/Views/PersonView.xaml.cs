@@ -87,11 +87,11 @@ public partial class PersonView : UserControl
             VerticalScrollBarVisibility = ScrollBarVisibility.Disabled,
         };
         strip.Classes.Add("life-timeline");
-        // "!!" converts the entry count to a boolean, so the strip shows only when at least one
-        // dated event exists; a count of zero hides it.
-        strip.Bind(Visual.IsVisibleProperty, new Binding("!!Page.LifeTimeline.Count"));
 
         var entries = new ItemsControl();
+        // "!!" converts the entry count to a boolean, so the strip shows only when at least one
+        // dated event exists; a count of zero hides it.
+        strip.Bind(Visual.IsVisibleProperty, new Binding("!!ItemCount") { Source = entries });
         entries.Bind(ItemsControl.ItemsSourceProperty, new Binding("Page.LifeTimeline"));
         AutomationProperties.SetName(entries, Texts.Person.SectionTimeline);
         entries.ItemsPanel = new FuncTemplate<Panel?>(() => new UniformGrid { Rows = 1 });
@@ -104,7 +104,7 @@ public partial class PersonView : UserControl
         empty.Text = Texts.Person.NoDatedEvents;
         // The single "!" is the exact inverse of the strip's binding, so exactly one of the strip
         // and this hint is visible at any time.
-        empty.Bind(Visual.IsVisibleProperty, new Binding("!Page.LifeTimeline.Count"));
+        empty.Bind(Visual.IsVisibleProperty, new Binding("!ItemCount") { Source = entries });
         body.Children.Add(empty);
 
         layout.Children.Add(body);
