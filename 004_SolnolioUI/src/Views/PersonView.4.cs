@@ -111,9 +111,11 @@ public partial class PersonView : UserControl
         // item, not the page's view model.
         var binding = new Binding("DataContext.QuickAddCommand")
         {
+            // The logical tree reaches the view from inside the menu's popup too.
             RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor)
             {
                 AncestorType = typeof(UserControl),
+                Tree = TreeType.Logical,
             },
         };
 

@@ -28,18 +28,21 @@ public partial class PersonView : UserControl
         row.Bind(MapHighlight.EventIdProperty, new Binding("Id"));
         row.Bind(FactHighlight.KeyProperty, new Binding("Id"));
 
-        var grid = new Grid { ColumnDefinitions = new ColumnDefinitions("2*,2*,3*,Auto"), ColumnSpacing = 14 };
+        // The columns are measured across every row of the table, so they line up.
+        var grid = new TableRowPanel { ColumnSpacing = 14 };
+        grid.Columns.Add(new TableColumn { MinWidth = 120, MaxShare = 0.4 });
+        grid.Columns.Add(new TableColumn());
+        grid.Columns.Add(new TableColumn { Fill = true, MinWidth = 80 });
+        grid.Columns.Add(new TableColumn());
         grid.Children.Add(EventTitle());
 
         var date = new StackPanel { Spacing = 1 };
-        Grid.SetColumn(date, 1);
         date.Children.Add(Line("Date", "HasDate"));
         date.Children.Add(Line("DateWords", "HasDateWords", "date-words"));
         date.Children.Add(Line("AgeText", "HasAge", "muted", "small"));
         grid.Children.Add(date);
 
         var detail = new StackPanel { Spacing = 1 };
-        Grid.SetColumn(detail, 2);
         detail.Children.Add(Line("ScopeText", "IsHistorical", "muted", "small"));
         detail.Children.Add(Line("Place", "HasPlace", "muted"));
         detail.Children.Add(Line("PlaceSecond", "HasPlaceSecond", "muted", "small"));
@@ -54,7 +57,6 @@ public partial class PersonView : UserControl
         cited.BindClass("uncited", new Binding("IsUncited"), null!);
         cited.Bind(TextBlock.TextProperty, new Binding("Citations"));
         cited.Bind(ToolTip.TipProperty, new Binding("CiteTip"));
-        Grid.SetColumn(cited, 3);
         grid.Children.Add(cited);
 
         row.Child = grid;

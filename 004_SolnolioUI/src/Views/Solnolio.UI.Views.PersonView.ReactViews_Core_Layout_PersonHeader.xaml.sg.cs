@@ -28,11 +28,11 @@ namespace Solnolio.UI.Views
             {
                 // Resolves a path against the DataContext of the nearest ancestor UserControl, so
                 // menu rows can bind to view-model commands while their own DataContext stays the
-                // tag. The lookup runs in the flyout's tree, so it only resolves if that tree
-                // reaches the UserControl.
+                // tag. The lookup follows the logical tree, which reaches the UserControl from the
+                // flyout too.
                 Binding ViewModelBinding(string path) => new Binding("DataContext." + path)
                 {
-                    RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(UserControl) }
+                    RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(UserControl), Tree = TreeType.Logical }
                 };
 
                 var root = new Button();
@@ -162,7 +162,7 @@ namespace Solnolio.UI.Views
                 swatch.BindClass("current", new Binding("IsCurrent"), null!);
                 swatch.Bind(Button.CommandProperty, new Binding("DataContext.SetTagColorCommand")
                 {
-                    RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(UserControl) }
+                    RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(UserControl), Tree = TreeType.Logical }
                 });
                 swatch.Bind(Button.CommandParameterProperty, new Binding());
                 swatch.Bind(ToolTip.TipProperty, new Binding("Swatch.Name"));
