@@ -6,6 +6,7 @@ using Avalonia.Data;
 using Avalonia.Layout;
 using Avalonia.Media;
 using Solnolio.UI.Controls;
+using Solnolio.UI.ViewModels;
 
 namespace Solnolio.UI.Views;
 
@@ -51,9 +52,13 @@ public partial class PersonView : UserControl
 
         // Opens beside the row, aligned to its top, like a submenu.
         var menu = new MenuFlyout { Placement = PlacementMode.RightEdgeAlignedTop };
-        menu.Items.Add(CreateOptionItem("Choices[0]"));
-        menu.Items.Add(CreateOptionItem("Choices[1]"));
-        menu.Items.Add(CreateOptionItem("Choices[2]"));
+        // The entry's own choices are listed, anew for each entry the row is given.
+        menuButton.DataContextChanged += (_, _) =>
+        {
+            menu.Items.Clear();
+            foreach (var choice in (menuButton.DataContext as QuickAction)?.Choices ?? [])
+                menu.Items.Add(CreateOptionItem(choice));
+        };
         menuButton.Flyout = menu;
 
         var menuGrid = new Grid
@@ -90,13 +95,9 @@ public partial class PersonView : UserControl
         return button;
     }
 
-    private static MenuItem CreateOptionItem(string optionPath)
+    private static MenuItem CreateOptionItem(QuickAction choice)
     {
-        var item = new MenuItem();
-        // A null fallback leaves the item empty, with no binding error, when the entry has no such
-        // option.
-        item.Bind(MenuItem.HeaderProperty, new Binding(optionPath + ".Text") { FallbackValue = null });
-        item.Bind(MenuItem.CommandParameterProperty, new Binding(optionPath) { FallbackValue = null });
+        var item = new MenuItem { Header = choice.Text, CommandParameter = choice };
         item.Bind(MenuItem.CommandProperty, CreateQuickActionCommandBinding(true));
         return item;
     }
