@@ -99,11 +99,11 @@ public partial class PersonViewModel
                 // A father is prefilled as "M" and a mother as "F", whatever sex the action
                 // carries.
                 prefill = new AddPrefill(Texts.Person.AddFatherOf(Name), "M",
-                [(self, RelationKind.Parent)]);
+                [(self, RelationKind.Child)]);
                 break;
             case QuickActionKind.Mother:
                 prefill = new AddPrefill(Texts.Person.AddMotherOf(Name), "F",
-                [(self, RelationKind.Parent)]);
+                [(self, RelationKind.Child)]);
                 break;
             case QuickActionKind.Partner:
                 // A partner gets no prefilled sex.
