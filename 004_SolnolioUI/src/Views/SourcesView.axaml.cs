@@ -69,7 +69,7 @@ public partial class SourcesView : UserControl
 
         var label = new TextBlock();
         label.Classes.Add("detail-label");
-        label.Bind(TextBlock.TextProperty, new Binding("Label"));
+        label.Bind(TextBlock.TextProperty, new Binding("Kind"));
         grid.Children.Add(label);
 
         var button = new Button
