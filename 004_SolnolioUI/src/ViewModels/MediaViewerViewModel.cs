@@ -343,6 +343,30 @@ public sealed partial class MediaViewerViewModel : ViewModelBase
 
     [RelayCommand] private void ResetEdit() { Display = MediaDisplay.Upright; Changed(); }
 
+    /// <summary>Keeps how the picture is shown, and leaves editing; the file itself is never changed.</summary>
+    [RelayCommand]
+    private async Task ApplyEdit()
+    {
+        if (File is not { } file)
+            return;
+
+        if (HasChanges)
+        {
+            try
+            {
+                await _database.SetMediaDisplayAsync(new Core.Records.MediaDisplayInput(file.Id, Display),
+                    Texts.MediaHistory.EditedPicture(Title ?? ""));
+            }
+            catch (Exception e) when (e is InvalidOperationException or System.IO.IOException)
+            {
+                if (_showError is not null)
+                    await _showError(Texts.Viewer.PictureNotSaved, e.Message);
+                return;
+            }
+        }
+        CancelEdit();
+    }
+
     [RelayCommand]
     private void CancelEdit()
     {

@@ -24,7 +24,9 @@ public partial class MediaView : UserControl
     protected override void OnDataContextChanged(EventArgs e)
     {
         base.OnDataContextChanged(e);
+        if (_page is not null) _page.PropertyChanged -= OnPageChanged;
         _page = DataContext as MediaViewModel;
+        if (_page is not null) _page.PropertyChanged += OnPageChanged;
         // Runs on every DataContext change, so a new view model is handed this view each time it
         // is swapped in; a non-MediaViewModel context is ignored.
         if (DataContext is MediaViewModel vm) vm.ViewInitialized(this);

@@ -519,6 +519,15 @@ public partial class MediaView : UserControl
             },
         });
 
+        Styles.Add(new Style(x => x.OfType<StackPanel>().Class("media-row"))
+        {
+            Setters =
+            {
+                new Setter(StackPanel.OrientationProperty, Orientation.Horizontal),
+                new Setter(StackPanel.SpacingProperty, 12d),
+            },
+        });
+
         Styles.Add(new Style(x => x.OfType<Border>().Class("media-tile").Class(":pointerover"))
         {
             Setters =

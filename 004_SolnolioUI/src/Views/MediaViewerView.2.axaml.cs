@@ -202,7 +202,7 @@ public partial class MediaViewerView : UserControl
         };
         ViewerImage.Bind(MediaImage.SourceProperty, new Binding("Picture"));
         ViewerImage.Bind(MediaImage.FileProperty, new Binding("File"));
-        ViewerImage.Bind(MediaImage.ZoomProperty, new Binding("Zoom"));
+        ViewerImage.Bind(MediaImage.ZoomProperty, new Binding("EffectiveZoom"));
         ViewerImage.Bind(MediaImage.OriginalProperty, new Binding("ShowOriginal"));
         ViewerImage.Bind(AutomationProperties.NameProperty, new Binding("Title"));
         ViewerScroll.Content = ViewerImage;

@@ -534,6 +534,19 @@ public partial class StatisticsView : UserControl
                 new Setter(MarginProperty, new Thickness(0, 4, 0, 0)),
             },
         });
+        // Share bars fill in the accent, and the sex rows in the sex colours.
+        Styles.Add(new Style(x => x.OfType<ShareBar>())
+        {
+            Setters =
+            {
+                new Setter(HeightProperty, 8d),
+                new Setter(VerticalAlignmentProperty, VerticalAlignment.Center),
+                new Setter(ShareBar.FillProperty, Dynamic("Solnolio.Brush.Accent")),
+            },
+        });
+        Styles.Add(new Style(x => x.OfType<ShareBar>().Class("male")) { Setters = { new Setter(ShareBar.FillProperty, Dynamic("Solnolio.Brush.SexMale")) } });
+        Styles.Add(new Style(x => x.OfType<ShareBar>().Class("female")) { Setters = { new Setter(ShareBar.FillProperty, Dynamic("Solnolio.Brush.SexFemale")) } });
+        Styles.Add(new Style(x => x.OfType<ShareBar>().Class("sex-unknown")) { Setters = { new Setter(ShareBar.FillProperty, Dynamic("Solnolio.Brush.SexUnknown")) } });
         // Meter bars are 6 pixels tall and drawn on the hover surface brush. That keeps the
         // unfilled part of the track visible against the card background.
         Styles.Add(new Style(x => x.OfType<ShareBar>().Class("meter"))
