@@ -49,6 +49,9 @@ public partial class MainView
         dialogs.Add(new FuncDataTemplate<MediaViewerDialogViewModel>((_, _) => (Control)XamlClosure_33.Build_9(null!)));
         dialogs.Add(new FuncDataTemplate<MediaPickerDialogViewModel>((_, _) => BuildMediaPickerDialog()));
         dialogs.Add(new FuncDataTemplate<CollectionDialogViewModel>((_, _) => BuildEditDialog()));
+        dialogs.Add(new FuncDataTemplate<MediaDialogViewModel>((_, _) => BuildMediaDetailsDialog()));
+        dialogs.Add(new FuncDataTemplate<MediaBatchDialogViewModel>((_, _) => BuildBatchDetailsDialog()));
+        dialogs.Add(new FuncDataTemplate<MediaLinkDialogViewModel>((_, _) => BuildMediaLinkDialog()));
         dialogs.Add(new FuncDataTemplate<DialogViewModel>((_, _) => BuildDialogFrame()));
     }
 
