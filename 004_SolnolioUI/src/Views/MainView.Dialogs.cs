@@ -21,6 +21,34 @@ public partial class MainView
         dialogs.Add(new FuncDataTemplate<MessageDialogViewModel>((_, _) => (Control)XamlClosure_33.Build_10(null!)));
         dialogs.Add(new FuncDataTemplate<ProgressDialogViewModel>((_, _) => BuildProgressDialog()));
         dialogs.Add(new FuncDataTemplate<TextDialogViewModel>((_, _) => BuildTextDialog()));
+        dialogs.Add(new FuncDataTemplate<EventDialogViewModel>((_, _) => BuildEventEditorDialog()));
+        dialogs.Add(new FuncDataTemplate<AddPersonDialogViewModel>((_, _) => BuildPersonDialog()));
+        dialogs.Add(new FuncDataTemplate<NewPersonDialogViewModel>((_, _) => new NewPersonDialogView()));
+        dialogs.Add(new FuncDataTemplate<EditPersonDialogViewModel>((_, _) => BuildEditPersonDialog()));
+        dialogs.Add(new FuncDataTemplate<NameDialogViewModel>((_, _) => BuildNameDialog()));
+        dialogs.Add(new FuncDataTemplate<NoteDialogViewModel>((_, _) => BuildNoteEditorDialog()));
+        dialogs.Add(new FuncDataTemplate<ParentLinkDialogViewModel>((_, _) => BuildLinkEditorDialog()));
+        dialogs.Add(new FuncDataTemplate<CoupleDialogViewModel>((_, _) => BuildCoupleEditor()));
+        dialogs.Add(new FuncDataTemplate<LinkRelativesDialogViewModel>((_, _) => BuildOtherParentDialog()));
+        dialogs.Add(new FuncDataTemplate<RemoveParentLinkDialogViewModel>((_, _) => BuildLooseCouplesDialog()));
+        dialogs.Add(new FuncDataTemplate<CitationDialogViewModel>((_, _) => BuildCitationDialog()));
+        dialogs.Add(new FuncDataTemplate<SourceDialogViewModel>((_, _) => BuildSourceDialog()));
+        dialogs.Add(new FuncDataTemplate<RepositoryDialogViewModel>((_, _) => BuildRepositoryDialog()));
+        dialogs.Add(new FuncDataTemplate<CopyNoteDialogViewModel>((_, _) => BuildCopyNoteDialog()));
+        dialogs.Add(new FuncDataTemplate<PersonPictureDialogViewModel>((_, _) => BuildPersonPictureDialog()));
+        dialogs.Add(new FuncDataTemplate<PlaceEditDialogViewModel>((_, _) => BuildPlaceDialog()));
+        dialogs.Add(new FuncDataTemplate<PlaceNameDialogViewModel>((_, _) => BuildPlaceNameDialog()));
+        dialogs.Add(new FuncDataTemplate<CoordinateLookupDialogViewModel>((_, _) => PlaceLookupLayout.BuildPlaceLookupDialog()));
+        dialogs.Add(new FuncDataTemplate<PlaceChooserDialogViewModel>((_, _) => new PlaceChooserView()));
+        dialogs.Add(new FuncDataTemplate<ProblemFixDialogViewModel>((_, _) => BuildFixListDialog()));
+        dialogs.Add(new FuncDataTemplate<OnlineSearchDialogViewModel>((_, _) => BuildOnlineSearchEditor()));
+        dialogs.Add(new FuncDataTemplate<HistoricalEventDialogViewModel>((_, _) => BuildHistoricalEventDialog()));
+        dialogs.Add(new FuncDataTemplate<ResearchTaskDialogViewModel>((_, _) => new ResearchTaskDialogView()));
+        dialogs.Add(new FuncDataTemplate<ResearchScoreDialogViewModel>((_, _) => BuildResearchScoreDialog()));
+        dialogs.Add(new FuncDataTemplate<MergeDialogViewModel>((_, _) => BuildMergeDialog()));
+        dialogs.Add(new FuncDataTemplate<MediaViewerDialogViewModel>((_, _) => (Control)XamlClosure_33.Build_9(null!)));
+        dialogs.Add(new FuncDataTemplate<MediaPickerDialogViewModel>((_, _) => BuildMediaPickerDialog()));
+        dialogs.Add(new FuncDataTemplate<CollectionDialogViewModel>((_, _) => BuildEditDialog()));
         dialogs.Add(new FuncDataTemplate<DialogViewModel>((_, _) => BuildDialogFrame()));
     }
 
@@ -44,7 +72,7 @@ public partial class MainView
         cancel.Bind(Button.CommandProperty, new Binding("CancelCommand"));
         cancel.Bind(Visual.IsVisibleProperty, new Binding("HasCancel"));
         buttons.Children.Add(cancel);
-        var confirm = new Button();
+        var confirm = new Button { IsDefault = true };
         confirm.Classes.Add("primary");
         confirm.BindClass("danger", new Binding("IsDestructive"), null);
         confirm.Bind(ContentControl.ContentProperty, new Binding("ConfirmText"));
