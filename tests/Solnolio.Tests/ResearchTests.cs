@@ -1,7 +1,4 @@
-using Solnolio.Core;
 using Solnolio.Core.Records;
-using Solnolio.Desktop;
-using Solnolio.UI.Services;
 using Solnolio.UI.ViewModels;
 using Xunit;
 
@@ -10,41 +7,24 @@ namespace Solnolio.Tests;
 public class ResearchTests
 {
     [Fact]
-    public async Task TaskMovedToAnotherColumnKeepsItsStatus()
+    public Task TaskMovedToAnotherColumnKeepsItsStatus() => Headless.Run(async () =>
     {
-        var folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
-        try
-        {
-            var databases = new DesktopDatabaseService(AppPaths.ForDataFolder(folder));
-            await databases.CreateAsync("Research", folder);
-            var task = await databases.AddResearchTaskAsync(
-                new ResearchTaskInput("Find Anna's baptism", "", "todo", "medium", "", []), "test");
-            var main = new MainViewModel(SettingsService.InMemory(), new AppearanceService(), databases, a => a());
-            main.GoTo(AppSection.Research);
-            var page = (ResearchViewModel)main.Workspace.ActiveTab.ActivePane.Page!;
-            page.Attach();
-            await Until(() => page.Rows.Count == 1);
+        await using var app = new TempApp();
+        var shell = app.ViewModel;
+        await shell.Databases.OpenSampleCommand.ExecuteAsync(null);
+        var task = await app.Databases.AddResearchTaskAsync(
+            new ResearchTaskInput("Find Anna's baptism", "", "todo", "medium", "", []), "test");
+        shell.GoTo(AppSection.Research);
+        var page = Assert.IsType<ResearchViewModel>(shell.Workspace.ActiveTab.ActivePane.Page);
+        page.Attach();
+        await Headless.Until(() => page.Rows.Any(r => r.Id == task));
 
-            var column = page.BoardColumns.First(c => c.Status != "todo");
-            await page.MoveTaskAsync(task, column.Status);
+        var column = page.BoardColumns.First(c => c.Status != "todo");
+        await page.MoveTaskAsync(task, column.Status);
 
-            await Until(() => page.BoardColumns.First(c => c.Status == column.Status).Rows.Any(r => r.Id == task));
-            Assert.Equal(task, page.SelectedTask?.Id);
-            var stored = (await databases.ReadResearchTasksAsync()).Tasks.Single();
-            Assert.Equal(column.Status, stored.Status);
-        }
-        finally
-        {
-            if (Directory.Exists(folder)) Directory.Delete(folder, true);
-        }
-    }
-
-    private static async Task Until(Func<bool> condition)
-    {
-        for (var waited = 0; !condition(); waited += 20)
-        {
-            if (waited > 10000) throw new TimeoutException();
-            await Task.Delay(20);
-        }
-    }
+        await Headless.Until(() => page.BoardColumns.First(c => c.Status == column.Status).Rows.Any(r => r.Id == task));
+        Assert.Equal(task, page.SelectedTask?.Id);
+        var stored = (await app.Databases.ReadResearchTasksAsync()).Tasks.Single(t => t.Id == task);
+        Assert.Equal(column.Status, stored.Status);
+    });
 }
