@@ -70,7 +70,7 @@ public partial class MainView : UserControl
                         new TextBlock
                         {
                             Classes = { "muted" },
-                            [!TextBlock.TextProperty] = new Binding("Score.ToolTip"),
+                            [!TextBlock.TextProperty] = new Binding("Score.PersonName"),
                             TextWrapping = TextWrapping.Wrap,
                         },
                     },
