@@ -45,6 +45,7 @@ public sealed partial class HistoricalEventDialogViewModel : DialogViewModel
     public HistoricalEventDialogViewModel(OwnHistoricalEvent? existing, DateFormatter dates, Gazetteer? places = null,
         PlaceFormatter? formatter = null, string? defaultCountry = null, Task<PlaceCompleter>? completer = null)
     {
+        _existing = existing;
         Title_ = existing?.Title ?? "";
         Description = existing?.Description ?? "";
         Date = new DateFieldViewModel(existing?.DateValue, existing?.DatePhrase, null, dates);
@@ -54,6 +55,8 @@ public sealed partial class HistoricalEventDialogViewModel : DialogViewModel
             isLinked: existing?.PlaceId is not null, completer: completer);
         SelectedRegion = Regions.FirstOrDefault(r => r.Id == existing?.Region) ?? Regions[0];
     }
+
+    private readonly OwnHistoricalEvent? _existing;
 
     [ObservableProperty] [NotifyCanExecuteChangedFor(nameof(ConfirmCommand))] private string title_ = "";
     [ObservableProperty] private string description = "";
@@ -95,7 +98,8 @@ public sealed partial class HistoricalEventDialogViewModel : DialogViewModel
         return new OwnHistoricalEventInput(
             Title_.Trim(),
             string.IsNullOrWhiteSpace(Description) ? null : Description.Trim(),
-            Date.ToColumns(),
+            // An untouched date reads as no change, so an edit keeps the event's own.
+            Date.ToColumns() ?? (_existing is null ? null : DateColumns.FromGedcom(_existing.DateValue, _existing.DatePhrase)),
             place,
             place is null ? null : Place.ToReading(),
             place is null ? SelectedRegion.Id : null);
