@@ -62,9 +62,9 @@ public partial class MainView : UserControl
 
 			// Enter in the search box runs the same SearchCommand as the button. This binding does
 			// not check IsSearching, so any guard against overlapping searches has to sit in the
-			// command itself.
+			// command itself. A key binding has no DataContext, so the command is read off the box's.
 			var enterBinding = new KeyBinding { Gesture = KeyGesture.Parse("Enter") };
-			enterBinding.Bind(KeyBinding.CommandProperty, new Binding("SearchCommand"));
+			enterBinding.Bind(KeyBinding.CommandProperty, new Binding("DataContext.SearchCommand") { Source = searchBox });
 			searchBox.KeyBindings.Add(enterBinding);
 			searchRow.Children.Add(searchBox);
 
