@@ -21,6 +21,7 @@ public partial class MainView
         dialogs.Add(new FuncDataTemplate<MessageDialogViewModel>((_, _) => (Control)XamlClosure_33.Build_10(null!)));
         dialogs.Add(new FuncDataTemplate<ProgressDialogViewModel>((_, _) => BuildProgressDialog()));
         dialogs.Add(new FuncDataTemplate<TextDialogViewModel>((_, _) => BuildTextDialog()));
+        dialogs.Add(new FuncDataTemplate<GedcomExportDialogViewModel>((_, _) => BuildGedcomExportDialog()));
         dialogs.Add(new FuncDataTemplate<DialogViewModel>((_, _) => BuildDialogFrame()));
     }
 
