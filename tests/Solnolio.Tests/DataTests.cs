@@ -1,14 +1,12 @@
 using Solnolio.Core.Dates;
 using Solnolio.Core.Gedcom;
 using Solnolio.Core.Localization;
-using Solnolio.Core.Media;
 using Solnolio.Core.Names;
 using Solnolio.Core.Records;
 using Solnolio.Core.Website;
 using Solnolio.Data.Library;
 using Solnolio.Data.Samples;
-using Solnolio.Data.Website;
-using Solnolio.Graph;
+using Solnolio.Desktop.Website;
 using Solnolio.Graph.Layout;
 using Xunit;
 
@@ -104,7 +102,7 @@ public sealed class DataTests : IDisposable
     public async Task WebsiteHasItsPageAndData()
     {
         using var session = await SampleAsync();
-        var result = session.ExportWebsite(new WebsiteOptions("Our family", ProtectLiving: false), _folder, new Words(), new NoPictures(), "test");
+        var result = session.ExportWebsite(new WebsiteOptions("Our family", ProtectLiving: false), _folder, new DesktopWebsiteWords(new DateFormatter()), new DesktopWebsitePictures(null), "test");
 
         Assert.Equal(73, result.Persons);
         var page = File.ReadAllText(Path.Combine(result.Folder, "index.html"));
@@ -175,27 +173,5 @@ public sealed class DataTests : IDisposable
         Assert.Contains(focus, shown);
         Assert.Subset(shown, session.Graph.Parents(focus).Concat(session.Graph.Children(focus)).ToHashSet());
         Assert.NotEmpty(layout.Connectors);
-    }
-
-    private sealed class NoPictures : IWebsitePictures
-    {
-        public WebPicture? Draw(Stream stream, MediaFileRecord file, MediaDisplay display, int size) => null;
-    }
-
-    private sealed class Words : IWebsiteWords
-    {
-        public string Name(NameParts name) => $"{name.Given} {name.Surname}";
-        public string NameKind(string type, string phrase) => type;
-        public string Life(TreePersonInfo person) => "";
-        public string Date(string value, string? phrase) => value;
-        public string EventTitle(PersonEventRecord e) => e.TypeName;
-        public string EventAge(PersonRecord person, PersonEventRecord e) => "";
-        public string LifeAge(PersonRecord person, DateOnly today) => "";
-        public string CoupleWord(string? eventType) => "married";
-        public string PartnerLabel(Sex sex, Sex partnerSex, bool married, bool former) => "partner";
-        public string CoupleNote(TreeCoupleInfo couple, CoupleState state, Guid viewer, Sex viewerSex) => "";
-        public string LinkLabel(Pedigree pedigree, LinkStatus status, int cited, bool parent) => "";
-        public string SiblingLabel(FamilySibling sibling) => "";
-        public string? HomeRelation(FamilyGraph graph, Guid home, Guid person, Func<Guid, string> nameOf) => null;
     }
 }
