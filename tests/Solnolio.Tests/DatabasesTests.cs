@@ -1,6 +1,6 @@
 using System.ComponentModel;
 using System.IO.Compression;
-using Solnolio.Core;
+using Avalonia.Threading;
 using Solnolio.Core.Localization;
 using Solnolio.Core.Names;
 using Solnolio.Core.Records;
@@ -13,35 +13,27 @@ namespace Solnolio.Tests;
 
 /// <summary>The tree jobs of the database menu and Settings > databases, through DatabasesViewModel
 /// as MainViewModel joins it, over the desktop's database service on a folder of its own.</summary>
-public sealed class DatabasesTests : IDisposable
+public sealed class DatabasesTests
 {
-    private readonly string _folder = Directory.CreateTempSubdirectory("solnolio-trees-").FullName;
-    private readonly DesktopDatabaseService _service;
-    private readonly MainViewModel _main;
+    private string _folder = "";
+    private DesktopDatabaseService _service = null!;
+    private MainViewModel _main = null!;
     private readonly Files _files = new();
 
     /// <summary>How each dialog is answered; confirmed as it comes unless a test says otherwise.</summary>
     private Action<DialogViewModel> _answer = _ => { };
     private readonly List<DialogViewModel> _shown = [];
 
-    public DatabasesTests()
+    private Task Run(Func<Task> test) => Headless.Run(async () =>
     {
-        var paths = AppPaths.ForDataFolder(Path.Combine(_folder, "data"));
-        paths.EnsureCreated();
-        _service = new DesktopDatabaseService(paths);
-        _main = new MainViewModel(SettingsService.InMemory(), new AppearanceService(), _service, onUiThread: a => a());
+        await using var app = new TempApp();
+        (_folder, _service, _main) = (app.Paths.Root, app.Databases, app.ViewModel);
         Databases.FileDialogs = _files;
         // Backups are made when asked, not as a tree opens, so each test knows which there are.
         Databases.BackUpAutomatically = false;
         _main.PropertyChanged += Answer;
-    }
-
-    public void Dispose()
-    {
-        _service.CloseAsync().Wait();
-        Microsoft.Data.Sqlite.SqliteConnection.ClearAllPools();
-        Directory.Delete(_folder, recursive: true);
-    }
+        await test();
+    });
 
     private DatabasesViewModel Databases => _main.Databases;
 
@@ -53,7 +45,7 @@ public sealed class DatabasesTests : IDisposable
         if (e.PropertyName != nameof(MainViewModel.Dialog) || _main.Dialog is not { } dialog
             || dialog is ProgressDialogViewModel) return;
         _shown.Add(dialog);
-        ThreadPool.QueueUserWorkItem(_ =>
+        Dispatcher.UIThread.Post(() =>
         {
             _answer(dialog);
             if (!dialog.Result.IsCompleted) dialog.ConfirmCommand.Execute(null);
@@ -72,7 +64,7 @@ public sealed class DatabasesTests : IDisposable
         [.. (await _service.ReadAllPersonsAsync()).Persons.Values.Select(p => p.Name.Given!).Order(StringComparer.Ordinal)];
 
     [Fact]
-    public async Task WelcomeRefusesABlankNameAndCreatesANamedTree()
+    public Task WelcomeRefusesABlankNameAndCreatesANamedTree() => Run(async () =>
     {
         var welcome = Databases.NewWelcome();
         welcome.Surname = "Lunde";
@@ -83,10 +75,10 @@ public sealed class DatabasesTests : IDisposable
         Assert.True(await Databases.CreateAsync(welcome.DatabaseName, welcome.Folder));
         Assert.Equal("Lunde tree", Databases.CurrentName);
         Assert.Equal(Databases.Current!.Path, Assert.Single(Databases.Recent).Path);
-    }
+    });
 
     [Fact]
-    public async Task RenameFollowsTheRecentList()
+    public Task RenameFollowsTheRecentList() => Run(async () =>
     {
         await CreateAsync("First");
         _answer = d => ((TextDialogViewModel)d).Text = " Second ";
@@ -95,10 +87,10 @@ public sealed class DatabasesTests : IDisposable
 
         Assert.Equal("Second", Databases.CurrentName);
         Assert.Equal("Second", Assert.Single(Databases.Recent).Name);
-    }
+    });
 
     [Fact]
-    public async Task GedcomExportedWithItsSubmitterIsImportedAsANewTree()
+    public Task GedcomExportedWithItsSubmitterIsImportedAsANewTree() => Run(async () =>
     {
         await CreateAsync("Lunde", "Kari", "Ola");
         var first = Databases.Current!;
@@ -116,10 +108,10 @@ public sealed class DatabasesTests : IDisposable
         Assert.NotEqual(first.TreeId, Databases.Current!.TreeId);
         Assert.Equal(["Kari", "Ola"], await NamesAsync());
         Assert.Equal(["Imported", "Lunde"], Databases.Recent.Select(r => r.Name));
-    }
+    });
 
     [Fact]
-    public async Task GedcomWithMediaFilesIsAnArchiveHoldingThePicture()
+    public Task GedcomWithMediaFilesIsAnArchiveHoldingThePicture() => Run(async () =>
     {
         await CreateAsync("Lunde", "Kari");
         var picture = At("kari.png");
@@ -135,10 +127,10 @@ public sealed class DatabasesTests : IDisposable
         Assert.Equal(("Lunde.gdz", true), (_files.Suggested, _files.Archive));
         using var zip = ZipFile.OpenRead(At("lunde.gdz"));
         Assert.Contains(zip.Entries, e => e.Name.EndsWith(".png") && e.Length == new FileInfo(picture).Length);
-    }
+    });
 
     [Fact]
-    public async Task TreePackageOpensFromOpenDatabaseAsATreeOfItsOwn()
+    public Task TreePackageOpensFromOpenDatabaseAsATreeOfItsOwn() => Run(async () =>
     {
         await CreateAsync("Lunde", "Kari");
         var first = Databases.Current!;
@@ -153,10 +145,10 @@ public sealed class DatabasesTests : IDisposable
         Assert.NotEqual(first.TreeId, Databases.Current!.TreeId);
         Assert.Equal(["Kari"], await NamesAsync());
         Assert.Contains(_shown.OfType<MessageDialogViewModel>(), m => m.Message.Contains(Texts.TreePackage.MadeOwnTree));
-    }
+    });
 
     [Fact]
-    public async Task WebsiteIsWrittenIntoAFolderNamedByItsTitle()
+    public Task WebsiteIsWrittenIntoAFolderNamedByItsTitle() => Run(async () =>
     {
         await CreateAsync("Lunde", "Kari");
         _files.Next = _folder;
@@ -166,10 +158,10 @@ public sealed class DatabasesTests : IDisposable
 
         Assert.Contains("<title>Our family</title>", File.ReadAllText(At(Path.Combine("Our family", "index.html"))));
         Assert.Contains("Kari", File.ReadAllText(At(Path.Combine("Our family", "data", "persons.js"))));
-    }
+    });
 
     [Fact]
-    public async Task BackupRestoredBringsTheOldNameBackAndKeepsTheReplacedOne()
+    public Task BackupRestoredBringsTheOldNameBackAndKeepsTheReplacedOne() => Run(async () =>
     {
         await CreateAsync("Lunde", "Kari");
         await Databases.BackUpNowCommand.ExecuteAsync(null);
@@ -183,10 +175,10 @@ public sealed class DatabasesTests : IDisposable
         Assert.Equal(["Kari"], await NamesAsync());
         Assert.Equal(2, Databases.Backups.Count);
         Assert.Single(Databases.Backups, b => b.Backup.BeforeRestore);
-    }
+    });
 
     [Fact]
-    public async Task BackupsAlsoGoToTheSecondFolderUntilItIsCleared()
+    public Task BackupsAlsoGoToTheSecondFolderUntilItIsCleared() => Run(async () =>
     {
         await CreateAsync("Lunde", "Kari");
         _files.Next = At("usb");
@@ -198,10 +190,10 @@ public sealed class DatabasesTests : IDisposable
         Assert.Single(Directory.GetFiles(At("usb"), "*.solnolio", SearchOption.AllDirectories));
         Databases.ClearSecondBackupFolderCommand.Execute(null);
         Assert.Null(_service.SecondBackupFolder);
-    }
+    });
 
     [Fact]
-    public async Task DeletedTreeIsRestoredThenDeletedForever()
+    public Task DeletedTreeIsRestoredThenDeletedForever() => Run(async () =>
     {
         await CreateAsync("Lunde", "Kari");
         var path = Databases.Current!.Path;
@@ -218,21 +210,21 @@ public sealed class DatabasesTests : IDisposable
         await Databases.DeleteDatabaseCommand.ExecuteAsync(Databases.Recent[0]);
         await Databases.DeleteForeverCommand.ExecuteAsync(Assert.Single(Databases.Deleted));
         Assert.Empty(Databases.Deleted);
-        Assert.Empty(Directory.GetFileSystemEntries(At("data/deleted")));
-    }
+        Assert.Empty(Directory.GetFileSystemEntries(At("deleted")));
+    });
 
     [Fact]
-    public async Task SampleOpensAndIsRemembered()
+    public Task SampleOpensAndIsRemembered() => Run(async () =>
     {
         await Databases.OpenSampleCommand.ExecuteAsync(null);
 
         Assert.Equal("Sample family", Databases.CurrentName);
         Assert.Equal(Databases.Current!.Path, Assert.Single(Databases.Recent).Path);
         Assert.Equal(73, (await _service.ReadCountsAsync())!.Persons);
-    }
+    });
 
     [Fact]
-    public async Task CheckFindsAMovedMediaFileAndLocatesItAgain()
+    public Task CheckFindsAMovedMediaFileAndLocatesItAgain() => Run(async () =>
     {
         await CreateAsync("Lunde", "Kari");
         var picture = At("kari.png");
@@ -252,7 +244,7 @@ public sealed class DatabasesTests : IDisposable
         await check.LocateMediaCommand.ExecuteAsync(null);
         await check.CheckCommand.ExecuteAsync(null);
         Assert.True(check.Rows.Single(r => r.Result.Kind == DatabaseCheckKind.MediaMissing).IsOk);
-    }
+    });
 
     /// <summary>The file dialogs, answered with the path a person would have chosen.</summary>
     private sealed class Files : IFileDialogs
