@@ -8,7 +8,7 @@ namespace Solnolio.UI.Controls;
 /// <summary>What one person card shows: its name, life lines and picture.</summary>
 public sealed record TreeCardContent(
     NameParts Name,
-    string Life,
+    string? Life,
     IReadOnlyList<string>? LifeLines = null,
     PersonPicture? Picture = null,
     Sex Sex = default);

@@ -990,7 +990,7 @@ public partial class TreeViewModel : ViewModelBase, IDisposable, IPagePanels
 	private static string LinkLabel(Pedigree pedigree, bool parent) => PersonText.LinkLabel(pedigree, parent);
 
 	/// <summary>A person's dates as one line.</summary>
-	public string LifeText(TreePersonInfo person) => _text.Life(person);
+	public string? LifeText(TreePersonInfo person) => _text.Life(person);
 
 	public IReadOnlyList<string> LifeLines(TreePersonInfo person) => _text.LifeLines(person);
 
