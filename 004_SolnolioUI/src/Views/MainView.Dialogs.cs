@@ -21,6 +21,9 @@ public partial class MainView
         dialogs.Add(new FuncDataTemplate<MessageDialogViewModel>((_, _) => (Control)XamlClosure_33.Build_10(null!)));
         dialogs.Add(new FuncDataTemplate<ProgressDialogViewModel>((_, _) => BuildProgressDialog()));
         dialogs.Add(new FuncDataTemplate<TextDialogViewModel>((_, _) => BuildTextDialog()));
+        dialogs.Add(new FuncDataTemplate<WelcomeDialogViewModel>((_, _) => new WelcomeDialogView()));
+        dialogs.Add(new FuncDataTemplate<GedcomExportDialogViewModel>((_, _) => BuildGedcomExportDialog()));
+        dialogs.Add(new FuncDataTemplate<WebsiteExportDialogViewModel>((_, _) => new WebsiteExportDialogView()));
         dialogs.Add(new FuncDataTemplate<EventDialogViewModel>((_, _) => BuildEventEditorDialog()));
         dialogs.Add(new FuncDataTemplate<AddPersonDialogViewModel>((_, _) => BuildPersonDialog()));
         dialogs.Add(new FuncDataTemplate<NewPersonDialogViewModel>((_, _) => new NewPersonDialogView()));
