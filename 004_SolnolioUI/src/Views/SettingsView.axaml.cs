@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Controls.Templates;
 using Avalonia.Data.Converters;
 using Avalonia.Input;
 using Avalonia.Interactivity;
@@ -11,7 +12,7 @@ using Avalonia.VisualTree;
 using Solnolio.UI.Services;
 using Solnolio.UI.ViewModels;
 
-using static Solnolio.Core.Localization.Texts;
+using Solnolio.Core.Localization.Texts;
 
 
 namespace Solnolio.UI.Views;
@@ -23,7 +24,7 @@ public partial class SettingsView:UserControl
     public static readonly IValueConverter RestoreNamed=Text<string>(SettingsDatabases.RestoreNamed);
     public static readonly IValueConverter BackupsOf=Text<string>(SettingsDatabases.BackupsOf);
     public static readonly IValueConverter RestoreBackupFrom=Text<string>(SettingsDatabases.RestoreBackupFrom);
-    public static readonly IValueConverter DeletedAt=Text<DateTime> (when=> SettingsDatabases.DeletedAt(when));
+    public static readonly IValueConverter DeletedAt=Text<DateTimeOffset> (when=> SettingsDatabases.DeletedAt(when));
     public static readonly IValueConverter KinColorName=Text<string>(KinshipSettingsViewModel.ColorName);
     
     /// <summary>
@@ -37,6 +38,15 @@ public partial class SettingsView:UserControl
     public SettingsView()
     {
         InitializeComponent();
+        PackList.ItemTemplate=new FuncDataTemplate<PlacePackRow>((_,_)=>BuildSettingRow());
+        MapList.ItemTemplate=new FuncDataTemplate<MapDownloadRow>((_,_)=>BuildMapSetting());
+        ShortcutGroups.ItemTemplate=new FuncDataTemplate<ShortcutGroupViewModel>((_,_)=>BuildShortcutGroup());
+        FixedShortcutGroups.ItemTemplate=ShortcutGroupTemplate;
+        SyncDevices.ItemTemplate=SyncDeviceRowTemplate;
+        SyncConflicts.ItemTemplate=new FuncDataTemplate<SyncConflictRow>((_,_)=>BuildSyncConflictRow());
+        DeletedList.ItemTemplate=new FuncDataTemplate<DeletedDatabaseInfo>((_,_)=>BuildDeletedDatabaseRow());
+        CreditGroups.ItemsPanel=new FuncTemplate<Panel?>(BuildCreditsItemsPanel);
+        CreditGroups.ItemTemplate=new FuncDataTemplate<CreditGroupRow>((_,_)=>BuildCreditsGroup());
         
         // Both hook on Tunnel so that a recording shortcut sees the input before any child control does.
         AddHandler(KeyDownEvent,OnKeyDownToRecord,RoutingStrategies.Tunnel);
