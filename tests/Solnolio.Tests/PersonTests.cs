@@ -1,0 +1,75 @@
+using Solnolio.UI.ViewModels;
+using Xunit;
+
+namespace Solnolio.Tests;
+
+public class PersonTests
+{
+    /// <summary>The sample opened on the person page, showing the person first found by the name.</summary>
+    private static async Task<PersonViewModel> OpenAsync(TempApp app, string name)
+    {
+        await app.ViewModel.Databases.OpenSampleCommand.ExecuteAsync(null);
+        var id = (await app.Databases.FindPersonsAsync(name, 1))[0];
+        var pane = app.ViewModel.Workspace.ActiveTab.ActivePane;
+        var page = Assert.IsType<PersonViewModel>(pane.Page);
+        page.Attach();
+        pane.ShowRecord(id);
+        await Headless.Until(() => page.PersonId == id && page.HasRecord);
+        return page;
+    }
+
+    [Fact]
+    public Task AnEventEditedInItsDialogIsStoredAndShown() => Headless.Run(async () =>
+    {
+        await using var app = new TempApp();
+        var page = await OpenAsync(app, "Ivar Aas");
+        var birth = page.Events!.First(e => e.Title == "Birth");
+
+        _ = page.EditEventCommand.ExecuteAsync(birth);
+        await Headless.Until(() => app.ViewModel.Dialog is EventDialogViewModel);
+        var dialog = (EventDialogViewModel)app.ViewModel.Dialog!;
+        dialog.Date.Text = "12 March 1895";
+        dialog.Place.Text = "Tromsø, Norway";
+        dialog.ConfirmCommand.Execute(null);
+
+        await Headless.Until(() => page.Events!.Any(e => e.Title == "Birth" && e.Date == "12 Mar 1895"));
+        var stored = (await app.Databases.ReadPersonAsync(page.PersonId!.Value))!.Events.Single(e => e.Id == birth.Id);
+        Assert.Equal("12 MAR 1895", stored.DateValue);
+        Assert.Contains("Tromsø", page.BirthPlace);
+    });
+
+    [Fact]
+    public Task AFatherAddedFromThePageIsLinkedAsParent() => Headless.Run(async () =>
+    {
+        await using var app = new TempApp();
+        var page = await OpenAsync(app, "Ivar Aas");
+        Assert.Empty(page.Parents!);
+
+        _ = page.QuickAddCommand.ExecuteAsync(page.QuickActions!.First(a => a.Kind == QuickActionKind.Father));
+        await Headless.Until(() => app.ViewModel.Dialog is AddPersonDialogViewModel);
+        var dialog = (AddPersonDialogViewModel)app.ViewModel.Dialog!;
+        dialog.Name.Given = "Anders";
+        dialog.Name.Surname = "Aas";
+        await Headless.Until(() => dialog.ConfirmCommand.CanExecute(null));
+        dialog.ConfirmCommand.Execute(null);
+
+        await Headless.Until(() => page.Parents is [{ Name: "Anders Aas" }]);
+        var father = (await app.Databases.FindPersonsAsync("Anders Aas", 1))[0];
+        Assert.Equal([father], app.Databases.Graph!.Parents(page.PersonId!.Value));
+    });
+
+    [Fact]
+    public Task ThePeopleSearchFindsByPartOfAName() => Headless.Run(async () =>
+    {
+        await using var app = new TempApp();
+        var page = await OpenAsync(app, "Ivar Aas");
+
+        page.Search.Text = "Ingr";
+        await Headless.Until(() => page.Search.Results.Count > 0);
+        Assert.Equal("Ingrid Bakke", Assert.Single(page.Search.Results).Name);
+
+        page.People.SearchText = "Bak";
+        await Headless.Until(() => page.People.Matches.Count is > 0 and < 20);
+        Assert.All(page.People.Matches, m => Assert.Contains("Bakke", m.Name));
+    });
+}
