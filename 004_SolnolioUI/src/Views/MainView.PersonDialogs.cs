@@ -64,10 +64,11 @@ public partial class MainView
     {
         var help = new TextBlock { TextWrapping = TextWrapping.Wrap, [!TextBlock.TextProperty] = new Binding("Help") };
         help.Classes.Add("muted");
-        var search = new PersonPicker
+        // The host reads the dialog, so the search shows only while no one is chosen.
+        var search = new Panel
         {
-            [!StyledElement.DataContextProperty] = new Binding("PersonSearch"),
             [!Visual.IsVisibleProperty] = new Binding("!HasPerson"),
+            Children = { new PersonPicker { [!StyledElement.DataContextProperty] = new Binding("PersonSearch") } },
         };
         var change = new Button
         {
