@@ -406,7 +406,7 @@ public partial class TreeViewModel : ViewModelBase, IDisposable, IPagePanels
 		};
 		var outcome = await new PersonAdder(_database, _people, _datePreferences, _onUiThread, _today,
 			_showDialog, EventTypesAsync, _places).AddAsync(new AddPrefill(titleText, sex,
-			[(selected, RelationKind.Parent)]));
+			[(selected, RelationKind.Child)]));
 		// When the user picks an existing person instead of adding one, that person is opened.
 		if (outcome.OpenInstead is { } existing) OpenPerson(existing);
 	}
