@@ -406,7 +406,7 @@ public partial class TreeViewModel : ViewModelBase, IDisposable, IPagePanels
 		};
 		var outcome = await new PersonAdder(_database, _people, _datePreferences, _onUiThread, _today,
 			_showDialog, EventTypesAsync, _places).AddAsync(new AddPrefill(titleText, sex,
-			[(selected, RelationKind.Parent)]));
+			[(selected, RelationKind.Child)]));
 		// When the user picks an existing person instead of adding one, that person is opened.
 		if (outcome.OpenInstead is { } existing) OpenPerson(existing);
 	}
@@ -990,7 +990,7 @@ public partial class TreeViewModel : ViewModelBase, IDisposable, IPagePanels
 	private static string LinkLabel(Pedigree pedigree, bool parent) => PersonText.LinkLabel(pedigree, parent);
 
 	/// <summary>A person's dates as one line.</summary>
-	public string LifeText(TreePersonInfo person) => _text.Life(person);
+	public string? LifeText(TreePersonInfo person) => _text.Life(person);
 
 	public IReadOnlyList<string> LifeLines(TreePersonInfo person) => _text.LifeLines(person);
 

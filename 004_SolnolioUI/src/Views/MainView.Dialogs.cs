@@ -21,6 +21,9 @@ public partial class MainView
         dialogs.Add(new FuncDataTemplate<MessageDialogViewModel>((_, _) => (Control)XamlClosure_33.Build_10(null!)));
         dialogs.Add(new FuncDataTemplate<ProgressDialogViewModel>((_, _) => BuildProgressDialog()));
         dialogs.Add(new FuncDataTemplate<TextDialogViewModel>((_, _) => BuildTextDialog()));
+        dialogs.Add(new FuncDataTemplate<WelcomeDialogViewModel>((_, _) => new WelcomeDialogView()));
+        dialogs.Add(new FuncDataTemplate<GedcomExportDialogViewModel>((_, _) => BuildGedcomExportDialog()));
+        dialogs.Add(new FuncDataTemplate<WebsiteExportDialogViewModel>((_, _) => new WebsiteExportDialogView()));
         dialogs.Add(new FuncDataTemplate<EventDialogViewModel>((_, _) => BuildEventEditorDialog()));
         dialogs.Add(new FuncDataTemplate<AddPersonDialogViewModel>((_, _) => BuildPersonDialog()));
         dialogs.Add(new FuncDataTemplate<NewPersonDialogViewModel>((_, _) => new NewPersonDialogView()));
@@ -50,6 +53,9 @@ public partial class MainView
         dialogs.Add(new FuncDataTemplate<MediaPickerDialogViewModel>((_, _) => BuildMediaPickerDialog()));
         dialogs.Add(new FuncDataTemplate<PrintDialogViewModel>((_, _) => BuildPrintDialog()));
         dialogs.Add(new FuncDataTemplate<CollectionDialogViewModel>((_, _) => BuildEditDialog()));
+        dialogs.Add(new FuncDataTemplate<MediaDialogViewModel>((_, _) => BuildMediaDetailsDialog()));
+        dialogs.Add(new FuncDataTemplate<MediaBatchDialogViewModel>((_, _) => BuildBatchDetailsDialog()));
+        dialogs.Add(new FuncDataTemplate<MediaLinkDialogViewModel>((_, _) => BuildMediaLinkDialog()));
         dialogs.Add(new FuncDataTemplate<DialogViewModel>((_, _) => BuildDialogFrame()));
     }
 

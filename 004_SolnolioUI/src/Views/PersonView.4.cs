@@ -1,10 +1,12 @@
 using Avalonia;
 using Avalonia.Automation;
 using Avalonia.Controls;
+using Avalonia.Input;
 using Avalonia.Data;
 using Avalonia.Layout;
 using Avalonia.Media;
 using Solnolio.UI.Controls;
+using Solnolio.UI.ViewModels;
 
 namespace Solnolio.UI.Views;
 
@@ -18,9 +20,9 @@ public partial class PersonView : UserControl
     {
         var root = new Panel();
 
-        // Both buttons sit in one Panel and share its cell; the opposite HasOptions bindings keep
+        // Both buttons sit in one Panel and share its cell; the opposite HasChoices bindings keep
         // exactly one visible per entry.
-        var directButton = CreateQuickActionButton("!HasOptions");
+        var directButton = CreateQuickActionButton("!HasChoices");
         directButton.Bind(Button.CommandProperty, CreateQuickActionCommandBinding(false));
         // An empty binding passes the entry itself, so the shared command receives the item the
         // user picked.
@@ -46,13 +48,17 @@ public partial class PersonView : UserControl
         directButton.Content = directGrid;
         root.Children.Add(directButton);
 
-        var menuButton = CreateQuickActionButton("HasOptions");
+        var menuButton = CreateQuickActionButton("HasChoices");
 
         // Opens beside the row, aligned to its top, like a submenu.
         var menu = new MenuFlyout { Placement = PlacementMode.RightEdgeAlignedTop };
-        menu.Items.Add(CreateOptionItem("Options.First"));
-        menu.Items.Add(CreateOptionItem("Options.Second"));
-        menu.Items.Add(CreateOptionItem("Options.Third"));
+        // The entry's own choices are listed, anew for each entry the row is given.
+        menuButton.DataContextChanged += (_, _) =>
+        {
+            menu.Items.Clear();
+            foreach (var choice in (menuButton.DataContext as QuickAction)?.Choices ?? [])
+                menu.Items.Add(CreateOptionItem(choice));
+        };
         menuButton.Flyout = menu;
 
         var menuGrid = new Grid
@@ -80,22 +86,18 @@ public partial class PersonView : UserControl
         button.Classes.Add("menu-row");
         button.Classes.Add("quick-action");
         button.Bind(InputElement.IsEnabledProperty, new Binding("IsEnabled"));
-        button.Bind(ToolTip.TipProperty, new Binding("Tooltip"));
+        button.Bind(ToolTip.TipProperty, new Binding("ToolTip"));
         // Keeps the tooltip visible on a disabled entry, where it can explain why the action is
         // unavailable.
         ToolTip.SetShowOnDisabled(button, true);
-        button.Bind(AutomationProperties.NameProperty, new Binding("Label"));
+        button.Bind(AutomationProperties.NameProperty, new Binding("Text"));
         button.Bind(Visual.IsVisibleProperty, new Binding(visibilityPath));
         return button;
     }
 
-    private static MenuItem CreateOptionItem(string optionPath)
+    private static MenuItem CreateOptionItem(QuickAction choice)
     {
-        var item = new MenuItem();
-        // A null fallback leaves the item empty, with no binding error, when the entry has no such
-        // option.
-        item.Bind(MenuItem.HeaderProperty, new Binding(optionPath + ".Label") { FallbackValue = null });
-        item.Bind(MenuItem.CommandParameterProperty, new Binding(optionPath) { FallbackValue = null });
+        var item = new MenuItem { Header = choice.Text, CommandParameter = choice };
         item.Bind(MenuItem.CommandProperty, CreateQuickActionCommandBinding(true));
         return item;
     }
@@ -108,11 +110,13 @@ public partial class PersonView : UserControl
     {
         // The view's UserControl ancestor is searched because each entry's own DataContext is the
         // item, not the page's view model.
-        var binding = new Binding("DataContext.RunQuickActionCommand")
+        var binding = new Binding("DataContext.QuickAddCommand")
         {
+            // The logical tree reaches the view from inside the menu's popup too.
             RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor)
             {
                 AncestorType = typeof(UserControl),
+                Tree = TreeType.Logical,
             },
         };
 
@@ -141,7 +145,7 @@ public partial class PersonView : UserControl
     {
         var label = new TextBlock { TextWrapping = TextWrapping.Wrap };
         Grid.SetColumn(label, 1);
-        label.Bind(TextBlock.TextProperty, new Binding("Label"));
+        label.Bind(TextBlock.TextProperty, new Binding("Text"));
         return label;
     }
 }
