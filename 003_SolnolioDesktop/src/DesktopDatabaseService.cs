@@ -1202,6 +1202,7 @@ public sealed class DesktopDatabaseService : IDatabaseService
     private async Task<UndoOutcome> RevertAsync(Func<UndoManager, RevertResult?> revert)
     {
         var outcome = UndoOutcome.Nothing;
+        var renamed = false;
         await RunAsync(() =>
         {
             if (_session is null) return;
@@ -1210,7 +1211,12 @@ public sealed class DesktopDatabaseService : IDatabaseService
             var result = revert(_session.Undo);
             if (result is not null)
                 outcome = result.Applied ? UndoOutcome.Done : new UndoOutcome(false, result.Conflicts.Count);
+            // An undone or redone rename changes the tree's name, which Current shows.
+            var info = Info(_session);
+            renamed = info != Current;
+            Current = info;
         });
+        if (renamed) CurrentChanged?.Invoke(this, EventArgs.Empty);
         return outcome;
     }
 

@@ -87,6 +87,10 @@ public sealed class DatabasesTests
 
         Assert.Equal("Second", Databases.CurrentName);
         Assert.Equal("Second", Assert.Single(Databases.Recent).Name);
+
+        // Undoing the rename brings the old name back to the menu too.
+        await _main.UndoCommand.ExecuteAsync(null);
+        await Headless.Until(() => Databases.CurrentName == "First");
     });
 
     [Fact]
