@@ -150,6 +150,24 @@ public sealed class DataTests : IDisposable
     }
 
     [Fact]
+    public async Task CheckFindsTheSearchIndexSoundAfterMergesAndADelete()
+    {
+        using var session = await SampleAsync();
+        await session.SearchReady;
+        int Damage() => session.CheckDatabase(checkMediaContent: false).Results.Single(r => r.Kind == DatabaseCheckKind.Integrity).Count;
+        Assert.Equal(0, Damage());
+
+        foreach (var match in session.ReadDuplicates().Matches.Take(2))
+        {
+            var facts = session.ReadMerge(match.First, match.Second)!;
+            session.MergePersons(PersonMergePlanner.Plan(facts, PersonMergePlanner.DefaultKeep(facts)).DefaultChoices(), Said("merge"));
+        }
+        session.DeletePerson(session.ReadAllPersons().Persons.Keys.First(), Said("delete"));
+
+        Assert.Equal(0, Damage());
+    }
+
+    [Fact]
     public async Task PersonIsFoundByName()
     {
         using var session = await DatabaseSession.CreateAsync(At("Mine.solnolio"), "Mine", _device);

@@ -54,7 +54,13 @@ WHERE g.deleted_at IS NULL
 
     private static DatabaseCheckResult Integrity(SqliteConnection connection)
     {
-        var problems = Lines(connection, null, "PRAGMA integrity_check(100);").Where(l => l != "ok").ToList();
+        // The FTS5 index keeps the structure this connection last read, and integrity_check walks that
+        // copy even when the search updater's connection has merged its segments away since. A read of
+        // search_index in the same transaction brings it up to date first.
+        using var transaction = connection.BeginTransaction(deferred: true);
+        Scalar(connection, transaction, "SELECT count(*) FROM search_index WHERE rowid = 0;");
+        var problems = Lines(connection, transaction, "PRAGMA integrity_check(100);").Where(l => l != "ok").ToList();
+        transaction.Commit();
         // The count covers every problem found, while only the first five are kept as details.
         return new DatabaseCheckResult(DatabaseCheckKind.Integrity, problems.Count, [.. problems.Take(5)]);
     }
