@@ -134,6 +134,17 @@ public sealed class DatabasesTests
     });
 
     [Fact]
+    public Task GedzipWithoutGedcomSaysTheImportFailedAndNamesTheFile() => Run(async () =>
+    {
+        using (var zip = ZipFile.Open(At("photos.gdz"), ZipArchiveMode.Create)) zip.CreateEntry("kari.jpg");
+        _files.Next = At("photos.gdz");
+
+        await Databases.ImportGedcomCommand.ExecuteAsync(null);
+
+        Assert.Contains(_shown.OfType<MessageDialogViewModel>(), m => m.Title == Texts.Gedcom.ImportFailed("photos.gdz"));
+    });
+
+    [Fact]
     public Task TreePackageOpensFromOpenDatabaseAsATreeOfItsOwn() => Run(async () =>
     {
         await CreateAsync("Lunde", "Kari");

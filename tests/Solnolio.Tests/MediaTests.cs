@@ -1,4 +1,11 @@
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Headless;
+using Avalonia.Input;
+using Avalonia.Input.Raw;
+using Avalonia.Platform.Storage;
 using Solnolio.UI.ViewModels;
+using Solnolio.UI.Views;
 using Xunit;
 
 namespace Solnolio.Tests;
@@ -40,5 +47,27 @@ public class MediaTests
 
         var item = await app.Databases.ReadMediaItemAsync(tile.Id);
         Assert.Contains(item!.Links, l => l.EntityType == "person" && l.EntityId == ole);
+    });
+
+    [Fact]
+    public Task AFileDroppedOnTheMediaPageIsImported() => Headless.Run(async () =>
+    {
+        await using var app = new TempApp();
+        await app.ViewModel.Databases.OpenSampleCommand.ExecuteAsync(null);
+        var picture = Path.Combine(app.Paths.Root, "farm.png");
+        await File.WriteAllBytesAsync(picture, Convert.FromBase64String(Png));
+        var pane = app.ViewModel.Workspace.ActiveTab.ActivePane;
+        pane.Section = AppSection.Media;
+        var page = Assert.IsType<MediaViewModel>(pane.Page);
+        var window = new Window { Width = 1200, Height = 800, Content = new MediaView { DataContext = page } };
+        window.Show();
+        var data = new DataTransfer();
+        data.Add(DataTransferItem.Create(DataFormat.File, (IStorageItem)(await window.StorageProvider.TryGetFileFromPathAsync(picture))!));
+
+        foreach (var step in new[] { RawDragEventType.DragEnter, RawDragEventType.DragOver, RawDragEventType.Drop })
+            window.DragDrop(new Point(600, 400), step, data, DragDropEffects.Copy, RawInputModifiers.None);
+
+        await Headless.Until(() => page.Items.Sum(r => r.Tiles.Count) == 1);
+        window.Close();
     });
 }

@@ -171,7 +171,7 @@ public static class StatisticsReader
             Migrations.GetVersion(connection), createdAt, lastChanged, changes, recent, activity);
     }
 
-    private static long FileSize(string path)
+    internal static long FileSize(string path)
     {
         // A file that is gone or cannot be read counts as zero bytes instead of failing the
         // report.

@@ -38,7 +38,7 @@ public static class StorageCleanup
         // bytes each give 49152 bytes that VACUUM could give back.
         var free = Pragma(connection, "freelist_count") * Pragma(connection, "page_size");
         return new StorageReport(unreferenced, retained,
-            File.Exists(databasePath) ? new FileInfo(databasePath).Length : 0L, free);
+            StatisticsReader.FileSize(databasePath) + StatisticsReader.FileSize(databasePath + "-wal"), free);
     }
 
     /// <summary>

@@ -130,7 +130,9 @@ public sealed class DesktopMediaDecoder : IMediaDecoder
                     try
                     {
                         var (pageWidth, pageHeight) = (FPDF_GetPageWidth(page), FPDF_GetPageHeight(page));
-                        var scale = size / Math.Max(pageWidth, pageHeight);
+                        // No larger than the page itself at 96 dots an inch (a point is 1/72 inch): the file stores
+                        // no size, so the bitmap's is the page's, and the viewer's zoom is reckoned from it.
+                        var scale = Math.Min(size, Math.Max(pageWidth, pageHeight) * 96 / 72) / Math.Max(pageWidth, pageHeight);
                         var width = Math.Max(1, (int)Math.Round(pageWidth * scale));
                         var height = Math.Max(1, (int)Math.Round(pageHeight * scale));
                         var bitmap = FPDFBitmap_Create(width, height, 1);

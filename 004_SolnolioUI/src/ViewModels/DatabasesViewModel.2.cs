@@ -1073,7 +1073,7 @@ public partial class DatabasesViewModel : ViewModelBase
             await action();
         }
         catch (Exception e) when (e is IOException or InvalidOperationException
-            or UnauthorizedAccessException or NotSupportedException)
+            or UnauthorizedAccessException or NotSupportedException or InvalidDataException)
         {
             await ShowError(failure, e.Message);
         }

@@ -36,6 +36,8 @@ public partial class PersonViewModel : ViewModelBase, IDisposable, IPagePanels
                     .Select(e => e.AsEvent()).OfType<HistoricalEvent>().ToList();
                 var images = await _database.ReadEventImagesAsync(
                     [.. record.Events.Select(e => e.Id).Concat(vitals.Select(v => v.EventId)).Distinct()], cancellationToken);
+                // The suggestions name their events by the tree's event type names.
+                if (_tasks is not null) await _tasks.EnsureEventTypesAsync(cancellationToken);
                 page = Build(record, family, details, vitals, coverage, images, own);
             }
         }

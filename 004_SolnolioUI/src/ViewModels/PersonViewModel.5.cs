@@ -216,7 +216,7 @@ public partial class PersonViewModel : ViewModelBase, IDisposable, IPagePanels
         // The fallback is chosen by whether a preferred name exists, not by the parts passed in.
         // The parts still go into the row unchanged.
         string about = record.PreferredName == null ? Texts.Person.Unnamed : PersonText.Name(name);
-        return new ResearchSuggestionRow(gap, ResearchTaskText.GapTitle(gap, about), ResearchTaskText.GapLabel(gap), about, name);
+        return new ResearchSuggestionRow(gap, ResearchTaskText.GapTitle(gap, about, _tasks?.EventTypeName), ResearchTaskText.GapLabel(gap, _tasks?.EventTypeName), about, name);
     }
 
     /// <summary>Whether this view can turn a gap into a task at all (needs the tasks service).</summary>

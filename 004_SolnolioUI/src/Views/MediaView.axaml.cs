@@ -7,6 +7,7 @@ using Avalonia.Controls.Templates;
 using Avalonia.Data;
 using Avalonia.Data.Converters;
 using Avalonia.Input;
+using Avalonia.Interactivity;
 using Avalonia.Layout;
 using Avalonia.Markup.Xaml;
 using Avalonia.Markup.Xaml.MarkupExtensions;
@@ -45,6 +46,14 @@ public partial class MediaView : UserControl
         DetailsResizer.DoubleTapped += OnResizerDoubleTapped;
         MediaGrid.ContextRequested += OnGridContextRequested;
         MediaGrid.SizeChanged += OnGridSizeChanged;
+        // handledEventsToo, because the grid's items handle the pointer for selection.
+        MediaGrid.AddHandler(PointerMovedEvent, OnTileMoved, RoutingStrategies.Bubble, true);
+        MediaGrid.AddHandler(PointerReleasedEvent, (_, _) => _press = null, RoutingStrategies.Bubble, true);
+        AddHandler(DragDrop.DragEnterEvent, OnDragOver);
+        AddHandler(DragDrop.DragOverEvent, OnDragOver);
+        AddHandler(DragDrop.DragLeaveEvent, OnDragLeave);
+        AddHandler(DragDrop.DragLeaveEvent, OnDragEnd);
+        AddHandler(DragDrop.DropEvent, OnDrop);
     }
 
     /// <summary>
