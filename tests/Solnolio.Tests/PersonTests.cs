@@ -1,3 +1,7 @@
+using Avalonia.Threading;
+using Solnolio.Core.Records;
+using Solnolio.Core.Settings;
+using Solnolio.UI.Services;
 using Solnolio.UI.ViewModels;
 using Xunit;
 
@@ -71,5 +75,56 @@ public class PersonTests
         page.People.SearchText = "Bak";
         await Headless.Until(() => page.People.Matches.Count is > 0 and < 20);
         Assert.All(page.People.Matches, m => Assert.Contains("Bakke", m.Name));
+    });
+
+    [Fact]
+    public Task AChangeAfterAFullReadingLeavesNoUpdateRunning() => Headless.Run(async () =>
+    {
+        await using var app = new TempApp();
+        await app.ViewModel.Databases.OpenSampleCommand.ExecuteAsync(null);
+        var people = new PeopleDirectory(app.Databases, new PersonPageSettings(), a => Dispatcher.UIThread.Post(a));
+        var shown = 0;
+        people.Changed += (_, _) => shown++;
+        people.Use();
+        await Headless.Until(() => !people.IsLoading && people.All.Count > 0);
+
+        var id = (await app.Databases.FindPersonsAsync("Ivar Aas", 1))[0];
+        var before = shown;
+        await app.Databases.AddNoteAsync(id, new NoteInput("general", "A note"), "note");
+        await Headless.Until(() => shown > before);
+        before = shown;
+        await Task.Delay(1000);
+        Assert.Equal(before, shown);
+    });
+
+    [Fact]
+    public Task AMarriageIsEnteredForAPartnerAddedOnThePage() => Headless.Run(async () =>
+    {
+        await using var app = new TempApp();
+        var page = await OpenAsync(app, "Ingrid Bakke");
+        _ = page.QuickAddCommand.ExecuteAsync(page.QuickActions!.First(a => a.Kind == QuickActionKind.Partner));
+        await Headless.Until(() => app.ViewModel.Dialog is AddPersonDialogViewModel);
+        var add = (AddPersonDialogViewModel)app.ViewModel.Dialog!;
+        add.Name.Given = "Nils";
+        add.Name.Surname = "Dahl";
+        await Headless.Until(() => add.ConfirmCommand.CanExecute(null));
+        add.ConfirmCommand.Execute(null);
+        await Headless.Until(() => page.Unions!.Any(u => u.Partner?.Name == "Nils Dahl"));
+
+        _ = page.AddEventCommand.ExecuteAsync(null);
+        await Headless.Until(() => app.ViewModel.Dialog is EventDialogViewModel);
+        var dialog = (EventDialogViewModel)app.ViewModel.Dialog!;
+        dialog.SelectedType = dialog.Types.First(t => t.Type.Code == "MARR");
+        dialog.SelectedPartner = dialog.Partners.Single(p => p.Name == "Nils Dahl");
+        dialog.Date.Text = "4 June 1950";
+        dialog.Place.Text = "Bergen, Norway";
+        dialog.ConfirmCommand.Execute(null);
+
+        var couple = app.Databases.Graph!.FamilyOf(page.PersonId!.Value).Unions
+            .Single(u => u.PartnerId == dialog.SelectedPartner.Partner!.Id).CoupleId!.Value;
+        await Headless.Until(() => page.Events!.Any(e => e.Title == "Marriage" && e.Date == "4 Jun 1950"));
+        var marriage = (await app.Databases.ReadFamilyAsync(couple))!.Events.Single(e => e.Type == "MARR");
+        Assert.Equal("4 JUN 1950", marriage.DateValue);
+        Assert.Contains("Bergen", marriage.Place ?? marriage.PlaceRecorded);
     });
 }

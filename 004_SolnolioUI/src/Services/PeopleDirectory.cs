@@ -350,6 +350,7 @@ public sealed class PeopleDirectory
         Counts = counts ?? PeopleCounts.Empty;
         IsLoading = false;
         _load = null;
+        _updating = null;
         Changed?.Invoke(this, EventArgs.Empty);
         // Changes that came in while this reading was out are read straight after it.
         Refresh();

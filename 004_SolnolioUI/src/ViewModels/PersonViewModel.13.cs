@@ -99,14 +99,14 @@ public partial class PersonViewModel : ViewModelBase, IDisposable, IPagePanels
             var roles = await RolesAsync();
             var citations = await CitationsAsync("event", existing?.Id);
             var self = new ParticipantPerson(personId, name, _people.Find(personId)?.Life, record.Sex,
-                record.PreferredName?.Parts);
+                record.PreferredName?.Parts) { Partners = _partners };
             var nested = _showNestedDialog;
             dialog = new EventDialogViewModel(types, roles, self, existing, null, null, _dates,
                 _datePreferences.NormalizesTypedDates,
                 _places is null ? null : await PlacePreferences.PlacesAsync(),
                 _places is null ? null : await _places.FormatterAsync(),
                 _places?.DefaultCountry ?? "",
-                _places?.CompleterAsync())
+                _places?.CompleterAsync(), NewPersonSearch)
             {
                 Title = existing is null ? Texts.Person.AddEventTitle
                     : Texts.Person.EditEventNamed(EventWord(existing.Type, existing.TypeName, existing.Descriptor ?? "")),
