@@ -18,7 +18,7 @@ public static class Headless
         HeadlessUnitTestSession.StartNew(typeof(Headless), AvaloniaTestIsolationLevel.PerAssembly));
 
     public static AppBuilder BuildAvaloniaApp() =>
-        AppBuilder.Configure<App>().UseHeadless(new AvaloniaHeadlessPlatformOptions());
+        AppBuilder.Configure<App>().UseHeadless(new AvaloniaHeadlessPlatformOptions()).WithInterFont();
 
     public static Task Run(Func<Task> test) =>
         Session.Value.Dispatch(async () => { await test(); return true; }, CancellationToken.None);

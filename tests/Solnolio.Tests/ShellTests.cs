@@ -1,6 +1,10 @@
+using Avalonia.Controls;
+using Avalonia.Headless;
+using Avalonia.Input;
 using Solnolio.Core.Names;
 using Solnolio.Core.Records;
 using Solnolio.UI.ViewModels;
+using Solnolio.UI.Views;
 using Xunit;
 
 namespace Solnolio.Tests;
@@ -44,5 +48,28 @@ public class ShellTests
         await shell.RedoCommand.ExecuteAsync(null);
         Assert.NotNull(await app.Databases.ReadPersonAsync(id));
         Assert.Contains("Ingrid Lien", shell.UndoToolTip);
+    });
+
+    [Fact]
+    public Task CtrlTabSwitchesTabsAndTabMovesTheFocus() => Headless.Run(async () =>
+    {
+        await using var app = new TempApp();
+        var workspace = app.ViewModel.Workspace;
+        var window = new Window { Content = new MainView(), DataContext = app.ViewModel };
+        window.Show();
+        workspace.NewTabCommand.Execute(null);
+        workspace.NewTabCommand.Execute(null);
+        var tabs = workspace.Tabs;
+        Assert.Equal(3, tabs.Count);
+        Assert.Same(tabs[2], workspace.ActiveTab);
+
+        window.KeyPress(Key.Tab, RawInputModifiers.Control, PhysicalKey.Tab, null);
+        Assert.Same(tabs[0], workspace.ActiveTab);
+        window.KeyPress(Key.Tab, RawInputModifiers.Control | RawInputModifiers.Shift, PhysicalKey.Tab, null);
+        Assert.Same(tabs[2], workspace.ActiveTab);
+        var focused = window.FocusManager!.GetFocusedElement();
+        window.KeyPress(Key.Tab, RawInputModifiers.None, PhysicalKey.Tab, null);
+        Assert.Same(tabs[2], workspace.ActiveTab);
+        Assert.NotSame(focused, window.FocusManager.GetFocusedElement());
     });
 }
