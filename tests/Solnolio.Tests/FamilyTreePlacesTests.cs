@@ -1,6 +1,12 @@
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Headless;
+using Avalonia.Input;
+using Avalonia.VisualTree;
 using Solnolio.Core;
 using Solnolio.Graph.Layout;
 using Solnolio.UI.ViewModels;
+using Solnolio.UI.Views;
 using Xunit;
 
 namespace Solnolio.Tests;
@@ -29,6 +35,36 @@ public class FamilyTreePlacesTests
         await Headless.Until(() => family.Children[0].PersonId == before[1]);
         Assert.Equal([before[1], before[0], before[2]], family.Children.Select(c => c.PersonId));
         Assert.True(family.ChildOrder!.IsRecorded);
+    });
+
+    [Fact]
+    public Task AClickOnAMatchInThePersonChooserMovesTheChart() => Headless.Run(async () =>
+    {
+        await using var app = new TempApp();
+        await app.ViewModel.Databases.OpenSampleCommand.ExecuteAsync(null);
+        var pane = app.ViewModel.Workspace.ActiveTab.ActivePane;
+        pane.ShowRecord(await Find(app, "Ivar Aas"));
+        pane.Section = AppSection.Tree;
+        var tree = Assert.IsType<TreeViewModel>(pane.Page);
+        var view = new Solnolio.UI.Views.TreeView { DataContext = tree };
+        var window = new Window { Content = view, Width = 1200, Height = 800 };
+        window.Show();
+        await Headless.Until(() => tree.ShowsStartSearch);
+
+        var chooser = view.FindControl<Button>("PickerButton")!;
+        chooser.Flyout!.ShowAt(chooser);
+        tree.Search.Text = "Ingr";
+        Button? row = null;
+        await Headless.Until(() => (row = view.FindControl<PersonPicker>("FlyoutPicker")!.GetVisualDescendants()
+            .OfType<Button>().FirstOrDefault(b => b.Classes.Contains("menu-row") && b.IsEffectivelyVisible)) is not null);
+        var popup = TopLevel.GetTopLevel(row)!;
+        var at = row!.TranslatePoint(new Point(10, 10), popup)!.Value;
+        popup.MouseDown(at, MouseButton.Left);
+        popup.MouseUp(at, MouseButton.Left);
+
+        var ingrid = await Find(app, "Ingrid Bakke");
+        await Headless.Until(() => tree.Layout?.FocusId == ingrid);
+        Assert.False(chooser.Flyout.IsOpen);
     });
 
     [Fact]

@@ -1,8 +1,12 @@
+using Avalonia.Controls;
+using Avalonia.Headless;
+using Avalonia.Input;
 using Avalonia.Threading;
 using Solnolio.Core.Records;
 using Solnolio.Core.Settings;
 using Solnolio.UI.Services;
 using Solnolio.UI.ViewModels;
+using Solnolio.UI.Views;
 using Xunit;
 
 namespace Solnolio.Tests;
@@ -60,6 +64,23 @@ public class PersonTests
         await Headless.Until(() => page.Parents is [{ Name: "Anders Aas" }]);
         var father = (await app.Databases.FindPersonsAsync("Anders Aas", 1))[0];
         Assert.Equal([father], app.Databases.Graph!.Parents(page.PersonId!.Value));
+    });
+
+    [Fact]
+    public Task EnterInThePeopleSearchOpensTheFirstMatch() => Headless.Run(async () =>
+    {
+        await using var app = new TempApp();
+        var page = await OpenAsync(app, "Ivar Aas");
+        var view = new PersonView { DataContext = page };
+        var window = new Window { Content = view, Width = 1400, Height = 900 };
+        window.Show();
+
+        page.People.SearchText = "Ingr";
+        await Headless.Until(() => page.People.Matches.Count == 1);
+        view.FindControl<TextBox>("PeopleSearch")!.Focus();
+        window.KeyPress(Key.Enter, RawInputModifiers.None, PhysicalKey.Enter, null);
+
+        await Headless.Until(() => page.PersonId == page.People.Matches[0].Id && page.HasRecord);
     });
 
     [Fact]

@@ -357,6 +357,7 @@ public sealed partial class ResearchViewModel : ViewModelBase, IDisposable, IPag
         try
         {
             var catalog = await _database.ReadResearchTasksAsync(cancellationToken).ConfigureAwait(false);
+            if (_actions is not null) await _actions.EnsureEventTypesAsync(cancellationToken).ConfigureAwait(false);
             _onUiThread(() =>
             {
                 // Only the newest load may publish its catalog; later steps such as the gap load

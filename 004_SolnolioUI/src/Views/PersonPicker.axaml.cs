@@ -3,6 +3,7 @@ using Avalonia.Controls;
 using Avalonia.Interactivity;
 using Avalonia.Input;
 using Avalonia.Media;
+using Avalonia.Threading;
 using Solnolio.Core.Names;
 using Solnolio.UI.Controls;
 using Solnolio.UI.ViewModels;
@@ -23,8 +24,9 @@ public partial class PersonPicker : UserControl
 
     private void OnPersonClicked(object? sender, RoutedEventArgs e)
     {
-        // The row's Command has already passed the item to ChooseCommand.
-        PersonChosen?.Invoke(this, EventArgs.Empty);
+        // Click comes before the row's Command, so the host hears of the choice once the Command has
+        // passed the item to ChooseCommand.
+        Dispatcher.UIThread.Post(() => PersonChosen?.Invoke(this, EventArgs.Empty));
     }
 
     private void OnQueryKeyDown(object? sender, KeyEventArgs e)
