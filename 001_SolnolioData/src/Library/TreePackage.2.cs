@@ -152,7 +152,7 @@ public partial class TreePackage
 
         // find tree manifest (be tolerant to fit-map.json for older packages)
         var manifestEntry = archive.Entries.FirstOrDefault(e =>
-            string.Equals(e.FullName, ManifestEntryName, StringComparison.OrdinalIgnoreCase) ||
+            (e.FullName.StartsWith("tree/", StringComparison.OrdinalIgnoreCase) && e.Name.EndsWith(".aet", StringComparison.OrdinalIgnoreCase)) ||
             e.Name.EndsWith("tree.json", StringComparison.OrdinalIgnoreCase) ||
             e.Name.EndsWith("fit-map.json", StringComparison.OrdinalIgnoreCase));
         if (manifestEntry == null)
@@ -190,7 +190,7 @@ public partial class TreePackage
                     var dest = $"images/{name}";
 
                     var entry = archive.GetEntry(dest);
-                    if (entry != null)
+                    if (entry != null && !File.Exists(srcPath))
                         entry.ExtractToFile(srcPath);
                 }
                 catch (Exception ex)
