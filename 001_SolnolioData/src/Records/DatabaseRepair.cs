@@ -226,9 +226,17 @@ public static class DatabaseRepair
             cancellationToken.ThrowIfCancellationRequested();
             progress?.Report((double)i / files.Count);
             string digest;
-            using (FileStream file = File.OpenRead(files[i]))
+            try
             {
-                digest = Convert.ToHexStringLower(SHA256.HashData(file));
+                using (FileStream file = File.OpenRead(files[i]))
+                {
+                    digest = Convert.ToHexStringLower(SHA256.HashData(file));
+                }
+            }
+            catch (Exception e) when (e is IOException or UnauthorizedAccessException)
+            {
+                // A file that cannot be opened or read is skipped and the scan goes on.
+                continue;
             }
             // Remove makes each digest match only once, so duplicate copies in the folder are
             // added a single time.
