@@ -301,10 +301,11 @@ public static class EventEditor
 
         var participants = RequireEvent(b, Ids.FromBytes((byte[])part["event_id"]!));
 
-        // This looks for the same person already standing as principal in this event, which may be
-        // the very row being promoted.
+        // This looks for the same person already standing as principal in this event, in a row
+        // other than the one being promoted.
         var existing = participants.FirstOrDefault(p =>
             IsPrincipal(p)
+            && !((byte[])p["id"]!).AsSpan().SequenceEqual(Ids.ToBytes(participantId))
             && p["person_id"] is byte[] other
             && other.AsSpan().SequenceEqual(person));
 
