@@ -375,11 +375,13 @@ public static class PersonRecordReader
             events,
             cancellationToken,
             """
-            SELECT ep.event_id, coalesce(ep.person_id, c.partner1_id), c.partner2_id
+            SELECT ep.event_id, p1.id, p2.id
             FROM event_participant ep
             LEFT JOIN couple c ON c.id = ep.couple_id AND c.deleted_at IS NULL
-            JOIN person p ON p.id = coalesce(ep.person_id, c.partner1_id, c.partner2_id) AND p.deleted_at IS NULL
-            WHERE ep.event_id IN ({0}) AND ep.role = '_PRIN' AND ep.deleted_at IS NULL;
+            LEFT JOIN person p1 ON p1.id = coalesce(ep.person_id, c.partner1_id) AND p1.deleted_at IS NULL
+            LEFT JOIN person p2 ON p2.id = c.partner2_id AND p2.deleted_at IS NULL
+            WHERE ep.event_id IN ({0}) AND ep.role = '_PRIN' AND ep.deleted_at IS NULL
+              AND (p1.id IS NOT NULL OR p2.id IS NOT NULL);
             """,
             reader =>
             {
