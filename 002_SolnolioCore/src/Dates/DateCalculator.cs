@@ -252,11 +252,11 @@ public static class DateCalculator
                 break;
             case ChurchDayRule.Fixed:
                 // Fixed days are stored as month*100+day, e.g. 1225 for 25 December, and read in
-                // the calendar in force that year.
-                date = Calendars.ToGregorian(calendar, year, day.Value / 100, day.Value % 100);
+                // the calendar in force on that day.
+                date = Calendars.ToGregorian(year == GregorianFrom.Year && day.Value / 100 < GregorianFrom.Month ? GenCalendar.Julian : calendar, year, day.Value / 100, day.Value % 100);
                 break;
             case ChurchDayRule.AfterEpiphany:
-                date = NextSunday(Calendars.ToGregorian(calendar, year, 1, 6)).AddDays(7 * (day.Value - 1));
+                date = NextSunday(Calendars.ToGregorian(year == GregorianFrom.Year ? GenCalendar.Julian : calendar, year, 1, 6)).AddDays(7 * (day.Value - 1));
                 // Septuagesima is 63 days before Easter; an Epiphany Sunday on or after it is
                 // displaced that year.
                 if (date >= easter.AddDays(-63))
