@@ -26,7 +26,7 @@ public static class HistoricalEvents
         int? to;
         if (death is { } d) to = d.Event.Date.Max ?? d.Event.DateSort;
         else if (living == true) to = today.Sort;
-        else to = cues.Where(e => e.Occurred && e.Date.Max is null)
+        else to = cues.Where(e => e.Occurred)
             .Select(e => e.Date.Max ?? e.DateSort).Max();
         // Clamped so the window never ends before it starts: a death recorded at 1840 against a
         // birth of 1850 still gives the window 1850 to 1850.
