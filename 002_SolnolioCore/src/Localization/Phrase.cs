@@ -84,13 +84,13 @@ public sealed class Phrase : IEquatable<Phrase>
         writer.WriteStartArray("a");
         foreach (var arg in _args)
         {
-            // Only null, phrases, int, long, double and decimal keep their type; anything else is
+            // Only null, phrases, int, long, finite double and decimal keep their type; anything else is
             // saved as invariant text and reads back as a string.
             if (arg is null) writer.WriteNullValue();
             else if (arg is Phrase phrase) phrase.WriteJson(writer);
             else if (arg is int i) writer.WriteNumberValue(i);
             else if (arg is long l) writer.WriteNumberValue(l);
-            else if (arg is double d) writer.WriteNumberValue(d);
+            else if (arg is double d && double.IsFinite(d)) writer.WriteNumberValue(d);
             else if (arg is decimal m) writer.WriteNumberValue(m);
             else writer.WriteStringValue(Convert.ToString(arg, System.Globalization.CultureInfo.InvariantCulture));
         }
