@@ -9,9 +9,8 @@ public static class TextChecks
     /// <summary>Whether a translated text can be used: it is well formed, and every placeholder in it is one of the English text's parameters.</summary>
     public static bool Readable(string text, TextEntry english)
     {
-        // A text with no parameters is accepted whatever it holds. If that text contains a brace,
-        // the later Parse will throw on first use.
-        if (english.Parameters.Length == 0)
+        // A text with no parameters and no brace is accepted as it is. One with a brace is checked below.
+        if (english.Parameters.Length == 0 && text.IndexOfAny(new[] { '{', '}' }) < 0)
             return true;
         try
         {
