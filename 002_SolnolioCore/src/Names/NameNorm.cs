@@ -258,9 +258,9 @@ public static class GenderedSurnames
     {
         // Parts already feminine ("-ová") or ending in adjectival "-í", and parts under three
         // letters, are returned as they are.
-        if (part.Length < 3 || part.EndsWith("ová", StringComparison.OrdinalIgnoreCase) || part.EndsWith('í'))
+        if (part.Length < 3 || part.EndsWith("ová", StringComparison.OrdinalIgnoreCase) || char.ToLowerInvariant(part[^1]) == 'í')
             return [part];
-        if (part.EndsWith('ý')) return [Replace(part, 1, "á")];
+        if (char.ToLowerInvariant(part[^1]) == 'ý') return [Replace(part, 1, "á")];
         if (part.EndsWith("ek", StringComparison.OrdinalIgnoreCase) && part.Length > 3)
             return [Replace(part, 2, "ková")];
         if (part.EndsWith("ec", StringComparison.OrdinalIgnoreCase) ||
@@ -269,11 +269,11 @@ public static class GenderedSurnames
             // For "-ec" and "-el", both the vowel-dropping form and the plain "-ová" form are
             // offered, since either can occur; "Havel" gives "Havlová" and "Havelová".
             if (part.Length > 3)
-                return [Replace(part, 2, part[^1] + "ová"), part + "ová"];
+                return [Replace(part, 2, part[^1] + "ová"), Replace(part, 0, "ová")];
         }
-        if (part.EndsWith('a') || part.EndsWith('á') || part.EndsWith('e') || part.EndsWith('o'))
+        if ("aáeo".Contains(char.ToLowerInvariant(part[^1])))
             return [Replace(part, 1, "ová")];
-        return [part + "ová"];
+        return [Replace(part, 0, "ová")];
     }
 }
 
