@@ -159,7 +159,7 @@ public static class PersonMergePlanner
             .ToDictionary(g => g.Key, g => g.ToList());
         var otherCouples = other.Events.Where(e => e.CoupleId is not null).GroupBy(e => e.CoupleId!.Value)
             .ToDictionary(g => g.Key, g => g.ToList());
-        var combined = plan.SameCouples.ToDictionary(p => p.Other.CoupleId, p => p.Keep.CoupleId);
+        var combined = plan.SameCouples.DistinctBy(p => p.Other.CoupleId).ToDictionary(p => p.Other.CoupleId, p => p.Keep.CoupleId);
         foreach (var (coupleId, keepEvents) in keepCouples)
         {
             // Looks up the other couple paired with this keep couple. With no pairing the lookup
