@@ -32,7 +32,7 @@ public static class SettingsStore
     public static void Save(string path, AppSettings settings)
     {
         // A bare file name has an empty directory part, so CreateDirectory is guarded against it.
-        if (Path.GetDirectoryName(path) is { } directory) Directory.CreateDirectory(directory);
+        if (Path.GetDirectoryName(path) is { Length: > 0 } directory) Directory.CreateDirectory(directory);
         var temporary = path + ".tmp";
         using (var stream = File.Create(temporary))
             JsonSerializer.Serialize(stream, settings, SettingsJsonContext.Default.AppSettings);
