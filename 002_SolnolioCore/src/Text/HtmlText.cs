@@ -354,7 +354,7 @@ public static class HtmlText
             // A link whose text already shows its address gets nothing added.
             if (label.Contains(address, StringComparison.OrdinalIgnoreCase))
                 return;
-            var leftSpace = TrimSpaces();
+            var leftSpace = label.Length != 0 && TrimSpaces();
             // An empty label, such as an image-only link, is replaced by the address alone.
             _text.Append(label.Length == 0 ? address : $" ({address})");
             // A space trimmed before the address is put back after it, so following words stay
