@@ -217,7 +217,8 @@ public sealed class PersonLayout {
     /// or an even half when it has no row of its own to share.
     /// </summary>
     public double SplitOf(PersonSection section) =>
-        RowOf(section)?.Split ?? 0.5;
+        RowOf(section) is not { } row ? 0.5
+            : row.Sections[0] == section ? row.Split : 1 - row.Split;
 
     /// <summary>
     /// Sets the share taken by <paramref name="section"/> in its
@@ -230,7 +231,8 @@ public sealed class PersonLayout {
             return false;
         // A share that small or large leaves a section too thin to use.
         double value = System.Math.Round(
-            System.Math.Clamp(share, 0.1, 0.9), 3);
+            System.Math.Clamp(row.Sections[0] == section ? share : 1 - share,
+                0.1, 0.9), 3);
         // Comparing after rounding means a drag too small to register does not save.
         if (value == row.Split)
             return false;
