@@ -31,23 +31,23 @@ namespace Solnolio.UI.ViewModels
         public bool CheckMediaContent { get => checkMediaContent; set { SetProperty(ref checkMediaContent, value); OnPropertyChanged(nameof(CanRepair)); } }
         public double Progress { get => progress; set => SetProperty(ref progress, value); }
         public bool IsChecking { get => isChecking; set => SetProperty(ref isChecking, value); }
-        public string? Notice { get => notice; set => SetProperty(ref notice, value); }
+        public string? Notice { get => notice; set { if (SetProperty(ref notice, value)) OnPropertyChanged(nameof(HasNotice)); } }
         /// <summary>
         /// HasNotice, HasRepaired and HasSummary read the backing fields directly, and their
-        /// setters raise no notice for them, so a view bound to them does not refresh when the text
+        /// setters raise a change notice for them, so a view bound to them refreshes when the text
         /// changes.
         /// </summary>
         public bool HasNotice => !string.IsNullOrWhiteSpace(notice);
-        public string? Repaired { get => repaired; set => SetProperty(ref repaired, value); }
+        public string? Repaired { get => repaired; set { if (SetProperty(ref repaired, value)) OnPropertyChanged(nameof(HasRepaired)); } }
         public bool HasRepaired => !string.IsNullOrWhiteSpace(repaired);
-        public string? Summary { get => summary; set => SetProperty(ref summary, value); }
+        public string? Summary { get => summary; set { if (SetProperty(ref summary, value)) OnPropertyChanged(nameof(HasSummary)); } }
         public bool HasSummary => !string.IsNullOrWhiteSpace(summary);
         public IReadOnlyList<CheckRow> Rows { get => rows; set => SetProperty(ref rows, value); }
-        public bool CanRepair { get => canRepair; set => SetProperty(ref canRepair, value); }
+        public bool CanRepair { get => canRepair; set { if (SetProperty(ref canRepair, value)) RepairCommand.NotifyCanExecuteChanged(); } }
 
         /// <summary>
-        /// RepairCommand takes CanRepair as its CanExecute, but the CanRepair setter does not
-        /// refresh the command, so the button state can lag behind the property.
+        /// RepairCommand takes CanRepair as its CanExecute, and the CanRepair setter
+        /// refreshes the command, so the button state follows the property.
         /// </summary>
         [RelayCommand(CanExecute = nameof(CanRepair))]
         private async Task RepairAsync() => await RepairCoreAsync();
