@@ -47,19 +47,19 @@ namespace Solnolio.UI.ViewModels
         /// kinds to offer.
         /// </summary>
         public IReadOnlyList<TreeChoice<int?>> Qualities => QualityTree.Get(isSource);
-        public TreeChoice<int?> SelectedQuality { get => selectedQuality; set => SetProperty(ref selectedQuality, value); }
+        public TreeChoice<int?> SelectedQuality { get => selectedQuality; set { if (SetProperty(ref selectedQuality, value)) OnPropertyChanged(nameof(QualityHelp)); } }
         /// <summary>
-        /// QualityHelp reads selectedQuality with no null check, so it throws while no quality is
-        /// selected. The SelectedQuality setter raises no notice for this property.
+        /// QualityHelp is null while no quality is
+        /// selected. The SelectedQuality setter raises a notice for this property.
         /// </summary>
-        public string QualityHelp => selectedQuality.Help;
+        public string QualityHelp => selectedQuality?.Help;
         public IReadOnlyList<TreeChoice<string>> InformationKinds => InformationTree.Get(isSource);
-        public TreeChoice<string> SelectedInformation { get => selectedInformation; set => SetProperty(ref selectedInformation, value); }
+        public TreeChoice<string> SelectedInformation { get => selectedInformation; set { if (SetProperty(ref selectedInformation, value)) OnPropertyChanged(nameof(InformationHelp)); } }
         /// <summary>
-        /// InformationHelp follows the same rule: it needs a selected information kind and is not
+        /// InformationHelp follows the same rule: it is null with no selected information kind and is
         /// re-announced when the selection changes.
         /// </summary>
-        public string InformationHelp => selectedInformation.Help;
+        public string InformationHelp => selectedInformation?.Help;
     }
 
     public class CitationChoice : ObservableObject
