@@ -65,6 +65,11 @@ public sealed partial class EditorMediaViewModel : ViewModelBase
     /// </summary>
     private int _version;
 
+    /// <summary>
+    /// Set when the stored links of the record being shown could not be read.
+    /// </summary>
+    private bool _loadFailed;
+
     public EditorMediaViewModel(
         IDatabaseService database,
         MediaThumbnails thumbnails,
@@ -99,8 +104,11 @@ public sealed partial class EditorMediaViewModel : ViewModelBase
 
     public bool IsEmpty => Items.Count == 0;
 
-    /// <summary>Whether the list has been changed since it was last settled.</summary>
-    public bool IsChanged { get; private set; }
+    /// <summary>
+    /// Whether the list has been changed since it was last settled -- never while the stored links
+    /// could not be read, so saving leaves them as they are.
+    /// </summary>
+    public bool IsChanged { get => field && !_loadFailed; private set; }
 
     public bool CanImport => _fileDialogs is not null;
 
@@ -118,6 +126,7 @@ public sealed partial class EditorMediaViewModel : ViewModelBase
         // ShowPending bumps the version too, so a load started by an earlier Show cannot mix
         // stored links into the pending list.
         _version++;
+        _loadFailed = false;
         Items.Clear();
         Add(entries);
         IsChanged = true;
@@ -129,6 +138,7 @@ public sealed partial class EditorMediaViewModel : ViewModelBase
         var version = ++_version;
         Items.Clear();
         IsChanged = false;
+        _loadFailed = false;
         // Bumping the version first makes any load still running for an earlier record drop its
         // result; an empty Guid counts as a record not yet saved, so nothing is read.
         if (recordId is { } id && id != Guid.Empty) _ = LoadAsync(id, version);
@@ -155,6 +165,10 @@ public sealed partial class EditorMediaViewModel : ViewModelBase
         catch (Exception e) when (e is IOException or InvalidOperationException)
         {
             // A damaged list of links leaves what is being edited reading plainly.
+            _onUiThread(() =>
+            {
+                if (version == _version) _loadFailed = true;
+            });
         }
     }
 
