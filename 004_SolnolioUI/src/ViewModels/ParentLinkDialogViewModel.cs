@@ -29,12 +29,12 @@ public sealed partial class ParentLinkDialogViewModel : DialogViewModel
         ChildName = PersonText.Name(link.Names.GetValueOrDefault(link.ChildId) ?? new NameParts(null, null, null, null, null, null));
 
         // The link's own kind wins over the directional one.
-        Kinds = link.Pedigree == "SEALING"
+        Kinds = !NewRelationRow.PedigreeChoices.Any(k => k.Value == link.Pedigree)
             ? [.. NewRelationRow.PedigreeChoices,
-               new TreeChoice<string>("SEALING", Pedigrees.Name("SEALING"))]
+               new TreeChoice<string>(link.Pedigree, Pedigrees.Name(link.Pedigree))]
             : NewRelationRow.PedigreeChoices;
-        // When the stored kind is not among the choices, the first choice is shown, so saving
-        // without touching the kind still changes it.
+        // A stored kind not among the usual choices is added as its own choice, so saving
+        // without touching the kind keeps it.
         SelectedKind = Kinds.FirstOrDefault(k => k.Value == link.Pedigree) ?? Kinds[0];
         // This throws if the stored status is not null and not listed in LinkStatuses.All; the
         // leading null row covers links that were never assessed.
