@@ -79,13 +79,13 @@ public sealed partial class PlaceRow : ViewModelBase
     public string? WrittenAs => OwnName is null ? null : Texts.Places.WrittenAs(OwnName);
     /// <summary>
     /// Events counts the uses as an event place; Uses counts all uses. Both zero gives an empty
-    /// label, and exactly one event shows the single form. Otherwise the remainder is shown apart,
+    /// label, and exactly one event of one use shows the single form. Otherwise the remainder is shown apart,
     /// e.g. 3 events of 5 uses reads as 3 and 2 other.
     /// </summary>
     public string Uses => Record.Events switch
     {
         0 when Record.Uses == 0 => "",
-        1 => Texts.Places.Uses(1),
+        1 when Record.Uses == 1 => Texts.Places.Uses(1),
         _ when Record.Events == Record.Uses => Texts.Places.Uses(Record.Events),
         _ => Texts.Places.UsesAndOther(Record.Events, Record.Uses - Record.Events),
     };
