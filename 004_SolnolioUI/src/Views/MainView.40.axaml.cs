@@ -21,6 +21,8 @@ public partial class MainView : UserControl
     {
         try
         {
+            InitializeComponent();
+
             // This is forced off here, and again after seeding. It only follows the view model
             // when the property changes later, not from the view model's initial value.
             MainDiagram.ShowDebugConnectionCurves = false; // default off, will be overridden by ViewModel
