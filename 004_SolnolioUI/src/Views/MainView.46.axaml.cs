@@ -38,6 +38,13 @@ public partial class MainView : UserControl
         InitializeComponent();
     }
 
+    protected override void OnAttachedToVisualTree(Avalonia.VisualTreeAttachmentEventArgs e)
+    {
+        base.OnAttachedToVisualTree(e);
+        if (_viewport is null)
+            UpdateViewport();
+    }
+
     protected override void OnDetachedFromVisualTree(Avalonia.VisualTreeAttachmentEventArgs e)
     {
         base.OnDetachedFromVisualTree(e);
@@ -63,6 +70,8 @@ public partial class MainView : UserControl
 
         if (_viewModel.ThemeSettings is { } ts)
             BindSplitterToTheme(ts);
+
+        UpdateViewport();
     }
 
     private void OnVmPropertyChanged(object? _, PropertyChangedEventArgs e)
