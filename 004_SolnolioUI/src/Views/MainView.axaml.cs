@@ -116,7 +116,10 @@ public partial class MainView : UserControl
             {
                 viewModel.SelectedPane = targetPane;
             }
-            Dispatcher.UIThread.Post(() => focusTarget?.Focus(), DispatcherPriority.Input);
+            Dispatcher.UIThread.Post(() => DockingPaneTabs.GetVisualDescendants().OfType<PaneView>()
+                .FirstOrDefault(v => v.DataContext == targetPane)?
+                .GetVisualDescendants().OfType<TextBox>()
+                .FirstOrDefault(t => t.Classes.Contains("inner-search"))?.Focus(), DispatcherPriority.Input);
         }
         else
         {
