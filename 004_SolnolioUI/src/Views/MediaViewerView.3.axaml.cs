@@ -323,13 +323,13 @@ public partial class MediaViewerView : UserControl
         {
             // 2. Detach the player from the embedded host stack.
             VideoHost.Children.Clear();
-            // 3. Re-host the entire control inside a fullscreen Border.
+            // 3. Re-host the player inside a fullscreen Border.
             _fullscreenHost ??= new Border
             {
                 Background = new SolidColorBrush(Color.FromArgb(255, 10, 0, 20)),
             };
-            // The whole view, not only the player, is reparented into the overlay border.
-            _fullscreenHost.Child = this;
+            // The player is reparented into the overlay border.
+            _fullscreenHost.Child = _player;
 
             // ZIndex keeps the overlay above the inline video host.
             _fullscreenHost.ZIndex = int.MaxValue;
@@ -350,13 +350,15 @@ public partial class MediaViewerView : UserControl
         else
         {
             // 5. Detach from fullscreen Border and put back inline.
-            if (_fullscreenHost?.Child == this)
+            if (_fullscreenHost is not null)
+            {
                 _fullscreenHost.Child = null;
-            // The view is put back inline only while a player with a source exists. Otherwise it
+                Host.Children.Remove(_fullscreenHost);
+            }
+            // The player is put back inline only while a player with a source exists. Otherwise it
             // stays detached from the border.
             if (_player is not null && _player.Source is not null)
             {
-                Host.Children.Add(this);
                 
                 // 6. Re-add the player to embedded host.
                 VideoHost.Children.Clear();
@@ -412,7 +414,7 @@ public partial class MediaViewerView : UserControl
         // one parent.
         if (button.Parent is StackPanel current && current != _additionalContentHost)
             current.Children.Remove(button);
-        if (_additionalContentHost is not null)
+        if (_additionalContentHost is not null && button.Parent != _additionalContentHost)
             _additionalContentHost.Children.Add(button);
     }
 
