@@ -55,6 +55,11 @@ public partial class PersonView : UserControl
         if (ctx.NewValue is PersonPageViewModel newVm)
           newVm.PropertyChanged += OnVmAlwaysOnTopChanged;
       });
+    if (DataContext is PersonPageViewModel currentVm)
+    {
+      currentVm.PropertyChanged -= OnVmAlwaysOnTopChanged;
+      currentVm.PropertyChanged += OnVmAlwaysOnTopChanged;
+    }
   }
 
   private void OnVmAlwaysOnTopChanged(object? sender, System.ComponentModel.PropertyChangedEventArgs e)
