@@ -103,8 +103,9 @@ public partial class PlacesView : UserControl
         _vm!.QrCaption = "Building local ZIP…";
         var (code, url) = await IPFSManager.PackZipAndCopyAsync(
             img => _vm!.Qr = Controls.PlaceQrHeader.ComposeCentered(img));
-        // The answer to the overwrite prompt is discarded, and the save below runs either way.
-        _ = existing && await Controls.SlotPicker.ConfirmLargeOverwriteAsync(this, slot.Key, url, episode: egi2 != null);
+        // Declining the overwrite prompt keeps the existing slot contents and skips the save.
+        if (existing && !await Controls.SlotPicker.ConfirmLargeOverwriteAsync(this, slot.Key, url, episode: egi2 != null))
+            { _vm.QrCaption = $"Kept existing EGI for {slot.Key}."; return; }
         (bool ok, string msg) = IPFSManager.SaveZipToSlot(code, slot);
         _vm.QrCaption = ok ? $"Saved to {(slot.IsTemp ? "local EGI:temp" : "server")}: {p.LocId} — {url}" : msg;
     }
@@ -125,7 +126,8 @@ public partial class PlacesView : UserControl
         _vm!.QrCaption = "Building local ZIP…";
         var code = SolnolioEgiCode.Pack(p.LocId, Session.LoadLammNames());
         var url  = Controls.SlotPicker.ResolveServerUrl(slot.Key);
-        _ = existing && await Controls.SlotPicker.ConfirmLargeOverwriteAsync(this, slot.Key, url, episode: egi2 != null);
+        if (existing && !await Controls.SlotPicker.ConfirmLargeOverwriteAsync(this, slot.Key, url, episode: egi2 != null))
+            { _vm.QrCaption = $"Kept existing EGI for {slot.Key}."; return; }
 
         // ARTIFACTS_ROOT = cwd, so this lands on disk as output/place/<loc-id>/.
         var (ok, saved, _) = IPFSManager.SaveToServer(p.LocId);
