@@ -50,12 +50,12 @@ namespace Solnolio.UI.Views
                 SetIconData(plusIcon, "Solnolio.Icon.Plus", sp);
                 // The plus and link icons are bound to opposite values of ShowVolunteerPlus, so
                 // exactly one of them shows.
-                plusIcon.Bind(Visual.IsVisibleProperty, new Binding("!ShowVolunteerPlus"));
+                plusIcon.Bind(Visual.IsVisibleProperty, new Binding("ShowVolunteerPlus"));
 
                 var linkIcon = new Icon();
                 activatePanel.Children.Add(linkIcon);
                 SetIconData(linkIcon, "Solnolio.Icon.Link", sp);
-                linkIcon.Bind(Visual.IsVisibleProperty, new Binding("ShowVolunteerPlus"));
+                linkIcon.Bind(Visual.IsVisibleProperty, new Binding("!ShowVolunteerPlus"));
 
                 var activateText = new TextBlock();
                 activatePanel.Children.Add(activateText);
