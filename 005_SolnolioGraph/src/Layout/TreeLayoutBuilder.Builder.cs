@@ -165,13 +165,13 @@ public static partial class TreeLayoutBuilder
             {
                 occ.DirectLine = true;
             }
-            // Marks a child that is itself one of the family's two parents. Families above the
-            // focus are skipped.
+            // Marks a child of a family with a parent already on the direct line. Families above
+            // the focus are skipped.
             foreach (FamilyRec family in _families.Where(f => f.A.Row >= focus.Row).OrderBy(f => f.A.Row))
             {
                 foreach (ChildRec child in family.Children)
                 {
-                    if (new[] { family.A, family.B }.Any(p => p == child.Child))
+                    if (new[] { family.A, family.B }.Any(p => p is not null && p.DirectLine))
                     {
                         child.Child.DirectLine = true;
                     }
