@@ -26,4 +26,13 @@ public class CoreDateTests
         Assert.Equal(new DateOnly(1700, 2, 28), DateCalculator.ToGregorian(1700, 2, 18, GenCalendar.Julian));
         Assert.Equal(new DatePart(1700, 2, 19, GenCalendar.Julian), DateCalculator.FromGregorian(new DateOnly(1700, 3, 1), GenCalendar.Julian));
     }
+
+    [Fact]
+    public void ChurchDaysBeforeTheChangeOf1700AreReadInTheJulianCalendar()
+    {
+        var newYear = DateCalculator.DateOf(DateCalculator.ChurchDays[0], 1700)!;
+
+        Assert.Equal(new DatePart(1700, 1, 1, GenCalendar.Julian), newYear.Date);
+        Assert.Equal(new DateOnly(1700, 1, 11), newYear.Gregorian);
+    }
 }

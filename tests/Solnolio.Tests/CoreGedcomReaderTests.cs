@@ -34,4 +34,11 @@ public class CoreGedcomReaderTests
             File.Delete(path);
         }
     }
+
+    [Fact]
+    public void HtmlNoteKeepsTheSpaceBeforeTheAddressOfAnImageLink()
+    {
+        Assert.Equal("See https://example.org here",
+            Solnolio.Core.Text.HtmlText.ToPlainText("<p>See <a href=\"https://example.org\"><img src=\"a.png\"></a> here</p>"));
+    }
 }

@@ -150,6 +150,21 @@ public sealed class DataTests : IDisposable
     }
 
     [Fact]
+    public async Task LocatingMediaSkipsAFileThatCannotBeOpened()
+    {
+        using var session = await DatabaseSession.CreateAsync(At("Mine.solnolio"), "Mine", _device);
+        File.WriteAllBytes(At("kari.png"), Convert.FromBase64String(
+            "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGNgYGAAAAAEAAH2FzhVAAAAAElFTkSuQmCC"));
+        session.ImportMedia([At("kari.png")]);
+        Directory.CreateDirectory(At(Path.Combine("moved", "deeper")));
+        File.Move(session.MediaFiles.ListStored().Single().Path, At(Path.Combine("moved", "deeper", "kept.png")));
+        // Held open by another, and met before the moved file: the files of a folder come before its subfolders'.
+        using var held = new FileStream(At(Path.Combine("moved", "held.txt")), FileMode.Create, FileAccess.Write, FileShare.None);
+
+        Assert.Equal(1, session.LocateMediaFiles(At("moved")));
+    }
+
+    [Fact]
     public async Task CheckFindsTheSearchIndexSoundAfterMergesAndADelete()
     {
         using var session = await SampleAsync();
@@ -165,6 +180,39 @@ public sealed class DataTests : IDisposable
         session.DeletePerson(session.ReadAllPersons().Persons.Keys.First(), Said("delete"));
 
         Assert.Equal(0, Damage());
+    }
+
+    [Fact]
+    public async Task RoleFixedTwiceKeepsThePersonAsPrincipal()
+    {
+        File.WriteAllText(At("in.ged"), string.Join("\n", "0 HEAD", "1 GEDC", "2 VERS 5.5.1", "1 CHAR UTF-8",
+            "0 @I1@ INDI", "1 NAME Ola /Bø/", "1 CENS", "2 DATE 1900", "2 ASSO @I2@", "3 ROLE WIFE",
+            "0 @I2@ INDI", "1 NAME Åse /Dal/", "0 TRLR", ""));
+        var (session, _) = await DatabaseSession.CreateFromGedcomAsync(At("In.solnolio"), "In", _device,
+            GedcomReader.Read(At("in.ged")), Said("import"));
+        using (session)
+        {
+            var problem = session.ReadProblems().Single(p => p.Kind == ProblemKind.RelationshipRoleInGroup);
+            var fix = ProblemFixes.Proposed(problem)!;
+            // The same fix a second time, as from a list not yet read again.
+            session.FixProblems([fix], Said("fix"));
+            session.FixProblems([fix], Said("fix"));
+
+            var census = Assert.Single(session.ReadPerson(problem.Other!.Value)!.Events).Id;
+            Assert.Contains(session.ReadEventParticipants(census), p => p.PersonId == problem.PersonId && p.Role == "_PRIN");
+        }
+    }
+
+    [Fact]
+    public void MergePlanPairsOneOtherCoupleWithTwoCouplesOfTheSamePartner()
+    {
+        var partner = Guid.NewGuid();
+        MergeSide Side(params MergeCouple[] couples) => new(new PersonRecord(Guid.NewGuid(), "F", false, "default", false, [], [], [], [], [], []),
+            [], [], couples, null, 0, new MergeAttachments(0, 0, 0, 0, 0, 0));
+        MergeCouple Couple() => new(Guid.NewGuid(), partner, "MARR");
+        var facts = new PersonMergeFacts(Side(Couple(), Couple()), Side(Couple()), new Dictionary<Guid, DuplicatePersonFacts>(), new Dictionary<Guid, DuplicatePerson>(), [], false);
+
+        Assert.Equal(2, PersonMergePlanner.Plan(facts, facts.First.Id).SameCouples.Count);
     }
 
     [Fact]
@@ -191,5 +239,18 @@ public sealed class DataTests : IDisposable
         Assert.Contains(focus, shown);
         Assert.Subset(shown, session.Graph.Parents(focus).Concat(session.Graph.Children(focus)).ToHashSet());
         Assert.NotEmpty(layout.Connectors);
+    }
+
+    [Fact]
+    public async Task SampleTreeChartMarksDescendantsAsDirectLine()
+    {
+        using var session = await SampleAsync();
+        var focus = session.ReadAllPersons().Persons.Single(p => p.Value.Name is { Given: "Kari", Surname: "Haugen" }).Key;
+        var options = new TreeLayoutOptions();
+        var layout = TreeLayoutBuilder.Build(session.Graph, focus, options, session.ReadTreeDetails(TreeLayoutBuilder.Collect(session.Graph, focus, options)));
+
+        var children = session.Graph.Children(focus).ToHashSet();
+        Assert.NotEmpty(children);
+        Assert.All(layout.Cards.Where(c => children.Contains(c.PersonId)), c => Assert.True(c.IsDirectLine));
     }
 }

@@ -1,3 +1,4 @@
+using Solnolio.Core.Dates;
 using Solnolio.Core.Records;
 using Solnolio.UI.ViewModels;
 using Xunit;
@@ -27,4 +28,15 @@ public class ResearchTests
         var stored = (await app.Databases.ReadResearchTasksAsync()).Tasks.Single(t => t.Id == task);
         Assert.Equal(column.Status, stored.Status);
     });
+
+    [Fact]
+    public void LifeWithoutDeathEndsAtTheLatestDatedEvent()
+    {
+        var facts = new ResearchFacts(Guid.NewGuid(), false,
+            [new(Guid.NewGuid(), "BIRT", false, true, "1850", null, 18500000, true, false, 0),
+             new(Guid.NewGuid(), "RESI", false, true, "1880", null, 18800000, true, false, 0)],
+            false, false, false);
+
+        Assert.Equal(1880, Solnolio.Core.History.HistoricalEvents.Life(facts, DateColumns.FromGedcom("2020"))!.Value.To / 10000);
+    }
 }
