@@ -7,9 +7,9 @@ namespace Solnolio.Core.Places;
 
 /// <summary>
 /// A canonical <c>place</c> row returned by the place repository, in the
-/// normalized record shape (<c>09-place-repo.md</c> §6.3).
+/// normalized record shape.
 ///
-/// <para>Audit E widened this to the echo-contract's nested shape: multi-parent
+/// <para>Widened to the echo-contract's nested shape: multi-parent
 /// membership surfaces as <paramref name="Parents"/>, each carrying its dated-parent
 /// interval. It is additive and default-null so existing constructors stay valid.</para>
 ///
@@ -49,7 +49,7 @@ public sealed record PlaceRecord(
         var alternateNames = OtherNames
             .Where(n => n.Kind == "historical")
             .Select(n => new DatedName(n.Name, n.DateMin, n.DateMax));
-        // Ancestry links dated by their own date_* (Audit E).
+        // Ancestry links dated by their own date_*.
         var parents = DatedParents
             .Select(p => new DatedParent(p.ParentId, p.DateMin, p.DateMax));
         // The [.. ] spreads run both lazy queries once, so each set holds a fixed snapshot. A
@@ -61,12 +61,12 @@ public sealed record PlaceRecord(
 }
 
 /// <summary>An individual <c>place_name</c> variant echoed within a
-/// <see cref="PlaceRecord"/>, by value next to the row (<c>09-place-repo.md</c> §6.4).
+/// <see cref="PlaceRecord"/>, by value next to the row.
 /// <paramref name="Id"/> is the canonical <c>place_name.id</c> the echo contract surfaces
 /// for the row; <paramref name="Kind"/> is the variant kind
 /// (<c>writing_variant</c> / <c>historical</c> / <c>language_variant</c>).
 ///
-/// <para>Audit E widened this to the dated form the place read echoes: each
+/// <para>Widened to the dated form the place read echoes: each
 /// historical variant carries the timespan authored on it — the source spelling
 /// (<paramref name="DateValue"/>), its literal gloss (<paramref name="DatePhrase"/>), and
 /// the BCE-negative interval bounds (<paramref name="DateMin"/> /
@@ -83,7 +83,7 @@ public sealed record PlaceNameRecord(
 
 /// <summary>
 /// An ancestry link on a <see cref="PlaceRecord"/> (the echo-contract
-/// <c>data.<em>place</em>.parents[]</c> entry, <c>09-place-repo.md</c> Audit E): a
+/// <c>data.<em>place</em>.parents[]</c> entry): a
 /// dated parent node with the timespan the link is held over — the source
 /// spelling (<paramref name="DateValue"/>), its literal gloss
 /// (<paramref name="DatePhrase"/>), and the BCE-negative interval bounds
@@ -99,13 +99,12 @@ public sealed record PlaceParentRecord(
     int? DateMax);
 
 /// <summary>A historical <c>place_name</c> variant to write within
-/// <c>PlaceRepo.CreateAsync</c> (<c>09-place-repo.md</c> §6.4), so a row can be born
+/// <c>PlaceRepo.CreateAsync</c>, so a row can be born
 /// with its dated variants; the primary name stays on the row. An optional
 /// <paramref name="Period"/> dates the variant; <paramref name="Kind"/> is the
 /// variant kind. Distinct from the read shape
 /// <see cref="PlaceNameRecord"/>, which carries an up-front BCE-negative
-/// interval the repo derives from a <see cref="T:DateColumns"/> at write time
-/// (§4.2).
+/// interval the repo derives from a <see cref="T:DateColumns"/> at write time.
 /// </summary>
 public sealed record PlaceNameInput(
     string Kind,

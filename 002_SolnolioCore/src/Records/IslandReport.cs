@@ -2,10 +2,10 @@ using Solnolio.Core.Names;
 
 namespace Solnolio.Core.Records;
 
-/// <summary>One row in an island's surname or place tally (sweep E).</summary>
+/// <summary>One row in an island's surname or place tally.</summary>
 public sealed record IslandCount(string Text, int Count);
 
-/// <summary>One group of the clustering, persons eldest-first (sweep E).</summary>
+/// <summary>One group of the clustering, persons eldest-first.</summary>
 public sealed record Island(
     IReadOnlyList<IslandPerson> Persons,
     int? FirstYear,
@@ -16,11 +16,11 @@ public sealed record Island(
     long AddedTo)
 {
     /// <summary>A group of one: just somebody added with no recorded link to
-    /// the rest — kept visible on purpose (sweep E).</summary>
+    /// the rest — kept visible on purpose.</summary>
     public bool IsOrphan => Persons.Count == 1;
 }
 
-/// <summary>Sweep E: related == same island, drawn through the clustering
+/// <summary>Related == same island, drawn through the clustering
 /// closure. The biggest island is the focus by definition.</summary>
 public sealed record IslandReport(
     int Persons,

@@ -3,7 +3,7 @@ using Solnolio.Core.Names;
 namespace Solnolio.Core.Records;
 
 /// <summary>
-/// The pure half of sweep E's clustering: take the groups (the unions'
+/// The pure half of the clustering: take the groups (the unions'
 /// connected components), pick the biggest as focus, describe every other as
 /// a group. Nothing here touches the store or the name-parser — the caller
 /// flattens each person into plain facts, which keeps this unit-testable and
@@ -12,8 +12,7 @@ namespace Solnolio.Core.Records;
 public static class Islands
 {
     /// <param name="groups">Non-empty connected components; every guid appears
-    /// in exactly one. Shape-safe orderings make the output deterministic
-    /// (sweep E first).</param>
+    /// in exactly one. Shape-safe orderings make the output deterministic.</param>
     /// <param name="home">Preferred if present in a group — the same person
     /// counts as "same island as home" on every other record, so mirror that
     /// here: pick the group containing home if there is one, else the biggest.</param>
@@ -44,7 +43,7 @@ public static class Islands
             if (i != mainIndex) islands.Add(Describe(nonEmpty[i], facts));
         }
 
-        // Connected components — orphans (size 1, sweep E) are first-class
+        // Connected components — orphans (size 1) are first-class
         // islands, not an "outside" remainder. Sizeable islands first, largest
         // first; then stray singletons at the end, by birth year and name.
         // The earliest added comes first as a last resort.
@@ -68,7 +67,7 @@ public static class Islands
             facts[mainAround].Name);
     }
 
-    /// <summary>Lead name, then given name — sweep A's listing order, so one
+    /// <summary>Lead name, then given name — the listing order, so one
     /// island never contradicts another's.</summary>
     private static string SortName(NameParts name)
         => PersonListOrder.Lead(name) + " " + name.Given;
@@ -112,7 +111,7 @@ public static class Islands
         var first = firstSortTimes.Count > 0 ? firstSortTimes.Min() / 10_000 : (int?)null;
         var last = lastSortTimes.Count > 0 ? lastSortTimes.Max() / 10_000 : (int?)null;
 
-        // A name that carries no surname (sweep A) just contributes nothing —
+        // A name that carries no surname just contributes nothing —
         // the tally is honestly about surnames people actually hold.
         var surnames = Top(members
             .Select(p => p.Name.Surname?.Trim())

@@ -7,7 +7,7 @@ namespace Solnolio.Core.Records;
 
 /// <summary>
 /// One row of Records output for the right branch panel: the metadata for the
-/// media item at the cursor (batch-11b). <paramref name="PlaceRecorded"/> is the
+/// media item at the cursor. <paramref name="PlaceRecorded"/> is the
 /// verbatim place reading that produced the exact <paramref name="Place"/>
 /// coordinates.
 /// </summary>
@@ -28,13 +28,13 @@ public sealed record MediaRecord(
     // Verbatim place reading (cached `media.place_recorded`); absent until recorded.
     string? PlaceRecorded = null);
 
-/// <summary>Display settings to persist for one derivative file (batch-11f).</summary>
+/// <summary>Display settings to persist for one derivative file.</summary>
 public sealed record MediaDisplayInput(Guid FileId, MediaDisplay Display);
 
 /// <summary>Brightness/contrast levels to persist for one derivative file.</summary>
 public sealed record MediaLevelsInput(Guid FileId, double Brightness, double Contrast);
 
-/// <summary>Input for recording a new media item (batch-11b M3).</summary>
+/// <summary>Input for recording a new media item.</summary>
 public sealed record MediaInput(
     string Title,
     string? Description,

@@ -2,7 +2,7 @@ using Solnolio.Core.Names;
 
 namespace Solnolio.Core.Records;
 
-// ADR-0001/-0002: a per-family Person — a row of the aggregate, tagged to
+// A per-family Person — a row of the aggregate, tagged to
 // exactly one RecordFile. One PersonName per name on the source record
 // (stock may have several or zero); one PersonEvent per event carrying the
 // person's own role in it.
@@ -69,7 +69,7 @@ public sealed record PersonNameRecord(
     string Language,
     // Person notes citing this name — behind the inspect layer's Citations()
     // via RecordFile.NoteCitingNames. Carried here so the scan is made once
-    // at the loader's M3 residual fix (the `Citations` ruling — observation,
+    // at the loader (an observation,
     // not a computed fact) instead of an O(Citations × Notes) scan per
     // curatable item per pass.
     int Citations);

@@ -78,7 +78,7 @@ internal sealed class PersonAdder(
         }
     }
 
-    /// <summary>Links someone found as a duplicate, the way the editor does (#24).</summary>
+    /// <summary>Links someone found as a duplicate, the way the editor does.</summary>
     private async Task<bool> LinkInsteadAsync(AddPersonDialogViewModel dialog, DuplicateCandidate candidate)
     {
         var linker = new RelativeLinker(database, people, onUiThread, showDialog);

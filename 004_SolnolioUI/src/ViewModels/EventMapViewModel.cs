@@ -84,7 +84,7 @@ public sealed partial class EventMapViewModel : ViewModelBase
 
     /// <summary>
     /// Whether the journey itself is drawn, or only the events along it. Each screen decides
-    /// its own, from the kind of thing the map is of and which filters are set (#210); the row
+    /// its own, from the kind of thing the map is of and which filters are set; the row
     /// is where the way out of a too busy map is kept.
     /// </summary>
     public bool ShowPath
@@ -100,7 +100,7 @@ public sealed partial class EventMapViewModel : ViewModelBase
 
     /// <summary>
     /// Which pins are lit at once: the ones nobody chose but everybody can see from the table
-    /// beside (#101.9). It is a set, not a value, because what several screens know here is a
+    /// beside. It is a set, not a value, because what several screens know here is a
     /// row rather than an event — a place shared by two plays has one pin and two answers.
     /// </summary>
     [ObservableProperty]
@@ -115,7 +115,7 @@ public sealed partial class EventMapViewModel : ViewModelBase
     /// <summary>
     /// True while the list behind this map is genuinely empty, as distinct from nothing having
     /// a place. Screens use it to say why the map has no pins; an event without a location is
-    /// separate data, not the same statement (#210). The value must not depend on resets, or
+    /// separate data, not the same statement. The value must not depend on resets, or
     /// the two notifications race and the screen promises items the same notification empties.
     /// </summary>
     [ObservableProperty]
@@ -133,7 +133,7 @@ public sealed partial class EventMapViewModel : ViewModelBase
     /// <summary>Said when the map has nothing of its kind to draw, in the terms the screen shows.</summary>
     public string EmptyText => _items == MapItems.Places ? Texts.Maps.NoPlaces : Texts.Maps.NoEvents;
 
-    /// <summary>The row's control for the same, which the maps' own controls carry too (#210).</summary>
+    /// <summary>The row's control for the same, which the maps' own controls carry too.</summary>
     public string FitText => _items == MapItems.Places ? Texts.Maps.ShowEveryPlace : Texts.Maps.ShowEveryEvent;
 
     /// <summary>The name of the control that closes the list of chosen pins.</summary>
@@ -149,7 +149,7 @@ public sealed partial class EventMapViewModel : ViewModelBase
 
     /// <summary>
     /// What the map shows under the map's own name: where each thing happened, read rather
-    /// than led (#210). Filtering fetches again and comes here again; the view of the world
+    /// than led. Filtering fetches again and comes here again; the view of the world
     /// is one amendment, not the criterion, so an event without a place is dropped rather
     /// than joined along the events that have one.
     /// </summary>
@@ -176,15 +176,15 @@ public sealed partial class EventMapViewModel : ViewModelBase
     public void Attach()
     {
         _attached = true;
-        // What fits a play map is the position rather than the place (#213), and restorable:
-        // the default goes back, and the one that was unknown stops being closed (#209).
+        // What fits a play map is the position rather than the place, and restorable:
+        // the default goes back, and the one that was unknown stops being closed.
         if (_places is not null)
         {
             _places.PropertyChanged += OnPlacesChanged;
             HomeArea = CountryExtents.Find(_places.DefaultCountry);
         }
 
-        // Set at construction, when the service had not been asked yet (#211). Says so even
+        // Set at construction, when the service had not been asked yet. Says so even
         // while the tiles are already down, because they may come back under the same key.
         OnPropertyChanged(nameof(Attribution));
         OnPropertyChanged(nameof(HasAttribution));
@@ -203,7 +203,7 @@ public sealed partial class EventMapViewModel : ViewModelBase
             HomeArea = CountryExtents.Find(_places?.DefaultCountry);
     }
 
-    /// <summary>Lights the table row's event, rather than any pin's (#101.9). Null lights nothing.</summary>
+    /// <summary>Lights the table row's event, rather than any pin's. Null lights nothing.</summary>
     public void HoverRow(Guid? eventId) => Highlighted = eventId.HasValue ? new HashSet<Guid> { eventId.Value } : [];
 
     [RelayCommand]
@@ -290,7 +290,7 @@ public sealed partial class EventMapViewModel : ViewModelBase
         }
 
         // Events are "together" when they happen at the same spot, and their shared total
-        // says so: many things at one place, but only one place (#101.10). A journey's
+        // says so: many things at one place, but only one place. A journey's
         // stages sit at a few country centroids, so without this its number would overstate.
         UnplacedText = unplaced switch
         {
@@ -316,7 +316,7 @@ public sealed partial class EventMapViewModel : ViewModelBase
         var points = new List<WorldPoint>();
         foreach (var pin in pins.Where(p => p.Event.OnPath))
         {
-            // Shown in the order the table lists them, which for travel is end to end (#101.10).
+            // Shown in the order the table lists them, which for travel is end to end.
             if (points.Count == 0 || points[^1] != pin.Point) points.Add(pin.Point);
         }
         // A line needs two ends; with fewer nothing is drawn.

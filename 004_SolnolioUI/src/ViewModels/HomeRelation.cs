@@ -5,7 +5,7 @@ using Solnolio.Graph.Naming;
 namespace Solnolio.UI.ViewModels;
 
 /// <summary>
-/// How a person bears on the home person (resolves #168): the precise
+/// How a person bears on the home person: the precise
 /// relationship by consanguinity or marriage when one connects them
 /// (a sibling, an uncle, an in-law), or "partner of" / "the partner's
 /// relative" when none does. The home person is the subject of their own

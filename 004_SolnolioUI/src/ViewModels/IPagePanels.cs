@@ -1,12 +1,12 @@
 namespace Solnolio.UI.ViewModels;
 
 /// <summary>
-/// What a page can do about the panels around it (design/ui.md §4B, issue
-/// #128). A page surface owns the panels — the rail on its left, the
+/// What a page can do about the panels around it. A page surface owns
+/// the panels — the rail on its left, the
 /// outline and search on its right; a page VIEW keeps this interface with
 /// the page CONTENT, because what a page can reveal belongs beside what
-/// the page is made of, not in the surface that hosts it (issue #281:
-/// the content moved into a view, so the panel state did too). One
+/// the page is made of, not in the surface that hosts it (the content
+/// moved into a view, so the panel state did too). One
 /// interface because they are one behaviour, and a command that launches a
 /// tool has to find the open page's panels through it: the search button
 /// switches from the welcome page to a person record, and the search box

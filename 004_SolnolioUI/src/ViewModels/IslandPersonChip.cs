@@ -5,7 +5,7 @@ using Solnolio.Core.Records;
 namespace Solnolio.UI.ViewModels;
 
 /// <summary>
-/// One person in an island table's group column (issue #155): name and
+/// One person in an island table's group column: name and
 /// life-years, not a count — how one person holds together all by
 /// themselves is what decides whether the group stands.
 /// </summary>

@@ -36,7 +36,7 @@ public sealed class PersonAvatar : ViewModelBase
         Picture = picture;
     }
 
-    /// <summary>A person his record marks male — from the records (#43).</summary>
+    /// <summary>A person his record marks male — from the records.</summary>
     public bool IsMale => sex == Sex.Male;
 
     public bool IsFemale => sex == Sex.Female;
@@ -53,7 +53,7 @@ public sealed class PersonAvatar : ViewModelBase
     public Core.Media.MediaDisplay? Display => Picture?.Display;
 
     /// <summary>Only a file the client has a drawing for — a video that couldn't
-    /// open is the silhouette with its indicator, not an error where it was (#61).</summary>
+    /// open is the silhouette with its indicator, not an error where it was.</summary>
     public bool HasPicture => thumbnails is not null && Picture?.File is { CanPreview: true } && !_failed;
 
     public Bitmap? Bitmap
