@@ -77,7 +77,7 @@ public static class SourceReader
       GROUP BY source_id;
       """, null, reader => years[Id(reader, 0)] = (Year(reader, 1), Year(reader, 2)));
 
-    // Line citations and the source references beneath them (§30.6).
+    // Line citations and the source references beneath them.
     var counts = new Dictionary<Guid, (int Citations, int References)>();
     // count(DISTINCT c.id) is needed because the LEFT JOIN repeats a citation once per reference;
     // count(cr.id) skips the NULL row a citation without references produces, so a citation with

@@ -1,8 +1,7 @@
 namespace Solnolio.Core.OnlineSearches;
 
 /// <summary>
-/// One token blanked out of an address (Designs/online-searches.md
-/// §Templates): the token, its parameter and their value — and
+/// One token blanked out of an address: the token, its parameter and their value — and
 /// <see cref="Parameter"/> is <c>null</c> when the whole value is the
 /// token.
 /// </summary>

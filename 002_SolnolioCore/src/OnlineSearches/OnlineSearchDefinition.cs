@@ -1,8 +1,7 @@
 namespace Solnolio.Core.OnlineSearches;
 
 /// <summary>
-/// A saved search site — one entry of a tree's search list
-/// (Designs/online-searches.md §The Search List).
+/// A saved search site — one entry of a tree's search list.
 /// </summary>
 public sealed record OnlineSearchDefinition(
 	string Id,
@@ -15,8 +14,7 @@ public sealed record OnlineSearchDefinition(
 }
 
 /// <summary>
-/// The built-in starting set of search sites
-/// (Designs/online-searches.md §Defaults).
+/// The built-in starting set of search sites.
 /// </summary>
 public static class OnlineSearchList
 {

@@ -3,9 +3,8 @@ namespace Solnolio.Core.OnlineSearches;
 using Solnolio.Core.Localization;
 
 /// <summary>
-/// The openable fields a search parameter can hold (Designs/online-searches.md
-/// §Fields) — the name fields, the year, date and place keys of every
-/// birth, death and marriage, the name fields of the person's
+/// The openable fields a search parameter can hold — the name fields,
+/// the year, date and place keys of every birth, death and marriage, the name fields of the person's
 /// father/mother/partner, and the year margin.
 /// </summary>
 public static class OnlineSearchFields
@@ -86,8 +85,7 @@ public static class OnlineSearchFields
 
 	/// <summary>
 	/// The closed set of <c>:option</c> suffixes a field of
-	/// <paramref name="kind"/> takes — Designs/online-searches.md
-	/// §Transformation List. Empty for a kind that takes none.
+	/// <paramref name="kind"/> takes. Empty for a kind that takes none.
 	/// </summary>
 	public static IReadOnlyList<string> OptionsOf(OnlineSearchFieldKind kind) => kind switch
 	{

@@ -2,8 +2,7 @@ namespace Solnolio.Core.OnlineSearches;
 
 /// <summary>
 /// One <c>{…}</c> of a template: a field pulled from the subject
-/// person plus its ordered transformations (Designs/online-searches.md
-/// §Templates).
+/// person plus its ordered transformations.
 /// </summary>
 /// <param name="Key">The field, as it is spelled in the template.</param>
 /// <param name="Options">
@@ -24,8 +23,7 @@ public sealed record OnlineSearchToken(string Key, IReadOnlyList<string> Options
 }
 
 /// <summary>
-/// One of a search parameter's values (Designs/online-searches.md
-/// §Templates): a token and nothing else, plain text, or a mix.
+/// One of a search parameter's values: a token and nothing else, plain text, or a mix.
 /// </summary>
 /// <param name="Name">The parameter's key.</param>
 /// <param name="Value">The value; <c>null</c> when the parameter has none.</param>
@@ -43,8 +41,8 @@ public sealed record OnlineSearchParameter(string Name, string? Value)
 }
 
 /// <summary>
-/// A search site's address split into the way the page's form reads it
-/// (Designs/online-searches.md §Query Strings): a path part for
+/// A search site's address split into the way the page's form reads it:
+/// a path part for
 /// <c>host/path</c>, then a list of parameters with an optional fragment
 /// on the end.
 /// </summary>

@@ -8,7 +8,7 @@ using Solnolio.Core.Records;
 namespace Solnolio.UI.ViewModels;
 
 /// <summary>
-/// §7: everything a citation editor needs, and nothing it does not - bundled once, where it
+/// Everything a citation editor needs, and nothing it does not - bundled once, where it
 /// was threaded, one extra parameter at a time, through every dialog that holds a fact.
 /// </summary>
 public sealed record CitationEditing(

@@ -4,10 +4,10 @@ using CommunityToolkit.Mvvm.Input;
 namespace Solnolio.UI.ViewModels;
 
 /// <summary>
-/// The person-page half of the research-to-task loop (SPEC §9.3.1): a field editor wears one of
+/// The person-page half of the research-to-task loop: a field editor wears one of
 /// these only if its attribute is actually missing (<c>extract</c>'s blank questions). A click
 /// creates a todo that names exactly what to look for, or opens the task already there — its
-/// creation is this page's memory that the gap was acted on (§9.3.1 rule 1).
+/// creation is this page's memory that the gap was acted on.
 ///
 /// One instance per person open. It reads the person's research-field tasks once and keeps the
 /// answers current itself: the page rebuilds its editors after every save anyway, so server
@@ -102,7 +102,7 @@ public sealed class FieldTasks(
             return;
         }
         // The task dialog is the whole editor — status, sources and messages included — so a
-        // click on "Mangler kilde" (§9.3.1 rule 2) needs nothing of its own here.
+        // click on "Mangler kilde" needs nothing of its own here.
         await new ResearchTaskActions(_database, _onUiThread, _showDialog).EditAsync(existing.Id);
         FieldTaskState? state;
         try
@@ -134,7 +134,7 @@ public sealed class FieldTasks(
     }
 }
 
-/// <summary>The link belonging to one field editor on a person's page (§9.3.1).</summary>
+/// <summary>The link belonging to one field editor on a person's page.</summary>
 public sealed partial class FieldTaskViewModel : ViewModelBase
 {
     private readonly FieldTasks? _owner;
@@ -159,7 +159,7 @@ public sealed partial class FieldTaskViewModel : ViewModelBase
 
     /// <summary>
     /// The do-nothing link for a context with no person behind it (the place editor on the
-    /// place page, the intro flow, …) — those pages carry no research tasks (SPEC §129), so
+    /// place page, the intro flow, …) — those pages carry no research tasks, so
     /// every flag reads false and a click would do nothing.
     /// </summary>
     public static FieldTaskViewModel None => new(null, default, Guid.Empty, () => null!, () => (false, null));
@@ -198,7 +198,7 @@ public sealed partial class FieldTaskViewModel : ViewModelBase
             ResearchTaskText.FieldTitle(Field, _owner?.PersonName ?? "", Subject(), !string.IsNullOrWhiteSpace(Probe().Seed)));
 
     /// <summary>Re-ask the source data: the link tracks the gap, closing the field with its
-    /// value in it closes the link (SPEC §9.3.1 rule 3).</summary>
+    /// value in it closes the link.</summary>
     public void Refresh()
     {
         if (_owner is null)

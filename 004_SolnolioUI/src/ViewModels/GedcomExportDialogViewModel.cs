@@ -2,7 +2,7 @@ using CommunityToolkit.Mvvm.ComponentModel;
 
 namespace Solnolio.UI.ViewModels;
 
-/// <summary>Options to export the tree as a GEDCOM document (SPEC §12.1.4).</summary>
+/// <summary>Options to export the tree as a GEDCOM document.</summary>
 public sealed partial class GedcomExportDialogViewModel : DialogViewModel
 {
     private readonly Core.Records.TreeInfo _info;
@@ -39,7 +39,7 @@ public sealed partial class GedcomExportDialogViewModel : DialogViewModel
         ? Core.Localization.Texts.Gedcom.Version7Help
         : Core.Localization.Texts.Gedcom.Version551Help;
 
-    /// <summary>The four ways of reading what the databases store about a place (SPEC §4.7 / L2).</summary>
+    /// <summary>The four ways of reading what the databases store about a place.</summary>
     public IReadOnlyList<Services.PlaceFormOption> PlaceForms => Services.PlacePreferences.Forms;
 
     [ObservableProperty]

@@ -13,9 +13,9 @@ using Solnolio.Core.Localization.Texts;
 namespace Solnolio.UI.ViewModels;
 
 /// <summary>
-/// One event in the event rail (§3.6/§3.9) — a row the badge puts in, which the
-/// person can take out again (§3.23). The type comes first: the rest of the row is
-/// put together from the ontology by its family flags (§3.2), so the row knows
+/// One event in the event rail — a row the badge puts in, which the
+/// person can take out again. The type comes first: the rest of the row is
+/// put together from the ontology by its family flags, so the row knows
 /// whether the type calls for a value, a descriptor, or neither.
 /// </summary>
 public sealed partial class NewEventRow : ViewModelBase
@@ -137,7 +137,7 @@ public sealed partial class NewEventRow : ViewModelBase
         (SelectedType is { } choice
          && (!choice.Type.NeedsDescriptor || !string.IsNullOrWhiteSpace(Descriptor)));
 
-    /// <summary>This row as a vital (§3.9.1): what gap detection asks of a rail
+    /// <summary>This row as a vital: what gap detection asks of a rail
     /// row — its type code, and whether the row carries a date at all.</summary>
     public VitalCandidate Vital => new(
         SelectedType?.Type.Code ?? "",
@@ -166,10 +166,10 @@ public sealed partial class NewEventRow : ViewModelBase
             Value: type.IsAttribute ? Clean(Value) : null,
             Descriptor: type.NeedsDescriptor ? Clean(Descriptor) : null,
             Date: Date.ToColumns(),
-            // An empty place field makes no claim (§3.20).
+            // An empty place field makes no claim.
             SetPlace: !string.IsNullOrWhiteSpace(Place.Text),
             Place: Clean(Place.Text),
-            // The reading is what the field holds, chosen or raw (§3.10): exactly what
+            // The reading is what the field holds, chosen or raw: exactly what
             // the person sees.
             PlaceReading: Clean(Place.Text) is null ? null : Place.ToReading());
     }

@@ -45,7 +45,7 @@ public abstract partial class PersonFieldsDialogViewModel : DialogViewModel
         new(LivingChoice.Deceased, Edit.LivingDeceased),
     ];
 
-    /// <summary>The lifespan the automatic setting works from, §3.22 Q12.</summary>
+    /// <summary>The lifespan the automatic setting works from.</summary>
     public LivingRule LivingRule { get; init; } = LivingRule.Default;
 
     protected PersonFieldsDialogViewModel(
@@ -55,7 +55,7 @@ public abstract partial class PersonFieldsDialogViewModel : DialogViewModel
         // follows the machine's day.
         _today = today ?? (() => DateOnly.FromDateTime(DateTime.Now));
         SelectedSex = SexChoices.FirstOrDefault(c => c.Value == sex)
-                      ?? SexChoices[^1]; // Unknown, §3.22 Q7
+                      ?? SexChoices[^1]; // Unknown
         // A null flag maps to automatic, true to living, false to deceased.
         SelectedLiving = LivingChoices[living is null ? 0 : living.Value ? 1 : 2];
     }
@@ -72,7 +72,7 @@ public abstract partial class PersonFieldsDialogViewModel : DialogViewModel
     }
 
     /// <summary>
-    /// The tri-state, §3.22 Q12 — automatic is the default, the explicit two the
+    /// The tri-state — automatic is the default, the explicit two the
     /// overrides, so LivingHelp names the rule only when the automatic one is what
     /// has chosen.
     /// </summary>
@@ -90,7 +90,7 @@ public abstract partial class PersonFieldsDialogViewModel : DialogViewModel
     };
 
     /// <summary>
-    /// What the automatic setting worked out (§3.22 Q12) — the rule spelled out
+    /// What the automatic setting worked out — the rule spelled out
     /// plainly, for the person who opens a gap and wants to know what was assumed;
     /// or that a death date is recorded, in which case there is nothing to decide
     /// (Q11). Null under a chosen override, which calls for no reading at all.
@@ -100,13 +100,13 @@ public abstract partial class PersonFieldsDialogViewModel : DialogViewModel
             ? derived ? Edit.WorkedOutLiving(LivingRule.Years)
             : HasDeath ? Edit.WorkedOutDeathRecorded
             : Edit.WorkedOutDeceased(LivingRule.Years)
-            : null; // no usable date anywhere — no derivation (§3.22 Q10)
+            : null; // no usable date anywhere — no derivation
 
     /// <summary>One of the two date fields changed — the reading may have changed,
-    /// and with it what the automatic setting works out (§3.22).</summary>
+    /// and with it what the automatic setting works out.</summary>
     protected void DatesChanged() => OnPropertyChanged(nameof(LivingHelp));
 
-    /// <summary>Today as the §3.4 sort order.</summary>
+    /// <summary>Today as the sort order.</summary>
     private int Today()
     {
         var today = _today();

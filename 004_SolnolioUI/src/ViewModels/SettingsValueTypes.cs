@@ -1,6 +1,6 @@
 namespace Solnolio.UI.ViewModels;
 
-/// <summary>One sidebar category: its fixed ID (language-independent, §10.8.3) and display name.</summary>
+/// <summary>One sidebar category: its fixed ID (language-independent) and display name.</summary>
 public sealed record SettingsCategory(string Id, string Name)
 {
     /// <summary>

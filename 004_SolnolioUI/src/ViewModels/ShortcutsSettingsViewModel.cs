@@ -10,7 +10,7 @@ using CommunityToolkit.Mvvm.Input;
 
 namespace Solnolio.UI.ViewModels;
 
-/// <summary>Edits the keys bound to every action of the program (design §10.13.9).
+/// <summary>Edits the keys bound to every action of the program.
 /// Catalogued actions are recordable and group the actions by usage; the fixed actions follow in their own
 /// section. Recording a key moves it from any other action holding it; escape ends the recording without a
 /// change, while a rejected key leaves a message and keeps the recording.</summary>

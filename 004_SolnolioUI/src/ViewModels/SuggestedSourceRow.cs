@@ -8,7 +8,7 @@ namespace Solnolio.UI.ViewModels;
 public sealed record SuggestedSourceRow(SourceCoverageEntry Entry, string Name, string Detail) {
     public bool HasDetail => Detail.Length > 0;
 
-    /// <summary>§21: what the "Cite" button on this row says, already named.</summary>
+    /// <summary>What the "Cite" button on this row says, already named.</summary>
     public string CiteName => Texts.Citations.CiteNamed(Name);
 }
 
@@ -16,7 +16,7 @@ public sealed record SuggestedSourceRow(SourceCoverageEntry Entry, string Name, 
 public sealed record KnownCitationRow(CitedSourceRecord Citation, string Name, string Detail) {
     public bool HasDetail => Detail.Length > 0;
 
-    /// <summary>§21: as <see cref="SuggestedSourceRow.CiteName"/>.</summary>
+    /// <summary>As <see cref="SuggestedSourceRow.CiteName"/>.</summary>
     public string CiteName => Texts.Citations.CiteNamed(Name);
 }
 
