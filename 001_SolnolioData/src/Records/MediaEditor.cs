@@ -131,10 +131,10 @@ public static class MediaEditor
         {
             ["orientation"] = (long)display.Orientation,
             ["rotation_fine"] = display.FineRotation,
-            ["crop_x"] = (double?)display.Crop?.X,
-            ["crop_y"] = (double?)display.Crop?.Y,
-            ["crop_width"] = (double?)display.Crop?.Width,
-            ["crop_height"] = (double?)display.Crop?.Height,
+            ["crop_x"] = display.Crop?.X,
+            ["crop_y"] = display.Crop?.Y,
+            ["crop_width"] = display.Crop?.Width,
+            ["crop_height"] = display.Crop?.Height,
             ["tone"] = PictureTones.Code(display.Tone),
             ["brightness"] = display.Brightness,
             ["contrast"] = display.Contrast,
@@ -341,10 +341,10 @@ public static class MediaEditor
         Dictionary<string, object?> values = new()
         {
             ["is_primary"] = 1L,
-            ["crop_x"] = (double?)crop?.X,
-            ["crop_y"] = (double?)crop?.Y,
-            ["crop_width"] = (double?)crop?.Width,
-            ["crop_height"] = (double?)crop?.Height,
+            ["crop_x"] = crop?.X,
+            ["crop_y"] = crop?.Y,
+            ["crop_width"] = crop?.Width,
+            ["crop_height"] = crop?.Height,
         };
         var links = b.FindLive("media_ref", new[]
         {

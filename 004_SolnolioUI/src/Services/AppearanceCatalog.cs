@@ -38,7 +38,7 @@ public sealed record FontOption(string Id, string Name, string Description, Font
     public FontFamily? Family { get; } = Family;
 
     /// <summary>Whatever to show the face with, falling back to the app's own font.</summary>
-    public FontFamily PreviewFamily => Family ?? (FontFamily)Avalonia.Media.FontFamily.Default;
+    public FontFamily PreviewFamily => Family ?? Avalonia.Media.FontFamily.Default;
 }
 
 /// <summary>

@@ -33,7 +33,7 @@ public static class MediaTransfer
             data.Add(DataTransferItem.Create(DataFormat.File, () =>
             {
                 batch.WaitWritten(Patience);
-                return (IStorageItem)file;
+                return file;
             }));
         }
         await clipboard.SetDataAsync(data);

@@ -127,7 +127,7 @@ public sealed class CitationDetails : ViewModelBase
     /// Unlike the source panel, this counts only the merged citations, not the one they merge into,
     /// because the text speaks of the others identical to this citation.
     /// </summary>
-    public string IdenticalText => Texts.Sources.IdenticalOthers((long)Identical.Sum(m => m.Merged.Count));
+    public string IdenticalText => Texts.Sources.IdenticalOthers(Identical.Sum(m => m.Merged.Count));
 
     public string Title => Record.SourceTitle;
 
@@ -188,7 +188,7 @@ public sealed class RepositoryDetails : ViewModelBase
     /// <summary>
     /// A count of zero gets its own wording instead of a formatted zero.
     /// </summary>
-    public string SourcesText => Record.Sources is 0 ? Texts.Sources.HoldsNoSources : Texts.Sources.HoldsSources((long)Record.Sources);
+    public string SourcesText => Record.Sources is 0 ? Texts.Sources.HoldsNoSources : Texts.Sources.HoldsSources(Record.Sources);
     public bool HasSources => Record.Sources > 0;
 }
 

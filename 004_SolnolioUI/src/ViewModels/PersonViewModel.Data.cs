@@ -53,7 +53,7 @@ public sealed record PersonSourceRow(
     /// are counted.</summary>
     public string LinkTip => Links.Count == 1
         ? Texts.Person.OpenWebLink(Links[0].Kind.ToLowerInvariant(), Links[0].Url)
-        : Texts.Person.OpenOneOfWebLinks((long)Links.Count);
+        : Texts.Person.OpenOneOfWebLinks(Links.Count);
 }
 
 /// <summary>A source group of one person's page — several citations may
