@@ -16,7 +16,7 @@ using System;
 /// Conversion between CLR values and what SQLite's type system accepts.
 ///
 /// <para>GEDCOM text is composed (NFC) for storage — as it is when read — so an imported name and
-/// an edited one agree (B19). Values that cannot cross into SQLite throw.</para>
+/// an edited one agree. Values that cannot cross into SQLite throw.</para>
 /// </summary>
 public static class DbValue
 {

@@ -19,7 +19,7 @@ using Solnolio.Core.Localization;
 ///
 /// <para>Keeps an undo stack and a redo stack of <c>TxnId</c>s and reverts via
 /// <see cref="ChangeWriter"/>. Because revert writes are themselves transactions, undo is safe at any
-/// time and never deletes history (F1, D9).</para>
+/// time and never deletes history.</para>
 ///
 /// <para>Only edits made in this instance are put on the stack; edits pulled from another user do not
 /// appear — and so cannot be undone from here — even though they are in the log.</para>

@@ -92,8 +92,8 @@ public abstract partial class PersonFieldsDialogViewModel : DialogViewModel
     /// <summary>
     /// What the automatic setting worked out — the rule spelled out
     /// plainly, for the person who opens a gap and wants to know what was assumed;
-    /// or that a death date is recorded, in which case there is nothing to decide
-    /// (Q11). Null under a chosen override, which calls for no reading at all.
+    /// or that a death date is recorded, in which case there is nothing to decide.
+    /// Null under a chosen override, which calls for no reading at all.
     /// </summary>
     public string? LivingHelp => SelectedLiving.Value != LivingChoice.Automatic ? null
         : LivingRule.Derive(HasDeath, BirthSort, Today()) is { } derived
