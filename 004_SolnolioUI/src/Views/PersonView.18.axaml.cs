@@ -1,7 +1,0 @@
-using Avalonia.Controls;
-
-namespace Solnolio.UI.Views;
-
-public partial class PersonView : UserControl
-{
-}
