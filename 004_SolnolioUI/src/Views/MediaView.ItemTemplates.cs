@@ -18,13 +18,13 @@ namespace Solnolio.UI.Views;
 public partial class MediaView : UserControl
 {
     /// <summary>
-    /// Builds one person entry; its bindings carry no source, so they resolve against whatever
-    /// person item becomes this control's DataContext.
+    /// Builds one media type filter entry; its bindings carry no source, so they resolve against
+    /// whatever MediaTypeFilter becomes this control's DataContext.
     /// </summary>
-    private Control BuildPersonToggle()
+    private Control BuildTypeFilterToggle()
     {
         var toggle = new CheckBox();
-        // Two-way by default for IsChecked, so ticking the box writes IsSelected back to the item.
+        // Two-way by default for IsChecked, so ticking the box writes IsChecked back to the item.
         toggle.Bind(ToggleButton.IsCheckedProperty, new Binding("IsChecked"));
 
         var panel = new StackPanel

@@ -199,7 +199,7 @@ public partial class MediaView : UserControl
         var typeFilters = new ItemsControl
         {
             [!ItemsControl.ItemsSourceProperty] = new Binding("TypeFilters"),
-            ItemTemplate = new FuncDataTemplate<MediaTypeFilter>((_, _) => BuildPersonToggle()),
+            ItemTemplate = new FuncDataTemplate<MediaTypeFilter>((_, _) => BuildTypeFilterToggle()),
         };
         AutomationProperties.SetName(typeFilters, Texts.Media.KindsOfMedia);
         var kindField = Field(Texts.Media.FieldKind, typeFilters);

@@ -20,7 +20,7 @@ public partial class ResearchView : UserControl
     /// button or the details panel. Both sit in column 1 and are toggled by HasPerson and
     /// !HasPerson, so exactly one shows at a time.
     /// </summary>
-    private Control BuildPersonRow()
+    private Control BuildTaskLinkRow()
     {
         var grid = new Grid
         {

@@ -40,7 +40,7 @@ public partial class ResearchView : UserControl
   {
     Resources["Solnolio.Template.ResearchRow"] = new FuncDataTemplate<ResearchTaskRow>((_, _) => BuildResearchItemRow());
     Resources["Solnolio.Template.ResearchFilter"] = CreateFilterTemplate();
-    Resources["Solnolio.Template.TaskLink"] = new FuncDataTemplate<TaskLinkRow>((_, _) => BuildPersonRow());
+    Resources["Solnolio.Template.TaskLink"] = new FuncDataTemplate<TaskLinkRow>((_, _) => BuildTaskLinkRow());
     Resources["Solnolio.Template.TaskNote"] = new FuncDataTemplate<PersonNoteRow>((_, _) => BuildNoteRow());
     InitializeComponent();
     TaskList.DoubleTapped += OnListDoubleTapped;

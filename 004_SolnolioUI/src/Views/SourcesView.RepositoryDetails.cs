@@ -27,7 +27,7 @@ namespace Solnolio.UI.Views
             };
         }
 
-        private Control BuildSourceDetails()
+        private Control BuildRepositoryDetails()
         {
             var root = new StackPanel { Spacing = 12 };
 
