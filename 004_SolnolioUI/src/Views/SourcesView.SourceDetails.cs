@@ -21,7 +21,7 @@ public partial class SourcesView : UserControl
     /// commands live. The same services instance is passed into every row template, so each
     /// citation and note row gets the same provider.
     /// </summary>
-    private Control Build_14(global::System.IServiceProvider services)
+    private Control BuildSourceDetails(global::System.IServiceProvider services)
     {
         // The sections stack in a fixed order: header, fields, links, media, citations and notes.
         // The 12 spacing puts a gap between sections, and each boxed section sets its own inner
@@ -199,7 +199,7 @@ public partial class SourcesView : UserControl
                             },
                             new ItemsControl {
                                 [!ItemsControl.ItemsSourceProperty] = new Binding("Citations"),
-                                ItemTemplate = new FuncDataTemplate<DetailCitation>((item, scope) => (Control)Build_15(services))
+                                ItemTemplate = new FuncDataTemplate<DetailCitation>((item, scope) => (Control)BuildCitationRow(services))
                             },
                             new TextBlock {
                                 Classes = { "muted", "small" },
@@ -321,7 +321,7 @@ public partial class SourcesView : UserControl
                             },
                             new ItemsControl {
                                 [!ItemsControl.ItemsSourceProperty] = new Binding("Notes"),
-                                ItemTemplate = new FuncDataTemplate<DetailNote>((item, scope) => (Control)Build_16(services))
+                                ItemTemplate = new FuncDataTemplate<DetailNote>((item, scope) => (Control)BuildNoteRow(services))
                             },
                             new TextBlock {
                                 Classes = { "muted", "small" },
@@ -341,7 +341,7 @@ public partial class SourcesView : UserControl
     }
 
     /// <summary>One citation of the source: the passage, its date and facts, and an edit button.</summary>
-    private Control Build_15(global::System.IServiceProvider services) => new Grid {
+    private Control BuildCitationRow(global::System.IServiceProvider services) => new Grid {
         ColumnDefinitions = { new(new GridLength(1, GridUnitType.Star)), new(GridLength.Auto) },
         ColumnSpacing = 8,
         Margin = new Thickness(0, 3, 0, 3),
@@ -366,7 +366,7 @@ public partial class SourcesView : UserControl
     };
 
     /// <summary>One note of the source: its kind and text, and an edit button.</summary>
-    private Control Build_16(global::System.IServiceProvider services) => new Grid {
+    private Control BuildNoteRow(global::System.IServiceProvider services) => new Grid {
         ColumnDefinitions = { new(new GridLength(1, GridUnitType.Star)), new(GridLength.Auto) },
         ColumnSpacing = 8,
         Margin = new Thickness(0, 3, 0, 3),
