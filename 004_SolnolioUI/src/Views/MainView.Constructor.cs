@@ -11,9 +11,9 @@ public partial class MainView : UserControl
         // Loads the markup; bindings expect a MainViewModel DataContext.
         InitializeComponent();
         RegisterDialogs();
-        LegendLines.ItemsPanel = new FuncTemplate<Panel?>(() => (Panel)XamlClosure_33.Build_7(null!));
-        LegendLines.ItemTemplate = new FuncDataTemplate<LegendEntry>((_, _) => (Control)XamlClosure_33.Build_6(null!));
-        LegendSymbols.ItemTemplate = new FuncDataTemplate<LegendEntry>((_, _) => (Control)XamlClosure_33.Build_8(null!));
+        LegendLines.ItemsPanel = new FuncTemplate<Panel?>(() => (Panel)LegendAndDialogTemplates.BuildLegendLinesPanel(null!));
+        LegendLines.ItemTemplate = new FuncDataTemplate<LegendEntry>((_, _) => (Control)LegendAndDialogTemplates.BuildLegendLineRow(null!));
+        LegendSymbols.ItemTemplate = new FuncDataTemplate<LegendEntry>((_, _) => (Control)LegendAndDialogTemplates.BuildLegendSymbolRow(null!));
         CharacterInput.SetHost(this, CharacterPanel);
     }
 }

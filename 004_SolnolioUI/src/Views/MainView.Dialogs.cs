@@ -18,7 +18,7 @@ public partial class MainView
     private void RegisterDialogs()
     {
         var dialogs = DialogHost.DataTemplates;
-        dialogs.Add(new FuncDataTemplate<MessageDialogViewModel>((_, _) => (Control)XamlClosure_33.Build_10(null!)));
+        dialogs.Add(new FuncDataTemplate<MessageDialogViewModel>((_, _) => (Control)LegendAndDialogTemplates.BuildMessageDialog(null!)));
         dialogs.Add(new FuncDataTemplate<ProgressDialogViewModel>((_, _) => BuildProgressDialog()));
         dialogs.Add(new FuncDataTemplate<TextDialogViewModel>((_, _) => BuildTextDialog()));
         dialogs.Add(new FuncDataTemplate<WelcomeDialogViewModel>((_, _) => new WelcomeDialogView()));
@@ -49,7 +49,7 @@ public partial class MainView
         dialogs.Add(new FuncDataTemplate<ResearchTaskDialogViewModel>((_, _) => new ResearchTaskDialogView()));
         dialogs.Add(new FuncDataTemplate<ResearchScoreDialogViewModel>((_, _) => BuildResearchScoreDialog()));
         dialogs.Add(new FuncDataTemplate<MergeDialogViewModel>((_, _) => BuildMergeDialog()));
-        dialogs.Add(new FuncDataTemplate<MediaViewerDialogViewModel>((_, _) => (Control)XamlClosure_33.Build_9(null!)));
+        dialogs.Add(new FuncDataTemplate<MediaViewerDialogViewModel>((_, _) => (Control)LegendAndDialogTemplates.BuildMediaViewerDialog(null!)));
         dialogs.Add(new FuncDataTemplate<MediaPickerDialogViewModel>((_, _) => BuildMediaPickerDialog()));
         dialogs.Add(new FuncDataTemplate<PrintDialogViewModel>((_, _) => BuildPrintDialog()));
         dialogs.Add(new FuncDataTemplate<CollectionDialogViewModel>((_, _) => BuildEditDialog()));

@@ -10,9 +10,9 @@ namespace Solnolio.UI.Views
 {
     public partial class MainView
     {
-        private partial class XamlClosure_33
+        private partial class LegendAndDialogTemplates
         {
-            public static object Build_6(IServiceProvider serviceProvider)
+            public static object BuildLegendLineRow(IServiceProvider serviceProvider)
             {
                 var panel = new StackPanel
                 {
@@ -40,7 +40,7 @@ namespace Solnolio.UI.Views
                 return panel;
             }
 
-            public static object Build_7(IServiceProvider serviceProvider)
+            public static object BuildLegendLinesPanel(IServiceProvider serviceProvider)
             {
                 var panel = new StackPanel();
                 // Style priority lets a matching style or a local value set later override this
@@ -51,7 +51,7 @@ namespace Solnolio.UI.Views
                 return panel;
             }
 
-            public static object Build_8(IServiceProvider serviceProvider)
+            public static object BuildLegendSymbolRow(IServiceProvider serviceProvider)
             {
                 var panel = new StackPanel
                 {
@@ -59,7 +59,8 @@ namespace Solnolio.UI.Views
                     Spacing = 5
                 };
 
-                // This is the same row as Build_6, so a change to one should be made to the other.
+                // This is the same row as BuildLegendLineRow, so a change to one should be made to
+                // the other.
                 var swatch = new KinSwatch();
                 panel.Children.Add(swatch);
                 swatch.Bind(KinSwatch.SymbolProperty, new Binding("Symbol"));
@@ -76,7 +77,7 @@ namespace Solnolio.UI.Views
                 return panel;
             }
 
-            public static object Build_10(IServiceProvider serviceProvider)
+            public static object BuildMessageDialog(IServiceProvider serviceProvider)
             {
                 var dialog = new StackPanel();
                 dialog.Classes.Add("dialog");

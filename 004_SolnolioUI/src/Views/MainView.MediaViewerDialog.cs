@@ -6,9 +6,9 @@ namespace Solnolio.UI.Views
 {
     public partial class MainView
     {
-        private partial class XamlClosure_33
+        private partial class LegendAndDialogTemplates
         {
-            public static object Build_9(IServiceProvider serviceProvider)
+            public static object BuildMediaViewerDialog(IServiceProvider serviceProvider)
             {
                 var viewer = new MediaViewerView();
                 // The viewer takes the dialog's Viewer object as its own data context; its inner
