@@ -17,15 +17,15 @@ namespace Solnolio.UI.Views {
     
     public partial class SourceDialogView : UserControl {
         
-        private partial class XamlClosure_64 {
+        private partial class CoverageRowTemplates {
             
-            public static object Build_1(IServiceProvider serviceProvider) {
+            public static object BuildLabelText(IServiceProvider serviceProvider) {
                 TextBlock text = new TextBlock();
                 text.Bind(TextBlock.TextProperty, new Binding("Label"));
                 return text;
             }
             
-            public static object Build_2(IServiceProvider serviceProvider) {
+            public static object BuildSummaryText(IServiceProvider serviceProvider) {
                 TextBlock text = new TextBlock();
                 text.Bind(TextBlock.TextProperty, new Binding("Summary"));
                 text.TextTrimming = TextTrimming.CharacterEllipsis;
@@ -36,7 +36,7 @@ namespace Solnolio.UI.Views {
             /// One source row: a picker for the recorded event types, the period and place
             /// it covers, and a button that removes the row.
             /// </summary>
-            public static object Build_3(IServiceProvider serviceProvider) {
+            public static object BuildCoverageRow(IServiceProvider serviceProvider) {
                 // Builds a fresh control tree on every call, so each source row gets its own
                 // picker, flyout, fields and remove button and none are shared between rows.
                 Border row = new Border();
@@ -71,7 +71,7 @@ namespace Solnolio.UI.Views {
                 ItemsControl typeList = new ItemsControl();
                 typeScroller.Content = typeList;
                 typeList.Bind(ItemsControl.ItemsSourceProperty, new Binding("EventTypes"));
-                // Each option is built by Build_4 with the same service provider; the template
+                // Each option is built by CreateOptionCheckBox; the template
                 // ignores its arguments, and the option becomes the item's DataContext through the
                 // ItemsControl.
                 typeList.ItemTemplate = new FuncDataTemplate<EventTypeOption>((_, _) => CreateOptionCheckBox());

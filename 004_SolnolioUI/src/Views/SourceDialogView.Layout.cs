@@ -97,7 +97,7 @@ public partial class SourceDialogView : UserControl
         var coverage = new ItemsControl();
         coverage.Bind(ItemsControl.ItemsSourceProperty, new Binding("Coverage"));
         AutomationProperties.SetName(coverage, Texts.SourceDialogs.WhatItRecords);
-        coverage.ItemTemplate = new FuncDataTemplate<SourceCoverageRow>((_, _) => (Control)XamlClosure_64.Build_3(null!));
+        coverage.ItemTemplate = new FuncDataTemplate<SourceCoverageRow>((_, _) => (Control)CoverageRowTemplates.BuildCoverageRow(null!));
         fields.Children.Add(Field(Label(Texts.SourceDialogs.WhatItRecords),
             EditorRows(coverage, AddButton("AddCoverageCommand", Texts.SourceDialogs.AddRecordsCovered))));
 
