@@ -17,14 +17,14 @@ namespace Solnolio.UI.Views
 {
     public partial class PersonView : UserControl
     {
-        private partial class XamlClosure_44
+        private partial class TagChipTemplates
         {
             /// <summary>
             /// Builds one tag chip: a button showing a coloured dot and the tag's label, whose
             /// flyout holds the tag menu. The chip's DataContext is the tag item; view-model
             /// commands are reached through the enclosing UserControl.
             /// </summary>
-            public static object Build_53(IServiceProvider serviceProvider)
+            public static object BuildTagChip(IServiceProvider serviceProvider)
             {
                 // Resolves a path against the DataContext of the nearest ancestor UserControl, so
                 // menu rows can bind to view-model commands while their own DataContext stays the
@@ -93,8 +93,8 @@ namespace Solnolio.UI.Views
                 // Panel and item template come from sibling builders that share this
                 // serviceProvider; the template ignores the TagColorChoice argument and relies on
                 // the DataContext set on the built control.
-                colorChoices.ItemsPanel = new FuncTemplate<Panel>(() => (Panel)Build_54(serviceProvider));
-                colorChoices.ItemTemplate = new FuncDataTemplate<TagColorChoice>((choice, scope) => (Control)Build_55(serviceProvider));
+                colorChoices.ItemsPanel = new FuncTemplate<Panel>(() => (Panel)BuildColorPanel(serviceProvider));
+                colorChoices.ItemTemplate = new FuncDataTemplate<TagColorChoice>((choice, scope) => (Control)BuildColorSwatch(serviceProvider));
 
                 var sharedHint = new TextBlock
                 {
@@ -151,10 +151,10 @@ namespace Solnolio.UI.Views
             }
 
             /// <summary>The colours offered in the tag menu, side by side.</summary>
-            public static object Build_54(IServiceProvider serviceProvider) => new WrapPanel();
+            public static object BuildColorPanel(IServiceProvider serviceProvider) => new WrapPanel();
 
             /// <summary>One colour to give the tag: a swatch, ringed when it is the tag's colour now.</summary>
-            public static object Build_55(IServiceProvider serviceProvider)
+            public static object BuildColorSwatch(IServiceProvider serviceProvider)
             {
                 var swatch = new Button { Padding = new Thickness(2), Margin = new Thickness(2) };
                 swatch.Classes.Add("flat");
