@@ -305,7 +305,7 @@ public static class EventEditor
         // other than the one being promoted.
         var existing = participants.FirstOrDefault(p =>
             IsPrincipal(p)
-            && !((byte[])p["id"]!).AsSpan().SequenceEqual(Ids.ToBytes(participantId))
+            && Ids.FromBytes((byte[])p["id"]!) != participantId
             && p["person_id"] is byte[] other
             && other.AsSpan().SequenceEqual(person));
 
