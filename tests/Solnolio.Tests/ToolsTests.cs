@@ -56,6 +56,12 @@ public class ToolsTests
         await Headless.Until(() => page.Rows.Count > 0);
 
         Assert.Equal("Father", page.Rows[0].Name);
+
+        // Two partners who are not kin by blood are named as partners.
+        var wife = await AddAsync(app, "Kari", "Lie", "F", "1902", null, new RelationInput(RelationKind.Partner, father));
+        page.PersonA = wife;
+        await Headless.Until(() => page.Rows.Count == 0 && !page.IsLoading);
+        Assert.Equal(Texts.RelationshipCalculator.PartnersNotRelated("Per Lie", "Kari Lie"), page.Headline);
     });
 
     [Fact]

@@ -301,8 +301,7 @@ public sealed partial class RelationshipCalculatorViewModel : ViewModelBase, IDi
                 new(id, details.Person(id).Name, _text.Life(details.Person(id)));
 
             var rows = BuildRows(result, graph, Step);
-            // a == b means the user picked no second person, or the same person twice.
-            var (headline, subline) = Texts(result, rows, partners: a == b, Step);
+            var (headline, subline) = Texts(result, rows, partners: graph.Partners(first).Contains(second), Step);
 
             // Show runs on the UI thread and ignores the results if a newer calculation has
             // started since.
