@@ -116,6 +116,8 @@ public class PersonTests
         before = shown;
         await Task.Delay(1000);
         Assert.Equal(before, shown);
+        // The counts the filters show follow the change rather than falling to nothing.
+        Assert.Equal(people.All.Count, people.Counts.Sexes.Values.Sum());
     });
 
     [Fact]

@@ -51,7 +51,7 @@ public sealed class PeopleDirectory
     public IReadOnlyList<PersonListEntry> All { get; private set; } = Array.Empty<PersonListEntry>();
     public IReadOnlyList<TagRecord> Tags { get; private set; } = Array.Empty<TagRecord>();
 
-    // Worked out with each full reading; empty otherwise.
+    // Worked out with each reading; empty until the first.
     public PeopleCounts Counts { get; private set; } = PeopleCounts.Empty;
 
     public PeopleDirectory(IDatabaseService database, PersonPageSettings settings, Action<Action> onUiThread,
@@ -275,7 +275,7 @@ public sealed class PeopleDirectory
             _onUiThread(() =>
             {
                 if (cancellationToken.IsCancellationRequested) return;
-                Show(entries, tags);
+                Show(entries, tags, PeopleCounts.Of(entries));
             });
         }
         catch (OperationCanceledException) { }
