@@ -90,10 +90,10 @@ public partial class App : Application
             window.Opened += async (_, _) => await viewModel.StartAsync();
             window.Closed += async (_, _) =>
             {
-                // Databases are closed before sync is disposed, because the sync service was built
-                // on top of them.
-                await databases.CloseAsync();
+                // Sync is disposed before the databases are closed, because the sync service was
+                // built on top of them.
                 (sync as IDisposable)?.Dispose();
+                await databases.CloseAsync();
             };
             desktop.MainWindow = window;
             // Crash catching is hooked up only when a crash log exists; without one, dispatcher
