@@ -190,8 +190,12 @@ public partial class TreePackage
                     var dest = $"images/{name}";
 
                     var entry = archive.GetEntry(dest);
-                    if (entry != null && !File.Exists(srcPath))
-                        entry.ExtractToFile(srcPath);
+                    var target = System.IO.Path.Combine(extractDir, dest);
+                    if (entry != null && !File.Exists(target))
+                    {
+                        Directory.CreateDirectory(System.IO.Path.GetDirectoryName(target)!);
+                        entry.ExtractToFile(target);
+                    }
                 }
                 catch (Exception ex)
                 {
