@@ -263,19 +263,20 @@ public sealed class PeopleDirectory
         {
             var changes = await _database.ReadChangedPersonsAsync(rows, cancellationToken).ConfigureAwait(false);
             var tags = await _database.ReadTagsAsync(cancellationToken).ConfigureAwait(false);
-            var (fresh, entries) = await Task.Run(() =>
+            var (fresh, entries, counts) = await Task.Run(() =>
             {
                 // Only the changed people are built, under the rule kept from the last full
                 // reading.
                 var fresh = Build(changes.Details, _livingRule);
                 // Everyone read in this change, including those now deleted, is taken out before
                 // the fresh entries are set back in.
-                return (fresh, Merge(before, changes.Persons, fresh));
+                var entries = Merge(before, changes.Persons, fresh);
+                return (fresh, entries, PeopleCounts.Of(entries));
             }, cancellationToken).ConfigureAwait(false);
             _onUiThread(() =>
             {
                 if (cancellationToken.IsCancellationRequested) return;
-                Show(entries, tags, PeopleCounts.Of(entries));
+                Show(entries, tags, counts);
             });
         }
         catch (OperationCanceledException) { }
